@@ -1,0 +1,6 @@
+public enum BattleMode
+{
+    NormalAttack,
+    SurpriseAttack,
+    CounterAttack,
+}

@@ -1,0 +1,10 @@
+/*
+ * Carries only a skillId, naming a status effect by its skill.
+ */
+namespace BlackSurvival.Model
+{
+	public class DeactivateStatusEffect
+	{
+		public int skillId;
+	}
+}

@@ -1,0 +1,7 @@
+namespace BlackSurvival.Model
+{
+    public class GameEndNotice
+    {
+        public string userNick;
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class ChatLog : MonoBehaviour
+{
+    UILabel message;
+    UILabel macro;
+    UISprite icon;
+
+    UISprite emoji;
+
+    void Awake()
+    {
+        icon = gameObject.GetComponent<UISprite>();
+        message = GameUtil.Bind<UILabel>(transform, "Label");
+        macro = GameUtil.Bind<UILabel>(transform, "Macro");
+        emoji = GameUtil.Bind<UISprite>(macro.gameObject.transform, "Sprite");
+    }
+
+	public void SetLog(string message)
+    {
+        macro.gameObject.SetActive(false);
+        this.message.gameObject.SetActive(true);
+        this.message.text = message;
+    }
+
+    public void SetEmojiLog(string name, string spriteName)
+    {
+        macro.gameObject.SetActive(true);
+        message.gameObject.SetActive(false);
+        emoji.spriteName = spriteName;
+        macro.text = name;
+    }
+
+    public void SetIconAlpha(float amount)
+    {
+        icon.alpha = amount;
+    }
+}

@@ -1,0 +1,11 @@
+public enum ContainerTab 
+{
+    None,
+    Default,
+    Character,
+    Shop,
+    Dictionary,
+    Collection,
+    Friend,
+    MysteryPC,
+}

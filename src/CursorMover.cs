@@ -1,0 +1,7 @@
+public enum CursorMover {
+
+    UP,
+    DOWN,
+    LEFT,
+    RIGHT,
+}

@@ -1,0 +1,5 @@
+public enum EnemyStatusType
+{
+    None,
+    Wound,
+}

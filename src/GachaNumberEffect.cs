@@ -1,0 +1,36 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+public class GachaNumberEffect : MonoBehaviour {
+    const string SPRITE_NAME_FORMAT = "Gacha_Num_{0}";
+
+    const float minY = -200;
+    const float maxY = +200;
+
+    public Transform cursor;
+    public List<UISprite> numbers;
+
+    public void OnEnable() {
+        numbers = new List<UISprite>(GetComponentsInChildren<UISprite>());
+        numbers.Sort((x, y) => y.name.CompareTo(x.name));
+
+        if(cursor == null) {
+            enabled = false;
+        }
+    }
+
+    private void SetNumber(int number) {
+        for(int i = 0; number > 0; number /= 10, i++) {
+            if(numbers.Count <= i || numbers[i] == null) {
+                break;
+            }
+
+            numbers[i].spriteName = string.Format(SPRITE_NAME_FORMAT, (number % 10).ToString().PadLeft(2, '0'));
+        }
+    }
+
+    public void Update() {
+        SetNumber(Mathf.RoundToInt(((cursor.transform.localPosition.y - minY) / 400) * 100));
+    }
+}

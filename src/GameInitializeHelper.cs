@@ -1,0 +1,7 @@
+using System.Collections;
+using UnityEngine;
+
+public interface GameInitializeHelper
+{
+    Coroutine _Coroutine(IEnumerator enumerator);
+}

@@ -1,0 +1,31 @@
+/*
+ * Each frame moves the Eye_FX child to vertex vertex_num of the eyefx drawable, so the effect
+ * follows that point of the mesh; vertex_num must lie within its vertex count.
+ */
+using UnityEngine;
+using Live2D.Cubism.Rendering;
+using Live2D.Cubism.Core;
+
+public class Live2D_VertexPosition : MonoBehaviour
+{
+  CubismDrawable draw;
+  public int vertex_num;
+  Vector3[] vector;
+  GameObject obj;
+
+
+  void Start()
+  {
+    draw = GameUtil.Bind<CubismDrawable>(this.transform, "Drawables/eyefx");
+    obj = this.transform.Find("Eye_FX").gameObject;
+  }
+
+  void Update()
+  {
+    if (draw != null && obj != null)
+    {
+      vector = draw.VertexPositions;
+      obj.transform.localPosition = new Vector3(vector[vertex_num].x, vector[vertex_num].y, vector[vertex_num].z);
+    }
+  }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class Lobby_Quest : Lobby_Panel<Lobby_Quest> {
+
+	public LobbyQuestItem[] items;
+
+	public void initialize()
+	{
+		for(int i = 0; i < items.Length; i++)
+		{
+		}
+	}
+
+	public void refresh()
+	{
+	}
+
+}

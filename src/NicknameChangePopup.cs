@@ -1,0 +1,74 @@
+using BlackSurvival.Model;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class NicknameChangePopup : PopupBuilder
+{
+    protected UIInput input;
+
+    PurchaseMethod purchaseMethod;
+    int price;
+
+    public NicknameChangePopup
+    (
+        ButtonCountType buttonCount,
+        string title,
+        string message,
+        int price,
+        PurchaseMethod purchaseMethod,
+        ImageAtlasType imageFormat,
+        string spriteName,
+        UIInput.KeyboardType keyboadType,
+        string confirm = "확인",
+        string cancel = "취소")
+
+        : base(buttonCount, title, confirm, cancel)
+    {
+        popup.SetButton(GetButtons(price.ToString(),purchaseMethod.GetSpriteName()));
+        popup.SetSubstance(GetSubstances(message, string.Empty, string.Empty));
+        popup.SetImage(GetImage(imageFormat, spriteName));
+        popup.SetTitle(GetTitle(title, PopupTitleType.NOTITLE));
+        popup.SetInput(GetInput(keyboadType));
+    }
+
+    public override void Show(Transform content_parent, Transform button_parent, Transform tooltip_parent, bool isException)
+    {
+        input = popup.AddImage(content_parent).CreateWithInput(
+             content_parent,
+             button_parent,
+             callbacks,
+            isException);
+    }
+
+    public override List<PopupButtonInfo> GetButtons(string option_text,string option_icon)
+    {
+        return new List<PopupButtonInfo>()
+       {
+            new PopupButtonInfo(
+                PopupButtonStyle.BUY_GEM_BUTTON,
+                confirm,
+                option_text,
+                option_icon)
+        };
+    }
+
+    public override PopupInputInfo GetInput(UIInput.KeyboardType keyboardType)
+    {
+        PopupInputInfo inputInfo = new PopupInputInfo(keyboardType);
+        return inputInfo;
+    }
+
+    public override List<PopupSubstanceInfo> GetSubstances(string message1, string message2, string icon)
+    {
+        return new List<PopupSubstanceInfo>()
+        {
+            new PopupSubstanceInfo(message1, default_font_size)
+        };
+    }
+
+    public override UIInput FindInput()
+    {
+        return input;
+    }
+}

@@ -1,0 +1,123 @@
+using System.Collections;
+using UnityEngine;
+
+public class PanelTooltip : Ingame_Panel<PanelTooltip> {
+    public GameObject tooltip;
+    public UILabel desc;
+    public GameObject button;
+
+    public UpDownEffect arrow;
+
+    public enum ArrowDirection
+    {
+        NONE,
+        BOTTOM,
+        TOP,
+        LEFT,
+        RIGHT,
+        BOTTOM_LEFT
+    }
+
+    protected override void _Awake() {
+        
+    }
+
+    public System.Action buttonEvent;
+    float duration = 3.0f;
+    float currentDuration;
+
+    IEnumerator showCoroutine = null;
+
+    IEnumerator showForDuration() {
+        currentDuration = 0;
+        while (currentDuration < duration) {
+            currentDuration += Time.deltaTime;
+            yield return new WaitForEndOfFrame();
+        }
+
+        // NOTE: 시간이 다 되면 자동으로 툴팁 팝업을 닫아준다.
+        close();
+    }
+
+    public void ShowTooltip(Vector2 position, string desc, float duration, ArrowDirection arrowDirection, System.Action buttonEvent) {
+        openPopup();
+
+        if (showCoroutine != null) {
+            StopCoroutine(showCoroutine);
+        }
+
+        tooltip.transform.localPosition = position;
+
+        this.desc.text = desc;
+        this.duration = duration;
+        tooltip.SetActive(true);
+        showCoroutine = showForDuration();
+
+        if(buttonEvent != null) {
+            button.SetActive(true);
+            this.buttonEvent = buttonEvent;
+        } else {
+            button.SetActive(false);
+            this.buttonEvent = null;
+        }
+        
+        StartCoroutine(showCoroutine);
+
+        if(arrow != null) {
+            if(arrowDirection == ArrowDirection.NONE) {
+                arrow.gameObject.SetActive(false);
+            }else {
+                arrow.Play(arrowDirection.GetPosition(), arrowDirection.GetDirection());
+            }
+        }
+    }
+
+    public void Hide() {
+        if (showCoroutine != null) {
+            StopCoroutine(showCoroutine);
+        }
+
+        close();
+    }
+
+    public void OnClickButton() {
+        if (this.buttonEvent != null) {
+            this.buttonEvent();
+        }
+    }
+}
+
+public static class TooltipArrowDirectionExtension
+{
+    public static Vector2 GetPosition(this PanelTooltip.ArrowDirection arrow)
+    {
+        switch (arrow)
+        {
+            case PanelTooltip.ArrowDirection.BOTTOM: return new Vector2(0, -150);
+            case PanelTooltip.ArrowDirection.TOP: return new Vector2(0,-65);
+            case PanelTooltip.ArrowDirection.LEFT: return new Vector2(-179.5f, -106.4f);
+            case PanelTooltip.ArrowDirection.RIGHT: return new Vector2(179.5f, -106.4f);
+            case PanelTooltip.ArrowDirection.BOTTOM_LEFT: return new Vector2(-139.2f, -150.7f);
+            default: return Vector2.zero;
+        }
+    }
+
+    public static UpDownEffect.Direction GetDirection(this PanelTooltip.ArrowDirection arrow)
+    {
+        switch (arrow)
+        {
+            case PanelTooltip.ArrowDirection.BOTTOM:
+                return UpDownEffect.Direction.DOWN;
+            case PanelTooltip.ArrowDirection.TOP:
+                return UpDownEffect.Direction.UP;
+            case PanelTooltip.ArrowDirection.LEFT:
+                return UpDownEffect.Direction.LEFT;
+            case PanelTooltip.ArrowDirection.RIGHT:
+                return UpDownEffect.Direction.RIGHT;
+            case PanelTooltip.ArrowDirection.BOTTOM_LEFT:
+                return UpDownEffect.Direction.DOWN;
+            default:
+                return UpDownEffect.Direction.NONE;
+        }
+    }    
+}

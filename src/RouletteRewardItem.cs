@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class RouletteRewardItem : MonoBehaviour
+{
+    private UISprite sprite;
+    private UILabel label;
+
+	private void Awake()
+	{
+        sprite = this.GetComponent<UISprite>();
+        label = GameUtil.Bind<UILabel>(transform, "Label_Ani_Roulette_BearPoint_Reward");
+	}
+
+    public void Init(RouletteRewardData.Entry entry)
+    {
+        sprite.spriteName = entry.spriteName;
+        sprite.MakePixelPerfect();
+        label.text = entry.title;
+    }
+    
+	void Start ()
+    {
+        
+	}
+	
+	void Update ()
+    {
+        
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary> プロモーションダイアログ表示パターン</summary>
+public class ServerPromotionType
+{
+}
