@@ -375,14 +375,14 @@ public static class ApiErrorHandler
 				{
 					PopUpControl.inst.Error(LocalizationDB.Dynamic("알림"), LocalizationDB.Dynamic("진행중인 게임으로 재접속합니다."), delegate
 					{
-						GlobalData.CreateSocket("Ingame_Socket_Rejoin").StartRejoinRoom(res.battleHost, rejoin: true, res.isChatRestricted);
+						GlobalData.CreateSocket("Ingame_Socket_Rejoin").StartRejoinRoom(res.battleHost, true, res.isChatRestricted);
 					});
 				}
 				else
 				{
 					PopUpControl.inst.Error(LocalizationDB.Dynamic("알림"), LocalizationDB.Dynamic("진행중인 게임으로 재접속합니다."), delegate
 					{
-						GlobalData.CreateSocket("Ingame_Socket_RejoinMatched").JoinMatchedRoom(peerReconnection: false, Lobby.inst.user.PlayUser.userNum, res.roomKey, res.battleHost, res.battleSeatKey);
+						GlobalData.CreateSocket("Ingame_Socket_RejoinMatched").JoinMatchedRoom(false, Lobby.inst.user.PlayUser.userNum, res.roomKey, res.battleHost, res.battleSeatKey);
 					});
 				}
 			});

@@ -43,7 +43,7 @@ public class ArchPermissionChecker : SingletonMonoBehaviour<ArchPermissionChecke
 
         // Only the first result is checked, matching the single permission requested.
         AndroidPermissionRequestResult result = requestResults[0];
-		if (result.Status == ArchAndroidPermissions.StatusResponse.Success)
+		if (result.Status == ArchAndroidPermissions.NativeAndroidPermissionStatus.PERMISSION_GRANTED)
 		{
             ArchLogger.Debug("permission success");
 			this.callback (true);

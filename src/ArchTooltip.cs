@@ -1,6 +1,4 @@
 using UnityEngine;
-using NGUI.Extend;
-using Arch.Core.PlatformMessage;
 
 public class ArchTooltip : MonoBehaviour {
 

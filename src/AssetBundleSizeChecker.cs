@@ -6,11 +6,9 @@
  */
 using UnityEngine;
 using System.Collections;
-using Workspace;
 using Valvador.Http;
 using Valvador.Resource;
 using System.Collections.Generic;
-using Workspace.GamePlay;
 using Valvador;
 using System;
 

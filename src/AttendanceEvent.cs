@@ -6,7 +6,6 @@ using BlackSurvival.Model;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.GameCenter;
 
 /// <summary>
 /// 출결 이벤트 데이터

@@ -1,9 +1,7 @@
 using System.Collections;
 using DG.Tweening;
-using Network;
 using UnityEngine;
 using System.Collections.Generic;
-using Subtegral.ColorCube;
 
 
     public class BackGroundMapEffect : MonoBehaviourInstance<BackGroundMapEffect>

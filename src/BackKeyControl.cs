@@ -11,7 +11,7 @@ public class BackKeyControl : MonoBehaviourInstance<BackKeyControl> {
 				switch( GlobalData.ModeStatus ){
 				case GameMode.PLAYING:
 					if( Ingame_Panel<Ingame_Basic>.inst.IsOpened() ){
-						MonoBehaviourInstance<Ingame>.inst.state.GiveUp();
+						Ingame.inst.state.GiveUp();
 					}
 					break;
 				case GameMode.LOBBY:
@@ -217,7 +217,7 @@ public class BackKeyControl : MonoBehaviourInstance<BackKeyControl> {
 		//팝업이 없을 경우 한번의 동작으로 끝남
 		case BackKeyStatus.NONE:
 			if( !IsRemainClosePanel() ){
-				MonoBehaviourInstance<Ingame>.inst.state.GiveUp();
+				Ingame.inst.state.GiveUp();
 			}
 			GlobalData.BackKeyStatusInScence = BackKeyStatus.QUIT;
 			break;

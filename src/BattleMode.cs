@@ -3,4 +3,5 @@ public enum BattleMode
     NormalAttack,
     SurpriseAttack,
     CounterAttack,
+    BASIC = NormalAttack,
 }

@@ -55,7 +55,7 @@ public class ButtonCoolDownControl : MonoBehaviour {
 		return isEnable;
 	}
 
-	public void StartCoolDown( float duration, System.Action endCallback, System.Action blockTouchEvent ){
+	public void StartCoolDown( float duration, System.Action endCallback = null, System.Action blockTouchEvent = null ){
 		if( blockCollider != null ){
 			blockCollider.enabled = true; 
 		}

@@ -5,7 +5,6 @@
 using BlackSurvival.Model;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using UnityEngine.SocialPlatforms.GameCenter;
 
 public class CharacterDiaryData
 {

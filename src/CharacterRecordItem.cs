@@ -4,7 +4,6 @@
 using Valvador;
 using UnityEngine;
 using BlackSurvival.Model;
-using Valvador.BansheeGz.BGDatabase;
 
 public class CharacterRecordItem : MonoBehaviour
 {

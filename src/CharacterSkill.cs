@@ -2,11 +2,8 @@ using BlackSurvival.Model;
 
 using System;
 
-using LitJson;
 
 using UnityEngine;
-using UnityEngine.UI;
-using TMPro;
 
 using DG.Tweening;
 

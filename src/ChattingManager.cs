@@ -1,5 +1,4 @@
 using BlackSurvival.Model;
-using DarkTonic.MasterAudio;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using AssetBundles;
 
 public class DoorAnimationManager : MonoBehaviour {
 	static DoorAnimationManager instance = null;

@@ -220,7 +220,7 @@ public class EffectManager : Ingame_Panel<EffectManager> {
 		}
 	}
 
-	public void OnStartBattleAppear(bool flagSurprize) {
+	public void OnStartBattleAppear(bool flagSurprize = false) {
 		if(flagSurprize)
 		{
 			BattleAppearTextSprite.gradientBottom = surprise_Text_color;

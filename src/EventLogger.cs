@@ -495,6 +495,7 @@ public class EventLogger : Singleton<EventLogger>
 		NO_GOT,
 		MADE,
 		DUMPED,
+		CREATED,
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using BlackSurvival.Util;
 using BlackSurvival.Model;
 
 public class GameContext

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Text;
 
-using LitJson;
 using DG.Tweening;
 using BlackSurvival.Model;
 

@@ -6,7 +6,6 @@
 using System.Collections;
 using UnityEngine;
 
-using BlackSurvival.Util;
 
 using BlackSurvival.Model;
 

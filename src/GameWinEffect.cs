@@ -49,7 +49,7 @@ public class GameWinEffect : Ingame_Panel<GameWinEffect> {
 		gameObject.SetActive (true);
         if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle)
         {
-            SingletonMonoBehaviour<BattleSystem.BattleManager>.Instance.ForceEndBattle();
+            SingletonMonoBehaviour<BattleManager>.Instance.ForceEndBattle();
         }
         StartCoroutine (CheckIngameStatus ());
 	}
@@ -223,7 +223,7 @@ public class GameWinEffect : Ingame_Panel<GameWinEffect> {
 		Singleton<IngamePanelManager>.inst.openPanel( Ingame_Panel<Ingame_Result>.inst );
 		Ingame_Panel<Ingame_Result>.inst.Show();
 		Singleton<IngamePanelManager>.inst.closePanel( this );
-        SingletonMonoBehaviour<BattleSystem.BattleManager>.Instance.ForceEndBattle();
+        SingletonMonoBehaviour<BattleManager>.Instance.ForceEndBattle();
 
     }
 	#endregion

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using BlackSurvival.Model;
-using BlackSurvival.Util;
 using Newtonsoft.Json;
 
 public class Ingame

@@ -5,4 +5,5 @@ public enum IngameRequestStates
     Done,           // 응답 받음            
     Error,          // Communication Error
     TimedOut,       // 지연됨
+    Doing = Sent,
 }

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using DG.Tweening;
 using BlackSurvival.Model;
-using BlackSurvival.Json;
 
 public class IngameSkinRenderer : SkinRenderer
 {
@@ -307,7 +306,7 @@ public class IngameSkinRenderer : SkinRenderer
 		ResetCharacterPosition(true);
 	}
 
-	public void ResetCharacterPosition(bool isShow)
+	public void ResetCharacterPosition(bool isShow = true)
 	{
 		StopAllTweens();
 		if(isShow == false)

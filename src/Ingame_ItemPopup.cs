@@ -587,7 +587,7 @@ public class Ingame_ItemPopup : Ingame_Panel<Ingame_ItemPopup>
         FindedItemInfoObj[2].SetActive(isActiveOn);
     }
 
-    public void SetItems(List<FieldItem> items, bool isOpenPopUp)
+    public void SetItems(List<FieldItem> items, bool isOpenPopUp = false)
     {
         handItems = items;
 
@@ -1029,7 +1029,7 @@ public class Ingame_ItemPopup : Ingame_Panel<Ingame_ItemPopup>
 
     //NOTE Event 발생시 아이템의 정보를 가지고 Popup을 열도록(열 준비가 되도록) 하는 함수
     //     아이템의 정보를 보고 버튼의 Status Setting을 갱신시켜준다.
-    public void SetItemBtnStatus(PopupType popupType, FieldItem selectedItem) 
+    public void SetItemBtnStatus(PopupType popupType, FieldItem selectedItem = null) 
     {
         // popup 타입을 저장해서 Open 할때 구분하도록 처리
         this.popupType = popupType;

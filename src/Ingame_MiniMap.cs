@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using WeltaFen.Archivements;
 using BlackSurvival.Model;
 using UnityEngine;
 

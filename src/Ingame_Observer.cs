@@ -3,7 +3,6 @@ using UnityEngine;
 using DG.Tweening;
 
 using BlackSurvival.Model;
-using LocalizationManager;
 
 public class Ingame_Observer : Ingame_Panel<Ingame_Observer> {
 

@@ -17,4 +17,5 @@ public interface Ingame_Panel_Interface
     bool IsClosable(); // closeAll 메서드에서 사용됨
     bool IsStaticPanel();
     bool IsBlockBackEvent();
+    bool IsInvincible();
 }

@@ -4,11 +4,9 @@ using System.Collections;
 using System;
 using GooglePlayGames;
 using Valvador.Http;
-using ThunderEventLogger.Wrappers;
 using Scenario;
 using GooglePlayGames.BasicApi;
 using BlackSurvival.Model;
-using ThunderEventLogger;
 
 public class Ingame_Result : Ingame_Panel<Ingame_Result> {
     private Transform ThisTransform;
@@ -245,7 +243,7 @@ public class Ingame_Result : Ingame_Panel<Ingame_Result> {
         this.InitButtons();
     }
 
-    public void SetResultSenario(bool isSuccess, bool isBattleTraining, BattleResult battleResult) // 튜토리얼 포함
+    public void SetResultSenario(bool isSuccess, bool isBattleTraining, BattleResult battleResult = null) // 튜토리얼 포함
     {
         if (isSuccess)
         {

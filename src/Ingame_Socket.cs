@@ -391,7 +391,7 @@ public class Ingame_Socket : MonoBehaviour
         });
     }
 
-    public void ExitGame(DeadReasonResult deadReasonResult, Action callback)
+    public void ExitGame(DeadReasonResult deadReasonResult, Action callback = null)
     {
         if (Ingame_Panel<Ingame_Basic>.inst != null)
         {
@@ -3145,7 +3145,7 @@ public class Ingame_Socket : MonoBehaviour
     {
         if (checkHackStatus != null)
         {
-            MonoBehaviourInstance<BackGroundMapEffect>.Instance.ChangeBackGround(FieldType.ETC, false);
+            MonoBehaviourInstance<BackGroundMapEffect>.Instance.ChangeBackGround((int)FieldType.ETC, false);
             Destroy(checkHackStatus.gameObject);
 
             if (flag && !GlobalData.isGameWin)

@@ -126,7 +126,7 @@ public class IntroEffect : MonoBehaviourInstance<IntroEffect> {
         }
     }
 
-    public void Clear(bool fromTitle)
+    public void Clear(bool fromTitle = false)
     {
         ArchLogger.Debug("Clear");
         isPlaying = false;

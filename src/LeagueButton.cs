@@ -1,7 +1,6 @@
 using BlackSurvival.Model;
 using Valvador;
 using Valvador.Http;
-using Valvador.Http.Practice;
 using UnityEngine;
 
 public class LeagueButton : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BlackSurvival.Model;
 using BlackSurvival.Protocol;
-using Boomlagoon.JSON;
 using Valvador.Http;
 using UnityEngine;
 
@@ -59,7 +58,7 @@ public class LeagueView : BigPopUpView
         public void RequestData(Action<bool> responsedCallback)
         {
             HttpRequest request = UserApi.histories(Lobby.inst.user.PlayUser.userNum);
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<UserApi.HistoriesResult>(request, (err, res) =>
             {
                 if (null != err)
                 {
@@ -254,7 +253,7 @@ public class LeagueView : BigPopUpView
             var request = RankingApi.topRankings();
             MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOn();
 
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<RankingApi.RankingResult>(request, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff();
                 if (null != err)
@@ -442,7 +441,7 @@ public class LeagueView : BigPopUpView
             var request = RankingApi.topRankings();
             MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOn();
 
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<RankingApi.RankingResult>(request, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff();
                 this.rankingList = SortRank(res.rankings);
@@ -456,7 +455,7 @@ public class LeagueView : BigPopUpView
             var request = UserApi.honorInLastSeason(season);
             MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOn();
             
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<UserApi.HonorResult>(request, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff();
                 if (null != err)
@@ -580,7 +579,7 @@ public class LeagueView : BigPopUpView
             MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOn();
 
             HttpRequest request = UserApi.record((int)Lobby.inst.user.PlayUser.userNum);
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<UserApi.RecordResult>(request, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff();
                 if (null != err)

@@ -125,7 +125,7 @@ public class Lobby250Item : MonoBehaviour
         return this;
     }
 
-    public Lobby250Item SetOnClickEvent(ArchButtonClickEvent callback, string optionText, int optionNumber)
+    public Lobby250Item SetOnClickEvent(ArchButtonClickEvent callback, string optionText = null, int optionNumber = 0)
     {
         var buttonProperty = GetComponent<ButtonProperty>();
         if (buttonProperty == null)

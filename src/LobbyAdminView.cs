@@ -2,11 +2,11 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using ArchCommon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using BlackSurvival.Model;
 using Valvador.Http;
+using static RequestDelegate;
 
 public class LobbyAdminView : BigPopUpView
 {

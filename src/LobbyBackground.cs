@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BlackSurvival.Model;
 using BlackSurvival.Resource;
-using Doozy.Engine;
 using Valvador.Http;
 using UnityEngine;
 

@@ -201,7 +201,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
             case RecoverProductStatus.Revival_Gold:
                 var request = CharacterApi.Recover(SelectedCharacterClass);
 
-                RequestDelegate.request(request, (err, res) =>
+                RequestDelegate.request<CharacterApi.RecoverResult>(request, (err, res) =>
                 {
                     if (err != null)
                     {
@@ -239,7 +239,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
     {
         var request = UserApi.AdView(SelectedCharacterClass);
 
-        RequestDelegate.request(request, (err, res) =>
+        RequestDelegate.request<UserApi.AdViewResult>(request, (err, res) =>
         {
             if (err != null)
             {
@@ -363,7 +363,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
         var changeCharacter = CharacterList.Find(x => x.characterClass == SelectedCharacterClass);
 
         var request = CharacterApi.activate(Skin.ActiveCharacterSkinType);
-        RequestDelegate.request(request, (err, res) =>
+        RequestDelegate.request<CharacterApi.ActivateResult>(request, (err, res) =>
         {
             if (err != null)
             {
@@ -385,7 +385,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
             {
                 var request = UserApi.modify(Lobby.inst.user.PlayUser.userNum, new UserModifyModel(Lobby.inst.user.PlayUser));
 
-                RequestDelegate.request(request, (err, res) =>
+                RequestDelegate.request<UserApi.ModifyResult>(request, (err, res) =>
                 {
                     if (err != null)
                     {
@@ -402,7 +402,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
             {
                 var request = CharacterApi.skins(SelectedCharacterClassData.characterNum);
 
-                RequestDelegate.request(request, (err, res) =>
+                RequestDelegate.request<CharacterApi.SkinsResult>(request, (err, res) =>
                 {
                     if (err != null)
                     {
@@ -570,7 +570,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
     void SetAdsButton()
     {
         var request = UserApi.modify(Lobby.inst.user.PlayUser.userNum, new UserModifyModel(Lobby.inst.user.PlayUser));
-        RequestDelegate.request(request, (err, res) =>
+        RequestDelegate.request<UserApi.ModifyResult>(request, (err, res) =>
         {
             if (err != null)
             {
@@ -881,7 +881,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
             MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOn(null, 0.5f);
             var request = CharacterApi.Enhance(selectedCharacter.characterClass);
 
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<CharacterApi.EnhanceResult>(request, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff(null);
 

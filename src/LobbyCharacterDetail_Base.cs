@@ -104,7 +104,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
         {
             var request = CharacterApi.characters();
 
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<CharacterApi.CharactersResult>(request, (err, res) =>
             {
                 if (err != null)
                 {
@@ -121,7 +121,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
         {
             var data = GameDB.character.Find(selectedCharacterClass);
             var request = CharacterApi.skins(data.characterNum);
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<CharacterApi.SkinsResult>(request, (err, res) =>
             {
                 if (err != null)
                 {
@@ -173,7 +173,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
         {
             var request = CharacterApi.characters();
 
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<CharacterApi.CharactersResult>(request, (err, res) =>
             {
                 if (err != null)
                 {
@@ -208,7 +208,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
         {
             var data = GameDB.character.Find(selectedCharacterClass);
             var request = CharacterApi.skins(data.characterNum);
-            RequestDelegate.request(request, (err, res) =>
+            RequestDelegate.request<CharacterApi.SkinsResult>(request, (err, res) =>
             {
                 if (err != null)
                 {
@@ -414,7 +414,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
                     character.toNormalRemainSeconds = 0;
                     Lobby.inst.user.PlayUser.activeCharacterNum = character.characterNum;
                     var request = UserApi.modify(Lobby.inst.user.PlayUser.userNum, new UserModifyModel(Lobby.inst.user.PlayUser));
-                    RequestDelegate.request(request, (err, res) =>
+                    RequestDelegate.request<UserApi.ModifyResult>(request, (err, res) =>
                     {
                         if (err != null)
                         {

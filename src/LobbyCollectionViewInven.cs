@@ -1,3 +1,4 @@
+using BlackSurvival.Model;
 public class LobbyCollectionViewInven : LobbyCollectionView
 {
 	private UnityEngine.Transform gridParent;
@@ -162,10 +163,10 @@ public class LobbyCollectionViewInven : LobbyCollectionView
 		}
 		if (preSelectedItem != null)
 		{
-			preSelectedItem.setSelected(isSelected: false);
+			preSelectedItem.setSelected(selected: false);
 		}
 		preSelectedItem = item;
-		preSelectedItem.setSelected(isSelected: true);
+		preSelectedItem.setSelected(selected: true);
 		switch (item.InvenGoods.goodsType)
 		{
 		case BlackSurvival.Model.GoodsType.ANNOUNCE:

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using BlackSurvival.Model;
-using UserApi;
 
 public class LobbyContext
 {
@@ -148,7 +147,7 @@ public class LobbyContext
         }
     }
 
-    public UserIdentity UserIdentity
+    public UserApi.UserIdentity UserIdentity
     {
         get
         {

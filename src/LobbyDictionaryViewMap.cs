@@ -1,6 +1,4 @@
 using UnityEngine;
-using ArchModel;
-using ArchModel.Data;
 
 public class LobbyDictionaryViewMap : LobbyDictionaryView
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ArchModel;
-using ArchModel.Data;
 
 public class LobbyDictionaryViewMonster : LobbyDictionaryView
 {

@@ -52,7 +52,7 @@ public class LobbyDictionaryViewPreset : LobbyDictionaryView
     {
         LobbyUIManager.inst.LoadingOn();
 
-        RequestDelegate.request(
+        RequestDelegate.request<NavPresetApi.listResult>(
             NavPresetApi.list(),
             (err, res) =>
         {
@@ -89,7 +89,7 @@ public class LobbyDictionaryViewPreset : LobbyDictionaryView
             return;
         }
 
-        RequestDelegate.request(
+        RequestDelegate.request<NavPresetApi.ResetGroupResult>(
             NavPresetApi.resetGroup(group),
             (err, res) =>
         {
@@ -218,7 +218,7 @@ public class LobbyDictionaryViewPreset : LobbyDictionaryView
 
         LobbyUIManager.inst.LoadingOn();
 
-        RequestDelegate.request(
+        RequestDelegate.request<object>(
             NavPresetApi.changePresetItem(data),
             (err, res) =>
         {
@@ -307,7 +307,7 @@ public class LobbyDictionaryViewPreset : LobbyDictionaryView
 
             LobbyUIManager.inst.LoadingOn();
 
-            RequestDelegate.request(
+            RequestDelegate.request<object>(
                 NavPresetApi.changePresetItem(data),
                 (err, res) =>
             {
@@ -372,7 +372,7 @@ public class LobbyDictionaryViewPreset : LobbyDictionaryView
                 {
                     LobbyUIManager.inst.LoadingOn();
 
-                    RequestDelegate.request(
+                    RequestDelegate.request<NavPresetApi.AddGroupResult>(
                         NavPresetApi.addGroup(groupName),
                         (err, res) =>
                         {
@@ -416,7 +416,7 @@ public class LobbyDictionaryViewPreset : LobbyDictionaryView
                 }
                 group.groupName = groupName;
 
-                RequestDelegate.request(
+                RequestDelegate.request<object>(
                     NavPresetApi.changeGroupName(group),
                     (err, res) =>
                     {

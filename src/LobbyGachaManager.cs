@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.BlackSurvival.View.Lobby;
 using BlackSurvival.Model;
 using BlackSurvival.Resource;
-using Doozy.Engine.UI;
 using Valvador.Http;
 using UnityEngine;
 

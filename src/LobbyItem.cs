@@ -261,7 +261,7 @@ public class LobbyItem : MonoBehaviour
         return this;
     }
 
-    public LobbyItem SetOnClickEvent(ArchButtonClickEvent callback, string optionText, int optionNumber)
+    public LobbyItem SetOnClickEvent(ArchButtonClickEvent callback, string optionText = null, int optionNumber = 0)
     {
         var buttonProperty = GetComponent<ButtonProperty>();
         if(buttonProperty == null)

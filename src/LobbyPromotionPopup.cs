@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BlackSurvival.Model;
 using Valvador;
-using Valvador.BansheeGz.BGDatabase;
 using DG.Tweening;
 
 public class LobbyPromotionPopup : Lobby_Panel<LobbyPromotionPopup>
@@ -195,7 +194,7 @@ public class LobbyPromotionPopup : Lobby_Panel<LobbyPromotionPopup>
 
         // 강화
         var request = CharacterApi.Enhance(selectedCharacter.characterClass, selectedInjectionCount);
-        RequestDelegate.request(request, (err, res) =>
+        RequestDelegate.request<CharacterApi.EnhanceResult>(request, (err, res) =>
         {
             // 로딩 Off
             MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff();

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Valvador.BansheeGz.BGDatabase;
 using Valvador;
 using Valvador.Http;
 using DG.Tweening;

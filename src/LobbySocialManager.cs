@@ -177,7 +177,7 @@ public class LobbySocialManager : MonoBehaviourInstance<LobbySocialManager>
     public void CheckEmail(AuthProvider provider, AuthToken token)
     {
         ArchLogger.Debug("[Lobby_Setting.CheckEmail] SUCCEUSS userNum =  {0} ", Lobby.inst.user.PlayUser.userNum);
-        RequestDelegate.request(UserApi.checkServerEmail(provider, token, Lobby.inst.user.PlayUser.userNum), (err, res) =>
+        RequestDelegate.request<UserApi.LoginResult>(UserApi.checkServerEmail(provider, token, Lobby.inst.user.PlayUser.userNum), (err, res) =>
         {
             if (err != null)
             {

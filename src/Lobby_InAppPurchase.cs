@@ -10,7 +10,6 @@
 using UnityEngine;
 
 using Unibill;
-using Unibill.Impl;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Valvador.Http;

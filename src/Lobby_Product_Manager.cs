@@ -206,7 +206,7 @@ public class Lobby_Product_Manager : MonoBehaviourInstance<Lobby_Product_Manager
     /// <summary>
     /// 프로모션 정보 얻어오는 API 함수
     /// </summary>
-    public void UpdatePromotions(System.Action<ProductApi.PromotionResult> callback) {
+    public void UpdatePromotions(System.Action<ProductApi.PromotionResult> callback = null) {
         LobbyUIManager.inst.LoadingOn( null, 0.5f );
 
         Valvador.Http.HttpRequest request = ProductApi.PromotionInfo( );

@@ -5,6 +5,7 @@
  * skin numbers to classes and strings to enum values.
  */
 using UnityEngine;
+#if LOCALIZATION_CONTROL_TEXT_PATHS
 public enum eTextPath_01
 {
     Common,
@@ -21,6 +22,7 @@ public enum eTextPath_02
     SCR_MAIN_Lobby,
     AppLabels,
 }
+#endif
 
 public static class LocalizationControl
 {
@@ -111,7 +113,7 @@ public static class ModelEncoder
     /// Matching uses case-sensitive Equals on the enum names. If no name matches, the caller's
     /// fallback value is returned. A type that is not an enum throws.
     /// </summary>
-    public static T ConvertToModel<T>(T _converToModelType, string enumString)
+    public static T ConvertToModel<T>(this T _converToModelType, string enumString)
     {
         if (!typeof(T).IsEnum)
         {

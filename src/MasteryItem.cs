@@ -1,5 +1,4 @@
 using BlackSurvival.Model;
-using BlackSurvival.Model.Character;
 using System.Linq;
 using System.Text;
 using UnityEngine;

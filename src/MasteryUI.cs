@@ -1,6 +1,5 @@
 using UnityEngine;
 using BlackSurvival.Model;
-using UnityEngine.UI;
 
 public class MasteryUI : MonoBehaviour {
 

@@ -7,7 +7,6 @@ using System;
 using UnityEngine;
 using BlackSurvival.Model;
 using Valvador.Http;
-using Valvador.Realtime;
 
 public class MatchingException : Exception {
 	public int code;

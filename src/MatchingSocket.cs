@@ -1,6 +1,4 @@
 using BlackSurvival.Model;
-using Ingame;
-using Lobby;
 using Valvador.WebSocket;
 using Newtonsoft.Json;
 using System;
@@ -84,7 +82,7 @@ public class MatchingSocket : MonoBehaviour
     public void EnterNormalMatching(long userNum, int rankPoint, BattleOptionParam battleOption, int difficulty)
     {
         var httpRequest = IngameApi.RequestMatchingNormal(battleOption);
-        RequestDelegate.request(httpRequest, (err, res) =>
+        RequestDelegate.request<IngameApi.IngameRequestResult>(httpRequest, (err, res) =>
         {
             if (err != null)
             {
@@ -122,7 +120,7 @@ public class MatchingSocket : MonoBehaviour
     public void EnterRankMatching(long userNum, int rankPoint, BattleOptionParam battleOption)
     {
         var httpRequest = IngameApi.RequestMatchingRank(battleOption);
-        RequestDelegate.request(httpRequest, (err, res) =>
+        RequestDelegate.request<IngameApi.IngameRequestResult>(httpRequest, (err, res) =>
         {
             if (err != null)
             {
@@ -204,7 +202,7 @@ public class MatchingSocket : MonoBehaviour
     {
         LobbyUIManager.inst.LoadingOn(); //로딩중 뚜껑
         var httpRequest = LobbyApi.checkRunningBattle();
-        RequestDelegate.request(httpRequest, (err, res) =>
+        RequestDelegate.request<object>(httpRequest, (err, res) =>
         {
             LobbyUIManager.inst.LoadingOff(); //로딩중 뚜껑
 

@@ -9,7 +9,6 @@ using BlackSurvival.Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using RalsaVex.Api.Services.MiniLeague;
 using UnityEngine;
 
 public static class MiniLeagueTierExtension

@@ -62,7 +62,7 @@ public class MysteryPCContainerView : ContainerView
             },
             cb =>
             {
-                RequestDelegate.request(
+                RequestDelegate.request<InvenApi.InvenResult>(
                     InvenApi.Inven(),
                 (err, res) =>
                 {
@@ -79,7 +79,7 @@ public class MysteryPCContainerView : ContainerView
             },
         cb =>
         {
-            RequestDelegate.request(NoticeApi.notice(BlackSurvival.Model.NoticeType.GACHA, LocalizationDB.language),
+            RequestDelegate.request<NoticeApi.NoticeResult>(NoticeApi.notice(BlackSurvival.Model.NoticeType.GACHA, LocalizationDB.language),
             false,
             (err, res) =>
             {

@@ -125,7 +125,7 @@ public class NicknameChange {
     //중복 닉네임 체크 메서드
     IEnumerator CheckExistNickName(string name)
     {
-        LobbyUIManager.inst.LoadingOn(delay: 0.5f);
+        LobbyUIManager.inst.LoadingOn(appearTime: 0.5f);
         using (var req = UserApi.checkExistNickName(name))
         {
             yield return parent.StartCoroutine(req);

@@ -40,7 +40,7 @@ internal class ObserverSceneState : SceneState
 
         Singleton<IngamePanelManager>.inst.openPanel(Ingame_Panel<Ingame_Observer>.inst);
         
-        IntroEffect.inst.Clear(failClearPanel : false);
+        IntroEffect.inst.Clear(fromTitle : false);
     }
 
     public void Reconnect()

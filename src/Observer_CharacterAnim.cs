@@ -1,4 +1,5 @@
 using UnityEngine;
+using BlackSurvival.Model;
 using DG.Tweening;
 using System;
 

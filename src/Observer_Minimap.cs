@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using Arch;
 using BlackSurvival.Model;
 
 public class Observer_Minimap : Ingame_Panel<Observer_Minimap>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BlackSurvival.Model;
-using Nex;
 
 public class Observer_Result : Ingame_Panel<Observer_Result>
 {

@@ -5,5 +5,6 @@ public enum OsType {
     IOS = 2,
     WINDOWS64 = 3,
     WINDOWS_DMM = 4,
-    ETC = 99
+    ETC = 99,
+    OS_WINDOW = WINDOWS64
 }

@@ -1,6 +1,5 @@
 using System;
 using BlackSurvival.Model;
-using BlackSurvival.Service;
 using UnityEngine;
 
 public class PanelHacking : Ingame_Panel<PanelHacking>

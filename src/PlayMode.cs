@@ -5,5 +5,6 @@ public enum PlayMode {
     SCENARIO = 1,
     HIDDEN = 2,
     RANK = 3,
-    AI = 5
+    AI = 5,
+    NORMAL_MATCHING = NORMAL
 }

@@ -210,7 +210,7 @@ public class PlayerContext
     public float GeInherentMaxHealth() { return ability.inherentMaxHealth; }
     void SetInherentMaxHealth(float inherentMaxHealth) { ability.inherentMaxHealth = inherentMaxHealth; }
     public float GetMaxHealth() { return ability.maxHealth; }
-    public void AddHealth(float health, float max) {
+    public void AddHealth(float health, float max = 0) {
         ability.health += health;
         ability.maxHealth += max;
         ability.health = Mathf.Min(ability.health, ability.maxHealth);

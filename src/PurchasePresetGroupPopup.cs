@@ -1,7 +1,6 @@
 using BlackSurvival.Model;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 public class PurchasePresetGroupPopup : PopupBuilder
 {

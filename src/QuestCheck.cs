@@ -1,5 +1,4 @@
 using BlackSurvival.Model;
-using Valvador.Http.Packets;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using BlackSurvival.Util;
 using BlackSurvival.Model;
 
 public class ScenarioGameContext : GameContext

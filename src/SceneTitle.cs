@@ -263,7 +263,7 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
 
         yield return new WaitForSeconds(0.3f);
 
-        BattleApi.BattleRunning().request(false, (err, res) =>
+        BattleApi.BattleRunning().request<BattleApi.BattleRunningResult>(false, (err, res) =>
         {
             if (err != null)
             {

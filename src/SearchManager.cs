@@ -1,7 +1,5 @@
 using BlackSurvival.Model;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -3,9 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Jalmevia.Brinovan.Localize;
 using BlackSurvival.Model;
-using BlackSurvival.Model.ApiV4.Requests;
 using Valvador.Http;
 
 public class SettingView : BigPopUpView

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ArchExtention;
 using BlackSurvival.Model;
 
 public class ShopBannerConfig

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EventDelegateEx;
 
 public class ShopHomeSkinObject : MonoBehaviour {
 	public UITexture			tex;

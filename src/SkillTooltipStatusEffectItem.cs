@@ -1,5 +1,4 @@
 using UnityEngine;
-using Valvador.BansheeGz.BGDatabase;
 using BlackSurvival.Model;
 
 public class SkillTooltipStatusEffectItem : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Valvador.BansheeGz.BGDatabase;
 
 public class SkillTootipTypeTable : MonoBehaviour
 {

@@ -4,7 +4,6 @@
  */
 using System;
 using BlackSurvival;
-using BlackSurvival.Util;
 using UnityEngine;
 
 public class SoundTest : MonoBehaviour

@@ -6,7 +6,7 @@ public static class SupportLanguageExtension
 
     private static Dictionary<string, int> markAsteriskeReplacements;
 
-    public static SupportLanguage FromAppLanguageCode(string code)
+    public static SupportLanguage FromAppLanguageCode(this string code)
     {
         switch (code)
         {
@@ -42,7 +42,7 @@ public static class SupportLanguageExtension
         }
     }
 
-    public static string FromAppLanguage(SupportLanguage language)
+    public static string FromAppLanguage(this SupportLanguage language)
     {
         switch (language)
         {

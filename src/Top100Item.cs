@@ -1,6 +1,5 @@
 using UnityEngine;
 using BlackSurvival.Model;
-using BlackSurvival.Engine;
 
 public class Top100Item : MonoBehaviour
 {

@@ -5,7 +5,6 @@
  */
 using System.Collections;
 using Newtonsoft.Json;
-using Valvador.Http.Json;
 using Valvador.Http;
 
 /// <summary>

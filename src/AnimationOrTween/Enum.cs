@@ -484,6 +484,7 @@ public enum SoundFXType
 	GACHA_SFX,
 	GACHA_FAKE,
 	GACHA_PIKA,
+	LAMP_Hold,
 }
 public enum SoundMonster
 {

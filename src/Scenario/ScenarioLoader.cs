@@ -1,6 +1,5 @@
 using Scenario;
 using System.Collections.Generic;
-using SimpleJSON;
 using BlackSurvival.Model;
 
 namespace Scenario

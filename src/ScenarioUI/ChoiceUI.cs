@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ScenarioUI
+namespace Scenario.ScenarioUI
 {
 	public class ChoiceUI : MonoBehaviour
 	{

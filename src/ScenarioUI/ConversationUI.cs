@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-namespace ScenarioUI
+namespace Scenario.ScenarioUI
 {
 	public class ConversationUI : MonoBehaviour
 	{
@@ -19,7 +19,8 @@ namespace ScenarioUI
 			Disable,
 			Typing,
 			TypeFinished,
-			Idle
+			Idle,
+			null_
 		}
 
 		public State state = State.Disable;

@@ -3,7 +3,7 @@ using System.Collections;
 using Valvador.Http;
 using BlackSurvival.Model;
 
-namespace ScenarioUI
+namespace Scenario.ScenarioUI
 {
 	public class CreateNicknameUI : MonoBehaviour
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using Scenario;
 
-namespace ScenarioUI
+namespace Scenario.ScenarioUI
 {
     public class IntroduceUI : MonoBehaviour
     {

@@ -5,7 +5,6 @@ using Valvador.Log;
 using Valvador.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Valvador.ExtensionMethod;
 using System.IO;
 
 namespace BlackSurvival.Model

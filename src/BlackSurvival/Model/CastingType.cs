@@ -15,6 +15,7 @@ namespace BlackSurvival.Model
         ARROW_LOAD,
         USE_ITEM,
         TRAP,
-        USE_ITEM_SKILL
+        USE_ITEM_SKILL,
+        SMUGGLING
     }
 }

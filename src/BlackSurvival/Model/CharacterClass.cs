@@ -3,7 +3,6 @@
  * CharacterSkinType codes, so FIORA at 2 gives skin 201.
  */
 using UnityEngine;
-using BlackSurvival.Translate;
 
 namespace BlackSurvival.Model
 {

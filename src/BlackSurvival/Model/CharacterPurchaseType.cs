@@ -10,6 +10,7 @@ namespace BlackSurvival.Model
         NONE = 0,
         TRIAL = 1,
         FREE = 2,
-        PURCHASED = 3
+        PURCHASED = 3,
+        NORMAL = 4
     }
 }

@@ -18,6 +18,8 @@ namespace BlackSurvival.Model
         Public = 8,
         //옵져버가 보는곳에서 보냄
         Observer = 9 ,
-        Emoji = 10
+        Emoji = 10,
+        NORMAL = 11,
+        TRADE = 12
     }
 }

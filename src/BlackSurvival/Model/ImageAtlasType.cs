@@ -12,5 +12,7 @@ namespace BlackSurvival.Model
         PRODUCT = 2,
         TITLE = 3,
         POTENTIAL = 4,
+        ITEM = PRODUCT,
+        LOBBY = LOBBYUI,
     }
 }

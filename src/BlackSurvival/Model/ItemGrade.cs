@@ -11,5 +11,7 @@ namespace BlackSurvival.Model
         RARE = 3,
         EPIC = 4,
         LEGEND = 5,
+        CLASS_F = COMMON,
+        MIDDLE = UNCOMMON,
     }
 }

@@ -2,7 +2,6 @@
  * Display markers for an item's state, from plain NONE at 0 to NAVI_MATERIAL at 5.
  */
 using UnityEngine;
-using BlackSurvival.Translate;
 
 
 namespace BlackSurvival.Model

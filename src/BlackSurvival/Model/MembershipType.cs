@@ -8,5 +8,7 @@ namespace BlackSurvival.Model
         REVIVE = 0,
         RESEARCH_SUPPORT = 1,
         EXPERT_RESEARCH_SUPPORT = 2,
+        STANDARD = 3,
+        PREMIUM = 4,
     }
 }

@@ -17,5 +17,14 @@ namespace BlackSurvival.Model
         BEAR = 7,
         WICKELINE = 8,
         MAGE = 9,
+        CROW_MALE = 10,
+        CROW_FEMALE = 11,
+        DOG = 12,
+        WOLF = 13,
+        WOLF_MANIFEST = 14,
+        BEAR_MANIFEST = 15,
+        TIGER_MANIFEST = 16,
+        ZOMBIE = 17,
+        ENFORCER = 18,
     }
 }

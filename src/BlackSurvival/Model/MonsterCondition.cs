@@ -1,7 +1,6 @@
 /*
  * Monster life state: alive at 1, dead at 2, with NONE at 0.
  */
-using BlackSurvival.Translate;
 using UnityEngine;
 
 namespace BlackSurvival.Model

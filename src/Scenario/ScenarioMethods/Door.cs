@@ -3,7 +3,6 @@
  * label goes through the static inst and the animation through a freshly bound instance; both come
  * from Ingame_Door under the manager's parent, which Awake ensures exists.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 using Scenario.ScenarioUI;

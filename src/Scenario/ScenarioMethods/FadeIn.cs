@@ -3,7 +3,6 @@
  * 0.5 s), then finishes once that time passes. For "eye" the eye layer animates and the plain fade
  * snaps at once; every other type does the reverse. It does not block.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 using Scenario.ScenarioUI;

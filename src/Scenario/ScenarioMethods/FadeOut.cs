@@ -3,7 +3,6 @@
  * passes, Update snaps both Fade(1, 0) and EyeFadeIn(0), so both layers finish in the same state
  * whichever type was chosen. It does not block.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 using Scenario.ScenarioUI;

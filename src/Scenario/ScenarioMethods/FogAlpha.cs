@@ -2,7 +2,6 @@
  * Tweens the fog alpha to a over ms milliseconds and reports done once Time.time reaches the end;
  * it does not block.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 using Scenario.ScenarioUI;

@@ -2,7 +2,6 @@
  * Tweens the fog color over ms milliseconds. r, g and b are 0–255 integers divided by 255, so 128
  * becomes about 0.502, and alpha stays 1 through the three-argument Color. It does not block.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 using Scenario.ScenarioUI;

@@ -3,7 +3,6 @@
  * with its effect. Any other result value logs and returns after the mode change and the panel
  * close have already run. It keeps the base Update, so it completes on its first tick.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 using Scenario.ScenarioUI;

@@ -2,7 +2,6 @@
  * Tweens the pooled texture's alpha to a over ms milliseconds through EffectControl and finishes
  * once that time passes; it does not block.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 

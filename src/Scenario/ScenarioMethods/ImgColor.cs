@@ -3,7 +3,6 @@
  * 0–1, so 255, 128, 0 gives roughly (1, 0.502, 0). It does not block and finishes when the time is
  * up.
  */
-using Action;
 using UnityEngine;
 using Scenario;
 

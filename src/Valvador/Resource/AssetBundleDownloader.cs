@@ -37,6 +37,7 @@ namespace Valvador.Resource {
             Complete,
             Error,
             Aborted,
+            Running = Downloading,
         }
 
         public States State {

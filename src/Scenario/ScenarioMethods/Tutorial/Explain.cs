@@ -1,6 +1,5 @@
-using Scenario.JobProcessors;
 using UnityEngine;
-using ScenarioUI;
+using Scenario.ScenarioUI;
 using System.Text;
 using System;
 

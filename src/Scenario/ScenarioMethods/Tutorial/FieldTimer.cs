@@ -1,4 +1,3 @@
-using Scenario.JobProcessors;
 using UnityEngine;
 
 namespace Scenario.ScenarioMethods.Tutorial{

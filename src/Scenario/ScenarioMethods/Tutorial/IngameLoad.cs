@@ -1,6 +1,5 @@
 using BlackSurvival.Model;
 using UnityEngine;
-using Scenario.JobProcessors;
 using System.Collections.Generic;
 
 namespace Scenario.ScenarioMethods.Tutorial{

@@ -1,4 +1,3 @@
-using Scenario.JobProcessors;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

@@ -1,6 +1,5 @@
-using Scenario.JobProcessors;
 using UnityEngine;
-using ScenarioUI;
+using Scenario.ScenarioUI;
 
 namespace Scenario.ScenarioMethods.Tutorial{
 	class Introduce : ScenarioMethod{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Scenario.ScenarioMethods;
-using ScenarioUI;
+using Scenario.ScenarioUI;
 
 namespace Scenario.ScenarioMethods.Tutorial
 {

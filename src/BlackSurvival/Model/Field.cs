@@ -1,0 +1,6 @@
+namespace BlackSurvival.Model
+{
+    public class Field
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace BlackSurvival.Model
+{
+    public enum WeaponEnhanceResult
+    {
+        NONE = 0,
+        SUCCEED = 1,
+        WEAKENED = 2,
+        DESTROYED = 3,
+    }
+}

@@ -1,0 +1,6 @@
+public enum NoticeActive : byte
+{
+	NEITHER,
+	FIRST_BUTTON_ACTIVE,
+	BOTH_ACTIVE,
+}

@@ -1,0 +1,5 @@
+public enum RequestDelegateErrorType
+{
+	FAILED_REQUEST = 0,
+	FAILED_RESPONSE,
+}

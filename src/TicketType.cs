@@ -1,0 +1,4 @@
+public enum TicketType
+{
+	CHARACTER_EXP_25,
+}

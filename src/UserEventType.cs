@@ -1,0 +1,5 @@
+public enum UserEventType
+{
+	Search_Exp,
+	Search_Trap,
+}

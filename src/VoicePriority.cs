@@ -1,0 +1,8 @@
+public enum VoicePriority
+{
+	DEFAULT = 0,
+	ANNOUNCE_LIVING = 10,
+	ANNOUNCE_SOMONEDIE = 20,
+	ANNOUNCE_BAN = 30,
+	ANNOUNCE_START = 40,
+}

@@ -1,0 +1,4 @@
+public static class Wing
+{
+	public const int Left = (int)ShopContainerView.ShopState.RECOMMEND;
+}

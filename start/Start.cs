@@ -1,0 +1,100 @@
+// The host's part: starts the server stand-in, points the client at it, registers each scene's root and runs frames.
+using System;
+using System.Collections.Concurrent;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Start
+{
+	public static void Main(string[] args)
+	{
+		int port = int.Parse(Environment.GetEnvironmentVariable("SERVER_PORT") ?? "18080");
+		new Thread(() => Server.Program.Main(new[] { "--port", port.ToString() })) { IsBackground = true }.Start();
+		WaitForPort(port);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+
+		EngineHost.RegisterScene("Title", typeof(SceneTitle));
+		EngineHost.RegisterScene("Story", typeof(Scenario.ScenarioManager));
+		EngineHost.RegisterScene("Lobby", typeof(Lobby_Initializer));
+
+		var lines = new BlockingCollection<string>();
+		new Thread(() =>
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				lines.Add(line);
+			}
+			lines.CompleteAdding();
+		}) { IsBackground = true }.Start();
+
+		SceneManager.LoadScene("Title");
+		foreach (string line in lines.GetConsumingEnumerable())
+		{
+			if (!Handle(line.Trim()) || EngineHost.QuitRequested)
+			{
+				break;
+			}
+		}
+	}
+
+	static bool Handle(string line)
+	{
+		string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			RunFor(0.1f);
+		}
+		else if (words[0] == "quit")
+		{
+			return false;
+		}
+		else if (words[0] == "wait")
+		{
+			RunFor(words.Length > 1 ? float.Parse(words[1]) : 1f);
+		}
+		else if (words[0] == "screen")
+		{
+			EngineHost.DumpHierarchy(Console.Out);
+		}
+		else if (words.Length >= 2)
+		{
+			if (!EngineHost.SendMessage(words[0], words[1], words.Length > 2 ? words[2] : null))
+			{
+				Console.WriteLine("no object at " + words[0]);
+			}
+			RunFor(0.1f);
+		}
+		return true;
+	}
+
+	static void RunFor(float seconds)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < end && !EngineHost.QuitRequested)
+		{
+			EngineHost.Frame();
+			Thread.Sleep(16);
+		}
+	}
+
+	static void WaitForPort(int port)
+	{
+		for (int i = 0; i < 200; i++)
+		{
+			try
+			{
+				using (var client = new TcpClient("127.0.0.1", port))
+				{
+					return;
+				}
+			}
+			catch (SocketException)
+			{
+				Thread.Sleep(50);
+			}
+		}
+	}
+}

@@ -1,0 +1,25 @@
+// Stand-in for the Google Analytics v4 Unity plugin: hits are written to the console log.
+using UnityEngine;
+
+public class GoogleAnalyticsV4 : MonoBehaviour
+{
+	public void LogScreen(string title)
+	{
+		Debug.Log("[GoogleAnalytics] screen " + title);
+	}
+
+	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
+	{
+		Debug.Log("[GoogleAnalytics] event " + eventCategory + "/" + eventAction + "/" + eventLabel + " = " + value);
+	}
+
+	public void LogItem(string transId, string name, string sku, string category, double price, long quantity)
+	{
+		Debug.Log("[GoogleAnalytics] item " + transId + " " + name + " (" + sku + ", " + category + ") " + price + " x" + quantity);
+	}
+
+	public void LogTiming(string timingCategory, long timingInterval, string timingName, string timingLabel)
+	{
+		Debug.Log("[GoogleAnalytics] timing " + timingCategory + "/" + timingName + "/" + timingLabel + " = " + timingInterval + "ms");
+	}
+}

@@ -1,0 +1,352 @@
+// The game server's stand-in: the in-game replies and pushes in the JSON shapes the client's in-game model classes read.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+	public partial class Ingame
+	{
+		private const int DEAD_DAMAGE = 3;
+		private const int DEAD_RESTRICTED_FIELD = 4;
+		private const int DEAD_GIVE_UP = 8;
+		private const int DEAD_MONSTER = 11;
+		private const int FIGHT_DEAD = 1;
+		private const int FIGHT_DAMAGED = 2;
+
+		private JObject ItemView(ItemState item)
+		{
+			return new JObject { ["fic"] = item.Code.ToString(), ["itm"] = item.ItemCode, ["qty"] = item.Count, ["lqt"] = 0, ["ofa"] = 0, ["dfa"] = 0, ["usl"] = false, ["wab"] = false, ["ati"] = new JArray() };
+		}
+
+		private JObject EquipmentsView(Player p)
+		{
+			return new JObject { ["itc"] = p.Equipment.Count, ["eqp"] = new JObject(p.Equipment.Select(e => new JProperty(e.Key.ToString(), ItemView(e.Value)))) };
+		}
+
+		private JObject InventoryView(Player p)
+		{
+			return new JObject { ["cpc"] = (int?)data.Server["inventorySize"] ?? 10, ["fos"] = new JArray(p.Inventory.Select(ItemView)) };
+		}
+
+		private int WeaponTypeOf(Player p)
+		{
+			return p.Equipment.TryGetValue(0, out ItemState w) ? data.ItemWeaponType(w.ItemCode) : 9;
+		}
+
+		private int Offence(Player p)
+		{
+			return p.Attack + WeaponAttack(p);
+		}
+
+		private int Defence(Player p)
+		{
+			return p.Defence + ArmorDefence(p);
+		}
+
+		private static int HealthStatus(int hp, int max)
+		{
+			double r = max <= 0 ? 0 : (double)hp / max;
+			return r >= 0.8 ? 1 : r >= 0.6 ? 2 : r >= 0.4 ? 3 : r >= 0.2 ? 4 : 5;
+		}
+
+		private JObject EnemyView(Player p)
+		{
+			return new JObject
+			{
+				["lea"] = Micros.Now(),
+				["lef"] = p.Field,
+				["ast"] = p.SkinType,
+				["unn"] = p.Nickname,
+				["wtp"] = new JArray(),
+				["lwd"] = p.Lastword,
+				["wwd"] = p.Watchword,
+				["eqp"] = EquipmentsView(p),
+				["ckc"] = p.Kills,
+				["ded"] = p.Dead,
+				["lvl"] = p.Level,
+				["ees"] = 0,
+				["sil"] = false,
+				["ptc"] = 0,
+				["hea"] = p.Hp,
+				["sht"] = p.Hp,
+				["mha"] = p.MaxHp,
+				["wpt"] = WeaponTypeOf(p),
+				["wfm"] = 0,
+				["ai"] = p.IsAi,
+				["l2d"] = false,
+			};
+		}
+
+		private JObject AbilityView(Player p)
+		{
+			return new JObject
+			{
+				["lvl"] = p.Level,
+				["exp"] = p.Exp,
+				["hp"] = p.Hp,
+				["mhp"] = p.MaxHp,
+				["ihp"] = p.MaxHp,
+				["sp"] = p.Stamina,
+				["msp"] = p.MaxStamina,
+				["atk"] = Offence(p),
+				["dfn"] = Defence(p),
+				["dead"] = p.Dead,
+				["iau"] = false,
+			};
+		}
+
+		private JObject FieldCharacterView(Room room, Player p)
+		{
+			return new JObject
+			{
+				["unn"] = p.Nickname,
+				["uww"] = p.Watchword,
+				["ulw"] = p.Lastword,
+				["cc"] = p.CharacterClass,
+				["cg"] = p.Grade,
+				["ast"] = p.SkinType,
+				["l2d"] = false,
+				["psi"] = 0,
+				["eex"] = 0,
+				["cab"] = AbilityView(p),
+				["chs"] = HealthStatus(p.Hp, p.MaxHp),
+				["cst"] = p.Stance,
+				["cs"] = p.Dead ? 3 : 1,
+				["ckc"] = p.Kills,
+				["mkc"] = p.MonsterKills,
+				["lfn"] = p.Target,
+				["atk"] = Offence(p),
+				["dfn"] = Defence(p),
+				["eqp"] = EquipmentsView(p),
+				["inv"] = InventoryView(p),
+				["wnd"] = new JArray(),
+				["ssl"] = new JArray(),
+				["mfi"] = new JArray(p.Found.Select(ItemView)),
+				["eif"] = new JObject(room.Players.Where(x => p.Met.Contains(x.Nickname)).Select(x => new JProperty(x.Nickname, EnemyView(x)))),
+				["wvg"] = new JArray(p.Familiarity.Select(f => new JObject { ["wtp"] = f.Key, ["bfy"] = f.Value, ["afy"] = 0, ["mrk"] = data.MasteryGrade(f.Key, f.Value) })),
+				["prp"] = new JArray(),
+			};
+		}
+
+		private JObject ActionView(Room room, Player me)
+		{
+			return new JObject
+			{
+				["receiveTime"] = 0,
+				["me"] = FieldCharacterView(room, me),
+				["exp"] = me.Exp,
+				["clue"] = false,
+				["restrictRemainSec"] = RemainSeconds(room),
+				["shiftFieldCoolTime"] = 0,
+				["memoryFieldItem"] = new JArray(me.Found.Select(ItemView)),
+				["memoryFieldItemCount"] = me.Found.Count,
+				["activatedSkillId"] = 0,
+				["damage"] = 0,
+				["enemyUserNum"] = 0,
+				["enemySkinType"] = 0,
+				["healthStatus"] = HealthStatus(me.Hp, me.MaxHp),
+				["monsterHealthStatus"] = 0,
+				["inventory"] = InventoryView(me),
+				["equipments"] = EquipmentsView(me),
+				["exhaust"] = false,
+				["exhaustDamage"] = 0,
+				["monsterRandomDropCount"] = 0,
+				["monsterHealth"] = 0,
+				["monsterMaxHealth"] = 0,
+				["monsterSignedHealth"] = 0,
+			};
+		}
+
+		private JObject FightUnit(Player p, int monsterClass, int hp, int maxHp)
+		{
+			ItemState weapon = null;
+			if (p != null)
+			{
+				p.Equipment.TryGetValue(0, out weapon);
+			}
+			return new JObject
+			{
+				["nn"] = p == null ? null : p.Nickname,
+				["cst"] = p == null ? 0 : p.SkinType,
+				["mon"] = monsterClass,
+				["csl"] = new JArray(),
+				["hsl"] = new JArray(),
+				["fae"] = new JArray(),
+				["itm"] = weapon == null ? 0 : weapon.ItemCode,
+				["wpt"] = p == null ? 0 : WeaponTypeOf(p),
+				["cht"] = HealthStatus(hp, maxHp),
+			};
+		}
+
+		private JObject FightInfo(JObject attacker, JObject defender, int damage, bool defenderDead)
+		{
+			return new JObject { ["aif"] = attacker, ["dif"] = defender, ["fat"] = 1, ["frt"] = defenderDead ? FIGHT_DEAD : FIGHT_DAMAGED, ["tdm"] = damage, ["tsdm"] = 0 };
+		}
+
+		private JObject CharacterStatusView(Player p)
+		{
+			return new JObject
+			{
+				["unn"] = p.Nickname,
+				["ast"] = p.SkinType,
+				["rnk"] = p.Rank,
+				["srk"] = p.Rank,
+				["tdc"] = 0,
+				["tdm"] = 0,
+				["ckc"] = p.Kills,
+				["mkc"] = p.MonsterKills,
+				["knk"] = p.KilledBy,
+				["kmc"] = p.KilledByMonsterClass,
+				["drr"] = p.Dead ? DeadReason(p) : null,
+				["lvl"] = 0,
+				["bfw"] = WeaponTypeOf(p),
+				["bft"] = 0,
+				["sop"] = 0,
+				["atk"] = Offence(p),
+				["dfn"] = Defence(p),
+				["eqp"] = EquipmentsView(p),
+				["l2d"] = false,
+			};
+		}
+
+		private JObject DeadReason(Player p)
+		{
+			return new JObject { ["drt"] = p.DeadReason, ["kwi"] = 0, ["knn"] = p.KilledBy, ["klm"] = p.KilledByMonsterClass, ["dsi"] = 0 };
+		}
+
+		private JObject MyInfo(Room room, Player me)
+		{
+			JObject o = new JObject();
+			o["fc"] = FieldCharacterView(room, me);
+			o["ft"] = me.Field;
+			o["ngt"] = room.RestrictStep % 2 == 1;
+			o["obs"] = me.Observer;
+			o["mod"] = room.PlayMode;
+			o["mis"] = (int?)data.Server["inventorySize"] ?? 10;
+			o["avl"] = (int)Math.Round(room.Players.Where(p => !p.Observer).Select(p => (double)p.League).DefaultIfEmpty(1).Average());
+			o["rfs"] = room.RestrictStep;
+			o["rft"] = new JArray(room.Restricted);
+			o["wrf"] = new JArray(room.WillRestrict);
+			o["rrc"] = new JObject();
+			o["fss"] = new JArray();
+			o["ste"] = new JArray();
+			o["ali"] = new JArray(room.Players.Where(p => p != me && !p.Observer).Select(EnemyView));
+			o["obi"] = me.Observer ? new JArray(room.Players.Where(p => !p.Observer).Select(p => new JObject
+			{
+				["fieldCharacter"] = FieldCharacterView(room, p),
+				["currentFieldType"] = p.Field,
+				["playerStatus"] = p.Dead ? 3 : 1,
+				["skillEffects"] = new JArray(),
+				["fieldStatusSet"] = new JArray(),
+			})) : new JArray();
+			o["frs"] = RemainSeconds(room);
+			return o;
+		}
+
+		private JObject Observe(Room room, Player actor, string actionId, JObject result)
+		{
+			foreach (Player o in room.Players.Where(p => p.Observer && !p.Left && p.Conn != null))
+			{
+				JObject push = (JObject)result.DeepClone();
+				push["actionID"] = actionId;
+				push["shiftFieldType"] = actor.Field;
+				push["searchResultType"] = result["searchResultType"] ?? 0;
+				push["item"] = result["item"] ?? 0;
+				o.Conn.Push("observerAction", push);
+			}
+			return result;
+		}
+
+		private JObject DeathView(Room room, Player dead, Player killer)
+		{
+			return new JObject
+			{
+				["leftUserCount"] = room.Players.Count(p => !p.Dead && !p.Observer && !p.Left),
+				["deadReasonResult"] = DeadReason(dead),
+				["deathInformations"] = new JArray(new JObject { ["drr"] = DeadReason(dead), ["nnm"] = dead.Nickname, ["knn"] = dead.KilledBy, ["mcs"] = dead.KilledByMonsterClass, ["cst"] = dead.SkinType }),
+			};
+		}
+	}
+
+	public partial class GameData
+	{
+		public int[] FieldCodes()
+		{
+			return Rows("field", "field").Select(f => (int)f["cod"]).ToArray();
+		}
+
+		public int[] FieldItemCodes(int field)
+		{
+			JObject row = Rows("field", "field").FirstOrDefault(f => (int)f["cod"] == field);
+			if (row == null || !(row["fxi"] is JObject items))
+			{
+				return new int[0];
+			}
+			return items.Properties().SelectMany(p => Enumerable.Repeat(int.Parse(p.Name), (int)p.Value)).ToArray();
+		}
+
+		public JObject[] FieldMonsters(int field)
+		{
+			return Rows("monster", "monster").Where(m => m["aft"] is JArray a && a.Any(x => (int)x == field)).SelectMany(m => Enumerable.Repeat(m, Math.Max(1, (int?)m["iic"] ?? 1))).ToArray();
+		}
+
+		public JObject MonsterClass(int cls)
+		{
+			return Rows("monster", "monsterClass").FirstOrDefault(m => (int)m["mc"] == cls);
+		}
+
+		private JObject Item(int code)
+		{
+			return Rows("item", "item").FirstOrDefault(i => (int)i["cod"] == code);
+		}
+
+		private int ItemType(int code) { JObject i = Item(code); return i == null ? 0 : (int?)i["ity"] ?? 0; }
+		public int ItemWeaponType(int code) { JObject i = Item(code); return i == null ? 0 : (int?)i["wty"] ?? 0; }
+		public int ItemAttack(int code) { JObject i = Item(code); return i == null ? 0 : (int)((double?)i["bof"] ?? 0); }
+		public int ItemDefence(int code) { JObject i = Item(code); return i == null || ItemSlot(code) <= 0 ? 0 : (int)((double?)i["bdf"] ?? 0); }
+		public int ItemHeal(int code) { JObject i = Item(code); return i == null || ItemType(code) != 6 ? 0 : (int)((double?)i["bdf"] ?? 0); }
+		public int ItemStamina(int code) { JObject i = Item(code); return i == null || ItemType(code) != 7 ? 0 : (int)((double?)i["bdf"] ?? 0); }
+		public int ItemStack(int code) { JObject i = Item(code); return i == null ? 1 : Math.Max(1, (int?)i["moq"] ?? 1); }
+
+		public int ItemSlot(int code)
+		{
+			switch (ItemType(code))
+			{
+				case 8: return 0;
+				case 3: return 1;
+				case 2: return 2;
+				case 1: return 3;
+				case 4: return 4;
+				case 5: return 5;
+			}
+			return -1;
+		}
+
+		public int Recipe(int a, int b)
+		{
+			JObject row = Rows("item", "item").FirstOrDefault(i => ((int?)i["mt1"] == a && (int?)i["mt2"] == b) || ((int?)i["mt1"] == b && (int?)i["mt2"] == a));
+			return row == null || a == 0 || b == 0 ? 0 : (int)row["cod"];
+		}
+
+		public int MasteryGrade(int weaponType, float familiarity)
+		{
+			return Rows("battle", "masteryRank").Where(m => (int)m["wpt"] == weaponType && (float)m["fex"] <= familiarity).Select(m => (int)m["grd"]).DefaultIfEmpty(0).Max();
+		}
+
+		public int SupplyBoxItem(string box, Random random)
+		{
+			int[] types = box == "OFFENSIVE_BOX" ? new[] { 8 } : box == "DEFENSIVE_BOX" ? new[] { 1, 2, 3, 4, 5 } : new[] { 6, 7 };
+			List<JObject> rows = Rows("item", "item").Where(i => types.Contains((int?)i["ity"] ?? 0)).ToList();
+			return rows.Count == 0 ? 0 : (int)rows[random.Next(rows.Count)]["cod"];
+		}
+
+		public int StartWeapon(int weaponType)
+		{
+			IEnumerable<JObject> starters = Rows("item", "item").Where(i => (int?)i["ity"] == 8 && (int?)i["igr"] == 1 && ((int?)i["mt1"] ?? 0) == 0);
+			JObject row = starters.FirstOrDefault(i => (int?)i["wty"] == weaponType) ?? starters.FirstOrDefault();
+			return row == null ? 0 : (int)row["cod"];
+		}
+	}
+}

@@ -1,0 +1,49 @@
+// Stand-in for UnityEngine.AnimationCurve: Hermite interpolation between keys, clamped outside them.
+using System;
+
+namespace UnityEngine
+{
+	public class AnimationCurve
+	{
+		private Keyframe[] m_Keys;
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = keys;
+		}
+
+		public Keyframe[] keys
+		{
+			get { return (Keyframe[])m_Keys.Clone(); }
+			set
+			{
+				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+				Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
+			}
+		}
+
+		public int length { get { return m_Keys.Length; } }
+
+		public float Evaluate(float time)
+		{
+			if (m_Keys.Length == 0) return 0f;
+			if (time <= m_Keys[0].time) return m_Keys[0].value;
+			Keyframe last = m_Keys[m_Keys.Length - 1];
+			if (time >= last.time) return last.value;
+			int i = 1;
+			while (m_Keys[i].time < time) i++;
+			Keyframe k0 = m_Keys[i - 1];
+			Keyframe k1 = m_Keys[i];
+			float dt = k1.time - k0.time;
+			if (dt <= 0f) return k1.value;
+			float s = (time - k0.time) / dt;
+			float s2 = s * s;
+			float s3 = s2 * s;
+			float h00 = 2f * s3 - 3f * s2 + 1f;
+			float h10 = s3 - 2f * s2 + s;
+			float h01 = -2f * s3 + 3f * s2;
+			float h11 = s3 - s2;
+			return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
+		}
+	}
+}
