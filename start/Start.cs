@@ -42,7 +42,7 @@ public static class Start
 
 	static bool Handle(string line)
 	{
-		string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		string[] words = Split(line);
 		if (words.Length == 0)
 		{
 			RunFor(0.1f);
@@ -59,6 +59,10 @@ public static class Start
 		{
 			EngineHost.DumpHierarchy(Console.Out);
 		}
+		else if (words[0] == "tap" && words.Length > 1)
+		{
+			Tap(line.Substring(4).Trim());
+		}
 		else if (words.Length >= 2)
 		{
 			if (!EngineHost.SendMessage(words[0], words[1], words.Length > 2 ? words[2] : null))
@@ -68,6 +72,35 @@ public static class Start
 			RunFor(0.1f);
 		}
 		return true;
+	}
+
+	static void Tap(string path)
+	{
+		GameObject target = EngineHost.FindByPath(path);
+		if (target == null || !target.activeInHierarchy)
+		{
+			Console.WriteLine("no object at " + path);
+			return;
+		}
+		UICamera.hoveredObject = target;
+		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
+		camera.FakeInput(Vector2.zero, true, false, true, false);
+		camera.FakeInput(Vector2.zero, false, true, false, false);
+		RunFor(0.1f);
+	}
+
+	static string[] Split(string line)
+	{
+		int close = line.StartsWith("\"") ? line.IndexOf('"', 1) : -1;
+		if (close < 0)
+		{
+			return line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		}
+		string[] rest = line.Substring(close + 1).Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		string[] words = new string[rest.Length + 1];
+		words[0] = line.Substring(1, close - 1);
+		rest.CopyTo(words, 1);
+		return words;
 	}
 
 	static void RunFor(float seconds)

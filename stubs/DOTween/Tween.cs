@@ -160,6 +160,8 @@ namespace DG.Tweening
 
 		internal static int KillAll(object target, bool complete)
 		{
+			if (target == null)
+				return 0;
 			int count = 0;
 			foreach (Tween t in tweens.ToArray())
 			{

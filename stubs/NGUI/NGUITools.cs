@@ -68,11 +68,17 @@ public static class NGUITools
 
 	public static T FindInParents<T>(Transform trans) where T : Component
 	{
+		T comp = FindExisting<T>(trans);
+		return comp != null || trans == null ? comp : trans.GetComponent<T>();
+	}
+
+	internal static T FindExisting<T>(Transform trans) where T : Component
+	{
 		for (Transform t = trans; t != null; t = t.parent)
 		{
-			T comp = t.GetComponent<T>();
-			if (comp != null)
-				return comp;
+			T[] found = t.GetComponents<T>();
+			if (found.Length > 0)
+				return found[0];
 		}
 		return null;
 	}
@@ -107,9 +113,10 @@ public static class NGUITools
 	{
 		if (go == null)
 			return;
-		BoxCollider2D box = go.GetComponent<BoxCollider2D>();
-		if (box == null)
+		BoxCollider2D[] boxes = go.GetComponents<BoxCollider2D>();
+		if (boxes.Length == 0)
 			return;
+		BoxCollider2D box = boxes[0];
 		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(go.transform);
 		box.offset = new Vector2(b.center.x, b.center.y);
 		box.size = new Vector2(b.size.x, b.size.y);

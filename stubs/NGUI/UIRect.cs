@@ -39,8 +39,7 @@ public abstract class UIRect : MonoBehaviour
 	{
 		get
 		{
-			Transform p = transform.parent;
-			return p == null ? null : p.GetComponentInParent<UIRect>();
+			return NGUITools.FindExisting<UIRect>(transform.parent);
 		}
 	}
 

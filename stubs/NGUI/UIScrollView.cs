@@ -171,7 +171,7 @@ public class UIDragScrollView : MonoBehaviour
 
 	private UIScrollView target
 	{
-		get { return scrollView != null ? scrollView : NGUITools.FindInParents<UIScrollView>(transform); }
+		get { return scrollView != null ? scrollView : NGUITools.FindExisting<UIScrollView>(transform); }
 	}
 
 	private void OnPress(bool pressed)
@@ -233,8 +233,8 @@ public class UIWrapContent : MonoBehaviour
 
 	private void CacheScrollView()
 	{
-		mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-		mScroll = NGUITools.FindInParents<UIScrollView>(gameObject);
+		mPanel = NGUITools.FindExisting<UIPanel>(transform);
+		mScroll = NGUITools.FindExisting<UIScrollView>(transform);
 		mHorizontal = mScroll != null && mScroll.movement == UIScrollView.Movement.Horizontal;
 	}
 

@@ -115,7 +115,7 @@ public class UIWidget : UIRect
 		{
 			if (mDrawCall == null && material != null)
 			{
-				UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
+				UIPanel panel = NGUITools.FindExisting<UIPanel>(transform);
 				if (panel != null)
 					mDrawCall = UIDrawCall.Create(panel, material);
 			}

@@ -39,8 +39,11 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (GameObject go in new List<GameObject>(roots))
-				DestroyNow(go);
+			for (int pass = 0; pass < 3 && roots.Count > 0; pass++)
+			{
+				foreach (GameObject go in roots.ToArray())
+					DestroyNow(go);
+			}
 			roots.Clear();
 			deferredAwake = null;
 			behaviours.Clear();
@@ -340,14 +343,27 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void ActivatePlaceholder(GameObject go)
+		{
+			List<GameObject> objects = new List<GameObject>();
+			Subtree(go, true, objects);
+			foreach (GameObject o in objects)
+			{
+				foreach (Component c in o.components)
+				{
+					if (c.GetType().Assembly != typeof(Engine).Assembly)
+						c.enableSent = false;
+				}
+			}
+			ActivationChanged(go, false);
+		}
+
 		internal static void EnabledChanged(Behaviour b)
 		{
 			if (!(b is MonoBehaviour) || b.owner == null || !b.owner.activeInHierarchy)
 				return;
 			if (b.enabledValue)
-			{
 				Awaken(b);
-			}
 			else
 				Disable(b);
 		}

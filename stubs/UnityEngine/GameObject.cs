@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal int placeholderDepth;
 		internal bool dontDestroyOnLoad;
 		internal GameObject prefabSource;
+		private bool activeSet;
 		private Transform ownTransform;
 		private string tagValue = "Untagged";
 
@@ -70,8 +71,16 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
-			if (selfActive == value || destroyed)
+			bool firstOnPlaceholder = isPlaceholder && !activeSet;
+			activeSet = true;
+			if (destroyed)
 				return;
+			if (selfActive == value)
+			{
+				if (value && firstOnPlaceholder && activeInHierarchy)
+					Engine.ActivatePlaceholder(this);
+				return;
+			}
 			bool was = activeInHierarchy;
 			selfActive = value;
 			Engine.ActivationChanged(this, was);

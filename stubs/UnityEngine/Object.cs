@@ -58,7 +58,7 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
-			if (o == null && other != null)
+			if ((object)o == null && other != null)
 				return false;
 			return this == o;
 		}
@@ -114,6 +114,5 @@ namespace UnityEngine
 		{
 			return new List<Object>(Engine.SceneObjects(type)).ToArray();
 		}
-
 	}
 }

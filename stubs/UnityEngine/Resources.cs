@@ -68,6 +68,8 @@ namespace UnityEngine
 				texture.LoadImage(File.ReadAllBytes(file));
 				asset = texture;
 			}
+			else if ((extension == ".ttf" || extension == ".otf") && (type == typeof(Object) || type == typeof(Font)))
+				asset = new Font();
 			else if (!image && (type == typeof(Object) || type == typeof(TextAsset)))
 				asset = new TextAsset(File.ReadAllText(file));
 			if (asset != null)

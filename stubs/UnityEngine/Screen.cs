@@ -7,7 +7,7 @@ namespace UnityEngine
 
 		public static int height { get; private set; } = 720;
 
-		public static bool fullScreen { get; set; } = true;
+		public static bool fullScreen { get; private set; } = true;
 
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 

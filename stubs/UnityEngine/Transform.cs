@@ -143,6 +143,8 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			while (owner.isPlaceholder && index >= children.Count && index >= 0)
+				Engine.CreatePlaceholderChild(this, children.Count.ToString(), owner.placeholderDepth);
 			if (index < 0 || index >= children.Count)
 				throw new UnityException("Transform child out of bounds");
 			return children[index];

@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the client as start/ does, against one server stand-in per test run.
+public static class GameHost
+{
+	static int port;
+
+	public static string ServerUrl
+	{
+		get { return "http://127.0.0.1:" + port; }
+	}
+
+	public static void EnsureServer()
+	{
+		if (port != 0)
+		{
+			return;
+		}
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		Environment.SetEnvironmentVariable("ENGINE_DATA_PATH", Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);
+		new Thread(() => Server.Program.Main(new[] { "--port", port.ToString() })) { IsBackground = true }.Start();
+		for (int i = 0; i < 200; i++)
+		{
+			try
+			{
+				using (new TcpClient("127.0.0.1", port))
+				{
+					break;
+				}
+			}
+			catch (SocketException)
+			{
+				Thread.Sleep(50);
+			}
+		}
+	}
+
+	// A fresh engine with the scenes registered as start/ registers them.
+	public static void NewEngine()
+	{
+		EnsureServer();
+		EngineHost.Reset();
+		EngineHost.RegisterScene("Title", typeof(SceneTitle));
+		EngineHost.RegisterScene("Story", typeof(Scenario.ScenarioManager));
+		EngineHost.RegisterScene("Lobby", typeof(Lobby_Initializer));
+	}
+
+	public static bool RunUntil(Func<bool> condition, float seconds = 30f)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < end)
+		{
+			if (EngineHost.RunUntil(condition, 60))
+			{
+				return true;
+			}
+		}
+		return condition();
+	}
+
+	public static void RunFor(float seconds)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < end)
+		{
+			EngineHost.Frame();
+			Thread.Sleep(1);
+		}
+	}
+
+	// Delivers a method as a button wired in the scene would.
+	public static void Send(string path, string method, object arg = null)
+	{
+		Assert.True(EngineHost.SendMessage(path, method, arg), "no object at " + path);
+		EngineHost.RunFrames(2);
+	}
+
+	// A touch on the object: pressed and released over it, as NGUI's camera reports it.
+	public static void Tap(string path)
+	{
+		GameObject target = EngineHost.FindByPath(path);
+		Assert.True(target != null && target.activeInHierarchy, "no object at " + path);
+		UICamera.hoveredObject = target;
+		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
+		camera.FakeInput(Vector2.zero, true, false, true, false);
+		camera.FakeInput(Vector2.zero, false, true, false, false);
+		EngineHost.RunFrames(2);
+	}
+
+	public static string Screen()
+	{
+		var writer = new StringWriter();
+		EngineHost.DumpHierarchy(writer);
+		return writer.ToString();
+	}
+
+	public static string ActiveScene
+	{
+		get { return SceneManager.GetActiveScene().name; }
+	}
+}
