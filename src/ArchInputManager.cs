@@ -318,6 +318,14 @@ public class ArchInputManager : SingletonMonoBehaviour<ArchInputManager>
         }
     }
 
+    void Update()
+    {
+        foreach (ArchInputInternal input in keys.Values)
+        {
+            input.Update();
+        }
+    }
+
     public ArchInput GetInput(ArchActionCode archActionCode)
     {
         if(keys.ContainsKey(archActionCode))

@@ -333,7 +333,8 @@ public class FileDownloader : MonoBehaviour
 				rs.byteTotal = response.ContentLength;
 
 				using (var input = response.GetResponseStream ()) {
-					input.ReadTimeout = WebReqeustTimeout;
+					if (input.CanTimeout)
+						input.ReadTimeout = WebReqeustTimeout;
 
 					if (rs.FileDownloadType == DownloadType.DOWNLOAD) {
 						rs.byteTotal = response.ContentLength;

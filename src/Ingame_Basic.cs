@@ -2028,6 +2028,7 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
         SetBtnStatusBattle(false);
         MonoBehaviourInstance<IngameUIManager>.inst.HideCastingUI();
         attackTargetInfo = null;
+        SetActiveAction(false);
     }
 
     public void MakeActionLog(AllLogType _Type, string _Text, string emoji = "")

@@ -12,7 +12,7 @@ public static class PlayModeExtension
 
 	public static bool IsNecessaryRoomKey(this PlayMode mode)
 	{
-		return mode == PlayMode.HIDDEN;
+		return mode == PlayMode.HIDDEN || mode == PlayMode.AI;
 	}
 
 	public static bool IsExsitWaitingBonus(this PlayMode mode)

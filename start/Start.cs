@@ -15,9 +15,7 @@ public static class Start
 		WaitForPort(port);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
 
-		EngineHost.RegisterScene("Title", typeof(SceneTitle));
-		EngineHost.RegisterScene("Story", typeof(Scenario.ScenarioManager));
-		EngineHost.RegisterScene("Lobby", typeof(Lobby_Initializer));
+		RegisterScenes();
 
 		var lines = new BlockingCollection<string>();
 		new Thread(() =>
@@ -38,6 +36,15 @@ public static class Start
 				break;
 			}
 		}
+	}
+
+	public static void RegisterScenes()
+	{
+		EngineHost.RegisterScene("Title", typeof(SceneTitle));
+		EngineHost.RegisterScene("Story", "UIRoot", typeof(Scenario.ScenarioManager), typeof(UITexturePool));
+		EngineHost.RegisterScene("Lobby", typeof(Lobby_Initializer), typeof(Lobby_Fade), typeof(LobbyUIManager), typeof(Lobby_Product_Manager), typeof(LobbyQuestManager), typeof(Lobby_InAppPurchase), typeof(Lobby_InAppPurchaseResult), typeof(LobbySocialManager), typeof(LobbyDeadMonitor), typeof(BackKeyControl));
+		EngineHost.RegisterScene("Ingame", "UIRoot", typeof(IntroEffect), typeof(Ingame_Basic), typeof(Ingame_ItemPopup), typeof(Ingame_MakeItem), typeof(EffectManager), typeof(Ingame_MiniMap), typeof(Ingame_Result), typeof(Ingame_Result_Players), typeof(Ingame_Corpse), typeof(Ingame_RememberBox), typeof(ChattingManager), typeof(Ingame_CharInfo), typeof(GameOverEffect), typeof(GameWinEffect), typeof(EventEffect), typeof(BloodEffect), typeof(Ingame_Rest), typeof(Ingame_Stance), typeof(Ingame_Choices), typeof(Ingame_EnemyInfo), typeof(Ingame_AliveList), typeof(Ingame_StartEquip), typeof(Ingame_SmartCommand), typeof(PanelSkillCasting), typeof(PanelStartWeapon), typeof(PanelTooltip), typeof(PanelHacking), typeof(MoveMapEffect), typeof(IngameLoading), typeof(IngameUIManager), typeof(SearchManager), typeof(BattleManager), typeof(BattleCharacter), typeof(Ingame_MainCollider), typeof(Ingame_Cursor), typeof(Ingame_TreeNavigator), typeof(BackGroundMapEffect), typeof(CastingUI), typeof(DamageEffect), typeof(InventoryRotate), typeof(PanelStatusIcon), typeof(RankUpEffect), typeof(RankDownEffect), typeof(BackKeyControl));
+		EngineHost.RegisterScene("Observer", "UIRoot", typeof(IntroEffect), typeof(Ingame_Observer), typeof(ObserverUserUI), typeof(Observer_UserList), typeof(Observer_Minimap), typeof(Observer_Result), typeof(Observer_EndEffect), typeof(ObserverItemPopup), typeof(ObserverCorpse), typeof(Observer_EffectUI), typeof(Observer_CharacterAnim), typeof(Observer_ChatLog), typeof(Observer_StatusIconUI), typeof(ObserverBattleManager), typeof(Roulette_Effect), typeof(EffectManager), typeof(Ingame_MiniMap), typeof(Ingame_EnemyInfo), typeof(ChattingManager), typeof(MoveMapEffect), typeof(BackGroundMapEffect), typeof(CastingUI), typeof(DamageEffect), typeof(BackKeyControl));
 	}
 
 	static bool Handle(string line)
@@ -61,7 +68,11 @@ public static class Start
 		}
 		else if (words[0] == "tap" && words.Length > 1)
 		{
-			Tap(line.Substring(4).Trim());
+			Tap(line.Substring(4).Trim().Trim('"'));
+		}
+		else if (words[0] == "type" && words.Length > 2)
+		{
+			Type(Split(line.Substring(5).Trim()));
 		}
 		else if (words.Length >= 2)
 		{
@@ -86,6 +97,20 @@ public static class Start
 		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
 		camera.FakeInput(Vector2.zero, true, false, true, false);
 		camera.FakeInput(Vector2.zero, false, true, false, false);
+		RunFor(0.1f);
+	}
+
+	static void Type(string[] words)
+	{
+		GameObject target = EngineHost.FindByPath(words[0]);
+		UIInput input = target == null ? null : target.GetComponent<UIInput>();
+		if (input == null)
+		{
+			Console.WriteLine("no input at " + words[0]);
+			return;
+		}
+		input.value = string.Join(" ", words, 1, words.Length - 1);
+		input.Submit();
 		RunFor(0.1f);
 	}
 

@@ -1,5 +1,8 @@
-// The game server's stand-in: the CDN paths, answering blank placeholders (an empty gzip for a bundle, a 1x1 PNG for an image).
+// The game server's stand-in: the CDN paths, answering blank placeholders (a gzipped blank bundle, an empty L10n table, a 1x1 PNG for an image).
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 
@@ -9,7 +12,20 @@ namespace Server
 	{
 		private static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
-		private static readonly byte[] EmptyGzip = { 0x1f, 0x8b, 0x08, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x03, 0x03, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+		private static readonly byte[] BlankBundle = Gzip("UnityFS");
+
+		private static readonly byte[] EmptyL10n = Gzip("KEY,Korean,English,Japanese\n");
+
+		private static byte[] Gzip(string text)
+		{
+			MemoryStream output = new MemoryStream();
+			using (GZipStream zip = new GZipStream(output, CompressionMode.Compress))
+			{
+				byte[] bytes = Encoding.UTF8.GetBytes(text);
+				zip.Write(bytes, 0, bytes.Length);
+			}
+			return output.ToArray();
+		}
 
 		public static async Task Serve(HttpContext ctx)
 		{
@@ -18,7 +34,7 @@ namespace Server
 			string type;
 			if (path.EndsWith(".gz"))
 			{
-				body = EmptyGzip;
+				body = Path.GetFileName(path).StartsWith("L10n_") ? EmptyL10n : BlankBundle;
 				type = "application/gzip";
 			}
 			else if (path.EndsWith(".png") || path.EndsWith(".jpg") || path.Contains("/Promotion/"))

@@ -35,11 +35,10 @@ namespace Server
 
 		private string NewKey()
 		{
-			const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 			string key;
 			do
 			{
-				key = new string(Enumerable.Range(0, 6).Select(i => chars[random.Next(chars.Length)]).ToArray());
+				key = random.Next(100000, 1000000).ToString();
 			}
 			while (rooms.ContainsKey(key));
 			return key;

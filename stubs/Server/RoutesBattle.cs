@@ -51,7 +51,7 @@ namespace Server
 		{
 			if (store.Ingame.RunningRoomOf(u.userNum) != null)
 			{
-				throw new ApiError(ErrorType.NO_BATTLE_WAITING_ROOM_EXISTS, "a battle is running", ErrorAction.BATTLE_RESUME);
+				throw new ApiError(ErrorType.ABNORMAL_ACCESS, "a battle is running", ErrorAction.BATTLE_RESUME);
 			}
 			CharacterState ch = u.ActiveCharacter();
 			if (ch == null || ch.characterStatus == CHARACTER_DEAD)

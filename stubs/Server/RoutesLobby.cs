@@ -78,7 +78,7 @@ namespace Server
 			{
 				if (store.Ingame.RunningRoomOf(c.User.userNum) != null)
 				{
-					throw new ApiError(ErrorType.NO_BATTLE_WAITING_ROOM_EXISTS, "a battle is running", ErrorAction.BATTLE_RESUME);
+					throw new ApiError(ErrorType.ABNORMAL_ACCESS, "a battle is running", ErrorAction.BATTLE_RESUME);
 				}
 				return null;
 			});
@@ -263,13 +263,14 @@ namespace Server
 			On("PUT", "/mails/{n}/received", c =>
 			{
 				MailState m = FindMail(c);
-				if (m.attachment == null || m.received)
+				if (m.received)
 				{
 					throw new ApiError(ErrorType.NO_ATTACHMENT_EXISTS, "no attachment exists");
 				}
 				m.received = true;
 				m.status = MailStatus.READ;
-				return new JObject { ["provideResult"] = Give(c.User, m.attachment) };
+				c.User.mails.Remove(m);
+				return new JObject { ["provideResult"] = m.attachment == null ? null : Give(c.User, m.attachment) };
 			});
 		}
 

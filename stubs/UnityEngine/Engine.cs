@@ -20,6 +20,7 @@ namespace UnityEngine
 		private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		private static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
+		internal static readonly Dictionary<string, string> sceneRootParents = new Dictionary<string, string>();
 		private static readonly Dictionary<(Type, string, int), MethodInfo> messageMethods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static string activeScene = "";
 		private static string pendingScene;
@@ -51,6 +52,7 @@ namespace UnityEngine
 			invokes.Clear();
 			pendingDestroys.Clear();
 			scenes.Clear();
+			sceneRootParents.Clear();
 			activeScene = "";
 			pendingScene = null;
 			pendingSceneOperation = null;
@@ -969,6 +971,7 @@ namespace UnityEngine
 		internal static void RegisterScene(string sceneName, Type[] roots)
 		{
 			scenes[sceneName] = roots;
+			sceneRootParents.Remove(sceneName);
 		}
 
 		internal static AsyncOperation RequestScene(string sceneName)
@@ -1005,6 +1008,14 @@ namespace UnityEngine
 			{
 				sceneRoots[i] = new GameObject(rootTypes[i].Name);
 				sceneRoots[i].isPlaceholder = true;
+			}
+			string rootParent;
+			if (sceneRootParents.TryGetValue(sceneName, out rootParent))
+			{
+				GameObject parent = new GameObject(rootParent);
+				parent.isPlaceholder = true;
+				foreach (GameObject sceneRoot in sceneRoots)
+					sceneRoot.transform.SetParent(parent.transform, false);
 			}
 			for (int i = rootTypes.Length - 1; i >= 0; i--)
 				AddComponent(sceneRoots[i], rootTypes[i]);

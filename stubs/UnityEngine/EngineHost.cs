@@ -26,6 +26,12 @@ namespace UnityEngine
 			Engine.RegisterScene(sceneName, roots);
 		}
 
+		public static void RegisterScene(string sceneName, string rootParent, Type rootBehaviour, params Type[] otherSceneObjects)
+		{
+			RegisterScene(sceneName, rootBehaviour, otherSceneObjects);
+			Engine.sceneRootParents[sceneName] = rootParent;
+		}
+
 		public static void Frame()
 		{
 			Engine.Frame();

@@ -48,14 +48,14 @@ public static class GameHost
 		}
 	}
 
-	// A fresh engine with the scenes registered as start/ registers them.
+	// A fresh engine with the scenes that start/ registers.
 	public static void NewEngine()
 	{
 		EnsureServer();
 		EngineHost.Reset();
-		EngineHost.RegisterScene("Title", typeof(SceneTitle));
-		EngineHost.RegisterScene("Story", typeof(Scenario.ScenarioManager));
-		EngineHost.RegisterScene("Lobby", typeof(Lobby_Initializer));
+		GlobalData.isSigninSession = false;
+		GameInitializeEntry_IntializePlugin.IsInitialized = false;
+		Start.RegisterScenes();
 	}
 
 	public static bool RunUntil(Func<bool> condition, float seconds = 30f)

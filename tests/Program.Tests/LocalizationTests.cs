@@ -15,5 +15,6 @@ public class LocalizationTests
 		Assert.Equal("Session over", LocalizationDB.Dynamic("DMM 세션 만료"));
 		LocalizationDB.SetLanguage(SupportLanguage.Korean);
 		Assert.Equal("DMM 세션 만료", LocalizationDB.Dynamic("DMM 세션 만료"));
+		LocalizationDB.SetLanguage(SupportLanguage.English);
 	}
 }

@@ -162,7 +162,8 @@ namespace Valvador.Resource {
             // Downloading because of Abort or an error.
             while (this.IsDownloading && (0 < this.queue.Count || 0 < this.requests.Count)) {
                 if (0 <= this.requests.FindIndex(isFinal)) {
-                    this.requests.FindAll(isFinal).ForEach(req => {
+                    List<HttpRequest> finished = this.requests.FindAll(isFinal);
+                    finished.ForEach(req => {
                         try {
                             OnDownload(req);
                         } catch (System.Exception e) {
@@ -172,7 +173,7 @@ namespace Valvador.Resource {
                     });
                     // Finished requests are removed after processing, so each one is handled
                     // exactly once.
-                    this.requests.RemoveAll(isFinal);
+                    this.requests.RemoveAll(finished.Contains);
 
                     // The first error stops the whole download; the remaining queued and in-flight
                     // requests are disposed after the loop.

@@ -23,7 +23,7 @@ namespace Valvador.WebSocket
 		public event OnCloseDelegate OnClose;
 
 		private ClientWebSocket socket;
-		private readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
+		private Task sending = Task.CompletedTask;
 		private volatile WebSocketStates state = WebSocketStates.Unsent;
 
 		public WebSocketStates State
@@ -52,9 +52,8 @@ namespace Valvador.WebSocket
 		private void Send(ArraySegment<byte> data, WebSocketMessageType type)
 		{
 			ClientWebSocket current = socket;
-			Task.Run(async () =>
+			sending = sending.ContinueWith(async previous =>
 			{
-				await sendLock.WaitAsync();
 				try
 				{
 					await current.SendAsync(data, type, true, CancellationToken.None);
@@ -66,11 +65,7 @@ namespace Valvador.WebSocket
 						Raise(() => { if (OnError != null) OnError(this, e); });
 					}
 				}
-				finally
-				{
-					sendLock.Release();
-				}
-			});
+			}).Unwrap();
 		}
 
 		public void Close()

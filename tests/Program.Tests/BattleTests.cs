@@ -1,0 +1,247 @@
+using System;
+using BlackSurvival;
+using BlackSurvival.Model;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Valvador.Http;
+using Xunit;
+
+public class BattleTests
+{
+	const string Root = "Lobby_Initializer/root/";
+	const string Home = Root + "TabPanel/Containers/Default";
+	const string Ready = Root + "BigPopupPanel/MatchingReadyView";
+	const string WaitingRoom = Root + "Panel_WaitingRoom";
+	const string Basic = "UIRoot/Ingame_Basic";
+	const string ItemPopup = "UIRoot/Ingame_ItemPopup";
+	const string MiniMap = "UIRoot/Ingame_MiniMap";
+	const string GameOver = "UIRoot/GameOverEffect";
+	const string Result = "UIRoot/Ingame_Result";
+
+	static bool nicknameSent;
+
+	static void TapToggle(string path)
+	{
+		GameObject target = EngineHost.FindByPath(path);
+		if (target != null && target.activeInHierarchy && !target.GetComponent<ArchToggleButton>().IsPushed())
+		{
+			EngineHost.SendMessage(path, "OnClick", null);
+		}
+	}
+
+	static void EnterLobby()
+	{
+		bool loggedIn = false;
+		Lobby.inst = null;
+		GameHost.NewEngine();
+		SceneManager.LoadScene("Title");
+		Assert.True(GameHost.RunUntil(() =>
+		{
+			if (!loggedIn)
+			{
+				EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/Button_-1", "OnClick", null);
+			}
+			else
+			{
+				EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/Button_0", "OnClick", null);
+			}
+			TapToggle("SceneTitle/UIPanel/Panel_AccessTerms/Toggle_AccessTerms");
+			TapToggle("SceneTitle/UIPanel/Panel_AccessTerms/Toggle_AccessTerms_PrivacyPolicy");
+			loggedIn = Lobby.inst != null;
+			if (!nicknameSent && Lobby.inst != null && string.IsNullOrEmpty(Lobby.inst.user.Nickname))
+			{
+				nicknameSent = true;
+				RequestDelegate.request<UserApi.NicknameModifyResult>(UserApi.createNickname("battletester"), false, (err, res) =>
+				{
+					Lobby.inst.user.PlayUser.nickname = res.nickname;
+				});
+			}
+			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
+			{
+				LobbyScene.Wire();
+			}
+			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
+		}, 60f), GameHost.Screen());
+		GameHost.RunFor(2f);
+	}
+
+	// A button of the waiting room, as the scene holds it under the panel.
+	static GameObject RoomButton(string name)
+	{
+		return Lobby_Panel<LobbyWaitingRoom>.inst.transform.Find("Hidden/Button/" + name).gameObject;
+	}
+
+	static string PopUpText()
+	{
+		Transform label = PopUpControl.inst.transform.Find("ContentPivot/Substance_0");
+		return label == null ? null : label.GetComponent<UILabel>().text;
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	static void TapPopUpButton(string text)
+	{
+		foreach (Popup_Button button in PopUpControl.inst.GetComponentsInChildren<Popup_Button>())
+		{
+			if (button.transform.Find("Button_Label").GetComponent<UILabel>().text == LocalizationDB.Dynamic(text))
+			{
+				GameHost.Send(PathOf(button.transform), "OnClick");
+				return;
+			}
+		}
+		Assert.Fail("no popup button " + text + "\n" + GameHost.Screen());
+	}
+
+	static void OpenReadyView(string mode)
+	{
+		ButtonProperty button = new GameObject(mode).AddComponent<ButtonProperty>();
+		button.optionText = mode;
+		GameHost.Send(Home, "OnClickMode", button);
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+	}
+
+	[Fact]
+	public void NormalMatchingCanBeCancelledAndThenMatchesIntoARound()
+	{
+		EnterLobby();
+		OpenReadyView("Normal");
+		ButtonProperty start = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>().buttons.btnStartRight.GetComponent<ButtonProperty>();
+		GameHost.Send(Ready, "OnClickStart", start);
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<Lobby_WaitingMatch>.inst.IsWaiting() && MatchingSocket.inst != null, 10f), GameHost.Screen());
+		GameHost.Send(Root + "Panel_Waiting_Match", "OnClickStopWaitingMatching");
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+		TapPopUpButton("확인");
+		Assert.True(GameHost.RunUntil(() => !Lobby_Panel<Lobby_WaitingMatch>.inst.IsWaiting(), 10f), GameHost.Screen());
+		GameHost.RunFor(6f);
+		Assert.Equal("Lobby", GameHost.ActiveScene);
+
+		OpenReadyView("Normal");
+		GameHost.Send(Ready, "OnClickStart", start);
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame", 20f), GameHost.Screen());
+		Assert.Equal(PlayMode.NORMAL, Ingame.inst.game.PlayMode);
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.None && Ingame_Panel<Ingame_Basic>.inst != null, 20f), GameHost.Screen());
+		GameHost.Send(Basic, "OnClickGiveUp");
+		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
+	}
+
+	[Fact]
+	public void PrivateRoomKeyThatMatchesNoRoomIsRefused()
+	{
+		EnterLobby();
+		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+		GameHost.Send(Ready + "/buttons", "ValidationRoomKey", "0");
+		Assert.True(GameHost.RunUntil(() => PopUpText() == LocalizationDB.Dynamic("방을 찾을 수 없습니다."), 5f), GameHost.Screen());
+		PopUpControl.inst.ClosePopUp();
+		GameHost.RunFor(1f);
+		GameHost.Send(Ready + "/buttons", "ValidationRoomKey", "999999");
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && PopUpText() == "invalid room key", 10f), GameHost.Screen());
+		Assert.NotEqual(Wait_Room_Status.WAIT, Lobby_Panel<LobbyWaitingRoom>.inst.Status);
+	}
+
+	[Fact]
+	public void ObserverOfAPrivateRoomWatchesTheRoundInTheObserverScene()
+	{
+		EnterLobby();
+		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+		LobbyReadyView view = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>();
+		view.observerCheck.SetActive(false);
+		view.buttons.observingCheck = view.observerCheck;
+		GameHost.Send(Ready, "OnClickObserverMode");
+		GameHost.Send(Ready, "OnclickCreateRoom");
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("AI"));
+		GameHost.RunFor(1f);
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("AI"));
+		GameHost.RunFor(1f);
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("Start"));
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Observer" && Ingame.inst != null && Ingame.inst.observer != null, 20f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Observer>.inst != null && PopUpControl.inst != null && GlobalData.ModeStatus == GameMode.PLAYING, 10f), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_Observer", "OnClickGiveUp");
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+		TapPopUpButton("예");
+		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
+	}
+
+	[Fact]
+	public void SingleRoomWithAiPlaysARoundToTheResultAndBackToTheLobby()
+	{
+		EnterLobby();
+		int gold = Lobby.inst.user.PlayUser.gold;
+		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+		GameHost.Send(Ready, "OnclickCreateRoom");
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("AI"));
+		GameHost.RunFor(2f);
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("Start"));
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
+		IngameScene.Wire();
+		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle, 20f), GameHost.Screen());
+		GameHost.RunFor(3f);
+		int carried = Ingame.inst.player.inventory.FieldItems.Count;
+		bool picked = false;
+		bool attacked = false;
+		bool moved = false;
+		int empty = 0;
+		for (int i = 0; i < 30 && !(picked && attacked && moved); i++)
+		{
+			GameHost.RunUntil(() => (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle || Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle) && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None && MonoBehaviourInstance<BackGroundMapEffect>.inst.GetSequence() == Const.INTRO_NONE, 5f);
+			if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle)
+			{
+				GameHost.Send(Basic, "OnClickAttack1");
+				attacked = true;
+				Assert.True(GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle, 10f), GameHost.Screen());
+				continue;
+			}
+			if (empty >= 2 || (picked && !moved))
+			{
+				int from = Ingame.inst.player.currentFieldType;
+				ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
+				place.optionNumber = from % 8 + 1;
+				GameHost.Send(Basic, "OnClickMoveBtn");
+				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(MiniMap) != null && EngineHost.FindByPath(MiniMap).activeInHierarchy, 5f), GameHost.Screen());
+				GameHost.Send(MiniMap, "OnClickPlace", place);
+				Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == place.optionNumber, 15f), GameHost.Screen());
+				moved = true;
+				empty = 0;
+				continue;
+			}
+			GameHost.Send(Basic, "OnClickSearch");
+			GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || (Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED) || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
+			if (Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED && Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0)
+			{
+				GameHost.Send(ItemPopup, "OnClickGetNewItem");
+				Assert.True(picked || GameHost.RunUntil(() => Ingame.inst.player.inventory.FieldItems.Count > carried, 10f), GameHost.Screen());
+				picked = true;
+			}
+			else if (Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle)
+			{
+				empty++;
+			}
+		}
+		Assert.True(picked && attacked && moved, GameHost.Screen());
+		GameHost.RunFor(3f);
+		GameHost.Send(Basic, "OnClickGiveUp");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(GameOver) != null && EngineHost.FindByPath(GameOver).activeInHierarchy && GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
+		GameHost.RunFor(2f);
+		GameHost.Send(GameOver, "OnClickEnd");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Result) != null && EngineHost.FindByPath(Result).activeInHierarchy, 10f), GameHost.Screen());
+		GameHost.Send(Result, "OnClickLeft");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gold > gold, 10f), "gold " + gold + " -> " + Lobby.inst.user.PlayUser.gold);
+	}
+}
+
+// What the Ingame scene holds switched off until it plays: the trap effect.
+public static class IngameScene
+{
+	public static void Wire()
+	{
+		Ingame_Panel<EffectManager>.inst.transform.Find("Trap/Attack_Trap").gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,364 @@
+using System;
+using System.IO;
+using BlackSurvival;
+using BlackSurvival.Model;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Valvador.Http;
+using Xunit;
+
+public class LobbyTests
+{
+	static void TapToggle(string path)
+	{
+		GameObject target = EngineHost.FindByPath(path);
+		if (target != null && target.activeInHierarchy && !target.GetComponent<ArchToggleButton>().IsPushed())
+		{
+			EngineHost.SendMessage(path, "OnClick", null);
+		}
+	}
+
+	internal static void ShowTab(ContainerTab tab)
+	{
+		GameObject button = Lobby_Panel<Lobby_MainMenu>.inst.table.Find(tab.ToString()).gameObject;
+		GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClick", button.GetComponent<ButtonProperty>());
+	}
+
+	// A new install from the Title scene: guest login, the nickname the story step would create, the terms, then the Lobby scene.
+	internal static void EnterLobby()
+	{
+		bool loggedIn = false;
+		Lobby.inst = null;
+		GameHost.NewEngine();
+		File.Delete(Path.Combine(Application.persistentDataPath, "device-id"));
+		GlobalData.RemoveEncryptedUserNum();
+		bool nicknameSent = false;
+		SceneManager.LoadScene("Title");
+		Assert.True(GameHost.RunUntil(() =>
+		{
+			if (!loggedIn)
+			{
+				EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/Button_-1", "OnClick", null);
+			}
+			else
+			{
+				EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/Button_0", "OnClick", null);
+			}
+			GameObject terms = EngineHost.FindByPath("SceneTitle/UIPanel/Panel_AccessTerms/Scroll_AccessTerms_Desc/Table_AccessTerms_Desc/Label_AccessTerms_Desc");
+			if (terms != null && terms.GetComponent<UILabel>().text.Length > 0)
+			{
+				TapToggle("SceneTitle/UIPanel/Panel_AccessTerms/Toggle_AccessTerms");
+				TapToggle("SceneTitle/UIPanel/Panel_AccessTerms/Toggle_AccessTerms_PrivacyPolicy");
+			}
+			loggedIn = Lobby.inst != null;
+			if (!nicknameSent && Lobby.inst != null && string.IsNullOrEmpty(Lobby.inst.user.Nickname))
+			{
+				nicknameSent = true;
+				RequestDelegate.request<UserApi.NicknameModifyResult>(UserApi.createNickname("lobby" + Guid.NewGuid().ToString("N").Substring(0, 8)), false, (err, res) =>
+				{
+					Lobby.inst.user.PlayUser.nickname = res.nickname;
+				});
+			}
+			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
+			{
+				LobbyScene.Wire();
+			}
+			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
+		}, 60f), GameHost.Screen());
+		GameHost.RunFor(2f);
+	}
+
+	internal const string Home = "Lobby_Initializer/root/TabPanel/Containers/Default";
+	internal const string Popup = "Lobby_Initializer/root/BigPopupPanel";
+	const string Shop = "Lobby_Initializer/root/TabPanel/Containers/Shop";
+	const string Speech = "Lobby_Initializer/root/BigPopupPanel/ProfileView/Speech";
+	internal const string PopupButton = "Lobby_Initializer/root/SmallPopupPanel/ButtonPivot/Button_0";
+
+	internal static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	internal static T[] All<T>() where T : Component
+	{
+		return Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(T)), o => (T)o);
+	}
+
+	static int Gold
+	{
+		get { return Lobby.inst.user.PlayUser.gold; }
+	}
+
+	[Fact]
+	public void HomeShowsTheUserAndHisCurrencies()
+	{
+		EnterLobby();
+		Assert.True(EngineHost.FindByPath(Home).activeInHierarchy);
+		string screen = GameHost.Screen();
+		Assert.Contains("Gold_Area", screen);
+		Assert.Equal(Gold.ToString(), EngineHost.FindByPath("Lobby_Initializer/root/TopPanel/Table/Gold_Area/Label").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void MailRewardIsReceivedAndTheNoticeDeleted()
+	{
+		EnterLobby();
+		int gold = Gold;
+		GameHost.Send(Home, "OnMailClick");
+		LobbyMailItem reward = null;
+		Assert.True(GameHost.RunUntil(() => (reward = Array.Find(All<LobbyMailItem>(), m => m.gameObject.activeInHierarchy && EngineHost.FindByPath(PathOf(m.transform) + "/Icon/mailTypeLabel").GetComponent<UILabel>().text.EndsWith("Reward"))) != null, 10f));
+		GameHost.Tap(PathOf(reward.transform) + "/ConfirmButton");
+		TapPopupButton();
+		Assert.True(GameHost.RunUntil(() => Gold == gold + 500, 10f), "gold " + Gold);
+		Assert.True(GameHost.RunUntil(() => MailItems().Length == 1, 5f));
+		GameHost.RunFor(0.6f);
+
+		GameHost.Tap(PathOf(MailItems()[0].transform) + "/ConfirmButton");
+		GameHost.RunFor(0.6f);
+		TapPopupButton();
+		Assert.True(GameHost.RunUntil(() => MailItems().Length == 0, 5f));
+		GameHost.Send(Popup, "OnClickClose");
+		GameHost.Send(Home, "OnMailClick");
+		GameHost.RunFor(0.5f);
+		Assert.Empty(MailItems());
+		Assert.Equal(gold + 500, Gold);
+	}
+
+	static LobbyItem ShopItem(string productId)
+	{
+		return Array.Find(All<LobbyItem>(), i => i.gameObject.activeInHierarchy && i.GetComponent<ButtonProperty>() != null && i.GetComponent<ButtonProperty>().optionText == productId);
+	}
+
+	static void OpenShopItems()
+	{
+		ShowTab(ContainerTab.Shop);
+		GameHost.Send(Shop, "OnTabChange", Property("Item"));
+	}
+
+	[Fact]
+	public void ShopSellsForGemsAndRefusesWhatTheWalletCannotPay()
+	{
+		EnterLobby();
+		User user = Lobby.inst.user.PlayUser;
+		int gem = user.gem;
+		OpenShopItems();
+		TapObject(ShopItem("AC10").uiButton.gameObject);
+		TapPopupButton();
+		Assert.True(GameHost.RunUntil(() => user.accessCode == 10, 10f));
+		Assert.Equal(gem - 30, user.gem);
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("Lobby_Initializer/root/TopPanel/Table/Gem_Area/Label").GetComponent<UILabel>().text == user.gem.ToString(), 5f));
+
+		GameHost.RunFor(0.6f);
+		TapObject(ShopItem("AC100").uiButton.gameObject);
+		TapPopupButton();
+		GameHost.RunFor(1f);
+		Assert.Equal(10, user.accessCode);
+		Assert.Equal(gem - 30, user.gem);
+		Assert.Contains("Not enough", GameHost.Screen());
+	}
+
+	[Fact]
+	public void RealMoneyPurchaseEndsUnpaid()
+	{
+		EnterLobby();
+		User user = Lobby.inst.user.PlayUser;
+		int gem = user.gem;
+		ShowTab(ContainerTab.Shop);
+		GameHost.Send(Shop, "OnTabChange", Property("IAP"));
+		TapObject(ShopItem("GMIP001").uiButton.gameObject);
+		TapPopupButton();
+		GameHost.RunFor(1f);
+		Assert.Equal(gem, user.gem);
+		Assert.False(Lobby.inst.inven.HasMembership(MembershipType.REVIVE));
+	}
+
+	[Fact]
+	public void CharacterDetailMakesTheSecondCharacterTheEntry()
+	{
+		EnterLobby();
+		Assert.Equal(1, Lobby.inst.lobby.EnterCharacter.characterClass);
+		ShowTab(ContainerTab.Character);
+		ButtonProperty second = Property(null);
+		second.optionNumber = 2;
+		GameHost.Send("Lobby_Initializer/root/TabPanel/Containers/Character", "OnClickItem", second);
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("Lobby_Initializer/root/Character_Panel").activeInHierarchy && Lobby_Panel<LobbyCharacterDetail>.inst.SelectedCharacterClass == 2, 5f));
+		GameHost.RunFor(0.5f);
+		GameHost.Send("Lobby_Initializer/root/Character_Panel", "OnClickButton", Property("Entry"));
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.lobby.EnterCharacter.characterClass == 2, 5f));
+		Assert.True(GameHost.RunUntil(() => SmallPopup().Contains("Skin and entry character changed"), 5f));
+		Assert.Equal(Lobby.inst.lobby.EnterCharacter.characterNum, Lobby.inst.user.PlayUser.activeCharacterNum);
+	}
+
+	[Fact]
+	public void BearPointRouletteSpendsPointsAndRefusesWhenShort()
+	{
+		EnterLobby();
+		int points = Lobby.inst.user.PlayUser.bearPoint;
+		GameHost.Send("Lobby_Initializer/root/TopPanel", "OnClick", Property("BP"));
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Popup + "/ROULETTE").activeInHierarchy, 5f));
+		GameHost.Send(Popup + "/ROULETTE", "SelectCard", Property("Once"));
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.bearPoint == points - 50, 5f), "points " + Lobby.inst.user.PlayUser.bearPoint);
+
+		GameHost.Send(Popup, "OnClickClose");
+		GameHost.Send("Lobby_Initializer/root/TopPanel", "OnClick", Property("BP"));
+		GameHost.Send(Popup + "/ROULETTE", "SelectCard", Property("Six"));
+		GameHost.RunFor(0.5f);
+		Assert.Equal(points - 50, Lobby.inst.user.PlayUser.bearPoint);
+		Assert.Contains("Not enough points", SmallPopup());
+	}
+
+	// What a player's typing leaves: the input's value and its label's text.
+	static void Type(string inputPath, string text)
+	{
+		EngineHost.FindByPath(inputPath).GetComponent<UIInput>().value = text;
+		EngineHost.FindByPath(inputPath + "/Bg/Label").GetComponent<UILabel>().text = text;
+	}
+
+	[Fact]
+	public void MottoIsSwearCheckedThenSaved()
+	{
+		EnterLobby();
+		string before = Lobby.inst.user.PlayUser.watchword;
+		GameHost.Send(Home, "OnProfileClick");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Speech) != null, 5f));
+
+		Type(Speech + "/watchWord", "you bitch");
+		GameHost.Send(Speech, "OnClickWatchWord");
+		GameHost.RunFor(0.5f);
+		Assert.Equal(before, Lobby.inst.user.PlayUser.watchword);
+		Assert.Contains("forbidden word", SmallPopup());
+
+		GameHost.RunFor(0.6f);
+		TapPopupButton();
+		Type(Speech + "/watchWord", "stay calm");
+		GameHost.Send(Speech, "OnClickWatchWord");
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.watchword == "stay calm", 5f), "watchword " + Lobby.inst.user.PlayUser.watchword);
+		Assert.Equal("stay calm", EngineHost.FindByPath(Speech + "/watchWord/Bg/Label").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void SettingsToggleLive2DAndPush()
+	{
+		EnterLobby();
+		bool live2D = GlobalData.GetLive2DOption();
+		bool push = Lobby.inst.user.PlayUser.receivePushMsg;
+		GameHost.Send(Home, "OnSettingClick");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Popup + "/SettingView").activeInHierarchy, 5f));
+		GameHost.Send(Popup + "/SettingView", "OnClickLive2D");
+		Assert.Equal(!live2D, GlobalData.GetLive2DOption());
+		TapPopupButton();
+		GameHost.Send(Popup + "/SettingView", "OnClickPush");
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.receivePushMsg == !push, 5f));
+		GameHost.Send(Popup, "OnClickClose");
+		GameHost.Send(Home, "OnProfileClick");
+		GameHost.RunFor(0.5f);
+		Assert.Equal(!push, Lobby.inst.user.PlayUser.receivePushMsg);
+	}
+
+	// GameHost.Tap for an object whose path is not unique.
+	internal static void TapObject(GameObject target)
+	{
+		Assert.True(target.activeInHierarchy, target.name + " is hidden");
+		UICamera.hoveredObject = target;
+		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
+		camera.FakeInput(Vector2.zero, true, false, true, false);
+		camera.FakeInput(Vector2.zero, false, true, false, false);
+		EngineHost.RunFrames(2);
+	}
+
+	internal static ButtonProperty Property(string optionText)
+	{
+		ButtonProperty property = new GameObject("property").AddComponent<ButtonProperty>();
+		property.optionText = optionText;
+		return property;
+	}
+
+	internal static string SmallPopup()
+	{
+		string screen = GameHost.Screen();
+		int start = screen.IndexOf("SmallPopupPanel");
+		int end = screen.IndexOf("Character_Panel", start);
+		return screen.Substring(start, end - start);
+	}
+
+	internal static void TapPopupButton()
+	{
+		GameHost.RunFor(0.6f);
+		GameHost.Tap(PopupButton);
+	}
+
+	static LobbyMailItem[] MailItems()
+	{
+		return Array.FindAll(All<LobbyMailItem>(), m => m.gameObject.activeInHierarchy);
+	}
+
+}
+
+// What the Lobby scene wires by hand: the tab bar's containers and buttons in Lobby_MainMenu, and the big popup's views under BigPopupControl.
+public static class LobbyScene
+{
+	static readonly (ContainerTab tab, Type view)[] Tabs =
+	{
+		(ContainerTab.Default, typeof(Lobby_Container_Main)),
+		(ContainerTab.Character, typeof(CharacterContainerView)),
+		(ContainerTab.Shop, typeof(ShopContainerView)),
+		(ContainerTab.Dictionary, typeof(DictionaryContainerView)),
+		(ContainerTab.Collection, typeof(CollectionContainerView)),
+		(ContainerTab.MysteryPC, typeof(MysteryPCContainerView)),
+	};
+
+	static readonly (BigPopupCategory category, Type view)[] Popups =
+	{
+		(BigPopupCategory.CharacterStatView, typeof(CharacterStatView)),
+		(BigPopupCategory.LeagueView, typeof(LeagueView)),
+		(BigPopupCategory.MatchingReadyView, typeof(LobbyReadyView)),
+		(BigPopupCategory.SettingView, typeof(SettingView)),
+		(BigPopupCategory.MailListView, typeof(LobbyMailListView)),
+		(BigPopupCategory.PurchaseView, typeof(PurchaseView)),
+		(BigPopupCategory.ProfileView, typeof(LobbyProfileView)),
+		(BigPopupCategory.ItemView, typeof(LobbyItemView)),
+		(BigPopupCategory.MapView, typeof(LobbyMapView)),
+		(BigPopupCategory.MonsterView, typeof(LobbyMonsterView)),
+		(BigPopupCategory.StoryView, typeof(LobbyStoryView)),
+		(BigPopupCategory.ROULETTE, typeof(BearPointCardView)),
+		(BigPopupCategory.Admin, typeof(LobbyAdminView)),
+		(BigPopupCategory.TermsAgree, typeof(TermsAgreeView)),
+		(BigPopupCategory.TraningView, typeof(TraningView)),
+		(BigPopupCategory.Quest, typeof(BlackSurvival.Protocol.LobbyQuestView)),
+		(BigPopupCategory.PresetItemListView, typeof(PresetItemListView)),
+		(BigPopupCategory.EventView, typeof(EventView)),
+		(BigPopupCategory.MiniLeagueView, typeof(MiniLeagueView)),
+	};
+
+	public static void Wire()
+	{
+		Lobby_MainMenu menu = Lobby_Panel<Lobby_MainMenu>.inst;
+		foreach (var entry in Tabs)
+		{
+			GameObject container = menu.transform.Find("Containers/" + entry.tab).gameObject;
+			container.SetActive(false);
+			ContainerView view = (ContainerView)container.GetComponent(entry.view);
+			view.containerType = entry.tab;
+			menu.containers.Add(view);
+			GameObject button = menu.table.Find(entry.tab.ToString()).gameObject;
+			button.GetComponent<ButtonProperty>().optionText = entry.tab.ToString();
+			menu.tabButtons.Add(button.GetComponent<ArchMainTabButton>());
+		}
+		BigPopupControl popup = Lobby_Panel<BigPopupControl>.inst;
+		foreach (var entry in Popups)
+		{
+			GameObject child = popup.transform.Find(entry.category.ToString()).gameObject;
+			child.SetActive(false);
+			((BigPopUpView)child.GetComponent(entry.view)).category = entry.category;
+		}
+		popup.transform.Find("ProfileView/Speech").GetComponent<LobbyProfileSpeech>();
+		SettingView setting = popup.transform.Find("SettingView").GetComponent<SettingView>();
+		foreach (UserSettingType type in new[] { UserSettingType.Push, UserSettingType.Local_Social, UserSettingType.Local_Overlay, UserSettingType.Local_Cache, UserSettingType.Live2D, UserSettingType.MatchingVibration, UserSettingType.SkillEffect })
+		{
+			LobbySettingButton button = setting.transform.Find("Buttons/" + type).GetComponent<LobbySettingButton>();
+			button.buttonType = type;
+			setting.buttons.Add(button);
+		}
+		popup.Init();
+	}
+}
