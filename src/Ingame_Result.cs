@@ -260,6 +260,7 @@ public class Ingame_Result : Ingame_Panel<Ingame_Result> {
         this.ResultStatus = Result_Status.SCENARIO;
         this.InitButtons();
         List<ScenarioInfo> scenarioInfos = ScenarioLoader.Instance.GetScenarioData();
+        gameObject.SetActive(true);
         StartCoroutine(RequestClearScenario(isSuccess, scenarioInfos, battleResult));
         if (scenarioInfos != null)
         {

@@ -23,7 +23,7 @@ public class StroyDebugServer
         server = new TcpListener(IPAddress.Loopback, DEBUG_PORT);
         server.Start();
         ArchLogger.DebugHighlight("ServerStart");
-        server.BeginAcceptSocket(AcceptDebugClient, server);
+        server.BeginAcceptTcpClient(AcceptDebugClient, server);
     }
 
     void AcceptDebugClient(IAsyncResult iar)
@@ -45,7 +45,7 @@ public class StroyDebugServer
         if (readLength == 0)
         {
             Disconnect();
-            server.BeginAcceptSocket(AcceptDebugClient, server);
+            server.BeginAcceptTcpClient(AcceptDebugClient, server);
             return;
         }
 

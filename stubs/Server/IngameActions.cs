@@ -643,10 +643,6 @@ namespace Server
 
 		private JToken RestInfo(Room room, Player me)
 		{
-			if (me.RestSinceMicros == 0)
-			{
-				throw Fail(BattleActionErrorType.NOT_ALLOWED_REST);
-			}
 			ApplyRest(me);
 			double cure = Math.Max(me.MaxHp - me.Hp, me.MaxStamina - me.Stamina) / REST_PER_SECOND;
 			return new JObject { ["healthTic"] = REST_PER_SECOND, ["staminaTic"] = REST_PER_SECOND, ["cureTime"] = cure, ["restType"] = me.RestType, ["targetName"] = me.Nickname };

@@ -274,7 +274,7 @@ namespace Server
 	{
 		public int[] FieldCodes()
 		{
-			return Rows("field", "field").Select(f => (int)f["cod"]).ToArray();
+			return Rows("field", "field").Where(f => f["sta"] == null).Select(f => (int)f["cod"]).ToArray();
 		}
 
 		public int[] FieldItemCodes(int field)

@@ -217,6 +217,13 @@ namespace Server
 				bool current = c.IntArg("season") == ((int?)data.Server["currentSeason"] ?? 0);
 				return new JObject { ["honor"] = current ? new JArray(Ranked().Take(100).Select((x, i) => Views.Ranking(data, x, i + 1))) : new JArray() };
 			});
+			On("DELETE", "/users/assets", c =>
+			{
+				UserState u = c.User;
+				u.gold = u.gem = u.bearPoint = u.credit = u.mileage = u.accessCode = 0;
+				u.inven.Clear();
+				return null;
+			});
 			On("DELETE", "/users/{u}", c =>
 			{
 				UserState u = Self(c);
@@ -257,7 +264,7 @@ namespace Server
 				CharacterState ch = Self(c).ActiveCharacter();
 				ch.characterStatus = 3;
 				ch.deadTimeMicros = Micros.Now();
-				return new JObject { ["character"] = Views.Character(ch) };
+				return Views.Character(ch).ToString(Newtonsoft.Json.Formatting.None);
 			});
 			On("GET", "/users/{u}/freeUpgradeCharacter", c =>
 			{
@@ -268,7 +275,7 @@ namespace Server
 			On("GET", "/users/{u}/edit/hideLeague", c =>
 			{
 				Self(c).hideLeague = !c.User.hideLeague;
-				return null;
+				return new JObject { ["battleRecord"] = Views.Record(c.User) };
 			});
 			On("GET", "/users/{u}/edit/{rankPoint}", c =>
 			{
@@ -288,14 +295,7 @@ namespace Server
 					u.leaguePoint = rp;
 					u.league = data.LeagueOf(rp);
 				}
-				return new JObject { ["user"] = Views.User(u) };
-			});
-			On("DELETE", "/users/assets", c =>
-			{
-				UserState u = c.User;
-				u.gold = u.gem = u.bearPoint = u.credit = u.mileage = u.accessCode = 0;
-				u.inven.Clear();
-				return null;
+				return new JObject { ["user"] = Views.User(u), ["battleRecord"] = Views.Record(u) };
 			});
 		}
 

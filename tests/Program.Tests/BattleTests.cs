@@ -29,7 +29,7 @@ public class BattleTests
 		}
 	}
 
-	static void EnterLobby()
+	internal static void EnterLobby()
 	{
 		bool loggedIn = false;
 		Lobby.inst = null;
@@ -66,7 +66,7 @@ public class BattleTests
 	}
 
 	// A button of the waiting room, as the scene holds it under the panel.
-	static GameObject RoomButton(string name)
+	internal static GameObject RoomButton(string name)
 	{
 		return Lobby_Panel<LobbyWaitingRoom>.inst.transform.Find("Hidden/Button/" + name).gameObject;
 	}
@@ -82,7 +82,7 @@ public class BattleTests
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	static void TapPopUpButton(string text)
+	internal static void TapPopUpButton(string text)
 	{
 		foreach (Popup_Button button in PopUpControl.inst.GetComponentsInChildren<Popup_Button>())
 		{

@@ -71,9 +71,8 @@ public class LobbyMoreTests
 	public void PaidNicknameChangeRefusesSwearWordsThenBuysTheName()
 	{
 		LobbyTests.EnterLobby();
-		User user = Lobby.inst.user.PlayUser;
-		string before = user.nickname;
-		int gem = user.gem;
+		string before = Lobby.inst.user.PlayUser.nickname;
+		int gem = Lobby.inst.user.PlayUser.gem;
 		GameHost.Send(LobbyTests.Home, "OnProfileClick");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/ProfileView").activeInHierarchy, 5f));
 		GameHost.RunFor(1f);
@@ -87,13 +86,13 @@ public class LobbyMoreTests
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
 			GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickCurrency");
-			Assert.True(GameHost.RunUntil(() => user.gem == gem + 1000, 5f));
+			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 5f));
 		}
 		finally
 		{
 			Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
 		}
-		gem = user.gem;
+		gem = Lobby.inst.user.PlayUser.gem;
 		LobbyTests.TapPopupButton();
 		GameHost.Send(LobbyTests.Popup, "OnClickClose");
 		GameHost.Send(LobbyTests.Home, "OnProfileClick");
@@ -101,14 +100,49 @@ public class LobbyMoreTests
 		GameHost.Send(LobbyTests.Popup + "/ProfileView", "OnClickNickName");
 		TypeNickname("bitch");
 		Assert.True(GameHost.RunUntil(() => LobbyTests.SmallPopup().Contains("forbidden word"), 5f), LobbyTests.SmallPopup());
-		Assert.Equal(before, user.nickname);
+		Assert.Equal(before, Lobby.inst.user.PlayUser.nickname);
 
 		LobbyTests.TapPopupButton();
 		string name = "nk" + Guid.NewGuid().ToString("N").Substring(0, 6);
 		TypeNickname(name);
 		Assert.True(GameHost.RunUntil(() => LobbyTests.SmallPopup().Contains(name), 5f), LobbyTests.SmallPopup());
-		LobbyTests.TapPopupButton();
-		Assert.True(GameHost.RunUntil(() => user.nickname == name, 5f), LobbyTests.SmallPopup());
-		Assert.Equal(gem - 300, user.gem);
+		GameHost.RunFor(0.6f);
+		GameHost.Tap("Lobby_Initializer/root/SmallPopupPanel/ButtonPivot/Button_-1");
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.nickname == name, 5f), Lobby.inst.user.PlayUser.nickname);
+		Assert.Equal(gem - 300, Lobby.inst.user.PlayUser.gem);
+	}
+
+	[Fact]
+	public void LeagueShowsRecordsAndTheTop100WithMyRank()
+	{
+		LobbyTests.EnterLobby();
+		const string League = LobbyTests.Popup + "/LeagueView";
+		GameHost.Send(LobbyTests.Home, "OnLeagueClick");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(League).activeInHierarchy, 5f), GameHost.Screen());
+		GameHost.RunFor(1f);
+		GameHost.Send(League, "OnToggle", LobbyTests.Property("TotalRecord"));
+		Assert.True(EngineHost.FindByPath(League + "/TotalRecord").activeInHierarchy);
+		GameHost.Send(League, "OnToggle", LobbyTests.Property("Top100"));
+		Assert.True(EngineHost.FindByPath(League + "/Top100").activeInHierarchy);
+		Assert.False(EngineHost.FindByPath(League + "/TotalRecord").activeInHierarchy);
+		Assert.Contains(Lobby.inst.user.PlayUser.nickname, GameHost.Screen().Substring(GameHost.Screen().IndexOf("Top100")));
+	}
+
+	[Fact]
+	public void DictionaryListsTheMonstersOfTheTableAndOpensOne()
+	{
+		LobbyTests.EnterLobby();
+		const string Dictionary = "Lobby_Initializer/root/TabPanel/Containers/Dictionary";
+		GameObject monster = EngineHost.FindByPath(Dictionary).transform.Find("Monster").gameObject;
+		monster.SetActive(false);
+		monster.GetComponent<LobbyDictionaryViewMonster>().category = LobbyDicCategory.MONSTER;
+		LobbyTests.ShowTab(ContainerTab.Dictionary);
+		GameHost.Send(Dictionary, "OnSelctTab", LobbyTests.Property("monster"));
+		Assert.True(GameHost.RunUntil(() => monster.activeInHierarchy, 5f), GameHost.Screen());
+		LobbyItem[] cards = Array.FindAll(LobbyTests.All<LobbyItem>(), i => i.gameObject.activeInHierarchy && LobbyTests.PathOf(i.transform).StartsWith(Dictionary + "/Monster"));
+		Assert.Equal(GameDB.monster.FindClassAll().FindAll(m => m.monsterClass != 0).Count, cards.Length);
+
+		LobbyTests.TapObject(cards[1].uiButton.gameObject);
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/MonsterView").activeInHierarchy, 5f));
 	}
 }

@@ -223,7 +223,7 @@ public class StoryTests
 	}
 
 	// A new guest who got his nickname, back at the program's start and into the lobby.
-	void EnterLobbyAsNewPlayer()
+	internal void EnterLobbyAsNewPlayer()
 	{
 		StartAsNewGuest();
 		bool named = false;
@@ -245,7 +245,7 @@ public class StoryTests
 		GameHost.RunFor(1f);
 	}
 
-	static TraningView OpenTraining(string mode)
+	internal static TraningView OpenTraining(string mode)
 	{
 		GameHost.Send(LobbyRoot + "Training_Panel", "OnClick", mode);
 		TraningView view = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<TraningView>();

@@ -1,0 +1,265 @@
+using System;
+using System.IO;
+using BlackSurvival;
+using BlackSurvival.Model;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Valvador.Http;
+using Scenario;
+using Xunit;
+
+public class AdminTests : IDisposable
+{
+	const string Home = "Lobby_Initializer/root/TabPanel/Containers/Default";
+	const string Admin = "Lobby_Initializer/root/BigPopupPanel/Admin";
+
+	readonly string deviceId;
+	readonly string userNum;
+
+	// The admin jobs run as a user of their own; the device's earlier guest is given back afterwards.
+	public AdminTests()
+	{
+		GameHost.EnsureServer();
+		string file = Path.Combine(Application.persistentDataPath, "device-id");
+		deviceId = File.Exists(file) ? File.ReadAllText(file) : null;
+		userNum = GlobalData.GetEncryptedUserNum();
+		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
+	}
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
+		string file = Path.Combine(Application.persistentDataPath, "device-id");
+		if (deviceId != null)
+		{
+			File.WriteAllText(file, deviceId);
+		}
+		else
+		{
+			File.Delete(file);
+		}
+		GlobalData.SaveEncryptedUserNum(userNum);
+	}
+
+	// A debug build from the Title: the server list first, then the guest login, the terms and the Lobby.
+	static void EnterDebugLobby()
+	{
+		bool loggedIn = false;
+		bool serverPicked = false;
+		bool nicknameSent = false;
+		Lobby.inst = null;
+		GameHost.NewEngine();
+		File.Delete(Path.Combine(Application.persistentDataPath, "device-id"));
+		GlobalData.RemoveEncryptedUserNum();
+		SceneManager.LoadScene("Title");
+		Assert.True(GameHost.RunUntil(() =>
+		{
+			GameObject server = EngineHost.FindByPath("Main Camera/Panel/ServerButton");
+			if (!serverPicked && server != null && server.activeInHierarchy)
+			{
+				serverPicked = true;
+				GameHost.Tap("Main Camera/Panel/ServerButton");
+			}
+			EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/" + (loggedIn ? "Button_0" : "Button_-1"), "OnClick", null);
+			GameObject terms = EngineHost.FindByPath("SceneTitle/UIPanel/Panel_AccessTerms/Scroll_AccessTerms_Desc/Table_AccessTerms_Desc/Label_AccessTerms_Desc");
+			if (terms != null && terms.GetComponent<UILabel>().text.Length > 0)
+			{
+				foreach (string toggle in new[] { "Toggle_AccessTerms", "Toggle_AccessTerms_PrivacyPolicy" })
+				{
+					GameObject t = EngineHost.FindByPath("SceneTitle/UIPanel/Panel_AccessTerms/" + toggle);
+					if (t != null && t.activeInHierarchy && !t.GetComponent<ArchToggleButton>().IsPushed())
+					{
+						EngineHost.SendMessage("SceneTitle/UIPanel/Panel_AccessTerms/" + toggle, "OnClick", null);
+					}
+				}
+			}
+			loggedIn = Lobby.inst != null;
+			if (!nicknameSent && Lobby.inst != null && string.IsNullOrEmpty(Lobby.inst.user.Nickname))
+			{
+				nicknameSent = true;
+				RequestDelegate.request<UserApi.NicknameModifyResult>(UserApi.createNickname("admin" + Guid.NewGuid().ToString("N").Substring(0, 8)), false, (err, res) =>
+				{
+					Lobby.inst.user.PlayUser.nickname = res.nickname;
+				});
+			}
+			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
+			{
+				LobbyScene.Wire();
+			}
+			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
+		}, 60f), GameHost.Screen());
+		Assert.True(serverPicked);
+		GameHost.RunFor(2f);
+	}
+
+	static string AlertText()
+	{
+		Transform label = PopUpControl.inst.transform.Find("ContentPivot/Substance_0");
+		return label == null ? null : label.GetComponent<UILabel>().text;
+	}
+
+	static void Do(string method, object arg, string alert)
+	{
+		GameHost.Send(Admin, method, arg);
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading() && AlertText() == alert, 10f), AlertText() + "\n" + GameHost.Screen());
+		PopUpControl.inst.ClosePopUp();
+		GameHost.RunFor(0.6f);
+	}
+
+	[Fact]
+	public void AdminPanelOfADebugBuildEditsTheUserOnTheServer()
+	{
+		EnterDebugLobby();
+		Assert.True(EngineHost.FindByPath(Home + "/Contents/Sub_Content/Admin").activeSelf);
+		GameHost.Send(Home, "OnClickAdmin", new GameObject("Admin").AddComponent<ButtonProperty>());
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Admin).activeInHierarchy, 10f), GameHost.Screen());
+		GameHost.RunFor(1f);
+
+		int gold = Lobby.inst.user.PlayUser.gold;
+		Do("OnClickCurrency", null, "재화 충전 완료");
+		Assert.True(Lobby.inst.user.PlayUser.gold > gold);
+
+		ButtonProperty league = new GameObject("League").AddComponent<ButtonProperty>();
+		league.optionNumber = (int)League.FOX3;
+		GameHost.Send(Admin, "OnClickQuickLeague", league);
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && AlertText() != null && AlertText().EndsWith("로 리그 변경 완료.") && !PopUpControl.inst.IsFading(), 10f), AlertText() + "\n" + GameHost.Screen());
+		Assert.Equal(League.FOX3, Lobby.inst.user.PlayUser.league);
+		PopUpControl.inst.ClosePopUp();
+		GameHost.RunFor(0.6f);
+
+		Do("OnClickHideLeague", null, "배치 상태로 변경 완료.");
+
+		Do("OnClickKillEnterCharacter", null, "출전 캐릭 사망 완료");
+		Do("OnClickEnterCharRevival", null, "출전 캐릭 부활 완료");
+		Do("OnClickResetAssets", null, "재화 초기화 완료");
+		Assert.Equal(0, Lobby.inst.user.PlayUser.gold);
+
+		long userNum = Lobby.inst.user.PlayUser.userNum;
+		GameHost.Send(Admin, "OnClickUserInit");
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen(), 5f));
+		GameHost.RunFor(0.6f);
+		BattleTests.TapPopUpButton("확인");
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && AlertText() == "계정 초기화 완료.\n 타이틀로 돌아갑니다.", 10f), AlertText() + "\n" + GameHost.Screen());
+		GameHost.RunFor(0.6f);
+		BattleTests.TapPopUpButton("확인");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Title", 10f));
+		Assert.True(string.IsNullOrEmpty(GlobalData.GetEncryptedUserNum()));
+	}
+
+	// The story debugger listens on a fixed port; another test run on this machine may hold it for a while.
+	static void WaitForFreePort(int port)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(30);
+		while (DateTime.UtcNow < end)
+		{
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+			try
+			{
+				probe.Start();
+				probe.Stop();
+				return;
+			}
+			catch (System.Net.Sockets.SocketException)
+			{
+				System.Threading.Thread.Sleep(200);
+			}
+		}
+	}
+
+	[Fact]
+	public void StoryDebuggerRunsTheScriptsItIsSentAndTheScriptTesterItsOwn()
+	{
+		GameHost.NewEngine();
+		ScenarioLoader.Instance.Clear();
+		SceneManager.LoadScene("Story");
+		Assert.True(GameHost.RunUntil(() => ScenarioManager.Instance != null, 5f));
+		ScenarioManager m = ScenarioManager.Instance;
+
+		ScenarioTest tester = new GameObject("ScenarioTest").AddComponent<ScenarioTest>();
+		tester.textXml = "<switch id='tested' value='true'/>";
+		tester.run = true;
+		Assert.True(GameHost.RunUntil(() => m.GetSwitch("tested") == "true", 5f));
+		Assert.False(tester.run);
+
+		WaitForFreePort(10414);
+		GameObject camera = new GameObject("Camera");
+		camera.AddComponent<Camera>();
+		GameObject debugger = new GameObject("ScenarioDebugger");
+		debugger.transform.parent = camera.transform;
+		debugger.AddComponent<ScenarioDebugger>();
+		EngineHost.RunFrames(2);
+		using (var client = new System.Net.Sockets.TcpClient("127.0.0.1", 10414))
+		{
+			byte[] script = System.Text.Encoding.UTF8.GetBytes("@<contents><switch id='debugged' value='true'/></contents>");
+			client.GetStream().Write(script, 0, script.Length);
+			Assert.True(GameHost.RunUntil(() => m.GetSwitch("debugged") == "true", 5f));
+		}
+	}
+
+	[Fact]
+	public void TestScreensSwitchTheirViewsAndShowTheFrameRate()
+	{
+		GameHost.NewEngine();
+		EngineHost.RegisterScene("TestZone", typeof(TestZone_Switch), typeof(FPSDisplay));
+		SceneManager.LoadScene("TestZone");
+		EngineHost.RunFrames(2);
+
+		TestZone_Switch zone = (TestZone_Switch)UnityEngine.Object.FindObjectOfType(typeof(TestZone_Switch));
+		string path = LobbyTests.PathOf(zone.transform);
+		Assert.True(zone.live2D.activeSelf);
+		Assert.False(zone.lamp.activeSelf);
+		GameHost.Send(path, "OnClickSwitch");
+		Assert.True(zone.lamp.activeSelf);
+		Assert.False(zone.live2D.activeSelf);
+		Assert.Equal("탐색화면", zone.button_label.text);
+		GameHost.Send(path, "OnClickSwitch");
+		Assert.Equal("live2D", zone.button_label.text);
+		GameHost.Send(path, "OnClickTime");
+		Assert.Equal("Daytime", zone.time_label.text);
+		GameHost.Send(path, "OnClickTime");
+		Assert.Equal("Nighttime", zone.time_label.text);
+
+		FPSDisplay fps = (FPSDisplay)UnityEngine.Object.FindObjectOfType(typeof(FPSDisplay));
+		GameHost.RunFor(0.5f);
+		Assert.Matches(@"^\d+\.\d ms \(\d+ fps\)$", fps.label.text);
+	}
+
+	[Fact]
+	public void AdminChatCommandsOfADebugBuildReachTheServerWhichRefusesThem()
+	{
+		const string Root = "Lobby_Initializer/root/";
+		const string Ready = Root + "BigPopupPanel/MatchingReadyView";
+		const string WaitingRoom = Root + "Panel_WaitingRoom";
+		EnterDebugLobby();
+		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+		GameHost.Send(Ready, "OnclickCreateRoom");
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
+		GameHost.RunFor(2f);
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("Start"));
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
+		IngameScene.Wire();
+		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle, 20f), GameHost.Screen());
+		GameHost.RunFor(1f);
+
+		int level = Ingame.inst.player.ability.level;
+		GameHost.Send("UIRoot/Ingame_Basic", "OnClickChat");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<ChattingManager>.inst.IsOpened(), 5f), GameHost.Screen());
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			GameHost.Send("UIRoot/ChattingManager", "SendChatMessage", "L5");
+			Assert.True(GameHost.RunUntil(() => log.ToString().Contains("ErrorCode: " + (int)BattleActionErrorType.NO_ADMIN), 10f), log.ToString());
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Equal(level, Ingame.inst.player.ability.level);
+		GameHost.Send("UIRoot/Ingame_Basic", "OnClickGiveUp");
+		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
+	}
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using BlackSurvival;
+using BlackSurvival.Model;
+using Scenario;
+using Scenario.ScenarioUI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class TutorialTests
+{
+	const string Manager = "UIRoot/ScenarioManager/";
+	const string Basic = "UIRoot/Ingame_Basic";
+	const string LobbyRoot = "Lobby_Initializer/root/";
+
+	List<string> exceptions = new List<string>();
+
+	static DialogueUI Dialogue
+	{
+		get { return EngineHost.FindByPath(Manager + "Dialogue").GetComponent<DialogueUI>(); }
+	}
+
+	static string NextLine()
+	{
+		Assert.True(GameHost.RunUntil(() => Dialogue.GetState() == DialogueUI.State.Typing || Dialogue.GetState() == DialogueUI.State.TypeFinished, 10f), GameHost.Screen());
+		if (Dialogue.GetState() == DialogueUI.State.Typing)
+		{
+			GameHost.Send(Manager + "Dialogue", "OnClick");
+		}
+		string text = EngineHost.FindByPath(Manager + "Dialogue/Position/Label_Text").GetComponent<UILabel>().text;
+		GameHost.Send(Manager + "Dialogue", "OnClick");
+		return text;
+	}
+
+	static void MoveTo(int field)
+	{
+		ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
+		place.optionNumber = field;
+		GameHost.Send(Basic, "OnClickMoveBtn");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/Ingame_MiniMap").activeInHierarchy, 5f), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", place);
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 10f), GameHost.Screen());
+	}
+
+	static TaskSummary Task(int taskNum)
+	{
+		return Lobby.inst.lobby.Tasks.Find(t => t.taskNum == taskNum);
+	}
+
+	// A new player takes the tutorial from the training panel: leaves the gate, searches, picks up the water, and the cleared stage is rewarded back in the lobby.
+	[Fact]
+	public void TutorialFromTheTrainingPanelRunsToItsEndAndIsClearedAndRewarded()
+	{
+		new StoryTests().EnterLobbyAsNewPlayer();
+		Application.logMessageReceived += (text, stack, type) =>
+		{
+			if (type == LogType.Exception && stack.Contains(" Scenario."))
+			{
+				exceptions.Add(text + "\n" + stack);
+			}
+		};
+		TraningView view = StoryTests.OpenTraining("Mode_Tutorial");
+		GameHost.Tap(LobbyRoot + "BigPopupPanel/" + view.name + "/Button");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 10f), GameHost.Screen());
+		IngameScene.Wire();
+		Assert.Contains(NextLine(), GameDB.scenario.GetScenario(10101).data);
+		Assert.True(GameHost.RunUntil(() => MonoBehaviourInstance<IntroEffect>.inst.IsEnd, 10f), GameHost.Screen());
+		Assert.Equal(23, Ingame.inst.player.currentFieldType);
+		MoveTo(1);
+		NextLine();
+		GameHost.Send(Basic, "OnClickSearch");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED, 10f), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickGetNewItem");
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.inventory.HaveItem(114002), 5f), GameHost.Screen());
+		NextLine();
+		NextLine();
+		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND && EngineHost.FindByPath("UIRoot/GameWinEffect").activeInHierarchy, 10f), GameHost.Screen());
+		GameHost.RunFor(4.5f);
+		GameHost.Send("UIRoot/GameWinEffect", "OnClickEnd");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Result>.inst.IsOpened(), 10f), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_Result", "OnClickLeft");
+		Assert.True(GameHost.RunUntil(() =>
+		{
+			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
+			{
+				LobbyScene.Wire();
+			}
+			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null && Lobby.inst.lobby.Tasks != null && Task(10101) != null && Task(10101).cleared;
+		}, 20f), GameHost.Screen());
+		Assert.Empty(ScenarioLoader.Instance.GetScenarioData());
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+
+	// A player who cleared the tutorial starts the practice stage: a scenario room over the socket, started from its waiting room, the practice script running in the Ingame scene.
+	[Fact]
+	public void PracticeAfterTheTutorialJoinsAScenarioRoomAndRunsItsScript()
+	{
+		new StoryTests().EnterLobbyAsNewPlayer();
+		bool cleared = false;
+		RequestDelegate.request<ScenarioApi.ScenarioClearResult>(ScenarioApi.ScenarioClear(10101), false, (err, res) => cleared = err == null);
+		Assert.True(GameHost.RunUntil(() => cleared, 10f));
+		Application.logMessageReceived += (text, stack, type) =>
+		{
+			if (type == LogType.Exception && stack.Contains(" Scenario."))
+			{
+				exceptions.Add(text + "\n" + stack);
+			}
+		};
+		TraningView view = StoryTests.OpenTraining("Mode_Practice");
+		GameHost.Tap(LobbyRoot + "BigPopupPanel/" + view.name + "/Button");
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
+		GameHost.Send(LobbyRoot + "Panel_WaitingRoom", "OnClickWaitRoom", BattleTests.RoomButton("AI"));
+		GameHost.RunFor(1f);
+		GameHost.Send(LobbyRoot + "Panel_WaitingRoom", "OnClickWaitRoom", BattleTests.RoomButton("Start"));
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 15f), GameHost.Screen());
+		IngameScene.Wire();
+		Assert.Equal(PlayMode.SCENARIO, Ingame.inst.game.PlayMode);
+		Assert.False(GlobalData.isTutorial);
+		Assert.Equal("20001", ScenarioLoader.Instance.GetScenarioData()[0].id);
+		Assert.Contains(NextLine(), GameDB.scenario.GetScenario(20001).data);
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+}
