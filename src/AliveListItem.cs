@@ -134,10 +134,9 @@ public class AliveListItem : MonoBehaviour
         SetAliveImg(pInfo.activeCharacterSkinType);
 
         FieldTypeData pMyFieldTypeData;
-        // The encounter place is the Name of the field type with this key; the lookup result is
-        // used directly.
+        // The encounter place is the Name of the field type with this key; empty for a rival not met yet.
         pMyFieldTypeData = GameDB.fieldType.Find(pInfo.lastEncounteredFieldType);
-        ShowMap = pMyFieldTypeData.Name;
+        ShowMap = GameDB.fieldType.GetFieldName(pInfo.lastEncounteredFieldType);
         SetLabelMeetInfo(pInfo.GetLastTime(), ShowMap);
         // Both strings must be set before SetAliveList, which quotes one of them into the comment
         // label.

@@ -198,7 +198,6 @@ public class TweenAlpha : UITweener
 		if (duration <= 0f)
 		{
 			comp.value = alpha;
-			comp.enabled = false;
 		}
 		return comp;
 	}

@@ -16,6 +16,7 @@ namespace Server
 		private const int SEARCH_MONSTER = 4;
 		private const int SEARCH_DEAD_ENEMY = 5;
 		private const int SEARCH_ITEM = 7;
+		private const int SEARCH_CLUE = 9;
 		private const int LABORATORY = 8;
 		private const int GUN = 4;
 
@@ -51,7 +52,11 @@ namespace Server
 			}
 			if (method == "muteChat")
 			{
-				me.Muted.Add(Str(prm, "name") ?? "");
+				me.Muted.Remove(Str(prm, "name") ?? "");
+				if (Int(prm, "type") == 1)
+				{
+					me.Muted.Add(Str(prm, "name") ?? "");
+				}
 				return ActionView(room, me);
 			}
 			if (method == "reviveForPractice")
@@ -92,7 +97,7 @@ namespace Server
 				case "unEquip": return UnEquip(room, me, Long(prm, "fieldItemCode"));
 				case "dropMyItem": return Drop(room, me, Long(prm, "fieldItemCode"));
 				case "makeNewItem": return Craft(room, me, Int(prm, "materialCode1"), Int(prm, "materialCode2"), Int(prm, "targetItemCode"));
-				case "startRest": return StartRest(room, me, Int(prm, "castingType"));
+				case "startRest": return StartRest(room, me, Int(prm, "type"));
 				case "getRestInfomation": return RestInfo(room, me);
 				case "endRest": return EndRest(room, me);
 				case "takeEnemyItem": return TakeCorpse(room, me, Long(prm, "fieldItemCode"));
@@ -103,19 +108,103 @@ namespace Server
 				case "abandonDeadMonster": return new JObject();
 				case "everythingLocation": return Locations(room, me);
 				case "makeWound": throw Fail(BattleActionErrorType.NO_WOUND);
-				case "useFieldSkill": throw Fail(BattleActionErrorType.NOT_ALLOWED_SKILL);
-				case "finishSkillDuration": throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
+				case "useFieldSkill": return UseFieldSkill(room, me, Int(prm, "skillId"));
+				case "finishSkillDuration":
+					if (!data.CharacterSkills(me.CharacterClass).Contains(Int(prm, "skillId")))
+					{
+						throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
+					}
+					return new JObject { ["me"] = FieldCharacterView(room, me), ["skillStatus"] = SkillStatusView(me, Int(prm, "skillId")) };
 				case "potentialDeactivate": throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
 				case "checkHackStatus":
-				case "enterPassCode":
-				case "cancelHackingProgress":
-					throw Fail(me.Field == LABORATORY ? BattleActionErrorType.NO_PASSCODE_EXISTS : BattleActionErrorType.ONLY_AVAILABLE_IN_LABORATORY);
+					if (me.Field != LABORATORY)
+					{
+						throw Fail(BattleActionErrorType.ONLY_AVAILABLE_IN_LABORATORY);
+					}
+					return new JObject();
+				case "enterPassCode": return EnterPassCode(room, me);
+				case "cancelHackingProgress": return new JObject();
 			}
 			if (method.StartsWith("admin"))
 			{
-				throw Fail(BattleActionErrorType.NO_ADMIN);
+				return Admin(room, me, method, prm);
 			}
 			throw Fail(BattleActionErrorType.PARAMETER_IS_MISSED);
+		}
+
+		private const int ADMIN_WEAPON_STEP = 1;
+
+		private JToken Admin(Room room, Player me, string method, JObject prm)
+		{
+			if (Environment.GetEnvironmentVariable("SERVER_ADMIN_COMMANDS") != "1" && (bool?)data.Server["adminCommands"] != true)
+			{
+				throw Fail(BattleActionErrorType.NO_ADMIN);
+			}
+			ItemState weapon = me.Equipment.TryGetValue(0, out ItemState w) ? w : null;
+			if (method.EndsWith("Weapon") && weapon == null)
+			{
+				throw Fail(BattleActionErrorType.NO_ITEM_EXISTS);
+			}
+			int? enhance = null;
+			switch (method)
+			{
+				case "adminLevel":
+					for (int n = Int(prm, "addPoint"); n > 0; n--)
+					{
+						me.Level++;
+						me.MaxHp += 5;
+						me.Attack += 1;
+					}
+					for (int n = Int(prm, "addPoint"); n < 0 && me.Level > 1; n++)
+					{
+						me.Level--;
+						me.MaxHp -= 5;
+						me.Attack -= 1;
+					}
+					me.Hp = Math.Min(me.Hp, me.MaxHp);
+					break;
+				case "adminExp":
+					GainExp(me, Int(prm, "addPoint"));
+					break;
+				case "adminHp":
+					me.Hp = Math.Max(1, Math.Min(me.MaxHp, Int(prm, "addPoint")));
+					break;
+				case "adminStamina":
+					me.Stamina = Math.Max(0, Math.Min(me.MaxStamina, Int(prm, "setPoint")));
+					break;
+				case "adminFamiliarity":
+					int type = Int(prm, "type");
+					float before = me.Familiarity.TryGetValue(type, out float f) ? f : 0;
+					me.Familiarity[type] = Math.Max(0, before + Int(prm, "addPoint"));
+					if (data.MasteryGrade(type, me.Familiarity[type]) != data.MasteryGrade(type, before) && me.Conn != null)
+					{
+						me.Conn.Push("veteranUpdated", new JObject { ["weaponType"] = type, ["veteranGrade"] = data.MasteryGrade(type, me.Familiarity[type]) });
+					}
+					break;
+				case "adminHalfBrokenWeapon":
+					weapon.AlmostBroken = true;
+					break;
+				case "adminRemoveHalfBrokenWeapon":
+					weapon.AlmostBroken = false;
+					break;
+				case "adminBrokenWeapon":
+					me.Equipment.Remove(0);
+					enhance = 3;
+					break;
+				case "adminWeakenWeapon":
+					weapon.OffenceAdd -= ADMIN_WEAPON_STEP;
+					enhance = 2;
+					break;
+				case "adminEnchantWeapon":
+					weapon.OffenceAdd += ADMIN_WEAPON_STEP;
+					enhance = 1;
+					break;
+				default:
+					throw Fail(BattleActionErrorType.PARAMETER_IS_MISSED);
+			}
+			JObject rst = ActionView(room, me);
+			rst["weaponEnhanceResult"] = enhance;
+			return rst;
 		}
 
 		private void UseStamina(Player me, int amount)
@@ -170,6 +259,11 @@ namespace Server
 					enemy.Conn.Push("enemyDetection", new JObject { ["enemyInformation"] = EnemyView(me), ["enemyInformations"] = new JArray(EnemyView(me)) });
 				}
 			}
+			else if (me.Field == LABORATORY && me.Inventory.Any(i => i.ItemCode == SYSTEM_KEY))
+			{
+				rst = ActionView(room, me);
+				rst["searchResultType"] = SEARCH_CLUE;
+			}
 			else if (monsters.Count > 0 && roll < 50)
 			{
 				MonsterState monster = monsters[random.Next(monsters.Count)];
@@ -196,7 +290,7 @@ namespace Server
 			if (rst == null)
 			{
 				rst = ActionView(room, me);
-				rst["searchResultType"] = SEARCH_NONE;
+				rst["searchResultType"] = me.Field == LABORATORY ? SEARCH_CLUE : SEARCH_NONE;
 			}
 			return Observe(room, me, "search", rst);
 		}
@@ -262,7 +356,7 @@ namespace Server
 
 		private int WeaponAttack(Player p)
 		{
-			return p.Equipment.Where(e => e.Key == 0).Sum(e => data.ItemAttack(e.Value.ItemCode));
+			return p.Equipment.Where(e => e.Key == 0).Sum(e => data.ItemAttack(e.Value.ItemCode) + (int)e.Value.OffenceAdd);
 		}
 
 		private int ArmorDefence(Player p)
@@ -332,6 +426,7 @@ namespace Server
 			if (enemy.Hp == 0)
 			{
 				Kill(room, enemy, me, DEAD_DAMAGE);
+				me.Looting = room.Corpses[enemy.Field].Last();
 			}
 			if (me.Hp == 0)
 			{
@@ -386,6 +481,10 @@ namespace Server
 			JObject rst = MonsterResult(room, me, monster);
 			rst["fightInfoList"] = fights;
 			rst["damage"] = dealt;
+			if (monster.Dead)
+			{
+				rst["items"] = new JArray(monster.Drops.Select(ItemView));
+			}
 			if (me.Dead)
 			{
 				rst["deadReasonResult"] = DeadReason(me);
@@ -608,6 +707,9 @@ namespace Server
 		}
 
 		private const double REST_PER_SECOND = 2;
+		private const int BANDAGE = 2;
+		private const int HP_CURE = 3;
+		private const int ST_CURE = 4;
 
 		private JToken StartRest(Room room, Player me, int type)
 		{
@@ -615,9 +717,17 @@ namespace Server
 			{
 				throw Fail(BattleActionErrorType.ALREADY_RESTING);
 			}
-			if (me.Hp >= me.MaxHp && me.Stamina >= me.MaxStamina)
+			if (type == BANDAGE)
+			{
+				throw Fail(BattleActionErrorType.NOT_WOUNDED);
+			}
+			if (type == HP_CURE && me.Hp >= me.MaxHp)
 			{
 				throw Fail(BattleActionErrorType.ALREADY_MAX_HEALTH);
+			}
+			if (type == ST_CURE && me.Stamina >= me.MaxStamina)
+			{
+				throw Fail(BattleActionErrorType.ALREADY_MAX_STAMINA);
 			}
 			me.RestSinceMicros = Micros.Now();
 			me.RestType = type;
@@ -676,10 +786,61 @@ namespace Server
 				["fieldTypeAndCharacterCount"] = new JObject(alive.GroupBy(p => p.Field).Select(g => new JProperty(g.Key.ToString(), g.Count()))),
 				["installedRobots"] = new JObject(),
 				["corpseLocation"] = new JObject(),
-				["monsterLocation"] = new JObject(room.Monsters.Where(m => m.Value.Any(x => !x.Dead)).Select(m => new JProperty(m.Key.ToString(), m.Value.Count(x => !x.Dead)))),
-				["enemyInformations"] = new JArray(alive.Where(p => me.Met.Contains(p.Nickname)).Select(EnemyView)),
+				["monsterLocation"] = MonsterCounts(room),
+				["enemyInformations"] = new JArray(alive.Where(p => me.Met.Contains(p.Nickname)).Select(p => EnemyView(p, me))),
 				["fieldTypeAndTimeTrailStatus"] = new JObject(),
 			};
+		}
+
+		private const int CLAIRVOYANCE = 100006;
+
+		private JToken UseFieldSkill(Room room, Player me, int skillId)
+		{
+			JObject skill = data.Skill(skillId);
+			if (skill == null || !data.CharacterSkills(me.CharacterClass).Contains(skillId) || ((int?)skill["sat"] != SKILL_FIELD && (int?)skill["sat"] != SKILL_POTENTIAL))
+			{
+				throw Fail(BattleActionErrorType.NOT_ALLOWED_SKILL);
+			}
+			if (SkillCooltime(me, skillId) > 0)
+			{
+				throw Fail(BattleActionErrorType.UNDER_COOLDOWN);
+			}
+			SkillReady(me)[skillId] = Micros.Now() + ((int?)skill["clt"] ?? 0) * Micros.Second;
+			JObject rst = ActionView(room, me);
+			rst["fieldSkillResult"] = true;
+			rst["skillStatus"] = SkillStatusView(me, skillId);
+			if (skillId == CLAIRVOYANCE)
+			{
+				rst["monsterLocation"] = MonsterCounts(room);
+			}
+			foreach (Player o in room.Players.Where(p => p.Observer && !p.Left && p.Conn != null))
+			{
+				o.Conn.Push("observerUseFieldSkill", rst);
+			}
+			return rst;
+		}
+
+		private const int SYSTEM_KEY = 53004;
+		private const int DEAD_HACKING = 6;
+
+		private JToken EnterPassCode(Room room, Player me)
+		{
+			if (me.Field != LABORATORY)
+			{
+				throw Fail(BattleActionErrorType.ONLY_AVAILABLE_IN_LABORATORY);
+			}
+			ItemState key = me.Inventory.FirstOrDefault(i => i.ItemCode == SYSTEM_KEY);
+			if (key == null)
+			{
+				throw Fail(BattleActionErrorType.NO_PASSCODE_EXISTS);
+			}
+			Remove(me, key);
+			foreach (Player p in room.Players.Where(x => x != me && !x.Dead && !x.Observer && !x.Left).ToList())
+			{
+				Kill(room, p, null, DEAD_HACKING);
+			}
+			CheckEnd(room);
+			return new JObject();
 		}
 
 		private JToken Revive(Room room, Player me)

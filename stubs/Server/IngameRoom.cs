@@ -44,7 +44,7 @@ namespace Server
 		private void FillWithAi(Room room)
 		{
 			List<JObject> classes = data.Rows("character", "characterClass").ToList();
-			int n = 1;
+			int n = room.Players.Count(p => p.IsAi) + 1;
 			while (room.Players.Count(p => !p.Left && !p.Observer) < room.Size && classes.Count > 0)
 			{
 				JObject row = classes[random.Next(classes.Count)];
@@ -489,7 +489,7 @@ namespace Server
 			{
 				return;
 			}
-			dead.Dead = true;
+			dead.Dead = room.PlayMode != PlayMode.SCENARIO || dead.IsAi || reason == DEAD_GIVE_UP;
 			dead.Hp = 0;
 			dead.DeadMicros = Micros.Now();
 			dead.KilledBy = killer == null ? null : killer.Nickname;
@@ -500,6 +500,11 @@ namespace Server
 			{
 				killer.Kills++;
 			}
+			if (!dead.Dead)
+			{
+				dead.Conn?.Push("dead", DeathView(room, dead, killer, true));
+				return;
+			}
 			if (!room.Corpses.ContainsKey(dead.Field))
 			{
 				room.Corpses[dead.Field] = new List<CorpseState>();
@@ -507,7 +512,11 @@ namespace Server
 			room.Corpses[dead.Field].Add(new CorpseState { Nickname = dead.Nickname, SkinType = dead.SkinType, Killer = dead.KilledBy, KillerMonster = dead.KilledByMonsterClass, Items = dead.Inventory.Concat(dead.Equipment.Values).ToList() });
 			dead.Inventory.Clear();
 			dead.Equipment.Clear();
-			Broadcast(room, "dead", DeathView(room, dead, killer));
+			Broadcast(room, "dead", DeathView(room, dead, killer, false), dead);
+			if (!dead.IsAi && !dead.Left && dead.Conn != null)
+			{
+				dead.Conn.Push("dead", DeathView(room, dead, killer, true));
+			}
 			Broadcast(room, "screamSound", new JObject { ["fieldType"] = dead.Field }, dead);
 			FinishPlayer(room, dead);
 		}

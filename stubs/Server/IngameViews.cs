@@ -15,14 +15,43 @@ namespace Server
 		private const int FIGHT_DEAD = 1;
 		private const int FIGHT_DAMAGED = 2;
 
+		private const int SKILL_FIELD = 2;
+		private const int SKILL_POTENTIAL = 4;
+		private readonly Dictionary<Player, Dictionary<int, long>> skillReady = new Dictionary<Player, Dictionary<int, long>>();
+
+		private Dictionary<int, long> SkillReady(Player p)
+		{
+			if (!skillReady.TryGetValue(p, out Dictionary<int, long> ready))
+			{
+				skillReady[p] = ready = new Dictionary<int, long>();
+			}
+			return ready;
+		}
+
+		private double SkillCooltime(Player p, int skillId)
+		{
+			return SkillReady(p).TryGetValue(skillId, out long at) ? Math.Max(0, (at - Micros.Now()) / (double)Micros.Second) : 0;
+		}
+
+		private JObject SkillStatusView(Player p, int skillId)
+		{
+			JObject skill = data.Skill(skillId);
+			return new JObject { ["ski"] = skillId, ["isa"] = false, ["stc"] = 0, ["stm"] = 0, ["lta"] = null, ["rdu"] = 0, ["idr"] = 0, ["rco"] = SkillCooltime(p, skillId), ["ict"] = skill == null ? 0 : (int?)skill["clt"] ?? 0 };
+		}
+
+		private JObject MonsterCounts(Room room)
+		{
+			return new JObject(room.Monsters.Where(m => m.Value.Any(x => !x.Dead)).Select(m => new JProperty(m.Key.ToString(), m.Value.Count(x => !x.Dead))));
+		}
+
 		private JObject ItemView(ItemState item)
 		{
-			return new JObject { ["fic"] = item.Code.ToString(), ["itm"] = item.ItemCode, ["qty"] = item.Count, ["lqt"] = 0, ["ofa"] = 0, ["dfa"] = 0, ["usl"] = false, ["wab"] = false, ["ati"] = new JArray() };
+			return new JObject { ["fic"] = item.Code.ToString(), ["itm"] = item.ItemCode, ["qty"] = item.Count, ["lqt"] = 0, ["ofa"] = item.OffenceAdd, ["dfa"] = 0, ["usl"] = false, ["wab"] = item.AlmostBroken, ["ati"] = new JArray() };
 		}
 
 		private JObject EquipmentsView(Player p)
 		{
-			return new JObject { ["itc"] = p.Equipment.Count, ["eqp"] = new JObject(p.Equipment.Select(e => new JProperty(e.Key.ToString(), ItemView(e.Value)))) };
+			return new JObject { ["itc"] = p.Equipment.Count, ["eqp"] = new JObject(p.Equipment.Select(e => new JProperty(data.ItemType(e.Value.ItemCode).ToString(), ItemView(e.Value)))) };
 		}
 
 		private JObject InventoryView(Player p)
@@ -32,7 +61,7 @@ namespace Server
 
 		private int WeaponTypeOf(Player p)
 		{
-			return p.Equipment.TryGetValue(0, out ItemState w) ? data.ItemWeaponType(w.ItemCode) : 9;
+			return p.Equipment.TryGetValue(0, out ItemState w) ? data.ItemWeaponType(w.ItemCode) : 3;
 		}
 
 		private int Offence(Player p)
@@ -51,7 +80,7 @@ namespace Server
 			return r >= 0.8 ? 1 : r >= 0.6 ? 2 : r >= 0.4 ? 3 : r >= 0.2 ? 4 : 5;
 		}
 
-		private JObject EnemyView(Player p)
+		private JObject EnemyView(Player p, Player viewer = null)
 		{
 			return new JObject
 			{
@@ -67,7 +96,7 @@ namespace Server
 				["ded"] = p.Dead,
 				["lvl"] = p.Level,
 				["ees"] = 0,
-				["sil"] = false,
+				["sil"] = viewer != null && viewer.Muted.Contains(p.Nickname),
 				["ptc"] = 0,
 				["hea"] = p.Hp,
 				["sht"] = p.Hp,
@@ -122,9 +151,9 @@ namespace Server
 				["eqp"] = EquipmentsView(p),
 				["inv"] = InventoryView(p),
 				["wnd"] = new JArray(),
-				["ssl"] = new JArray(),
+				["ssl"] = new JArray(data.CharacterSkills(p.CharacterClass).Select(id => SkillStatusView(p, id))),
 				["mfi"] = new JArray(p.Found.Select(ItemView)),
-				["eif"] = new JObject(room.Players.Where(x => p.Met.Contains(x.Nickname)).Select(x => new JProperty(x.Nickname, EnemyView(x)))),
+				["eif"] = new JObject(room.Players.Where(x => x != p && !x.Observer).Select(x => new JProperty(x.Nickname, EnemyView(x, p)))),
 				["wvg"] = new JArray(p.Familiarity.Select(f => new JObject { ["wtp"] = f.Key, ["bfy"] = f.Value, ["afy"] = 0, ["mrk"] = data.MasteryGrade(f.Key, f.Value) })),
 				["prp"] = new JArray(),
 			};
@@ -232,7 +261,7 @@ namespace Server
 			o["rrc"] = new JObject();
 			o["fss"] = new JArray();
 			o["ste"] = new JArray();
-			o["ali"] = new JArray(room.Players.Where(p => p != me && !p.Observer).Select(EnemyView));
+			o["ali"] = new JArray(room.Players.Where(p => p != me && !p.Observer).Select(p => EnemyView(p, me)));
 			o["obi"] = me.Observer ? new JArray(room.Players.Where(p => !p.Observer).Select(p => new JObject
 			{
 				["fieldCharacter"] = FieldCharacterView(room, p),
@@ -259,12 +288,12 @@ namespace Server
 			return result;
 		}
 
-		private JObject DeathView(Room room, Player dead, Player killer)
+		private JObject DeathView(Room room, Player dead, Player killer, bool own)
 		{
 			return new JObject
 			{
 				["leftUserCount"] = room.Players.Count(p => !p.Dead && !p.Observer && !p.Left),
-				["deadReasonResult"] = DeadReason(dead),
+				["deadReasonResult"] = own ? DeadReason(dead) : null,
 				["deathInformations"] = new JArray(new JObject { ["drr"] = DeadReason(dead), ["nnm"] = dead.Nickname, ["knn"] = dead.KilledBy, ["mcs"] = dead.KilledByMonsterClass, ["cst"] = dead.SkinType }),
 			};
 		}
@@ -272,6 +301,17 @@ namespace Server
 
 	public partial class GameData
 	{
+		public JObject Skill(int id)
+		{
+			return Rows("skill", "skillData").FirstOrDefault(s => (int)s["id"] == id);
+		}
+
+		public int[] CharacterSkills(int characterClass)
+		{
+			JObject row = Rows("character", "characterClass").FirstOrDefault(c => (int)c["cn"] == characterClass);
+			return row == null || !(row["skl"] is JArray skills) ? new int[0] : skills.Select(x => (int)x).ToArray();
+		}
+
 		public int[] FieldCodes()
 		{
 			return Rows("field", "field").Where(f => f["sta"] == null).Select(f => (int)f["cod"]).ToArray();
@@ -302,7 +342,7 @@ namespace Server
 			return Rows("item", "item").FirstOrDefault(i => (int)i["cod"] == code);
 		}
 
-		private int ItemType(int code) { JObject i = Item(code); return i == null ? 0 : (int?)i["ity"] ?? 0; }
+		public int ItemType(int code) { JObject i = Item(code); return i == null ? 0 : (int?)i["ity"] ?? 0; }
 		public int ItemWeaponType(int code) { JObject i = Item(code); return i == null ? 0 : (int?)i["wty"] ?? 0; }
 		public int ItemAttack(int code) { JObject i = Item(code); return i == null ? 0 : (int)((double?)i["bof"] ?? 0); }
 		public int ItemDefence(int code) { JObject i = Item(code); return i == null || ItemSlot(code) <= 0 ? 0 : (int)((double?)i["bdf"] ?? 0); }

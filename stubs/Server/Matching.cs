@@ -106,6 +106,20 @@ namespace Server
 			await conn.Close();
 		}
 
+		private void Refund(SeatState seat)
+		{
+			UserState u = store.FindUser(seat.UserNum);
+			u.gem += seat.PaidGem;
+			foreach (JObject goods in seat.Bought)
+			{
+				GoodsState owned = u.inven.FirstOrDefault(g => g.goodsType == Views.GoodsTypeOf(goods) && g.subType == Views.SubTypeOf(goods));
+				if (owned != null)
+				{
+					owned.amount -= Views.AmountOf(goods);
+				}
+			}
+		}
+
 		private JToken Handle(Connection conn, JObject req)
 		{
 			JObject prm = req["prm"] as JObject ?? new JObject();
@@ -146,6 +160,7 @@ namespace Server
 						throw new SocketError(NotMatchingUser, "NotMatchingUser");
 					}
 					queue.Remove(w);
+					Refund(w.Seat);
 					return null;
 				}
 				default:

@@ -9,6 +9,8 @@ namespace Server
 		public long Code;
 		public int ItemCode;
 		public int Count = 1;
+		public float OffenceAdd;
+		public bool AlmostBroken;
 	}
 
 	public class CorpseState

@@ -1,5 +1,6 @@
 // The game server's stand-in: the /battle paths (seats for matching and rooms, running battle, result, opening hours).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -13,6 +14,8 @@ namespace Server
 		public string RoomKey;
 		public int TaskNum;
 		public JToken Option;
+		public int PaidGem;
+		public List<JObject> Bought = new List<JObject>();
 	}
 
 	public partial class Store
@@ -38,6 +41,30 @@ namespace Server
 
 	public partial class Api
 	{
+		private const int ELEPHANT1 = 25;
+
+		private SeatState BuyFailedProducts(UserState u, SeatState seat)
+		{
+			JObject option = seat.Option as JObject;
+			if (option == null || !(option["fpi"] is JArray ids) || ids.Count == 0)
+			{
+				return seat;
+			}
+			List<JObject> products = ids.Select(id => data.Product((string)id)).ToList();
+			int gem = u.league <= ELEPHANT1 ? 0 : products.Sum(p => data.PriceOf(p).Amount);
+			Spend(u, new Price { Method = PurchaseMethod.GEM, Amount = gem });
+			seat.PaidGem = gem;
+			JArray use = option["ugs"] as JArray ?? new JArray();
+			foreach (JObject product in products)
+			{
+				Give(u, data.GoodsOf(product));
+				seat.Bought.Add(data.GoodsOf(product));
+				use.Add(data.GoodsOf(product));
+			}
+			option["ugs"] = use;
+			return seat;
+		}
+
 		private JObject SeatReply(SeatState seat, string socket)
 		{
 			return new JObject
@@ -69,12 +96,12 @@ namespace Server
 			On("POST", "/battle/matching/normal", c =>
 			{
 				CheckCanBattle(c.User, PlayMode.NORMAL);
-				return SeatReply(store.NewSeat(c.User.userNum, PlayMode.NORMAL, null, c.Body), "/matching");
+				return SeatReply(BuyFailedProducts(c.User, store.NewSeat(c.User.userNum, PlayMode.NORMAL, null, c.Body)), "/matching");
 			});
 			On("POST", "/battle/matching/rank", c =>
 			{
 				CheckCanBattle(c.User, PlayMode.RANK);
-				return SeatReply(store.NewSeat(c.User.userNum, PlayMode.RANK, null, c.Body), "/matching");
+				return SeatReply(BuyFailedProducts(c.User, store.NewSeat(c.User.userNum, PlayMode.RANK, null, c.Body)), "/matching");
 			});
 			On("POST", "/battle/privateRoom/join/{roomKey}", c =>
 			{
@@ -83,13 +110,13 @@ namespace Server
 					throw new ApiError(ErrorType.INVALID_BATTLE_ROOM_KEY, "invalid room key");
 				}
 				CheckCanBattle(c.User, PlayMode.HIDDEN);
-				return SeatReply(store.NewSeat(c.User.userNum, PlayMode.HIDDEN, c.Arg("roomKey"), c.Body), "/ingame");
+				return SeatReply(BuyFailedProducts(c.User, store.NewSeat(c.User.userNum, PlayMode.HIDDEN, c.Arg("roomKey"), c.Body)), "/ingame");
 			});
 			On("POST", "/battle/privateRoom/{playMode}", c =>
 			{
 				int mode = c.IntArg("playMode");
 				CheckCanBattle(c.User, mode);
-				return SeatReply(store.NewSeat(c.User.userNum, mode, null, c.Body), "/ingame");
+				return SeatReply(BuyFailedProducts(c.User, store.NewSeat(c.User.userNum, mode, null, c.Body)), "/ingame");
 			});
 			On("GET", "/battle/running/request", c =>
 			{

@@ -10,6 +10,7 @@ namespace Server
 		private const int CHARACTER_NORMAL = 1;
 		private const int CHARACTER_DEAD = 3;
 		private const int EXP_PER_INJECTION = 25;
+		private const int HERBIVORE_LAST_LEAGUE = 25;
 
 		private CharacterState OwnCharacter(Call c, string arg)
 		{
@@ -23,7 +24,7 @@ namespace Server
 
 		private void AddCharacterRoutes()
 		{
-			On("GET", "/characters", c => new JObject { ["characters"] = new JArray(c.User.characters.Select(Views.Character)) });
+			On("GET", "/characters", c => new JObject { ["characters"] = new JArray(c.User.characters.Concat(data.Rows("character", "characterClass").Select(r => (int)r["cn"]).Where(cls => c.User.FindCharacter(cls) == null).Select(cls => new CharacterState { owner = c.User, userNum = c.User.userNum, characterClass = cls, activeCharacterSkinType = data.DefaultSkin(cls), characterPurchaseType = 0 })).Select(Views.Character)) });
 			On("GET", "/characters/skins", c => new JObject { ["skins"] = new JArray(c.User.skins.Select(Views.Skin)) });
 			On("GET", "/characters/{class}/skins", c => new JObject { ["skins"] = new JArray(c.User.skins.Where(s => s.characterClass == c.IntArg("class")).Select(Views.Skin)) });
 			On("PUT", "/characters/activeSkin/{skin}", c =>
@@ -71,8 +72,8 @@ namespace Server
 				{
 					throw new ApiError(ErrorType.NOT_USABLE_GOODS, "cannot inject");
 				}
-				int instant = GoodsType.Number("INSTANT");
-				GoodsState g = u.inven.FirstOrDefault(x => x.goodsType == instant && x.subType == "CHARACTER_EXP_25");
+				int ticket = GoodsType.Number("TICKET");
+				GoodsState g = u.inven.FirstOrDefault(x => x.goodsType == ticket && x.subType == "CHARACTER_EXP_25");
 				int owned = g == null ? 0 : g.amount;
 				int buy = Math.Max(0, amount - owned);
 				if (buy > 0)
@@ -83,7 +84,7 @@ namespace Server
 				}
 				if (g == null)
 				{
-					g = new GoodsState { num = store.NextNum(), userNum = u.userNum, goodsType = instant, subType = "CHARACTER_EXP_25" };
+					g = new GoodsState { num = store.NextNum(), userNum = u.userNum, goodsType = ticket, subType = "CHARACTER_EXP_25" };
 					u.inven.Add(g);
 				}
 				g.amount = Math.Max(0, owned - amount);
@@ -97,7 +98,10 @@ namespace Server
 				{
 					throw new ApiError(ErrorType.INVALID_PRODUCT_ID_FOR_RECOVER, "character is not dead");
 				}
-				Spend(c.User, data.PriceOf(data.FindProduct("INSTANT", "CHARACTER_RECOVER", PurchaseMethod.NONE)));
+				if (c.User.league > HERBIVORE_LAST_LEAGUE && !c.User.inven.Any(g => g.goodsType == GoodsType.Number("MEMBERSHIP") && g.subType == "REVIVE"))
+				{
+					Spend(c.User, data.PriceOf(data.FindProduct("INSTANT", "CHARACTER_RECOVER", PurchaseMethod.NONE)));
+				}
 				ch.characterStatus = CHARACTER_NORMAL;
 				return new JObject { ["character"] = Views.Character(ch) };
 			});

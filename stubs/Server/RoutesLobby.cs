@@ -175,7 +175,7 @@ namespace Server
 				AttendanceState a;
 				if (!u.attendance.TryGetValue(id, out a))
 				{
-					a = new AttendanceState { eventId = id };
+					a = new AttendanceState { eventId = id, startMicros = Micros.Of(DateTime.UtcNow.Date) };
 					u.attendance[id] = a;
 				}
 				long today = Micros.Of(DateTime.UtcNow.Date);
@@ -190,7 +190,9 @@ namespace Server
 						Give(u, goods);
 					}
 				}
-				records.Add(Views.Attendance(u, a));
+				JObject record = Views.Attendance(u, a);
+				record["ed"] = a.startMicros + Micros.Day * ((int?)ev["exp"] ?? 0);
+				records.Add(record);
 			}
 			return records;
 		}
@@ -342,6 +344,11 @@ namespace Server
 				if (u.presetGroups.Count >= max)
 				{
 					throw new ApiError(ErrorType.NOT_PURCHASABLE_GOODS, "too many preset groups");
+				}
+				JObject product = data.Product("NPE00" + u.presetGroups.Count);
+				if (product != null)
+				{
+					Spend(u, data.PriceOf(product));
 				}
 				PresetGroupState g = new PresetGroupState { groupId = store.NextNum(), groupName = c.Arg("name") };
 				u.presetGroups.Add(g);

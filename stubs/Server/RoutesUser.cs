@@ -257,7 +257,15 @@ namespace Server
 				{
 					throw new ApiError(ErrorType.NO_GOODS_EXIST, "no such character");
 				}
-				return new JObject { ["character"] = Views.Character(ch) };
+				JObject record = Views.Character(ch);
+				string[] counts = { null, "ptn", "wkn", "clk", "itv" };
+				string[] completions = { null, "ptc", "wkc", "lkc", "itc" };
+				JObject diary = data.Rows("character", "characterDiary").FirstOrDefault(d => (int)d["cod"] == ch.characterClass);
+				foreach (JObject entry in diary == null ? Enumerable.Empty<JObject>() : ((JArray)diary["spc"]).OfType<JObject>().Where(e => (int)e["dia"] > 0))
+				{
+					record[completions[(int)entry["dia"]]] = (int)record[counts[(int)entry["dia"]]] >= (int)entry["fac"];
+				}
+				return new JObject { ["character"] = record };
 			});
 			On("GET", "/users/{u}/deadCharacter", c =>
 			{

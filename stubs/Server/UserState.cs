@@ -28,7 +28,7 @@ namespace Server
 		public int pattern;
 		public int weakness;
 		public int interview;
-		public long recoverSeconds;
+		public long recoverSeconds = 6 * 3600;
 
 		public long ToNormalRemainSeconds()
 		{
@@ -100,6 +100,7 @@ namespace Server
 		public int eventId;
 		public int count;
 		public long lastMicros;
+		public long startMicros;
 	}
 
 	public static class MailStatus

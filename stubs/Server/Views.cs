@@ -195,7 +195,7 @@ namespace Server
 
 		public static JObject PresetGroup(UserState u, PresetGroupState g)
 		{
-			return new JObject { ["gid"] = g.groupId, ["un"] = u.userNum, ["gn"] = u.presetGroups.IndexOf(g) + 1, ["gnm"] = g.groupName, ["ps"] = new JArray(g.presets) };
+			return new JObject { ["gid"] = g.groupId, ["un"] = u.userNum, ["gn"] = u.presetGroups.IndexOf(g), ["gnm"] = g.groupName, ["ps"] = new JArray(g.presets) };
 		}
 
 		public static JObject Attendance(UserState u, AttendanceState a)

@@ -21,6 +21,7 @@ namespace UnityEngine
 		private static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
 		internal static readonly Dictionary<string, string> sceneRootParents = new Dictionary<string, string>();
+		internal static readonly Dictionary<Type, Action<Component>> sceneFieldSetters = new Dictionary<Type, Action<Component>>();
 		private static readonly Dictionary<(Type, string, int), MethodInfo> messageMethods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static string activeScene = "";
 		private static string pendingScene;
@@ -50,9 +51,11 @@ namespace UnityEngine
 			behaviours.Clear();
 			coroutines.Clear();
 			invokes.Clear();
+			GUI.labels.Clear();
 			pendingDestroys.Clear();
 			scenes.Clear();
 			sceneRootParents.Clear();
+			sceneFieldSetters.Clear();
 			activeScene = "";
 			pendingScene = null;
 			pendingSceneOperation = null;
@@ -168,6 +171,8 @@ namespace UnityEngine
 				List<Component> outer = deferredAwake;
 				deferredAwake = filled = new List<Component>();
 				FillSerializedFields(c, go.placeholderDepth);
+				if (sceneFieldSetters.TryGetValue(type, out Action<Component> setFields))
+					setFields(c);
 				deferredAwake = outer;
 			}
 			if (deferredAwake != null)
@@ -176,7 +181,7 @@ namespace UnityEngine
 				if (filled != null)
 					deferredAwake.AddRange(filled);
 			}
-			else if (go.activeInHierarchy || (placeholder && !go.isAsset))
+			else if (go.activeInHierarchy || (placeholder && !go.isAsset && go.selfActive))
 			{
 				Awaken(c);
 				AwakenDeferred(filled);
@@ -507,6 +512,15 @@ namespace UnityEngine
 				if (m == null)
 					continue;
 				Type p = m.GetParameters()[0].ParameterType;
+				if (p == typeof(GameObject))
+				{
+					int slash = value.IndexOf('/');
+					GameObject root = slash < 0 ? null : EngineHost.FindByPath(value.Substring(0, slash));
+					Transform found = root == null ? null : root.transform.Find(value.Substring(slash + 1));
+					return EngineHost.FindByPath(value) ?? (found == null ? null : found.gameObject);
+				}
+				if (typeof(Component).IsAssignableFrom(p))
+					return EngineHost.FindByPath(value) == null ? null : EngineHost.FindByPath(value).GetComponent(p);
 				if (p.IsEnum)
 					return Enum.Parse(p, value, true);
 				if (p != typeof(string) && typeof(IConvertible).IsAssignableFrom(p))
@@ -1038,6 +1052,8 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			RunMessage(behaviours.ToArray(), "LateUpdate");
+			GUI.labels.Clear();
+			RunMessage(behaviours.ToArray(), "OnGUI");
 			RunCoroutines(true);
 			RunPendingDestroys();
 			if (pendingScene != null)

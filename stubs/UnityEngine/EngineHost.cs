@@ -32,6 +32,11 @@ namespace UnityEngine
 			Engine.sceneRootParents[sceneName] = rootParent;
 		}
 
+		public static void SetSceneFields(Type behaviour, Action<Component> setFields)
+		{
+			Engine.sceneFieldSetters[behaviour] = setFields;
+		}
+
 		public static void Frame()
 		{
 			Engine.Frame();
@@ -118,6 +123,8 @@ namespace UnityEngine
 				if (root.activeInHierarchy)
 					Dump(writer, root, 0);
 			}
+			foreach (string label in GUI.labels)
+				writer.WriteLine("GUI \"" + label.Replace("\n", "\\n") + "\"");
 		}
 
 		private static void Dump(TextWriter writer, GameObject go, int depth)

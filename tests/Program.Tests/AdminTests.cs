@@ -82,10 +82,6 @@ public class AdminTests : IDisposable
 					Lobby.inst.user.PlayUser.nickname = res.nickname;
 				});
 			}
-			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
-			{
-				LobbyScene.Wire();
-			}
 			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
 		}, 60f), GameHost.Screen());
 		Assert.True(serverPicked);
@@ -227,21 +223,8 @@ public class AdminTests : IDisposable
 	[Fact]
 	public void AdminChatCommandsOfADebugBuildReachTheServerWhichRefusesThem()
 	{
-		const string Root = "Lobby_Initializer/root/";
-		const string Ready = Root + "BigPopupPanel/MatchingReadyView";
-		const string WaitingRoom = Root + "Panel_WaitingRoom";
 		EnterDebugLobby();
-		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
-		GameHost.Send(Ready, "OnclickCreateRoom");
-		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
-		GameHost.RunFor(2f);
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("Start"));
-		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
-		IngameScene.Wire();
-		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle, 20f), GameHost.Screen());
-		GameHost.RunFor(1f);
+		Round.StartFromLobby(PlayMode.AI);
 
 		int level = Ingame.inst.player.ability.level;
 		GameHost.Send("UIRoot/Ingame_Basic", "OnClickChat");

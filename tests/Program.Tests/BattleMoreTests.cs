@@ -12,58 +12,12 @@ public class BattleMoreTests
 	const string WaitingRoom = Root + "Panel_WaitingRoom";
 	const string Basic = "UIRoot/Ingame_Basic";
 
-	// From the Title through a single room with one AI into the round, idle on the map.
-	static void EnterRound()
-	{
-		if (GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame_Socket.Instance != null && GlobalData.ModeStatus == GameMode.PLAYING && Ingame.inst.player.GetHealth() > 0)
-		{
-			Settle();
-			return;
-		}
-		GiveUpRound();
-		BattleTests.EnterLobby();
-		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
-		GameHost.Send(Ready, "OnclickCreateRoom");
-		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
-		GameHost.RunFor(2f);
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("Start"));
-		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
-		IngameScene.Wire();
-		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle, 20f), GameHost.Screen());
-		GameHost.RunFor(3f);
-		Settle();
-	}
-
-	// Fights back an AI that came upon the player and takes what a search found, until the player stands idle.
-	static void Settle()
-	{
-		for (int i = 0; i < 10; i++)
-		{
-			GameHost.RunUntil(() => (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle || Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle) && MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None && MonoBehaviourInstance<BackGroundMapEffect>.inst.GetSequence() == Const.INTRO_NONE, 10f);
-			if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle)
-			{
-				GameHost.Send(Basic, "OnClickAttack1");
-				GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle, 10f);
-				continue;
-			}
-			if (Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened())
-			{
-				GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickGetNewItem");
-				GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 5f);
-				continue;
-			}
-			return;
-		}
-	}
-
 	[Fact]
 	public void StanceChangeIsTakenByTheServer()
 	{
 		try
 		{
-			EnterRound();
+			Round.Enter(PlayMode.AI);
 			CharacterStance next = Ingame.inst.player.fieldCharacter.characterStance == CharacterStance.HIDE ? CharacterStance.ATTACK : CharacterStance.HIDE;
 			GameHost.Send(Basic, "OnClickChangeStanceBtn");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Stance>.inst.IsOpened(), 5f), GameHost.Screen());
@@ -72,7 +26,7 @@ public class BattleMoreTests
 		}
 		finally
 		{
-			GiveUpRound();
+			Round.GiveUp();
 		}
 	}
 
@@ -81,7 +35,7 @@ public class BattleMoreTests
 	{
 		try
 		{
-			EnterRound();
+			Round.Enter(PlayMode.AI);
 			GameHost.Send(Basic, "OnClickChat");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<ChattingManager>.inst.IsOpened(), 5f), GameHost.Screen());
 			GameHost.Send("UIRoot/ChattingManager", "SendChatMessage", "hello there");
@@ -90,7 +44,7 @@ public class BattleMoreTests
 		}
 		finally
 		{
-			GiveUpRound();
+			Round.GiveUp();
 		}
 	}
 
@@ -101,22 +55,12 @@ public class BattleMoreTests
 		{
 			return;
 		}
-		GiveUpRound();
+		Round.GiveUp();
 		BattleTests.EnterLobby();
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 		GameHost.Send(Ready, "OnclickCreateRoom");
 		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
-	}
-
-	// A round an earlier test left running is given up, as the player would before going back.
-	static void GiveUpRound()
-	{
-		if (GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame_Socket.Instance != null && GlobalData.ModeStatus == GameMode.PLAYING)
-		{
-			GameHost.Send(Basic, "OnClickGiveUp");
-			GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f);
-		}
 	}
 
 	[Fact]

@@ -56,10 +56,6 @@ public class BattleTests
 					Lobby.inst.user.PlayUser.nickname = res.nickname;
 				});
 			}
-			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
-			{
-				LobbyScene.Wire();
-			}
 			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
 		}, 60f), GameHost.Screen());
 		GameHost.RunFor(2f);
@@ -180,7 +176,6 @@ public class BattleTests
 		GameHost.RunFor(2f);
 		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("Start"));
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
-		IngameScene.Wire();
 		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle, 20f), GameHost.Screen());
 		GameHost.RunFor(3f);
 		int carried = Ingame.inst.player.inventory.FieldItems.Count;
@@ -234,14 +229,5 @@ public class BattleTests
 		GameHost.Send(Result, "OnClickLeft");
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gold > gold, 10f), "gold " + gold + " -> " + Lobby.inst.user.PlayUser.gold);
-	}
-}
-
-// What the Ingame scene holds switched off until it plays: the trap effect.
-public static class IngameScene
-{
-	public static void Wire()
-	{
-		Ingame_Panel<EffectManager>.inst.transform.Find("Trap/Attack_Trap").gameObject.SetActive(false);
 	}
 }

@@ -59,6 +59,25 @@ public class LobbyMoreTests
 		Assert.Equal(0, MonoBehaviourInstance<LobbyQuestManager>.inst.completeQuestCount(QuestRenewalType.WEEKLY));
 	}
 
+	// The admin panel's currency grant (a debug build's tool).
+	internal static void AdminGrant()
+	{
+		int gem = Lobby.inst.user.PlayUser.gem;
+		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
+		try
+		{
+			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
+			GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickCurrency");
+			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 5f));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
+		}
+		LobbyTests.TapPopupButton();
+		GameHost.Send(LobbyTests.Popup, "OnClickClose");
+	}
+
 	static void TypeNickname(string name)
 	{
 		UIInput input = null;
@@ -81,20 +100,8 @@ public class LobbyMoreTests
 		Assert.True(GameHost.RunUntil(() => LobbyTests.SmallPopup().Contains("Not enough gems."), 5f), LobbyTests.SmallPopup());
 		GameHost.Tap(LobbyTests.PopupButton);
 
-		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
-		try
-		{
-			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
-			GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickCurrency");
-			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 5f));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
-		}
+		AdminGrant();
 		gem = Lobby.inst.user.PlayUser.gem;
-		LobbyTests.TapPopupButton();
-		GameHost.Send(LobbyTests.Popup, "OnClickClose");
 		GameHost.Send(LobbyTests.Home, "OnProfileClick");
 		GameHost.RunFor(1f);
 		GameHost.Send(LobbyTests.Popup + "/ProfileView", "OnClickNickName");

@@ -59,10 +59,6 @@ public class LobbyTests
 					Lobby.inst.user.PlayUser.nickname = res.nickname;
 				});
 			}
-			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
-			{
-				LobbyScene.Wire();
-			}
 			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
 		}, 60f), GameHost.Screen());
 		GameHost.RunFor(2f);
@@ -292,73 +288,4 @@ public class LobbyTests
 		return Array.FindAll(All<LobbyMailItem>(), m => m.gameObject.activeInHierarchy);
 	}
 
-}
-
-// What the Lobby scene wires by hand: the tab bar's containers and buttons in Lobby_MainMenu, and the big popup's views under BigPopupControl.
-public static class LobbyScene
-{
-	static readonly (ContainerTab tab, Type view)[] Tabs =
-	{
-		(ContainerTab.Default, typeof(Lobby_Container_Main)),
-		(ContainerTab.Character, typeof(CharacterContainerView)),
-		(ContainerTab.Shop, typeof(ShopContainerView)),
-		(ContainerTab.Dictionary, typeof(DictionaryContainerView)),
-		(ContainerTab.Collection, typeof(CollectionContainerView)),
-		(ContainerTab.MysteryPC, typeof(MysteryPCContainerView)),
-	};
-
-	static readonly (BigPopupCategory category, Type view)[] Popups =
-	{
-		(BigPopupCategory.CharacterStatView, typeof(CharacterStatView)),
-		(BigPopupCategory.LeagueView, typeof(LeagueView)),
-		(BigPopupCategory.MatchingReadyView, typeof(LobbyReadyView)),
-		(BigPopupCategory.SettingView, typeof(SettingView)),
-		(BigPopupCategory.MailListView, typeof(LobbyMailListView)),
-		(BigPopupCategory.PurchaseView, typeof(PurchaseView)),
-		(BigPopupCategory.ProfileView, typeof(LobbyProfileView)),
-		(BigPopupCategory.ItemView, typeof(LobbyItemView)),
-		(BigPopupCategory.MapView, typeof(LobbyMapView)),
-		(BigPopupCategory.MonsterView, typeof(LobbyMonsterView)),
-		(BigPopupCategory.StoryView, typeof(LobbyStoryView)),
-		(BigPopupCategory.ROULETTE, typeof(BearPointCardView)),
-		(BigPopupCategory.Admin, typeof(LobbyAdminView)),
-		(BigPopupCategory.TermsAgree, typeof(TermsAgreeView)),
-		(BigPopupCategory.TraningView, typeof(TraningView)),
-		(BigPopupCategory.Quest, typeof(BlackSurvival.Protocol.LobbyQuestView)),
-		(BigPopupCategory.PresetItemListView, typeof(PresetItemListView)),
-		(BigPopupCategory.EventView, typeof(EventView)),
-		(BigPopupCategory.MiniLeagueView, typeof(MiniLeagueView)),
-	};
-
-	public static void Wire()
-	{
-		Lobby_MainMenu menu = Lobby_Panel<Lobby_MainMenu>.inst;
-		foreach (var entry in Tabs)
-		{
-			GameObject container = menu.transform.Find("Containers/" + entry.tab).gameObject;
-			container.SetActive(false);
-			ContainerView view = (ContainerView)container.GetComponent(entry.view);
-			view.containerType = entry.tab;
-			menu.containers.Add(view);
-			GameObject button = menu.table.Find(entry.tab.ToString()).gameObject;
-			button.GetComponent<ButtonProperty>().optionText = entry.tab.ToString();
-			menu.tabButtons.Add(button.GetComponent<ArchMainTabButton>());
-		}
-		BigPopupControl popup = Lobby_Panel<BigPopupControl>.inst;
-		foreach (var entry in Popups)
-		{
-			GameObject child = popup.transform.Find(entry.category.ToString()).gameObject;
-			child.SetActive(false);
-			((BigPopUpView)child.GetComponent(entry.view)).category = entry.category;
-		}
-		popup.transform.Find("ProfileView/Speech").GetComponent<LobbyProfileSpeech>();
-		SettingView setting = popup.transform.Find("SettingView").GetComponent<SettingView>();
-		foreach (UserSettingType type in new[] { UserSettingType.Push, UserSettingType.Local_Social, UserSettingType.Local_Overlay, UserSettingType.Local_Cache, UserSettingType.Live2D, UserSettingType.MatchingVibration, UserSettingType.SkillEffect })
-		{
-			LobbySettingButton button = setting.transform.Find("Buttons/" + type).GetComponent<LobbySettingButton>();
-			button.buttonType = type;
-			setting.buttons.Add(button);
-		}
-		popup.Init();
-	}
 }

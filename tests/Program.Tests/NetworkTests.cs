@@ -193,13 +193,7 @@ public class NetworkTests
 	public void TheIngameClientMatchesEachAnswerToItsRequestIdAndQueuesNotifications()
 	{
 		GameHost.NewEngine();
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		var listener = new HttpListener();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
+		HttpListener listener = NetworkTests.Listen(out int port);
 		string order = null;
 		Task server = Task.Run(async () =>
 		{
@@ -255,7 +249,20 @@ public class NetworkTests
 		return new ArraySegment<byte>(Encoding.UTF8.GetBytes(s));
 	}
 
-	static ArraySegment<byte> Gzip(string s)
+	// A websocket listener of the test's own on a free local port.
+	internal static HttpListener Listen(out int port)
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		var listener = new HttpListener();
+		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		listener.Start();
+		return listener;
+	}
+
+	internal static ArraySegment<byte> Gzip(string s)
 	{
 		var output = new MemoryStream();
 		using (var gz = new System.IO.Compression.GZipStream(output, System.IO.Compression.CompressionMode.Compress, true))

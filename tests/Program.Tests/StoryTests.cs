@@ -236,10 +236,6 @@ public class StoryTests
 		SceneManager.LoadScene("Title");
 		Assert.True(GameHost.RunUntil(() =>
 		{
-			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
-			{
-				LobbyScene.Wire();
-			}
 			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null && Lobby.inst.lobby.Tasks != null;
 		}, 30f), GameHost.Screen());
 		GameHost.RunFor(1f);

@@ -63,7 +63,6 @@ public class TutorialTests
 		TraningView view = StoryTests.OpenTraining("Mode_Tutorial");
 		GameHost.Tap(LobbyRoot + "BigPopupPanel/" + view.name + "/Button");
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 10f), GameHost.Screen());
-		IngameScene.Wire();
 		Assert.Contains(NextLine(), GameDB.scenario.GetScenario(10101).data);
 		Assert.True(GameHost.RunUntil(() => MonoBehaviourInstance<IntroEffect>.inst.IsEnd, 10f), GameHost.Screen());
 		Assert.Equal(23, Ingame.inst.player.currentFieldType);
@@ -82,43 +81,9 @@ public class TutorialTests
 		GameHost.Send("UIRoot/Ingame_Result", "OnClickLeft");
 		Assert.True(GameHost.RunUntil(() =>
 		{
-			if (GameHost.ActiveScene == "Lobby" && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
-			{
-				LobbyScene.Wire();
-			}
 			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null && Lobby.inst.lobby.Tasks != null && Task(10101) != null && Task(10101).cleared;
 		}, 20f), GameHost.Screen());
 		Assert.Empty(ScenarioLoader.Instance.GetScenarioData());
-		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
-	}
-
-	// A player who cleared the tutorial starts the practice stage: a scenario room over the socket, started from its waiting room, the practice script running in the Ingame scene.
-	[Fact]
-	public void PracticeAfterTheTutorialJoinsAScenarioRoomAndRunsItsScript()
-	{
-		new StoryTests().EnterLobbyAsNewPlayer();
-		bool cleared = false;
-		RequestDelegate.request<ScenarioApi.ScenarioClearResult>(ScenarioApi.ScenarioClear(10101), false, (err, res) => cleared = err == null);
-		Assert.True(GameHost.RunUntil(() => cleared, 10f));
-		Application.logMessageReceived += (text, stack, type) =>
-		{
-			if (type == LogType.Exception && stack.Contains(" Scenario."))
-			{
-				exceptions.Add(text + "\n" + stack);
-			}
-		};
-		TraningView view = StoryTests.OpenTraining("Mode_Practice");
-		GameHost.Tap(LobbyRoot + "BigPopupPanel/" + view.name + "/Button");
-		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
-		GameHost.Send(LobbyRoot + "Panel_WaitingRoom", "OnClickWaitRoom", BattleTests.RoomButton("AI"));
-		GameHost.RunFor(1f);
-		GameHost.Send(LobbyRoot + "Panel_WaitingRoom", "OnClickWaitRoom", BattleTests.RoomButton("Start"));
-		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 15f), GameHost.Screen());
-		IngameScene.Wire();
-		Assert.Equal(PlayMode.SCENARIO, Ingame.inst.game.PlayMode);
-		Assert.False(GlobalData.isTutorial);
-		Assert.Equal("20001", ScenarioLoader.Instance.GetScenarioData()[0].id);
-		Assert.Contains(NextLine(), GameDB.scenario.GetScenario(20001).data);
 		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's immediate-mode GUI types, Cursor and Handheld: values kept, nothing drawn, vibration logged.
+// Stand-in for UnityEngine's immediate-mode GUI types, Cursor and Handheld: values kept, the labels of the last frame kept for the screen dump, vibration logged.
 namespace UnityEngine
 {
 	public enum TextAnchor
@@ -35,12 +35,16 @@ namespace UnityEngine
 
 	public class GUI
 	{
+		internal static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+
 		public static void Label(Rect position, string text)
 		{
+			labels.Add(text);
 		}
 
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
+			labels.Add(text);
 		}
 	}
 

@@ -1,0 +1,158 @@
+// The host's part of the Lobby and Ingame scenes, which are not written: what each scene wires by hand, set by a scene object once its panels are awake.
+using System;
+using UnityEngine;
+
+// What the Lobby scene wires by hand: the tab bar's containers and buttons in Lobby_MainMenu, and the big popup's views under BigPopupControl.
+public static class LobbyScene
+{
+	static readonly (ContainerTab tab, Type view)[] Tabs =
+	{
+		(ContainerTab.Default, typeof(Lobby_Container_Main)),
+		(ContainerTab.Character, typeof(CharacterContainerView)),
+		(ContainerTab.Shop, typeof(ShopContainerView)),
+		(ContainerTab.Dictionary, typeof(DictionaryContainerView)),
+		(ContainerTab.Collection, typeof(CollectionContainerView)),
+		(ContainerTab.MysteryPC, typeof(MysteryPCContainerView)),
+	};
+
+	static readonly (BigPopupCategory category, Type view)[] Popups =
+	{
+		(BigPopupCategory.CharacterStatView, typeof(CharacterStatView)),
+		(BigPopupCategory.LeagueView, typeof(LeagueView)),
+		(BigPopupCategory.MatchingReadyView, typeof(LobbyReadyView)),
+		(BigPopupCategory.SettingView, typeof(SettingView)),
+		(BigPopupCategory.MailListView, typeof(LobbyMailListView)),
+		(BigPopupCategory.PurchaseView, typeof(PurchaseView)),
+		(BigPopupCategory.ProfileView, typeof(LobbyProfileView)),
+		(BigPopupCategory.ItemView, typeof(LobbyItemView)),
+		(BigPopupCategory.MapView, typeof(LobbyMapView)),
+		(BigPopupCategory.MonsterView, typeof(LobbyMonsterView)),
+		(BigPopupCategory.StoryView, typeof(LobbyStoryView)),
+		(BigPopupCategory.ROULETTE, typeof(BearPointCardView)),
+		(BigPopupCategory.Admin, typeof(LobbyAdminView)),
+		(BigPopupCategory.TermsAgree, typeof(TermsAgreeView)),
+		(BigPopupCategory.TraningView, typeof(TraningView)),
+		(BigPopupCategory.Quest, typeof(BlackSurvival.Protocol.LobbyQuestView)),
+		(BigPopupCategory.PresetItemListView, typeof(PresetItemListView)),
+		(BigPopupCategory.EventView, typeof(EventView)),
+		(BigPopupCategory.MiniLeagueView, typeof(MiniLeagueView)),
+	};
+
+	public static void Wire()
+	{
+		Lobby_MainMenu menu = Lobby_Panel<Lobby_MainMenu>.inst;
+		foreach (var entry in Tabs)
+		{
+			GameObject container = menu.transform.Find("Containers/" + entry.tab).gameObject;
+			container.SetActive(false);
+			ContainerView view = (ContainerView)container.GetComponent(entry.view);
+			view.containerType = entry.tab;
+			menu.containers.Add(view);
+			GameObject button = menu.table.Find(entry.tab.ToString()).gameObject;
+			button.GetComponent<ButtonProperty>().optionText = entry.tab.ToString();
+			menu.tabButtons.Add(button.GetComponent<ArchMainTabButton>());
+		}
+		BigPopupControl popup = Lobby_Panel<BigPopupControl>.inst;
+		foreach (var entry in Popups)
+		{
+			GameObject child = popup.transform.Find(entry.category.ToString()).gameObject;
+			child.SetActive(false);
+			((BigPopUpView)child.GetComponent(entry.view)).category = entry.category;
+		}
+		popup.transform.Find("ProfileView/Speech").GetComponent<LobbyProfileSpeech>();
+		SettingView setting = popup.transform.Find("SettingView").GetComponent<SettingView>();
+		foreach (UserSettingType type in new[] { UserSettingType.Push, UserSettingType.Local_Social, UserSettingType.Local_Overlay, UserSettingType.Local_Cache, UserSettingType.Live2D, UserSettingType.MatchingVibration, UserSettingType.SkillEffect })
+		{
+			LobbySettingButton button = setting.transform.Find("Buttons/" + type).GetComponent<LobbySettingButton>();
+			button.buttonType = type;
+			setting.buttons.Add(button);
+		}
+		popup.Init();
+	}
+}
+
+// What the Ingame scene holds switched off until it plays: the trap effect.
+public static class IngameScene
+{
+	public static void Wire()
+	{
+		Ingame_Panel<EffectManager>.inst.transform.Find("Trap/Attack_Trap").gameObject.SetActive(false);
+	}
+}
+
+// What the Lobby scene holds by hand for the goods: the Mystery PC sub-views and gacha buttons, the collection's sub-views and tabs, the laboratory popups' row prefabs, and the gacha's result cards with their credit shutter.
+public static class GoodsScene
+{
+	public static void Wire()
+	{
+		Transform pc = EngineHost.FindByPath("Lobby_Initializer/root/TabPanel/Containers/MysteryPC").transform;
+		pc.Find("SubViews/Gacha").GetComponent<MysteryPCGacha>();
+		pc.Find("SubViews/Mileage").GetComponent<MysteryPCMileage>();
+		pc.Find("SubViews/Credit").GetComponent<MysteryPCCredit>();
+		pc.Find("SubViews/Gacha/OneButton").GetComponent<ButtonProperty>().optionText = "ONE";
+		pc.Find("SubViews/Gacha/ElevenButton").GetComponent<ButtonProperty>().optionText = "ELEVEN";
+		CollectionContainerView collection = EngineHost.FindByPath("Lobby_Initializer/root/TabPanel/Containers/Collection").GetComponent<CollectionContainerView>();
+		foreach (var entry in new (string name, CollectionCategory category, Type type)[] { ("Inven", CollectionCategory.INVEN, typeof(LobbyCollectionViewInven)), ("Housing", CollectionCategory.HOUSING, typeof(LobbyCollectionViewHousing)), ("Story", CollectionCategory.STORY, typeof(LobbyCollectionViewStory)) })
+		{
+			GameObject child = collection.transform.Find(entry.name).gameObject;
+			child.SetActive(false);
+			LobbyCollectionView view = (LobbyCollectionView)child.GetComponent(entry.type);
+			view.category = entry.category;
+			collection.view.Add(view);
+			collection.transform.Find("Tabs/" + entry.name).GetComponent<ButtonProperty>().optionText = entry.name.ToLower();
+		}
+		Transform room = EngineHost.FindByPath("Lobby_Initializer/root/Room_Panel").transform;
+		Rows(room.Find("backgroundPopup/wrapContent"), "BackgroundItem");
+		Rows(room.Find("furniturePopup/wrapContent"), "FurnitureItemRow");
+		Transform result = EngineHost.FindByPath("Lobby_Initializer/root/PanelGachaAni/GachaRoot/MainContent/Result").transform;
+		Card(result.Find("One"));
+		for (int i = 0; i < 11; i++)
+		{
+			Card(result.Find("Eleven").GetChild(i));
+		}
+	}
+
+	// A wrap content with its row prefab and a clip region that shows every row.
+	static void Rows(Transform wrap, string prefab)
+	{
+		wrap.gameObject.SetActive(false);
+		wrap.GetComponent<ArchWrapContent>().prefab = Resources.Load<GameObject>("PoolPrefab/LobbyPrefab/" + prefab);
+		wrap.GetComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 1000f, 1000f);
+		wrap.gameObject.SetActive(true);
+	}
+
+	static void Card(Transform card)
+	{
+		card.Find("CreditEffect/Shutter").GetComponent<TweenScale>();
+		card.GetComponent<GachaResultItem>();
+	}
+}
+
+public class LobbySceneWiring : MonoBehaviour
+{
+	bool wired;
+
+	void Update()
+	{
+		if (!wired && Lobby_Panel<Lobby_MainMenu>.inst != null && Lobby_Panel<BigPopupControl>.inst != null && Lobby_Panel<Lobby_MainMenu>.inst.containers.Count == 0)
+		{
+			wired = true;
+			LobbyScene.Wire();
+			GoodsScene.Wire();
+		}
+	}
+}
+
+public class IngameSceneWiring : MonoBehaviour
+{
+	bool wired;
+
+	void Update()
+	{
+		if (!wired && Ingame_Panel<EffectManager>.inst != null)
+		{
+			wired = true;
+			IngameScene.Wire();
+		}
+	}
+}

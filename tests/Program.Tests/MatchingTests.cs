@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using BlackSurvival;
+using BlackSurvival.Model;
+using UnityEngine;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Valvador.Http;
+using Xunit;
+
+public class MatchingTests
+{
+	const string Root = "Lobby_Initializer/root/";
+	const string Home = Root + "TabPanel/Containers/Default";
+	const string Ready = Root + "BigPopupPanel/MatchingReadyView";
+	const string WaitingRoom = Root + "Panel_WaitingRoom";
+	const string Bonus = Root + "Panel_Waiting_Bonus";
+
+	static User Me
+	{
+		get { return Lobby.inst.user.PlayUser; }
+	}
+
+	class EditResult
+	{
+		public User user;
+	}
+
+	// A request another screen of the user's would have sent before, waited for.
+	static T Call<T>(HttpRequest request) where T : class
+	{
+		bool done = false;
+		T result = null;
+		RequestDelegateError error = null;
+		RequestDelegate.request<T>(request, false, (err, res) =>
+		{
+			error = err;
+			result = res;
+			done = true;
+		});
+		Assert.True(GameHost.RunUntil(() => done, 10f));
+		Assert.True(error == null, error == null ? null : error.message);
+		return result;
+	}
+
+	// The admin panel's edits: 0 grants the admin's currencies, other values set the rank points and the league.
+	static void Edit(int rankPoint)
+	{
+		Lobby.inst.user.Update(Call<EditResult>(HttpRequestFactory.Get(ApiConstants.Url(string.Format("/users/{0}/edit/{1}", Me.userNum, rankPoint)))).user);
+	}
+
+	static LobbyReadyView OpenReadyView(string mode)
+	{
+		LobbyReadyView view = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>();
+		GameHost.Send(Home, "OnClickMode", EngineHost.FindByPath(Home + "/Contents/Main_Content/Modes/" + mode).GetComponent<ButtonProperty>());
+		Assert.True(GameHost.RunUntil(() => view.gameObject.activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+		GameHost.RunFor(0.5f);
+		return view;
+	}
+
+	static LobbyReadyCard Card(LobbyReadyView view, string productId)
+	{
+		return view.supply.supplyList.Find(c => c.productId == productId);
+	}
+
+	static string PopUpText()
+	{
+		Transform label = PopUpControl.inst.transform.Find("ContentPivot/Substance_0");
+		return label == null ? null : label.GetComponent<UILabel>().text;
+	}
+
+	static void StartRankMatching(LobbyReadyView view)
+	{
+		GameHost.Send(Ready, "OnClickStart", view.buttons.btnStart.GetComponent<ButtonProperty>());
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<Lobby_WaitingMatch>.inst.IsWaiting() && MatchingSocket.inst != null, 10f), GameHost.Screen());
+	}
+
+	static void GiveUpTheRound()
+	{
+		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus != GameContext.IngameStatus.None && Ingame_Panel<Ingame_Basic>.inst != null, 20f), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_Basic", "OnClickGiveUp");
+		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
+	}
+
+	[Fact]
+	public void ReadyScreenActivatesTheChosenPotentialSkillAndSendsTheSupplyWithTheMatching()
+	{
+		LobbyTests.EnterLobby();
+		Edit(0);
+		Edit(2600);
+		Call<object>(ProductApi.purchase("PTSK001"));
+		Call<object>(ProductApi.purchase("PTSK006"));
+		LobbyReadyView view = OpenReadyView("Rank");
+		Assert.Equal(string.Empty, view.potential.labelName.text);
+		GameHost.Send(Ready + "/potential", "OnClickPotential");
+		Assert.Equal(GameDB.skill.Find(100012).GetName(), view.potential.labelName.text);
+		GameHost.Send(Ready + "/potential", "OnClickPotential");
+		Assert.Equal(GameDB.skill.Find(100013).GetName(), view.potential.labelName.text);
+
+		int gem = Me.gem;
+		GameHost.Send(Ready + "/supply", "OnClickSupplyItem", Card(view, "SBGM001"));
+		Assert.True(Card(view, "SBGM001").GetCheck());
+		Assert.Equal(gem - 300, Me.gem);
+		Assert.Contains(LocalizationDB.Dynamic("MatchingReadyView/SBGM001"), view.summary.desc.text);
+
+		StartRankMatching(view);
+		Assert.Equal(100013, Me.activatedPotentialSkillId);
+		Assert.Equal(new List<string> { "SBGM001" }, Lobby.inst.lobby.SupplyIdList);
+		Assert.Equal(gem - 300, Me.gem);
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame.inst.player != null && Ingame.inst.player.inventory != null, 20f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.inventory.FieldItems.Exists(i => GameDB.item.Find(i.item).itemType == ItemType.WEAPON), 5f), GameHost.Screen());
+		GiveUpTheRound();
+	}
+
+	[Fact]
+	public void SupplyTheGemsCannotPayIsRefusedAndAnUncheckedOrClosedSupplyIsGivenBack()
+	{
+		LobbyTests.EnterLobby();
+		Edit(2600);
+		int gem = Me.gem;
+		LobbyReadyView view = OpenReadyView("Rank");
+		GameHost.Send(Ready + "/supply", "OnClickSupplyItem", Card(view, "SBGM001"));
+		Assert.True(GameHost.RunUntil(() => PopUpText() == LocalizationDB.Dynamic("보석부족"), 5f), GameHost.Screen());
+		Assert.False(Card(view, "SBGM001").GetCheck());
+		Assert.Equal(gem, Me.gem);
+		Assert.True(GameHost.RunUntil(() => !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+		BattleTests.TapPopUpButton("취소");
+		Assert.True(GameHost.RunUntil(() => !PopUpControl.inst.IsOpen(), 5f), GameHost.Screen());
+
+		Edit(0);
+		gem = Me.gem;
+		GameHost.Send(Ready + "/supply", "OnClickSupplyItem", Card(view, "SBGM003"));
+		GameHost.Send(Ready + "/supply", "OnClickSupplyItem", Card(view, "SBGM002"));
+		Assert.Equal(gem - 500, Me.gem);
+		GameHost.Send(Ready + "/supply", "OnClickSupplyItem", Card(view, "SBGM003"));
+		Assert.Equal(gem - 300, Me.gem);
+		Assert.DoesNotContain(LocalizationDB.Dynamic("MatchingReadyView/SBGM003"), view.summary.desc.text);
+		GameHost.Send(Root + "BigPopupPanel", "OnClickClose");
+		GameHost.RunFor(0.5f);
+		Assert.Equal(gem, Me.gem);
+
+		view = OpenReadyView("Rank");
+		GameHost.Send(Ready + "/supply", "OnClickSupplyItem", Card(view, "SBGM002"));
+		StartRankMatching(view);
+		Assert.Equal(gem - 300, Me.gem);
+		GameHost.Send(Root + "Panel_Waiting_Match", "OnClickStopWaitingMatching");
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+		BattleTests.TapPopUpButton("확인");
+		Assert.True(GameHost.RunUntil(() => !Lobby_Panel<Lobby_WaitingMatch>.inst.IsWaiting(), 10f), GameHost.Screen());
+		OpenReadyView("Rank");
+		Assert.Equal(gem, Me.gem);
+	}
+
+	[Fact]
+	public void RankMatchingStartsARankRoundInTheIngameScene()
+	{
+		LobbyTests.EnterLobby();
+		StartRankMatching(OpenReadyView("Rank"));
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame.inst != null, 20f), GameHost.Screen());
+		Assert.Equal(PlayMode.RANK, Ingame.inst.game.PlayMode);
+		GiveUpTheRound();
+	}
+
+	[Fact]
+	public void RankWaitingBonusPaysEachStepOnceAndNoMore()
+	{
+		LobbyTests.EnterLobby();
+		int points = Me.bearPoint;
+		int gold = Me.gold;
+		StartRankMatching(OpenReadyView("Rank"));
+		GameHost.Send(Bonus, "OnClickBonusButton");
+		Assert.True(GameHost.RunUntil(() => Me.bearPoint == points + 5, 5f), "bear points " + Me.bearPoint);
+		Assert.Contains(LocalizationDB.Dynamic("대기 시간 보너스 도착"), EngineHost.FindByPath(Root + "Panel_Waiting_Match/desc").GetComponent<UILabel>().text);
+		GameHost.Send(Bonus, "OnClickBonusButton");
+		Assert.True(GameHost.RunUntil(() => Me.bearPoint == points + 15, 5f), "bear points " + Me.bearPoint);
+		GameHost.Send(Bonus, "OnClickBonusButton");
+		Assert.True(GameHost.RunUntil(() => Me.gold == gold + 50, 5f), "gold " + Me.gold);
+		GameHost.Send(Bonus, "OnClickBonusButton");
+		GameHost.RunFor(0.5f);
+		Assert.Equal(points + 15, Me.bearPoint);
+		Assert.Equal(gold + 50, Me.gold);
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame.inst != null, 20f), GameHost.Screen());
+		GiveUpTheRound();
+	}
+
+	[Fact]
+	public void PrivateRoomHostBansAnAiEntrantAndStartsWithTheOtherButNotAlone()
+	{
+		LobbyTests.EnterLobby();
+		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+		GameHost.Send(Ready, "OnclickCreateRoom");
+		LobbyWaitingRoom room = Lobby_Panel<LobbyWaitingRoom>.inst;
+		Assert.True(GameHost.RunUntil(() => room.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
+		Assert.Single(room.joinUserList);
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("Start"));
+		Assert.True(GameHost.RunUntil(() => PopUpText() == LocalizationDB.Dynamic("혼자서는 시작할 수 없습니다.") && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+		PopUpControl.inst.ClosePopUp();
+		Assert.True(GameHost.RunUntil(() => !PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
+		GameHost.RunFor(1f);
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
+		Assert.True(GameHost.RunUntil(() => room.joinUserList.Count == 3, 5f), GameHost.Screen());
+		string banned = room.joinUserList[2].userNickname;
+		GameHost.Send(WaitingRoom, "OnclickBan", banned);
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+		BattleTests.TapPopUpButton("확인");
+		Assert.True(GameHost.RunUntil(() => room.joinUserList.Count == 2, 5f), GameHost.Screen());
+		Assert.DoesNotContain(room.joinUserList, c => c.userNickname == banned);
+
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("Start"));
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame.inst != null, 20f), GameHost.Screen());
+		Assert.Equal(PlayMode.HIDDEN, Ingame.inst.game.PlayMode);
+		GiveUpTheRound();
+	}
+
+	// Another player, outside the program: a guest who holds a private room over the in-game socket.
+	sealed class OtherHost : IDisposable
+	{
+		readonly HttpClient http = new HttpClient();
+		readonly ClientWebSocket ws = new ClientWebSocket();
+		int rid;
+		public readonly string RoomKey;
+
+		public OtherHost()
+		{
+			JObject session = (JObject)Post("/users/authenticate", new JObject { ["authProvider"] = 0, ["playerId"] = "host" + Guid.NewGuid().ToString("N") })["session"];
+			http.DefaultRequestHeaders.Add("X-Bs-Session", Convert.ToBase64String(Encoding.UTF8.GetBytes(session.ToString(Formatting.None))));
+			JObject seat = (JObject)Post("/battle/privateRoom/2", new JObject())["ingameServerInfo"];
+			ws.ConnectAsync(new Uri((string)seat["a"]), CancellationToken.None).Wait();
+			RoomKey = (string)Send("createPrivateRoom", new JObject { ["battleSeatKey"] = seat["t"], ["playMode"] = 2 })["roomKey"];
+		}
+
+		JObject Post(string path, JObject body)
+		{
+			HttpResponseMessage response = http.PostAsync(GameHost.ServerUrl + path, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result;
+			JObject reply = JObject.Parse(response.Content.ReadAsStringAsync().Result);
+			Assert.Equal(200, (int)reply["cod"]);
+			return (JObject)reply["rst"];
+		}
+
+		public JObject Send(string method, JObject prm)
+		{
+			int id = ++rid;
+			byte[] frame = Encoding.UTF8.GetBytes(new JObject { ["mtd"] = method, ["rid"] = id, ["tme"] = 0, ["prm"] = prm }.ToString(Formatting.None));
+			ws.SendAsync(new ArraySegment<byte>(frame), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+			while (true)
+			{
+				var text = new StringBuilder();
+				byte[] buffer = new byte[8192];
+				WebSocketReceiveResult part;
+				do
+				{
+					part = ws.ReceiveAsync(new ArraySegment<byte>(buffer), new CancellationTokenSource(10000).Token).Result;
+					text.Append(Encoding.UTF8.GetString(buffer, 0, part.Count));
+				}
+				while (!part.EndOfMessage);
+				JObject reply = JObject.Parse(text.ToString());
+				if (reply["mtd"] == null && (int?)reply["rid"] == id)
+				{
+					Assert.Equal(200, (int)reply["cod"]);
+					return reply["rst"] as JObject;
+				}
+			}
+		}
+
+		public void Dispose()
+		{
+			ws.Dispose();
+			http.Dispose();
+		}
+	}
+
+	[Fact]
+	public void EntrantWhoJoinedByTheRoomKeyIsSentBackWhenTheHostBansHim()
+	{
+		LobbyTests.EnterLobby();
+		using (OtherHost host = new OtherHost())
+		{
+			GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+			GameHost.Send(Ready + "/buttons", "ValidationRoomKey", host.RoomKey);
+			LobbyWaitingRoom room = Lobby_Panel<LobbyWaitingRoom>.inst;
+			Assert.True(GameHost.RunUntil(() => room.Status == Wait_Room_Status.WAIT && room.joinUserList.Count == 2, 10f), GameHost.Screen());
+			host.Send("userBan", new JObject { ["nick"] = Me.nickname });
+			Assert.True(GameHost.RunUntil(() => PopUpText() == LocalizationDB.Dynamic("방장이 강퇴했거나 방장이 방에서 나갔습니다."), 10f), GameHost.Screen());
+			Assert.True(GameHost.RunUntil(() => Ingame_Socket.Instance == null, 10f), GameHost.Screen());
+		}
+	}
+}

@@ -1,0 +1,85 @@
+using BlackSurvival;
+using BlackSurvival.Model;
+using UnityEngine;
+using Xunit;
+
+// A round from the Lobby's training panel: a single room (AI entrants fill it) or a private room with one AI entrant.
+public static class Round
+{
+	const string Root = "Lobby_Initializer/root/";
+	const string Ready = Root + "BigPopupPanel/MatchingReadyView";
+	const string WaitingRoom = Root + "Panel_WaitingRoom";
+	public const string Basic = "UIRoot/Ingame_Basic";
+
+	// From the Title into the round, idle on the map; a round of that mode still running is kept.
+	public static void Enter(PlayMode mode, string foundItemButton = "OnClickGetNewItem")
+	{
+		if (GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame_Socket.Instance != null && GlobalData.ModeStatus == GameMode.PLAYING && Ingame.inst.player.GetHealth() > 0 && Ingame.inst.game.PlayMode == mode)
+		{
+			Settle(foundItemButton);
+			return;
+		}
+		GiveUp();
+		LobbyTests.EnterLobby();
+		StartFromLobby(mode);
+		GameHost.RunFor(2f);
+		Settle(foundItemButton);
+	}
+
+	// From the Lobby: the ready view, a room with one AI entrant, started, until the player stands idle on the map.
+	public static void StartFromLobby(PlayMode mode)
+	{
+		GameHost.Send(Root + "Training_Panel", "OnClick", mode == PlayMode.AI ? "Mode_Single" : "Mode_Private");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+		GameHost.Send(Ready, "OnclickCreateRoom");
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
+		GameHost.RunFor(1f);
+		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("Start"));
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle && MonoBehaviourInstance<IntroEffect>.inst.IsEnd, 20f), GameHost.Screen());
+		GameHost.RunFor(1f);
+	}
+
+	public static bool Quiet()
+	{
+		return (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle || Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle) && MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None && MonoBehaviourInstance<BackGroundMapEffect>.inst.GetSequence() == Const.INTRO_NONE;
+	}
+
+	// Fights back an entrant that came upon the player, closes what a search or a corpse opened, until the player stands idle.
+	public static void Settle(string foundItemButton = "OnClickGetNewItem")
+	{
+		for (int i = 0; i < 10; i++)
+		{
+			GameHost.RunUntil(Quiet, 10f);
+			if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle)
+			{
+				GameHost.Send(Basic, "OnClickAttack1");
+				GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle, 10f);
+				continue;
+			}
+			if (Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened())
+			{
+				GameHost.Send("UIRoot/Ingame_ItemPopup", foundItemButton);
+				GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 5f);
+				continue;
+			}
+			if (Ingame_Panel<Ingame_Corpse>.inst.IsOpened())
+			{
+				Ingame_Panel<Ingame_Corpse>.inst.close();
+				GameHost.RunFor(1f);
+				continue;
+			}
+			return;
+		}
+	}
+
+	public static void GiveUp()
+	{
+		if (GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame_Socket.Instance != null && GlobalData.ModeStatus == GameMode.PLAYING && EngineHost.FindByPath(Basic) != null && EngineHost.FindByPath(Basic).activeInHierarchy)
+		{
+			GameHost.Send(Basic, "OnClickGiveUp");
+			GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f);
+		}
+	}
+}

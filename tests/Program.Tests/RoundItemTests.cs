@@ -1,0 +1,239 @@
+using System.Linq;
+using BlackSurvival;
+using BlackSurvival.Model;
+using UnityEngine;
+using Xunit;
+
+public class RoundItemTests
+{
+	const string Basic = "UIRoot/Ingame_Basic";
+	const string ItemPopup = "UIRoot/Ingame_ItemPopup";
+	const string MiniMap = "UIRoot/Ingame_MiniMap";
+	const string CharInfo = "UIRoot/Ingame_CharInfo";
+	const string MakeItem = "UIRoot/Ingame_MakeItem";
+	const string Rest = "UIRoot/Ingame_Rest";
+	const string Corpse = "UIRoot/Ingame_Corpse";
+
+	static void MoveTo(int field)
+	{
+		if (Ingame.inst.player.currentFieldType == field)
+		{
+			return;
+		}
+		ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
+		place.optionNumber = field;
+		GameHost.Send(Basic, "OnClickMoveBtn");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(MiniMap) != null && EngineHost.FindByPath(MiniMap).activeInHierarchy, 5f), GameHost.Screen());
+		GameHost.Send(MiniMap, "OnClickPlace", place);
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 15f), GameHost.Screen());
+		Round.Settle("OnClickDumpItem");
+	}
+
+	// Searches the area once; true when the item popup opened on what was found.
+	static bool SearchFindsItem()
+	{
+		Round.Settle("OnClickDumpItem");
+		GameHost.Send(Basic, "OnClickSearch");
+		GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_Corpse>.inst.IsOpened() || (Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED) || (MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened()), 15f);
+		return Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED && Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0;
+	}
+
+	static FieldItem Carried(int itemCode)
+	{
+		return Ingame.inst.player.inventory.FieldItems.FirstOrDefault(i => i.item == itemCode);
+	}
+
+	// Takes what searches of the area find until the wanted items are carried.
+	static void Gather(params int[] itemCodes)
+	{
+		for (int i = 0; i < 40 && itemCodes.Any(c => Carried(c) == null); i++)
+		{
+			if (SearchFindsItem())
+			{
+				GameHost.Send(ItemPopup, "OnClickGetNewItem");
+				GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() != ItemPopupStatus.CALL, 5f);
+				GameHost.RunFor(0.5f);
+			}
+		}
+		Assert.True(itemCodes.All(c => Carried(c) != null), "not found: " + string.Join(",", itemCodes.Where(c => Carried(c) == null)) + "\n" + GameHost.Screen());
+	}
+
+	// Taps the inventory slot that holds the item, as the player would, opening the item popup on it.
+	static void OpenCarried(int itemCode)
+	{
+		Round.Settle("OnClickDumpItem");
+		int slot = Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(itemCode);
+		Assert.True(slot >= 0, "not carried: " + itemCode);
+		GameObject button = EngineHost.FindByPath(Basic + "/Inventory/InvenScroll/Inven_0" + (slot + 1));
+		GameHost.Send(Basic, "OnClickHaveItem", button);
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() == Ingame_ItemPopup.PopupType.Inventory, 5f), GameHost.Screen());
+	}
+
+	[Fact]
+	public void CarriedItemsAreDrunkEquippedUnequippedAndDropped()
+	{
+		try
+		{
+			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			MoveTo(1);
+			bool found = false;
+			for (int i = 0; i < 20 && !found; i++)
+			{
+				found = SearchFindsItem();
+			}
+			Assert.True(found, GameHost.Screen());
+			int carried = Ingame.inst.player.inventory.FieldItems.Count;
+			GameHost.Send(ItemPopup, "OnClickDumpItem");
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.SUCCESS && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 10f), GameHost.Screen());
+			Assert.Equal(carried, Ingame.inst.player.inventory.FieldItems.Count);
+			Gather(101001, 32004);
+
+			float stamina = Ingame.inst.player.GetStamina();
+			OpenCarried(32004);
+			GameHost.Send(ItemPopup, "OnClickUseItem");
+			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.GetStamina() > stamina, 10f), "stamina " + stamina + " -> " + Ingame.inst.player.GetStamina());
+
+			OpenCarried(101001);
+			GameHost.Send(ItemPopup, "OnClickUseItem");
+			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.GetEquipedFieldItem(ItemType.WEAPON) != null && Carried(101001) == null, 10f), GameHost.Screen());
+
+			GameHost.Send(Basic, "OnClickMyInfo");
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_CharInfo>.inst.IsOpened(), 5f), GameHost.Screen());
+			ButtonProperty weaponSlot = new GameObject("Weapon").AddComponent<ButtonProperty>();
+			weaponSlot.optionNumber = 1;
+			GameHost.Send(CharInfo, "OnClickEquipedItem", weaponSlot);
+			GameHost.Send(CharInfo, "OnClickUnEquipItem");
+			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.GetEquipedFieldItem(ItemType.WEAPON) == null && Carried(101001) != null, 10f), GameHost.Screen());
+			Ingame_Panel<Ingame_CharInfo>.inst.close();
+			GameHost.RunFor(1f);
+
+			OpenCarried(101001);
+			GameHost.Send(ItemPopup, "OnClickDropItem");
+			Assert.True(GameHost.RunUntil(() => Carried(101001) == null && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 10f), GameHost.Screen());
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+
+	[Fact]
+	public void CraftingMakesTheRecipeAndRefusesWhenAMaterialIsMissing()
+	{
+		try
+		{
+			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			MoveTo(1);
+			Gather(101001, 113001, 32004);
+
+			OpenCarried(32004);
+			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_MakeItem>.inst.IsOpened() && Ingame_Panel<Ingame_MakeItem>.inst.getAlpha() == 1f, 5f), GameHost.Screen());
+			GameHost.Send(MakeItem, "OnClickMakeSelectItem");
+			Assert.Contains(LocalizationDB.Dynamic("재료가 부족해"), GameHost.Screen());
+			Assert.NotNull(Carried(32004));
+			Ingame_Panel<Ingame_MakeItem>.inst.close();
+			GameHost.RunFor(1f);
+
+			OpenCarried(101001);
+			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_MakeItem>.inst.IsOpened() && Ingame_Panel<Ingame_MakeItem>.inst.GetCurrentItem().code == 101001, 5f), GameHost.Screen());
+			GameHost.Send(MakeItem, "OnClickMakeSelectItem");
+			Assert.True(GameHost.RunUntil(() => Carried(101101) != null && Carried(101001) == null, 10f), GameHost.Screen());
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+
+	[Fact]
+	public void RestRecoversStaminaAtTheServersRateAndRefusesABandageWithoutAWound()
+	{
+		try
+		{
+			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			for (int i = 0; i < 3; i++)
+			{
+				SearchFindsItem();
+			}
+			Round.Settle("OnClickDumpItem");
+			GameHost.Send(Basic, "OnClickRestBtn");
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f && Ingame_Panel<Ingame_Rest>.inst.GetStaminaTick() == 2f, 5f), GameHost.Screen());
+
+			ButtonProperty bandage = new GameObject("Bandage").AddComponent<ButtonProperty>();
+			bandage.optionNumber = 3;
+			GameHost.Send(Rest, "OnClickStartRest", bandage);
+			Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("부상상태가 아냐.")), 5f), GameHost.Screen());
+			Assert.False(MonoBehaviourInstance<CastingUI>.inst.GetRestStatus());
+
+			ButtonProperty staminaRest = new GameObject("Stamina").AddComponent<ButtonProperty>();
+			staminaRest.optionNumber = 1;
+			float stamina = 0f;
+			bool rested = false;
+			for (int attempt = 0; attempt < 3 && !rested; attempt++)
+			{
+				if (!Ingame_Panel<Ingame_Rest>.inst.IsOpened())
+				{
+					Round.Settle("OnClickDumpItem");
+					GameHost.Send(Basic, "OnClickRestBtn");
+					Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f, 5f), GameHost.Screen());
+				}
+				stamina = Ingame.inst.player.GetStamina();
+				Assert.True(stamina < Ingame.inst.player.GetMaxStamina(), "stamina " + stamina);
+				GameHost.Send(Rest, "OnClickStartRest", staminaRest);
+				Assert.True(GameHost.RunUntil(() => MonoBehaviourInstance<CastingUI>.inst.GetRestStatus() && !Ingame_Panel<Ingame_Rest>.inst.IsOpened(), 5f), GameHost.Screen());
+				GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= stamina + 4f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 10f);
+				rested = Ingame.inst.player.GetStamina() >= stamina + 4f;
+			}
+			Assert.True(rested, "stamina " + stamina + " -> " + Ingame.inst.player.GetStamina());
+			GameHost.Send(Basic, "OnClickRestBtn");
+			Assert.True(GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f), GameHost.Screen());
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+
+	[Fact]
+	public void AKilledMonstersDropIsTakenFromItsCorpse()
+	{
+		try
+		{
+			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			MoveTo(6);
+			for (int i = 0; i < 40 && !Ingame_Panel<Ingame_Corpse>.inst.IsOpened(); i++)
+			{
+				GameHost.RunUntil(Round.Quiet, 10f);
+				if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle)
+				{
+					GameHost.Send(Basic, "OnClickAttack1");
+					GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 10f);
+					GameHost.RunUntil(() => Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 2f);
+					continue;
+				}
+				if (Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened())
+				{
+					GameHost.Send(ItemPopup, "OnClickDumpItem");
+					GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 5f);
+					continue;
+				}
+				GameHost.Send(Basic, "OnClickSearch");
+				GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
+			}
+			Assert.True(Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), GameHost.Screen());
+			Assert.Null(Carried(31007));
+
+			ButtonProperty first = new GameObject("Item").AddComponent<ButtonProperty>();
+			first.optionNumber = 0;
+			GameHost.Send(Corpse, "OnClickHaveItem", first);
+			GameHost.Send(Corpse, "GetSelectedItem");
+			Assert.True(GameHost.RunUntil(() => Carried(31007) != null && !Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 10f), GameHost.Screen());
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+}

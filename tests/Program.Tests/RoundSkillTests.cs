@@ -1,0 +1,152 @@
+using System;
+using System.Linq;
+using BlackSurvival;
+using BlackSurvival.Model;
+using UnityEngine;
+using Xunit;
+
+public class RoundSkillTests
+{
+	const string Basic = "UIRoot/Ingame_Basic";
+	const string Emoji = "UIRoot/Ingame_Emoji";
+	const string AliveList = "UIRoot/Ingame_AliveList";
+	const string CharInfo = "UIRoot/Ingame_CharInfo";
+
+	static int Count(string text, string part)
+	{
+		int n = 0;
+		for (int i = text.IndexOf(part, StringComparison.Ordinal); i >= 0; i = text.IndexOf(part, i + part.Length, StringComparison.Ordinal))
+		{
+			n++;
+		}
+		return n;
+	}
+
+	// The emoji button sends the come-on emoji with the player's area; a third within five seconds is refused; a swear word comes back starred.
+	[Fact]
+	public void EmojiAndSwearFilteredChatReachTheChatLog()
+	{
+		Round.Enter(PlayMode.AI);
+		string me = Ingame.inst.player.GetMyNickname();
+		string area = GameDB.fieldType.Find(Ingame.inst.player.currentFieldType).Name;
+		GameHost.Send(Basic, "OnClickChat");
+		GameHost.Send("UIRoot/ChattingManager", "SendChatMessage", "you shit head");
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(me + " : you **** head"), 5f), GameHost.Screen());
+		Assert.DoesNotContain("shit", GameHost.Screen());
+
+		GameHost.Send(Emoji, "OpenSelectEmoji");
+		Assert.True(Ingame_Emoji.inst.IsOpen);
+		GameHost.Tap(Emoji + "/selectEmojiPanel/Ingame_Chat_Icon_Comeon");
+		GameHost.Tap(Emoji + "/selectEmojiPanel/Ingame_Chat_Icon_Comeon");
+		Assert.True(GameHost.RunUntil(() => Count(GameHost.Screen(), me + " : " + area + " ") >= 2, 5f), GameHost.Screen());
+		GameHost.Tap(Emoji + "/selectEmojiPanel/Ingame_Chat_Icon_Comeon");
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("메시지 숫자를 초과했습니다. 잠시 후에 시도해주세요.")), 5f), GameHost.Screen());
+	}
+
+	// The rival list shows the AI entrants; the mute button mutes one and a second press lifts it; the character sheet shows the mastery of the weapon in hand.
+	[Fact]
+	public void RivalListMutesAndUnmutesAndTheCharacterSheetShowsMastery()
+	{
+		Round.Enter(PlayMode.AI);
+		GameHost.Send(Basic, "OnClickAliveList");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_AliveList>.inst.IsOpened(), 5f), GameHost.Screen());
+		AliveListItem first = EngineHost.FindByPath(AliveList + "/ListScroll/Grid/UserListInfo_01").GetComponent<AliveListItem>();
+		string rival = first.GetNickName();
+		Assert.StartsWith("AI-", rival);
+		ButtonProperty mute = new GameObject("Mute").AddComponent<ButtonProperty>();
+		mute.optionNumber = 1;
+		GameHost.Send(AliveList, "OnclickMute", mute);
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.IsEnemyMute(rival), 5f), GameHost.Screen());
+		GameHost.Send(AliveList, "OnclickMute", mute);
+		Assert.True(GameHost.RunUntil(() => !Ingame.inst.game.IsEnemyMute(rival), 5f), GameHost.Screen());
+		Ingame_Panel<Ingame_AliveList>.inst.close();
+		GameHost.RunFor(0.5f);
+
+		GameHost.Send(Basic, "OnClickMyInfo");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_CharInfo>.inst.IsOpened(), 5f), GameHost.Screen());
+		WeaponType weapon = Ingame.inst.player.GetEquipFamiliarity();
+		VeteranGrade grade = (VeteranGrade)Ingame.inst.player.fieldCharacter.GetVeteranGradeByWeaponType(weapon);
+		Assert.Equal(weapon.GetName(), EngineHost.FindByPath(CharInfo + "/Info/SkillInfo/Obj_Familiarity/Label_Veteran").GetComponent<UILabel>().text);
+		Assert.Equal(grade.GetMainRankSprName(), EngineHost.FindByPath(CharInfo + "/Info/SkillInfo/Obj_MasteryRank/Spr_CurrentRank/Obj_RankMark").GetComponent<MasteryUI>().mainRank.spriteName);
+		Assert.Equal(((VeteranGrade)(grade + 1)).GetMainRankSprName(), EngineHost.FindByPath(CharInfo + "/Info/SkillInfo/Obj_MasteryRank/Spr_NextRank/Obj_RankMark").GetComponent<MasteryUI>().mainRank.spriteName);
+	}
+
+	// The field skill finds the monsters on the map and then cools down: a second use before the cooldown is refused.
+	[Fact]
+	public void FieldSkillShowsTheMonstersOnTheMapAndThenCoolsDown()
+	{
+		Round.GiveUp();
+		Round.Enter(PlayMode.AI);
+		CharacterSkillContext skill = Ingame.inst.player.characterSkillContextList.Find(c => c.GetActivateType() == SkillActivateType.Field);
+		Assert.NotNull(skill);
+		Assert.True(GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Enable, 5f), skill.status.ToString());
+		GameHost.Send(Basic, "OnUseFieldSkill");
+		Assert.True(GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Cooldown, 5f), skill.status.ToString());
+		GameHost.Send(Basic, "OnClickMoveBtn");
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.fieldInfo.fieldInfos.Values.Sum(f => f.mob) > 0, 5f), GameHost.Screen());
+		Ingame_Panel<Ingame_MiniMap>.inst.close();
+		GameHost.RunFor(0.5f);
+		GameHost.Send(Basic, "OnClickChat");
+		GameHost.Send(Basic, "OnUseFieldSkill");
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("아직 쓸수 없어.")), 5f), GameHost.Screen());
+		Assert.Equal(CharacterSkillContext.Status.Cooldown, skill.status);
+	}
+
+	internal const int Laboratory = 8;
+	internal const int SystemKey = 53004;
+
+	static void MoveTo(int field)
+	{
+		if (Ingame.inst.player.currentFieldType == field)
+		{
+			return;
+		}
+		Round.Settle();
+		ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
+		place.optionNumber = field;
+		GameHost.Send(Basic, "OnClickMoveBtn");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_MiniMap>.inst.IsOpened(), 5f), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", place);
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 15f), GameHost.Screen());
+	}
+
+	static void SearchUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 15 && !done() && GlobalData.ModeStatus == GameMode.PLAYING; i++)
+		{
+			Round.Settle();
+			GameHost.RunUntil(() => Ingame.inst.player.ability.stamina >= 10, 10f);
+			GameHost.Send(Basic, "OnClickSearch");
+			GameHost.RunUntil(() => done() || Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
+		}
+		Assert.True(done(), GameHost.Screen());
+	}
+
+	// The system key lies in the archery range; a search in the laboratory with it turns up the control system, and the key's passcode wins the round.
+	static void HackTheLaboratory()
+	{
+		MoveTo(1);
+		SearchUntil(() => Ingame.inst.player.inventory.HaveItem(SystemKey));
+		MoveTo(Laboratory);
+		SearchUntil(() => Ingame_Panel<Ingame_Choices>.inst.IsOpened());
+		Assert.Contains(LocalizationDB.Dynamic("시스템 해제 코드 사용"), GameHost.Screen());
+		ButtonProperty first = new GameObject("Select").AddComponent<ButtonProperty>();
+		first.optionNumber = 1;
+		GameHost.Send("UIRoot/Ingame_Choices", "SelectQuestion", first);
+		Assert.Equal(GameMode.PASSCODE, GlobalData.ModeStatus);
+		string hack = LobbyTests.PathOf(LobbyTests.All<CheckHackStatus>().Single().transform);
+		GameHost.Send(hack, "CheckDead");
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.allEnemyInfomation.enemyInfos.Values.All(e => e.Dead), 5f), GameHost.Screen());
+		Assert.Equal(GameMode.PASSCODE, GlobalData.ModeStatus);
+		GameHost.Send(hack, "PasscodeEnter");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/GameWinEffect") != null && EngineHost.FindByPath("UIRoot/GameWinEffect").activeInHierarchy, 10f), GameHost.Screen());
+	}
+
+	[Fact]
+	public void LaboratoryPasscodeFromTheSystemKeyEndsTheRoundWithTheHackerWinning()
+	{
+		Round.Enter(PlayMode.HIDDEN);
+		HackTheLaboratory();
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Result>.inst.IsOpened() || EngineHost.FindByPath("UIRoot/GameWinEffect").activeInHierarchy, 10f), GameHost.Screen());
+	}
+}
