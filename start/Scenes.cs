@@ -1,4 +1,4 @@
-// The host's part of the Lobby and Ingame scenes, which are not written: what each scene wires by hand, set by a scene object once its panels are awake.
+// The host's part of the Lobby and Ingame scenes, which are not written: what each scene wires by hand, set by a scene object once its panels are awake, or given to a behaviour before it wakes.
 using System;
 using UnityEngine;
 
@@ -154,5 +154,90 @@ public class IngameSceneWiring : MonoBehaviour
 			wired = true;
 			IngameScene.Wire();
 		}
+	}
+}
+
+// What the scenes hold by hand in single behaviours, given to each before it wakes.
+public static class SceneFields
+{
+	public static void Set()
+	{
+		EngineHost.SetSceneFields(typeof(Ingame_ItemPopup), c => ((Ingame_ItemPopup)c).makeItem = Array.ConvertAll(new[] { 1, 2, 3, 4, 5 }, i => c.transform.Find("ItemFrameBasic/MakeItemList/Container/MakeItem_" + i).gameObject));
+		EngineHost.SetSceneFields(typeof(Lobby_Container_Main), c =>
+		{
+			foreach (string mode in new[] { "Rank", "Normal" })
+			{
+				c.transform.Find("Contents/Main_Content/Modes/" + mode).GetComponent<ButtonProperty>().optionText = mode;
+			}
+		});
+		EngineHost.SetSceneFields(typeof(LobbyReadyView), c =>
+		{
+			LobbyReadyView view = (LobbyReadyView)c;
+			view.observerCheck.SetActive(false);
+			view.buttons.observingCheck = view.observerCheck;
+		});
+		EngineHost.SetSceneFields(typeof(LobbyReadySupply), c =>
+		{
+			foreach (string box in new[] { "SBGM001:OFFENSIVE_BOX", "SBGM002:DEFENSIVE_BOX", "SBGM003:ICE_BOX" })
+			{
+				LobbyReadyCard card = c.transform.Find(box.Split(':')[0]).GetComponent<LobbyReadyCard>();
+				card.productId = box.Split(':')[0];
+				card.subType = box.Split(':')[1];
+				((LobbyReadySupply)c).supplyList.Add(card);
+			}
+		});
+		EngineHost.SetSceneFields(typeof(LobbyWaitingRoom), c => c.transform.Find("Hidden/Button/Start"));
+		EngineHost.SetSceneFields(typeof(Ingame_Emoji), c =>
+		{
+			GameObject panel = ((Ingame_Emoji)c).selectEmojiPanel;
+			panel.SetActive(false);
+			UISprite emoji = panel.transform.Find("Ingame_Chat_Icon_Comeon").GetComponent<UISprite>();
+			emoji.spriteName = emoji.name;
+			EventDelegate click = new EventDelegate((MonoBehaviour)c, "OnClickEmoji");
+			click.parameters[0].obj = emoji;
+			emoji.GetComponent<UIButton>().onClick.Add(click);
+		});
+		EngineHost.SetSceneFields(typeof(Ingame_AliveList), c =>
+		{
+			for (int i = 1; i <= 9; i++)
+			{
+				c.transform.Find(string.Format("ListScroll/Grid/UserListInfo_{0:00}/Mute_Icon/Mute_Button", i)).GetComponent<ButtonProperty>().optionNumber = i;
+			}
+		});
+		EngineHost.SetSceneFields(typeof(Ingame_Choices), c =>
+		{
+			for (int i = 1; i <= 3; i++)
+			{
+				c.transform.Find("Select_0" + i).GetComponent<ButtonProperty>().optionNumber = i;
+			}
+		});
+		EngineHost.SetSceneFields(typeof(Ingame_MiniMap), c => GameDB.fieldType.FindAll().ForEach(f => c.transform.Find("Map/" + f.code).GetComponent<ButtonProperty>().optionNumber = f.code));
+		EngineHost.SetSceneFields(typeof(ArchComboBox), c => c.transform.Find("Container").gameObject.SetActive(false));
+		EngineHost.SetSceneFields(typeof(LobbyCharacterDetail), c => ((LobbyCharacterDetail)c).skillAbility = new[] { c.transform.Find("SkillFirst").GetComponent<UISprite>(), c.transform.Find("SkillSecond").GetComponent<UISprite>() });
+		EngineHost.SetSceneFields(typeof(StoryDetail), c =>
+		{
+			StoryDetail detail = (StoryDetail)c;
+			detail.story = c.transform.Find("Story").gameObject.AddComponent<StoryNoImgType>();
+			detail.record = c.transform.Find("Record").gameObject.AddComponent<StoryImgType>();
+			detail.interview = c.transform.Find("Interview").gameObject.AddComponent<StoryBigImgType>();
+		});
+		EngineHost.SetSceneFields(typeof(DictionaryContainerView), c => c.transform.Find("Preset").GetComponent<LobbyDictionaryViewPreset>());
+		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewPreset), c =>
+		{
+			LobbyDictionaryViewPreset preset = (LobbyDictionaryViewPreset)c;
+			for (int i = 0; i < 8; i++)
+			{
+				preset.itemContainer.Find("Slot_" + i);
+			}
+			for (int i = 0; i < 5; i++)
+			{
+				GameObject tab = c.transform.Find("GroupTabs/Tab_" + i).gameObject;
+				tab.GetComponent<ButtonProperty>().optionNumber = i;
+				preset.groupTabs.Add(tab);
+				preset.groupNames.Add(tab.transform.Find("Label").GetComponent<UILabel>());
+				preset.options.Add(c.transform.Find("Options/Option_" + i).gameObject);
+			}
+		});
+		EngineHost.SetSceneFields(typeof(PresetItemListView), c => ((PresetItemListView)c).preset = Lobby_Panel<Lobby_MainMenu>.inst.transform.Find("Containers/Dictionary/Preset").GetComponent<LobbyDictionaryViewPreset>());
 	}
 }

@@ -115,7 +115,7 @@ namespace Server
 						throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
 					}
 					return new JObject { ["me"] = FieldCharacterView(room, me), ["skillStatus"] = SkillStatusView(me, Int(prm, "skillId")) };
-				case "potentialDeactivate": throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
+				case "potentialDeactivate": return PotentialDeactivate(room, me);
 				case "checkHackStatus":
 					if (me.Field != LABORATORY)
 					{
@@ -794,10 +794,20 @@ namespace Server
 
 		private const int CLAIRVOYANCE = 100006;
 
+		private JToken PotentialDeactivate(Room room, Player me)
+		{
+			if (SkillDuration(me, PotentialSkill(me)) <= 0)
+			{
+				throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
+			}
+			SkillUntil(me).Remove(PotentialSkill(me));
+			return ActionView(room, me);
+		}
+
 		private JToken UseFieldSkill(Room room, Player me, int skillId)
 		{
 			JObject skill = data.Skill(skillId);
-			if (skill == null || !data.CharacterSkills(me.CharacterClass).Contains(skillId) || ((int?)skill["sat"] != SKILL_FIELD && (int?)skill["sat"] != SKILL_POTENTIAL))
+			if (skill == null || !PlayerSkills(me).Contains(skillId) || ((int?)skill["sat"] != SKILL_FIELD && (int?)skill["sat"] != SKILL_POTENTIAL))
 			{
 				throw Fail(BattleActionErrorType.NOT_ALLOWED_SKILL);
 			}
@@ -806,6 +816,7 @@ namespace Server
 				throw Fail(BattleActionErrorType.UNDER_COOLDOWN);
 			}
 			SkillReady(me)[skillId] = Micros.Now() + ((int?)skill["clt"] ?? 0) * Micros.Second;
+			SkillUntil(me)[skillId] = Micros.Now() + ((int?)skill["dur"] ?? 0) * Micros.Second;
 			JObject rst = ActionView(room, me);
 			rst["fieldSkillResult"] = true;
 			rst["skillStatus"] = SkillStatusView(me, skillId);

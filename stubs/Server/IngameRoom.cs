@@ -643,7 +643,7 @@ namespace Server
 				["blg"] = league,
 				["alg"] = u.league,
 				["sct"] = store.Maintenance,
-				["cnt"] = u.records.Count(r => r.playMode == PlayMode.RANK) % 10,
+				["cnt"] = u.records.Count(r => r.playMode == PlayMode.RANK),
 				["cdr"] = new JArray(),
 				["bfe"] = beforeExp,
 				["gxp"] = exp - boostExp,

@@ -28,6 +28,34 @@ namespace Server
 			return ready;
 		}
 
+		private readonly Dictionary<Player, Dictionary<int, long>> skillUntil = new Dictionary<Player, Dictionary<int, long>>();
+
+		private Dictionary<int, long> SkillUntil(Player p)
+		{
+			if (!skillUntil.TryGetValue(p, out Dictionary<int, long> until))
+			{
+				skillUntil[p] = until = new Dictionary<int, long>();
+			}
+			return until;
+		}
+
+		private double SkillDuration(Player p, int skillId)
+		{
+			return SkillUntil(p).TryGetValue(skillId, out long at) ? Math.Max(0, (at - Micros.Now()) / (double)Micros.Second) : 0;
+		}
+
+		private int PotentialSkill(Player p)
+		{
+			UserState u = p.IsAi ? null : store.FindUser(p.UserNum);
+			return u == null ? 0 : u.activatedPotentialSkillId;
+		}
+
+		private int[] PlayerSkills(Player p)
+		{
+			int potential = PotentialSkill(p);
+			return potential == 0 ? data.CharacterSkills(p.CharacterClass) : data.CharacterSkills(p.CharacterClass).Append(potential).ToArray();
+		}
+
 		private double SkillCooltime(Player p, int skillId)
 		{
 			return SkillReady(p).TryGetValue(skillId, out long at) ? Math.Max(0, (at - Micros.Now()) / (double)Micros.Second) : 0;
@@ -36,7 +64,7 @@ namespace Server
 		private JObject SkillStatusView(Player p, int skillId)
 		{
 			JObject skill = data.Skill(skillId);
-			return new JObject { ["ski"] = skillId, ["isa"] = false, ["stc"] = 0, ["stm"] = 0, ["lta"] = null, ["rdu"] = 0, ["idr"] = 0, ["rco"] = SkillCooltime(p, skillId), ["ict"] = skill == null ? 0 : (int?)skill["clt"] ?? 0 };
+			return new JObject { ["ski"] = skillId, ["isa"] = SkillDuration(p, skillId) > 0, ["stc"] = 0, ["stm"] = 0, ["lta"] = null, ["rdu"] = SkillDuration(p, skillId), ["idr"] = skill == null ? 0 : (int?)skill["dur"] ?? 0, ["rco"] = SkillCooltime(p, skillId), ["ict"] = skill == null ? 0 : (int?)skill["clt"] ?? 0 };
 		}
 
 		private JObject MonsterCounts(Room room)
@@ -137,7 +165,7 @@ namespace Server
 				["cg"] = p.Grade,
 				["ast"] = p.SkinType,
 				["l2d"] = false,
-				["psi"] = 0,
+				["psi"] = PotentialSkill(p),
 				["eex"] = 0,
 				["cab"] = AbilityView(p),
 				["chs"] = HealthStatus(p.Hp, p.MaxHp),
@@ -151,7 +179,7 @@ namespace Server
 				["eqp"] = EquipmentsView(p),
 				["inv"] = InventoryView(p),
 				["wnd"] = new JArray(),
-				["ssl"] = new JArray(data.CharacterSkills(p.CharacterClass).Select(id => SkillStatusView(p, id))),
+				["ssl"] = new JArray(PlayerSkills(p).Select(id => SkillStatusView(p, id))),
 				["mfi"] = new JArray(p.Found.Select(ItemView)),
 				["eif"] = new JObject(room.Players.Where(x => x != p && !x.Observer).Select(x => new JProperty(x.Nickname, EnemyView(x, p)))),
 				["wvg"] = new JArray(p.Familiarity.Select(f => new JObject { ["wtp"] = f.Key, ["bfy"] = f.Value, ["afy"] = 0, ["mrk"] = data.MasteryGrade(f.Key, f.Value) })),

@@ -44,15 +44,8 @@ public class AdminTests : IDisposable
 	// A debug build from the Title: the server list first, then the guest login, the terms and the Lobby.
 	static void EnterDebugLobby()
 	{
-		bool loggedIn = false;
 		bool serverPicked = false;
-		bool nicknameSent = false;
-		Lobby.inst = null;
-		GameHost.NewEngine();
-		File.Delete(Path.Combine(Application.persistentDataPath, "device-id"));
-		GlobalData.RemoveEncryptedUserNum();
-		SceneManager.LoadScene("Title");
-		Assert.True(GameHost.RunUntil(() =>
+		LobbyTests.EnterLobby(() =>
 		{
 			GameObject server = EngineHost.FindByPath("Main Camera/Panel/ServerButton");
 			if (!serverPicked && server != null && server.activeInHierarchy)
@@ -60,32 +53,8 @@ public class AdminTests : IDisposable
 				serverPicked = true;
 				GameHost.Tap("Main Camera/Panel/ServerButton");
 			}
-			EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/" + (loggedIn ? "Button_0" : "Button_-1"), "OnClick", null);
-			GameObject terms = EngineHost.FindByPath("SceneTitle/UIPanel/Panel_AccessTerms/Scroll_AccessTerms_Desc/Table_AccessTerms_Desc/Label_AccessTerms_Desc");
-			if (terms != null && terms.GetComponent<UILabel>().text.Length > 0)
-			{
-				foreach (string toggle in new[] { "Toggle_AccessTerms", "Toggle_AccessTerms_PrivacyPolicy" })
-				{
-					GameObject t = EngineHost.FindByPath("SceneTitle/UIPanel/Panel_AccessTerms/" + toggle);
-					if (t != null && t.activeInHierarchy && !t.GetComponent<ArchToggleButton>().IsPushed())
-					{
-						EngineHost.SendMessage("SceneTitle/UIPanel/Panel_AccessTerms/" + toggle, "OnClick", null);
-					}
-				}
-			}
-			loggedIn = Lobby.inst != null;
-			if (!nicknameSent && Lobby.inst != null && string.IsNullOrEmpty(Lobby.inst.user.Nickname))
-			{
-				nicknameSent = true;
-				RequestDelegate.request<UserApi.NicknameModifyResult>(UserApi.createNickname("admin" + Guid.NewGuid().ToString("N").Substring(0, 8)), false, (err, res) =>
-				{
-					Lobby.inst.user.PlayUser.nickname = res.nickname;
-				});
-			}
-			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
-		}, 60f), GameHost.Screen());
+		});
 		Assert.True(serverPicked);
-		GameHost.RunFor(2f);
 	}
 
 	static string AlertText()

@@ -56,7 +56,7 @@ public class BattleMoreTests
 			return;
 		}
 		Round.GiveUp();
-		BattleTests.EnterLobby();
+		LobbyTests.EnterLobby();
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 		GameHost.Send(Ready, "OnclickCreateRoom");

@@ -18,49 +18,6 @@ public class BattleTests
 	const string GameOver = "UIRoot/GameOverEffect";
 	const string Result = "UIRoot/Ingame_Result";
 
-	static bool nicknameSent;
-
-	static void TapToggle(string path)
-	{
-		GameObject target = EngineHost.FindByPath(path);
-		if (target != null && target.activeInHierarchy && !target.GetComponent<ArchToggleButton>().IsPushed())
-		{
-			EngineHost.SendMessage(path, "OnClick", null);
-		}
-	}
-
-	internal static void EnterLobby()
-	{
-		bool loggedIn = false;
-		Lobby.inst = null;
-		GameHost.NewEngine();
-		SceneManager.LoadScene("Title");
-		Assert.True(GameHost.RunUntil(() =>
-		{
-			if (!loggedIn)
-			{
-				EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/Button_-1", "OnClick", null);
-			}
-			else
-			{
-				EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/Button_0", "OnClick", null);
-			}
-			TapToggle("SceneTitle/UIPanel/Panel_AccessTerms/Toggle_AccessTerms");
-			TapToggle("SceneTitle/UIPanel/Panel_AccessTerms/Toggle_AccessTerms_PrivacyPolicy");
-			loggedIn = Lobby.inst != null;
-			if (!nicknameSent && Lobby.inst != null && string.IsNullOrEmpty(Lobby.inst.user.Nickname))
-			{
-				nicknameSent = true;
-				RequestDelegate.request<UserApi.NicknameModifyResult>(UserApi.createNickname("battletester"), false, (err, res) =>
-				{
-					Lobby.inst.user.PlayUser.nickname = res.nickname;
-				});
-			}
-			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
-		}, 60f), GameHost.Screen());
-		GameHost.RunFor(2f);
-	}
-
 	// A button of the waiting room, as the scene holds it under the panel.
 	internal static GameObject RoomButton(string name)
 	{
@@ -102,7 +59,7 @@ public class BattleTests
 	[Fact]
 	public void NormalMatchingCanBeCancelledAndThenMatchesIntoARound()
 	{
-		EnterLobby();
+		LobbyTests.EnterLobby();
 		OpenReadyView("Normal");
 		ButtonProperty start = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>().buttons.btnStartRight.GetComponent<ButtonProperty>();
 		GameHost.Send(Ready, "OnClickStart", start);
@@ -126,7 +83,7 @@ public class BattleTests
 	[Fact]
 	public void PrivateRoomKeyThatMatchesNoRoomIsRefused()
 	{
-		EnterLobby();
+		LobbyTests.EnterLobby();
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 		GameHost.Send(Ready + "/buttons", "ValidationRoomKey", "0");
@@ -141,7 +98,7 @@ public class BattleTests
 	[Fact]
 	public void ObserverOfAPrivateRoomWatchesTheRoundInTheObserverScene()
 	{
-		EnterLobby();
+		LobbyTests.EnterLobby();
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 		LobbyReadyView view = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>();
@@ -166,7 +123,7 @@ public class BattleTests
 	[Fact]
 	public void SingleRoomWithAiPlaysARoundToTheResultAndBackToTheLobby()
 	{
-		EnterLobby();
+		LobbyTests.EnterLobby();
 		int gold = Lobby.inst.user.PlayUser.gold;
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
@@ -193,6 +150,7 @@ public class BattleTests
 				Assert.True(GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle, 10f), GameHost.Screen());
 				continue;
 			}
+			Round.RestIfTired();
 			if (empty >= 2 || (picked && !moved))
 			{
 				int from = Ingame.inst.player.currentFieldType;

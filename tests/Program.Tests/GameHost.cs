@@ -58,10 +58,18 @@ public static class GameHost
 		Start.RegisterScenes();
 	}
 
-	public static bool RunUntil(Func<bool> condition, float seconds = 30f)
+	// Both clocks run their time: the server's answers take real time, the client's waits and fades take frames.
+	static Func<bool> Running(float seconds)
 	{
 		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (DateTime.UtcNow < end)
+		float frameEnd = Time.realtimeSinceStartup + seconds;
+		return () => DateTime.UtcNow < end || Time.realtimeSinceStartup < frameEnd;
+	}
+
+	public static bool RunUntil(Func<bool> condition, float seconds = 30f)
+	{
+		Func<bool> running = Running(seconds);
+		while (running())
 		{
 			if (EngineHost.RunUntil(condition, 60))
 			{
@@ -73,8 +81,8 @@ public static class GameHost
 
 	public static void RunFor(float seconds)
 	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (DateTime.UtcNow < end)
+		Func<bool> running = Running(seconds);
+		while (running())
 		{
 			EngineHost.Frame();
 			Thread.Sleep(1);

@@ -25,7 +25,8 @@ public class LobbyTests
 	}
 
 	// A new install from the Title scene: guest login, the nickname the story step would create, the terms, then the Lobby scene.
-	internal static void EnterLobby()
+	// eachTry: what else the user answers on the way (a debug build's server list).
+	internal static void EnterLobby(Action eachTry = null)
 	{
 		bool loggedIn = false;
 		Lobby.inst = null;
@@ -36,6 +37,7 @@ public class LobbyTests
 		SceneManager.LoadScene("Title");
 		Assert.True(GameHost.RunUntil(() =>
 		{
+			eachTry?.Invoke();
 			if (!loggedIn)
 			{
 				EngineHost.SendMessage("SceneTitle/UIPanel/Panel_PopUp/ButtonPivot/Button_-1", "OnClick", null);
@@ -59,7 +61,7 @@ public class LobbyTests
 					Lobby.inst.user.PlayUser.nickname = res.nickname;
 				});
 			}
-			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null;
+			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null && EngineHost.FindByPath(Home) != null;
 		}, 60f), GameHost.Screen());
 		GameHost.RunFor(2f);
 	}
@@ -273,8 +275,8 @@ public class LobbyTests
 	{
 		string screen = GameHost.Screen();
 		int start = screen.IndexOf("SmallPopupPanel");
-		int end = screen.IndexOf("Character_Panel", start);
-		return screen.Substring(start, end - start);
+		int end = start < 0 ? -1 : screen.IndexOf("Character_Panel", start);
+		return start < 0 ? "" : end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
 	}
 
 	internal static void TapPopupButton()

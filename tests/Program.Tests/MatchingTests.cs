@@ -25,13 +25,13 @@ public class MatchingTests
 		get { return Lobby.inst.user.PlayUser; }
 	}
 
-	class EditResult
+	internal class EditResult
 	{
 		public User user;
 	}
 
 	// A request another screen of the user's would have sent before, waited for.
-	static T Call<T>(HttpRequest request) where T : class
+	internal static T Call<T>(HttpRequest request) where T : class
 	{
 		bool done = false;
 		T result = null;
@@ -48,7 +48,7 @@ public class MatchingTests
 	}
 
 	// The admin panel's edits: 0 grants the admin's currencies, other values set the rank points and the league.
-	static void Edit(int rankPoint)
+	internal static void Edit(int rankPoint)
 	{
 		Lobby.inst.user.Update(Call<EditResult>(HttpRequestFactory.Get(ApiConstants.Url(string.Format("/users/{0}/edit/{1}", Me.userNum, rankPoint)))).user);
 	}

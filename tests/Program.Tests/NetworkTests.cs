@@ -103,15 +103,19 @@ public class NetworkTests
 		return GameHost.Screen();
 	}
 
-	[Fact]
-	public void AFailedEnvelopeBecomesTheErrorTypeAndReachesTheHandlerOfItsAction()
+	// The Title scene with its start held, for its popups and handlers.
+	static void StoppedTitle()
 	{
 		GameHost.NewEngine();
-		GameInitializeEntry_IntializePlugin.IsInitialized = false;
-		GlobalData.isSigninSession = false;
 		SceneManager.LoadScene("Title");
 		EngineHost.RunFrames(2);
 		SceneTitle.Instance.StopAllCoroutines();
+	}
+
+	[Fact]
+	public void AFailedEnvelopeBecomesTheErrorTypeAndReachesTheHandlerOfItsAction()
+	{
+		StoppedTitle();
 		using (var server = new Replies())
 		{
 			server.Add("/empty", 200, "{\"cod\":200,\"msg\":\"OK\",\"eac\":0}");
@@ -151,12 +155,7 @@ public class NetworkTests
 	[Fact]
 	public void ARequestDelegateErrorCarriesTheCodeAndTheSharedHandlerActsOnIt()
 	{
-		GameHost.NewEngine();
-		GameInitializeEntry_IntializePlugin.IsInitialized = false;
-		GlobalData.isSigninSession = false;
-		SceneManager.LoadScene("Title");
-		EngineHost.RunFrames(2);
-		SceneTitle.Instance.StopAllCoroutines();
+		StoppedTitle();
 		using (var server = new Replies())
 		{
 			server.Add("/nouser", 200, "{\"cod\":1032,\"msg\":\"who\",\"eac\":0}");

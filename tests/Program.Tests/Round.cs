@@ -74,6 +74,24 @@ public static class Round
 		}
 	}
 
+	// Rests a while, as the player would, when a move or a search would be refused for the lack of stamina.
+	public static void RestIfTired()
+	{
+		if (Ingame.inst.player.GetStamina() >= 10f)
+		{
+			return;
+		}
+		ButtonProperty staminaRest = new GameObject("Stamina").AddComponent<ButtonProperty>();
+		staminaRest.optionNumber = 1;
+		GameHost.Send(Basic, "OnClickRestBtn");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f, 5f), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", staminaRest);
+		GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= 30f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
+		GameHost.Send(Basic, "OnClickRestBtn");
+		GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f);
+		Settle("OnClickDumpItem");
+	}
+
 	public static void GiveUp()
 	{
 		if (GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame_Socket.Instance != null && GlobalData.ModeStatus == GameMode.PLAYING && EngineHost.FindByPath(Basic) != null && EngineHost.FindByPath(Basic).activeInHierarchy)

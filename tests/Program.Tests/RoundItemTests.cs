@@ -33,6 +33,7 @@ public class RoundItemTests
 	static bool SearchFindsItem()
 	{
 		Round.Settle("OnClickDumpItem");
+		Round.RestIfTired();
 		GameHost.Send(Basic, "OnClickSearch");
 		GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_Corpse>.inst.IsOpened() || (Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED) || (MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened()), 15f);
 		return Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED && Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0;

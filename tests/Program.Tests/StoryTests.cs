@@ -61,7 +61,7 @@ public class StoryTests
 	}
 
 	// Waits for the next dialogue line, reads it and taps it away (a tap while typing shows the whole line, the next one ends it).
-	static string NextLine()
+	internal static string NextLine()
 	{
 		Assert.True(GameHost.RunUntil(() => Dialogue.GetState() == DialogueUI.State.Typing || Dialogue.GetState() == DialogueUI.State.TypeFinished, 10f), GameHost.Screen());
 		if (Dialogue.GetState() == DialogueUI.State.Typing)

@@ -42,6 +42,12 @@ public class ToolTests
 
 	static void Say(string command, Func<bool> done)
 	{
+		if (!Ingame_Panel<ChattingManager>.inst.IsOpened())
+		{
+			Round.Settle();
+			GameHost.Send(Basic, "OnClickChat");
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<ChattingManager>.inst.IsOpened(), 5f), GameHost.Screen());
+		}
 		GameHost.Send(Chat, "SendChatMessage", command);
 		Assert.True(GameHost.RunUntil(done, 10f), command + "\n" + GameHost.Screen());
 	}

@@ -10,28 +10,10 @@ using Xunit;
 
 public class TutorialTests
 {
-	const string Manager = "UIRoot/ScenarioManager/";
 	const string Basic = "UIRoot/Ingame_Basic";
 	const string LobbyRoot = "Lobby_Initializer/root/";
 
 	List<string> exceptions = new List<string>();
-
-	static DialogueUI Dialogue
-	{
-		get { return EngineHost.FindByPath(Manager + "Dialogue").GetComponent<DialogueUI>(); }
-	}
-
-	static string NextLine()
-	{
-		Assert.True(GameHost.RunUntil(() => Dialogue.GetState() == DialogueUI.State.Typing || Dialogue.GetState() == DialogueUI.State.TypeFinished, 10f), GameHost.Screen());
-		if (Dialogue.GetState() == DialogueUI.State.Typing)
-		{
-			GameHost.Send(Manager + "Dialogue", "OnClick");
-		}
-		string text = EngineHost.FindByPath(Manager + "Dialogue/Position/Label_Text").GetComponent<UILabel>().text;
-		GameHost.Send(Manager + "Dialogue", "OnClick");
-		return text;
-	}
 
 	static void MoveTo(int field)
 	{
@@ -63,17 +45,17 @@ public class TutorialTests
 		TraningView view = StoryTests.OpenTraining("Mode_Tutorial");
 		GameHost.Tap(LobbyRoot + "BigPopupPanel/" + view.name + "/Button");
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 10f), GameHost.Screen());
-		Assert.Contains(NextLine(), GameDB.scenario.GetScenario(10101).data);
+		Assert.Contains(StoryTests.NextLine(), GameDB.scenario.GetScenario(10101).data);
 		Assert.True(GameHost.RunUntil(() => MonoBehaviourInstance<IntroEffect>.inst.IsEnd, 10f), GameHost.Screen());
 		Assert.Equal(23, Ingame.inst.player.currentFieldType);
 		MoveTo(1);
-		NextLine();
+		StoryTests.NextLine();
 		GameHost.Send(Basic, "OnClickSearch");
 		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED, 10f), GameHost.Screen());
 		GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickGetNewItem");
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.inventory.HaveItem(114002), 5f), GameHost.Screen());
-		NextLine();
-		NextLine();
+		StoryTests.NextLine();
+		StoryTests.NextLine();
 		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND && EngineHost.FindByPath("UIRoot/GameWinEffect").activeInHierarchy, 10f), GameHost.Screen());
 		GameHost.RunFor(4.5f);
 		GameHost.Send("UIRoot/GameWinEffect", "OnClickEnd");
