@@ -79,13 +79,20 @@ public class RoundSkillTests
 		Round.Enter(PlayMode.AI);
 		CharacterSkillContext skill = Ingame.inst.player.characterSkillContextList.Find(c => c.GetActivateType() == SkillActivateType.Field);
 		Assert.NotNull(skill);
-		Assert.True(GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Enable, 5f), skill.status.ToString());
-		GameHost.Send(Basic, "OnUseFieldSkill");
-		Assert.True(GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Cooldown, 5f), skill.status.ToString());
+		// An entrant may come upon the player first: the skill waits for the fight's end.
+		for (int i = 0; i < 5 && skill.status != CharacterSkillContext.Status.Cooldown; i++)
+		{
+			Round.Settle();
+			GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Enable, 5f);
+			GameHost.Send(Basic, "OnUseFieldSkill");
+			GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Cooldown, 5f);
+		}
+		Assert.Equal(CharacterSkillContext.Status.Cooldown, skill.status);
 		GameHost.Send(Basic, "OnClickMoveBtn");
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.fieldInfo.fieldInfos.Values.Sum(f => f.mob) > 0, 5f), GameHost.Screen());
 		Ingame_Panel<Ingame_MiniMap>.inst.close();
 		GameHost.RunFor(0.5f);
+		Round.Settle();
 		GameHost.Send(Basic, "OnClickChat");
 		GameHost.Send(Basic, "OnUseFieldSkill");
 		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("아직 쓸수 없어.")), 5f), GameHost.Screen());
