@@ -160,6 +160,18 @@ public class IngameSceneWiring : MonoBehaviour
 // What the scenes hold by hand in single behaviours, given to each before it wakes.
 public static class SceneFields
 {
+	// The labels, sprites and tables of a part that lies deeper than the engine's placeholders reach: children of its own.
+	static void Widgets(Component c)
+	{
+		foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+		{
+			if (f.GetValue(c) == null && (f.FieldType == typeof(UILabel) || f.FieldType == typeof(UISprite) || f.FieldType == typeof(UITable)))
+			{
+				f.SetValue(c, c.transform.Find(f.Name).gameObject.AddComponent(f.FieldType));
+			}
+		}
+	}
+
 	public static void Set()
 	{
 		EngineHost.SetSceneFields(typeof(Ingame_ItemPopup), c => ((Ingame_ItemPopup)c).makeItem = Array.ConvertAll(new[] { 1, 2, 3, 4, 5 }, i => c.transform.Find("ItemFrameBasic/MakeItemList/Container/MakeItem_" + i).gameObject));
@@ -212,6 +224,15 @@ public static class SceneFields
 			}
 		});
 		EngineHost.SetSceneFields(typeof(Ingame_MiniMap), c => GameDB.fieldType.FindAll().ForEach(f => c.transform.Find("Map/" + f.code).GetComponent<ButtonProperty>().optionNumber = f.code));
+		EngineHost.SetSceneFields(typeof(MiniLeagueRewardGuide), c =>
+		{
+			Widgets(c);
+			((MiniLeagueRewardGuide)c).myReward = c.transform.Find("myReward").gameObject.AddComponent<MiniLeagueRewardGuideEntry>();
+		});
+		foreach (Type entry in new[] { typeof(MiniLeagueRewardGuideEntry), typeof(MiniLeagueTierGuide), typeof(MiniLeaguePlayerList), typeof(MiniLeaguePlayerEntry), typeof(MiniLeaguePlayerStatusBar) })
+		{
+			EngineHost.SetSceneFields(entry, Widgets);
+		}
 		EngineHost.SetSceneFields(typeof(ArchComboBox), c => c.transform.Find("Container").gameObject.SetActive(false));
 		EngineHost.SetSceneFields(typeof(LobbyCharacterDetail), c => ((LobbyCharacterDetail)c).skillAbility = new[] { c.transform.Find("SkillFirst").GetComponent<UISprite>(), c.transform.Find("SkillSecond").GetComponent<UISprite>() });
 		EngineHost.SetSceneFields(typeof(StoryDetail), c =>

@@ -28,17 +28,19 @@ namespace Server
 
 		private JObject MiniLeague(UserState u)
 		{
+			// A user in no group has no mini-league: the client's views read the group of any league they get.
 			MiniGroupState g = store.MiniGroups.FirstOrDefault(x => x.groupId == u.miniLeagueGroup);
-			JObject o = new JObject();
-			o["u"] = new JObject { ["t"] = u.miniLeagueTier, ["gi"] = g == null ? null : (JToken)g.groupId };
-			if (g != null)
+			if (g == null)
 			{
-				List<UserState> ranked = MiniRanked(g);
-				o["g"] = new JObject { ["c"] = g.members.Count, ["t"] = g.tier, ["e"] = g.expireMicros };
-				JArray entries = new JArray(ranked.Select((x, i) => new JObject { ["n"] = x.nickname, ["p"] = x.miniLeaguePoint, ["r"] = i + 1, ["w"] = x.miniLeagueWin }));
-				o["e"] = entries;
-				o["m"] = entries[ranked.IndexOf(u)].DeepClone();
+				return null;
 			}
+			JObject o = new JObject();
+			o["u"] = new JObject { ["t"] = u.miniLeagueTier, ["gi"] = g.groupId };
+			List<UserState> ranked = MiniRanked(g);
+			o["g"] = new JObject { ["c"] = g.members.Count, ["t"] = g.tier, ["e"] = g.expireMicros };
+			JArray entries = new JArray(ranked.Select((x, i) => new JObject { ["n"] = x.nickname, ["p"] = x.miniLeaguePoint, ["r"] = i + 1, ["w"] = x.miniLeagueWin }));
+			o["e"] = entries;
+			o["m"] = entries[ranked.IndexOf(u)].DeepClone();
 			return o;
 		}
 

@@ -11,7 +11,7 @@ public class LobbyCharacterTests
 	const string Detail = "Lobby_Initializer/root/Character_Panel";
 	const string PromotionPopup = "Lobby_Initializer/root/PanelPromotionPopup";
 
-	static void OpenDetail(int characterClass)
+	internal static void OpenDetail(int characterClass)
 	{
 		LobbyTests.ShowTab(ContainerTab.Character);
 		ButtonProperty item = LobbyTests.Property(null);
@@ -113,6 +113,17 @@ public class LobbyCharacterTests
 		Assert.Equal("Revive", EngineHost.FindByPath(Detail + "/labelEntry").GetComponent<UILabel>().text);
 		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Entry"));
 		GameHost.RunFor(0.6f);
+	}
+
+	// The dead entry character revived from its page with the popup's first button, as the user does.
+	internal static void ReviveEntry()
+	{
+		OpenDetail(Lobby.inst.lobby.EnterCharacter.characterClass);
+		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Entry"));
+		GameHost.RunFor(0.6f);
+		GameHost.Tap(LobbyTests.PopupButton);
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.lobby.EnterCharacter.characterStatus == CharacterStatus.NORMAL, 5f), GameHost.Screen());
+		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("BackPage"));
 	}
 
 	[Fact]
@@ -219,8 +230,10 @@ public class LobbyCharacterTests
 	{
 		LobbyTests.EnterLobby();
 		LobbyTests.ShowTab(ContainerTab.Dictionary);
+		List<NavPresetGroup> before = Lobby.inst.user.PresetGroups;
 		GameHost.Send("Lobby_Initializer/root/TabPanel/Containers/Dictionary", "OnSelctTab", LobbyTests.Property("preset"));
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Preset).activeInHierarchy && Lobby.inst.user.PresetGroups != null, 5f), GameHost.Screen());
+		// The preset page's own list comes with its answer, which replaces the user's.
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Preset).activeInHierarchy && Lobby.inst.user.PresetGroups != null && Lobby.inst.user.PresetGroups != before, 5f), GameHost.Screen());
 		List<ItemData> items = GameDB.item.FindItemsByTypes(ItemType.NONE, WeaponType.BLADE);
 		foreach (int slot in new[] { 2, 5 })
 		{

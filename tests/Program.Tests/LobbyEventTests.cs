@@ -2,6 +2,7 @@ using System;
 using BlackSurvival;
 using BlackSurvival.Model;
 using UnityEngine;
+using Valvador.Http;
 using Xunit;
 
 public class LobbyEventTests
@@ -130,30 +131,58 @@ public class LobbyEventTests
 		Assert.Equal(gold + 150, user.gold);
 	}
 
-	// The second banner's web button opens its page and leaves the banners up; a jump into the inventory closes them.
-	[Fact]
-	public void PromotionWebButtonOpensItsPageAndTheInventoryJumpClosesTheBanners()
+	const string Notice = "Lobby_Initializer/root/Panel_Notice";
+
+	// The Lobby's banners, opened from the home screen of a new user.
+	static void OpenBanners()
 	{
 		LobbyTests.EnterLobby();
-		const string Notice = "Lobby_Initializer/root/Panel_Notice";
 		GameHost.Send(LobbyTests.Home, "OnClickNotice");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Notice).activeInHierarchy, 5f));
-		GameHost.Send(Notice, "OnClickNotice", LobbyTests.Property("ArrowLeft"));
-		Assert.Equal(1, Lobby_Panel<Lobby_Notice>.inst.Selected_Notice_Index);
-		Assert.Equal("Event page", EngineHost.FindByPath(Notice + "/Btn_Notice_Event2/Label_Btn_Noice_Event").GetComponent<UILabel>().text);
+	}
 
+	// What the engine prints while the action runs, where Application.OpenURL tells the page it opens.
+	static string Printed(Action action)
+	{
 		System.IO.TextWriter console = Console.Out;
-		var opened = new System.IO.StringWriter();
-		Console.SetOut(opened);
+		var printed = new System.IO.StringWriter();
+		Console.SetOut(printed);
 		try
 		{
-			GameHost.Send(Notice, "OnClickNotice", LobbyTests.Property("Event2"));
+			action();
 		}
 		finally
 		{
 			Console.SetOut(console);
 		}
-		Assert.Contains("Application.OpenURL: https://events.example.com/promotion/2", opened.ToString());
+		return printed.ToString();
+	}
+
+	// The first banner's button asks the server for the user's key and opens its page with the key and the nickname.
+	[Fact]
+	public void PromotionKeyLinkOpensItsPageWithTheUsersKeyAndNickname()
+	{
+		OpenBanners();
+		string opened = Printed(() =>
+		{
+			GameHost.Send(Notice, "OnClickBtnEvent1");
+			GameHost.RunFor(1f);
+		});
+		string key = MatchingTests.Call<Lobby_Notice.TransferKey>(HttpRequestFactory.Get(ApiConstants.Url("/esoul/registration/issue"))).key;
+		Assert.Contains("Application.OpenURL: https://events.example.com/register?key=" + key + "&name=" + WWW.EscapeURL(Lobby.inst.user.PlayUser.nickname), opened);
+	}
+
+	// The second banner's web button opens its page and leaves the banners up; a jump into the inventory closes them.
+	[Fact]
+	public void PromotionWebButtonOpensItsPageAndTheInventoryJumpClosesTheBanners()
+	{
+		OpenBanners();
+		GameHost.Send(Notice, "OnClickNotice", LobbyTests.Property("ArrowLeft"));
+		Assert.Equal(1, Lobby_Panel<Lobby_Notice>.inst.Selected_Notice_Index);
+		Assert.Equal("Event page", EngineHost.FindByPath(Notice + "/Btn_Notice_Event2/Label_Btn_Noice_Event").GetComponent<UILabel>().text);
+
+		string opened = Printed(() => GameHost.Send(Notice, "OnClickNotice", LobbyTests.Property("Event2")));
+		Assert.Contains("Application.OpenURL: https://events.example.com/promotion/2", opened);
 		Assert.True(EngineHost.FindByPath(Notice).activeInHierarchy);
 
 		GameHost.Send(Notice, "GoToInven");

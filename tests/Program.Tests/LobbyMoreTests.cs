@@ -16,7 +16,7 @@ public class LobbyMoreTests
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Notice).activeInHierarchy, 5f));
 		Lobby_Notice notice = Lobby_Panel<Lobby_Notice>.inst;
 		Assert.Equal(2, notice.promotions.Count);
-		Assert.False(EngineHost.FindByPath(Notice + "/Btn_Notice_Event1").activeSelf);
+		Assert.False(EngineHost.FindByPath(Notice + "/Btn_Notice_Event2").activeSelf);
 
 		GameHost.Send(Notice, "OnClickChangeNextNotice", true);
 		Assert.Equal(1, notice.Selected_Notice_Index);

@@ -165,6 +165,52 @@ public class MatchingTests
 		GiveUpTheRound();
 	}
 
+	// Ten rank games end a carnivore's placement; he then joins a mini-league group, which the view and the home button show as current.
+	[Fact]
+	public void TenRankGamesOpenTheMiniLeagueAndTheJoinedGroupIsShown()
+	{
+		const string View = Root + "BigPopupPanel/MiniLeagueView";
+		LobbyTests.EnterLobby();
+		Edit(0);
+		Edit(3900);
+		for (int game = 1; game <= 10; game++)
+		{
+			if (Lobby.inst.lobby.EnterCharacter.characterStatus == CharacterStatus.DEAD)
+			{
+				LobbyCharacterTests.ReviveEntry();
+				LobbyTests.ShowTab(ContainerTab.Default);
+			}
+			StartRankMatching(OpenReadyView("Rank"));
+			GiveUpTheRound();
+			GameHost.RunFor(2f);
+			GameHost.Send("UIRoot/GameOverEffect", "OnClickEnd");
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/Ingame_Result") != null && EngineHost.FindByPath("UIRoot/Ingame_Result").activeInHierarchy, 10f), GameHost.Screen());
+			GameHost.Send("UIRoot/Ingame_Result", "OnClickLeft");
+			Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null && EngineHost.FindByPath(Home) != null && Lobby.inst.lobby.CarnivorousTenPlay == game, 20f), GameHost.Screen());
+			GameHost.RunFor(1f);
+		}
+		Assert.False(Lobby.inst.user.IsHerbivoreLeague);
+		Assert.False(Lobby.inst.lobby.IsAssigningLeague);
+
+		GameHost.Send(Home, "OnMiniLeagueClick");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(View).activeInHierarchy, 5f), GameHost.Screen());
+		MiniLeagueMyRank myRank = EngineHost.FindByPath(View).GetComponent<MiniLeagueView>().myRank;
+		Assert.True(GameHost.RunUntil(() => myRank.rewardDesc.text == LocalizationDB.Dynamic("참가하기"), 5f), GameHost.Screen());
+		myRank.OnClickReward();
+		Assert.True(GameHost.RunUntil(() => PopUpText() == LocalizationDB.Dynamic("모의실험에 참가하였습니다."), 5f), GameHost.Screen());
+		Assert.Equal(MiniLeagueTier.READY.GetStepDesc(), myRank.tierDesc.text);
+		Assert.Contains(LobbyTests.All<MiniLeaguePlayerEntry>(), e => e.gameObject.activeInHierarchy && e.nickname.text == Me.nickname);
+		MiniLeagueButton button = LobbyTests.All<MiniLeagueButton>()[0];
+		Assert.Equal(LocalizationDB.StringFormat("{0}위", new object[] { 1 }) + " (0)", button.rankDesc.text);
+		LobbyTests.TapPopupButton();
+		GameHost.Send(Root + "BigPopupPanel", "OnClickClose");
+		GameHost.RunFor(0.5f);
+
+		GameHost.Send(Home, "OnMiniLeagueClick");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(View).activeInHierarchy && myRank.rewardDesc.text == LocalizationDB.Dynamic("보상받기"), 5f), GameHost.Screen());
+		Assert.Equal(MiniLeagueTier.READY.GetStepDesc(), myRank.tierDesc.text);
+	}
+
 	[Fact]
 	public void RankWaitingBonusPaysEachStepOnceAndNoMore()
 	{

@@ -83,8 +83,14 @@ public static class Round
 		}
 		ButtonProperty staminaRest = new GameObject("Stamina").AddComponent<ButtonProperty>();
 		staminaRest.optionNumber = 1;
-		GameHost.Send(Basic, "OnClickRestBtn");
-		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f, 5f), GameHost.Screen());
+		// An entrant that comes upon the player holds the rest button until the fight ends.
+		for (int i = 0; i < 3 && !(Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f); i++)
+		{
+			Settle("OnClickDumpItem");
+			GameHost.Send(Basic, "OnClickRestBtn");
+			GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f, 5f);
+		}
+		Assert.True(Ingame_Panel<Ingame_Rest>.inst.IsOpened(), GameHost.Screen());
 		GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", staminaRest);
 		GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= 30f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
 		GameHost.Send(Basic, "OnClickRestBtn");

@@ -32,6 +32,13 @@ public class RoundItemTests
 	// Searches the area once; true when the item popup opened on what was found.
 	static bool SearchFindsItem()
 	{
+		// An entrant may end the round first: a new round goes on where the searches were.
+		if (GlobalData.ModeStatus != GameMode.PLAYING || Ingame.inst.player.GetHealth() <= 0)
+		{
+			int field = Ingame.inst.player.currentFieldType;
+			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			MoveTo(field);
+		}
 		Round.Settle("OnClickDumpItem");
 		Round.RestIfTired();
 		GameHost.Send(Basic, "OnClickSearch");
