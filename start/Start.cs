@@ -11,8 +11,11 @@ public static class Start
 	public static void Main(string[] args)
 	{
 		int port = int.Parse(Environment.GetEnvironmentVariable("SERVER_PORT") ?? "18080");
-		new Thread(() => Server.Program.Main(new[] { "--port", port.ToString() })) { IsBackground = true }.Start();
-		WaitForPort(port);
+		if (!Listening(port))
+		{
+			new Thread(() => Server.Program.Main(new[] { "--port", port.ToString() })) { IsBackground = true }.Start();
+			WaitForPort(port);
+		}
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
 
 		RegisterScenes();
@@ -71,6 +74,14 @@ public static class Start
 		{
 			Tap(line.Substring(4).Trim().Trim('"'));
 		}
+		else if (words[0] == "key" && words.Length > 1)
+		{
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+			InputFeed.Press(key);
+			RunFor(0.1f);
+			InputFeed.Release(key);
+			RunFor(0.1f);
+		}
 		else if (words[0] == "type" && words.Length > 2)
 		{
 			Type(Split(line.Substring(5).Trim()));
@@ -111,7 +122,14 @@ public static class Start
 			return;
 		}
 		input.value = string.Join(" ", words, 1, words.Length - 1);
-		input.Submit();
+		try
+		{
+			input.Submit();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
 		RunFor(0.1f);
 	}
 
@@ -141,19 +159,24 @@ public static class Start
 
 	static void WaitForPort(int port)
 	{
-		for (int i = 0; i < 200; i++)
+		for (int i = 0; i < 200 && !Listening(port); i++)
 		{
-			try
+			Thread.Sleep(50);
+		}
+	}
+
+	static bool Listening(int port)
+	{
+		try
+		{
+			using (var client = new TcpClient("127.0.0.1", port))
 			{
-				using (var client = new TcpClient("127.0.0.1", port))
-				{
-					return;
-				}
+				return true;
 			}
-			catch (SocketException)
-			{
-				Thread.Sleep(50);
-			}
+		}
+		catch (SocketException)
+		{
+			return false;
 		}
 	}
 }

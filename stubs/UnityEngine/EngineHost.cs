@@ -103,10 +103,17 @@ namespace UnityEngine
 				for (int i = 1; i < parts.Length && current != null; i++)
 				{
 					Transform next = null;
+					int hash = parts[i].LastIndexOf('#'), nth = 0;
+					bool indexed = hash > 0 && int.TryParse(parts[i].Substring(hash + 1), out nth) && nth > 0;
+					string name = indexed ? parts[i].Substring(0, hash) : parts[i];
 					foreach (Transform child in current.children)
 					{
-						if (child.name == parts[i] && (next == null || (!next.gameObject.activeInHierarchy && child.gameObject.activeInHierarchy)))
+						if (child.name != name)
+							continue;
+						if (indexed ? --nth == 0 : next == null || (!next.gameObject.activeInHierarchy && child.gameObject.activeInHierarchy))
 							next = child;
+						if (indexed && nth == 0)
+							break;
 					}
 					current = next;
 				}
