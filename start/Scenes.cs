@@ -40,18 +40,6 @@ public static class LobbyScene
 
 	public static void Wire()
 	{
-		Lobby_MainMenu menu = Lobby_Panel<Lobby_MainMenu>.inst;
-		foreach (var entry in Tabs)
-		{
-			GameObject container = menu.transform.Find("Containers/" + entry.tab).gameObject;
-			container.SetActive(false);
-			ContainerView view = (ContainerView)container.GetComponent(entry.view);
-			view.containerType = entry.tab;
-			menu.containers.Add(view);
-			GameObject button = menu.table.Find(entry.tab.ToString()).gameObject;
-			button.GetComponent<ButtonProperty>().optionText = entry.tab.ToString();
-			menu.tabButtons.Add(button.GetComponent<ArchMainTabButton>());
-		}
 		BigPopupControl popup = Lobby_Panel<BigPopupControl>.inst;
 		foreach (var entry in Popups)
 		{
@@ -68,6 +56,18 @@ public static class LobbyScene
 			setting.buttons.Add(button);
 		}
 		popup.Init();
+		Lobby_MainMenu menu = Lobby_Panel<Lobby_MainMenu>.inst;
+		foreach (var entry in Tabs)
+		{
+			GameObject container = menu.transform.Find("Containers/" + entry.tab).gameObject;
+			container.SetActive(entry.tab == ContainerTab.Default);
+			ContainerView view = (ContainerView)container.GetComponent(entry.view);
+			view.containerType = entry.tab;
+			menu.containers.Add(view);
+			GameObject button = menu.table.Find(entry.tab.ToString()).gameObject;
+			button.GetComponent<ButtonProperty>().optionText = entry.tab.ToString();
+			menu.tabButtons.Add(button.GetComponent<ArchMainTabButton>());
+		}
 	}
 }
 
@@ -198,7 +198,20 @@ public static class SceneFields
 				((LobbyReadySupply)c).supplyList.Add(card);
 			}
 		});
-		EngineHost.SetSceneFields(typeof(LobbyWaitingRoom), c => c.transform.Find("Hidden/Button/Start"));
+		EngineHost.SetSceneFields(typeof(LobbyWaitingRoom), c =>
+		{
+			c.transform.Find("Hidden/Button/Start");
+			c.gameObject.SetActive(false);
+		});
+		foreach (Type panel in new[] { typeof(Lobby_Notice), typeof(Lobby_Chatting), typeof(Lobby_Setting_Info_Credits) })
+		{
+			EngineHost.SetSceneFields(panel, c => c.gameObject.SetActive(false));
+		}
+		EngineHost.SetSceneFields(typeof(SkinRenderer), c =>
+		{
+			System.Reflection.FieldInfo skin = typeof(SkinRenderer).GetField("textureSkin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			skin.SetValue(c, skin.GetValue(c) ?? c.transform.Find("textureSkin").gameObject.AddComponent<UITexture>());
+		});
 		EngineHost.SetSceneFields(typeof(Ingame_Emoji), c =>
 		{
 			GameObject panel = ((Ingame_Emoji)c).selectEmojiPanel;

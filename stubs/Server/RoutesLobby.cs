@@ -180,7 +180,8 @@ namespace Server
 				}
 				long today = Micros.Of(DateTime.UtcNow.Date);
 				int days = data.AttendanceDays(ev);
-				if (a.lastMicros < today && a.count < days)
+				bool now = a.lastMicros < today && a.count < days;
+				if (now)
 				{
 					a.count++;
 					a.lastMicros = today;
@@ -190,7 +191,7 @@ namespace Server
 						Give(u, goods);
 					}
 				}
-				JObject record = Views.Attendance(u, a);
+				JObject record = Views.Attendance(u, a, now);
 				record["ed"] = a.startMicros + Micros.Day * ((int?)ev["exp"] ?? 0);
 				records.Add(record);
 			}

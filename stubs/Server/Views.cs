@@ -198,9 +198,9 @@ namespace Server
 			return new JObject { ["gid"] = g.groupId, ["un"] = u.userNum, ["gn"] = u.presetGroups.IndexOf(g), ["gnm"] = g.groupName, ["ps"] = new JArray(g.presets) };
 		}
 
-		public static JObject Attendance(UserState u, AttendanceState a)
+		public static JObject Attendance(UserState u, AttendanceState a, bool now)
 		{
-			return new JObject { ["eid"] = a.eventId, ["ac"] = a.count, ["ian"] = a.lastMicros == Micros.Of(DateTime.UtcNow.Date) };
+			return new JObject { ["eid"] = a.eventId, ["ac"] = a.count, ["ian"] = now };
 		}
 
 		public static JObject Ranking(GameData data, UserState u, int rank)

@@ -19,14 +19,25 @@ public class LobbyEventTests
 		return attendance.itemList.Find(i => i.Count == count);
 	}
 
-	// A new user's first Lobby marks the first day of both attendance events; the event view shows each reward in turn, marks the day as taken and, closed on the first Lobby, brings up the promotion banners.
+	// A new user's first Lobby starts with no exception, marks the first day of both attendance events and opens the event view by itself; it shows each reward in turn, marks the day as taken and, closed on the first Lobby, brings up the promotion banners.
 	[Fact]
 	public void AttendanceEventsShowTodaysRewardsOneAfterTheOther()
 	{
-		LobbyTests.EnterLobby();
+		GameHost.NewEngine();
+		System.IO.TextWriter console = Console.Error;
+		var errors = new System.IO.StringWriter();
+		Console.SetError(errors);
+		try
+		{
+			LobbyTests.EnterLobby(keepFirstPopups: true);
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Events).activeInHierarchy && PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 10f), GameHost.Screen());
+		}
+		finally
+		{
+			Console.SetError(console);
+		}
+		Assert.False(errors.ToString().Contains("Exception:"), errors.ToString());
 		Assert.All(Lobby.inst.lobby.AttendanceEventRecords, r => Assert.True(r.isActivatedNow && r.attendanceCount == 1));
-		GameHost.Send(LobbyTests.Home, "OnAttendanceEventClick");
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Events).activeInHierarchy && PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
 		EventAttendanceTypeA[] events = EngineHost.FindByPath(Events).GetComponentsInChildren<EventAttendanceTypeA>(true);
 		Assert.Equal(2, events.Length);
 		Assert.Contains("x100", PopupText());

@@ -25,8 +25,8 @@ public class LobbyTests
 	}
 
 	// A new install from the Title scene: guest login, the nickname the story step would create, the terms, then the Lobby scene.
-	// eachTry: what else the user answers on the way (a debug build's server list).
-	internal static void EnterLobby(Action eachTry = null)
+	// eachTry: what else the user answers on the way (a debug build's server list); the first Lobby's popups are answered unless kept.
+	internal static void EnterLobby(Action eachTry = null, bool keepFirstPopups = false)
 	{
 		bool loggedIn = false;
 		Lobby.inst = null;
@@ -64,6 +64,21 @@ public class LobbyTests
 			return GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null && EngineHost.FindByPath(Home) != null;
 		}, 60f), GameHost.Screen());
 		GameHost.RunFor(2f);
+		if (!keepFirstPopups && GameHost.RunUntil(() => EngineHost.FindByPath(Popup + "/EventView").activeInHierarchy, 10f))
+		{
+			Assert.True(GameHost.RunUntil(() =>
+			{
+				if (PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading())
+				{
+					EngineHost.SendMessage(PopupButton, "OnClick", null);
+				}
+				return !PopUpControl.inst.IsOpen();
+			}, 10f), GameHost.Screen());
+			GameHost.Send(Popup, "OnClickClose");
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("Lobby_Initializer/root/Panel_Notice").activeInHierarchy, 5f), GameHost.Screen());
+			GameHost.Send("Lobby_Initializer/root/Panel_Notice", "close");
+			GameHost.RunFor(1f);
+		}
 	}
 
 	internal const string Home = "Lobby_Initializer/root/TabPanel/Containers/Default";
