@@ -81,6 +81,11 @@ public static class RequestDelegate
 			}
 		}
 
+		if (err != null && err.errorAction != ErrorAction.NONE && ApiErrorHandler.OnServerError(err.errorType, err.errorAction, err.message))
+		{
+			yield break;
+		}
+
 		if (callback != null)
 		{
 			callback(err, res);

@@ -111,6 +111,33 @@ public class AdminTests : IDisposable
 		Assert.True(string.IsNullOrEmpty(GlobalData.GetEncryptedUserNum()));
 	}
 
+	// Once the admin panel has deleted the user, opening Practice finds the session gone: the popup says so and goes back to the Title.
+	[Fact]
+	public void PracticeAfterTheUserIsDeletedTellsTheSessionExpiredAndGoesBackToTheTitle()
+	{
+		string adminCommands = Environment.GetEnvironmentVariable("SERVER_ADMIN_COMMANDS");
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
+		try
+		{
+			EnterDebugLobby();
+			GameHost.Send(Home, "OnClickAdmin", EngineHost.FindByPath(Home + "/Contents/Sub_Content/Admin").GetComponent<ButtonProperty>());
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Admin).activeInHierarchy, 10f), GameHost.Screen());
+			GameHost.Send(Admin, "OnClickUserInit");
+			Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+			BattleTests.TapPopUpButton("확인");
+			Assert.True(GameHost.RunUntil(() => AlertText() == "계정 초기화 완료.\n 타이틀로 돌아갑니다.", 10f), AlertText() + "\n" + GameHost.Screen());
+
+			GameHost.Send("Lobby_Initializer/root/Training_Panel", "OnClick", "Mode_Practice");
+			Assert.True(GameHost.RunUntil(() => AlertText() == LocalizationDB.Dynamic("서버와 세션이 만료") && !PopUpControl.inst.IsFading(), 10f), AlertText() + "\n" + GameHost.Screen());
+			BattleTests.TapPopUpButton("확인");
+			Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Title", 10f), GameHost.Screen());
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", adminCommands);
+		}
+	}
+
 	// The story debugger listens on a fixed port; another test run on this machine may hold it for a while.
 	static void WaitForFreePort(int port)
 	{

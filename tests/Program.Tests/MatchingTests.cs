@@ -278,8 +278,19 @@ public class MatchingTests
 			JObject session = (JObject)Post("/users/authenticate", new JObject { ["authProvider"] = 0, ["playerId"] = "host" + Guid.NewGuid().ToString("N") })["session"];
 			http.DefaultRequestHeaders.Add("X-Bs-Session", Convert.ToBase64String(Encoding.UTF8.GetBytes(session.ToString(Formatting.None))));
 			JObject seat = (JObject)Post("/battle/privateRoom/2", new JObject())["ingameServerInfo"];
-			ws.ConnectAsync(new Uri((string)seat["a"]), CancellationToken.None).Wait();
-			RoomKey = (string)Send("createPrivateRoom", new JObject { ["battleSeatKey"] = seat["t"], ["playMode"] = 2 })["roomKey"];
+			RoomKey = Create((string)seat["a"], (string)seat["t"], 2);
+		}
+
+		// The user's own seat, taken by another device of his.
+		public OtherHost(IngameServerInfo seat, PlayMode mode)
+		{
+			RoomKey = Create(seat.address, seat.battleSeatKey, (int)mode);
+		}
+
+		string Create(string address, string seatKey, int mode)
+		{
+			ws.ConnectAsync(new Uri(address), CancellationToken.None).Wait();
+			return (string)Send("createPrivateRoom", new JObject { ["battleSeatKey"] = seatKey, ["playMode"] = mode })["roomKey"];
 		}
 
 		JObject Post(string path, JObject body)
@@ -319,6 +330,26 @@ public class MatchingTests
 		{
 			ws.Dispose();
 			http.Dispose();
+		}
+	}
+
+	// A battle of the user's, started from another device while he waits for a match, is found by the check after the cancel and rejoined.
+	[Fact]
+	public void ARunningBattleFoundWhenTheMatchingIsCancelledIsRejoined()
+	{
+		LobbyTests.EnterLobby();
+		IngameApi.IngameRequestResult seat = Call<IngameApi.IngameRequestResult>(IngameApi.RequestCreatePrivateRoom(new BattleOptionParam(), PlayMode.AI));
+		using (OtherHost device = new OtherHost(seat.ingameServerInfo, PlayMode.AI))
+		{
+			StartRankMatching(OpenReadyView("Rank"));
+			device.Send("startRoom", new JObject());
+			GameHost.Send(Root + "Panel_Waiting_Match", "OnClickStopWaitingMatching");
+			Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+			BattleTests.TapPopUpButton("확인");
+			Assert.True(GameHost.RunUntil(() => PopUpText() == LocalizationDB.Dynamic("진행중인 게임으로 재접속합니다.") && !PopUpControl.inst.IsFading(), 10f), GameHost.Screen());
+			BattleTests.TapPopUpButton("확인");
+			GiveUpTheRound();
+			Assert.Equal(PlayMode.AI, Ingame.inst.game.PlayMode);
 		}
 	}
 

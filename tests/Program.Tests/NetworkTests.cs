@@ -176,14 +176,9 @@ public class NetworkTests
 			Assert.Contains(LocalizationDB.Dynamic("유저 정보가 일치하지 않습니다.\\n다시 계정을 선택해주세요."), Popup());
 
 			seen = null;
-			RequestDelegate.request<object>(HttpRequestFactory.Get(server.Url + "/check"), false, (err, res) =>
-			{
-				seen = err;
-				Assert.True(ApiErrorHandler.OnServerError(err.errorType, err.errorAction, err.message));
-			});
-			Assert.True(GameHost.RunUntil(() => seen != null, 5f));
-			Assert.Equal(ErrorAction.CHECK, seen.errorAction);
-			Assert.Contains("maintenance", Popup());
+			RequestDelegate.request<object>(HttpRequestFactory.Get(server.Url + "/check"), false, (err, res) => seen = err);
+			Assert.True(GameHost.RunUntil(() => Popup().Contains("maintenance"), 5f), Popup());
+			Assert.Null(seen);
 			PlayerPrefs.SetString("EncryptedUserNum", stored);
 		}
 	}
