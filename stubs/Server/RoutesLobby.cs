@@ -87,7 +87,14 @@ namespace Server
 				c.User.tutorialProgress = Math.Max(c.User.tutorialProgress, c.IntArg("step"));
 				return new JObject();
 			});
-			On("GET", "/scenario/clearedScenario", c => new JObject { ["tasks"] = Tasks(c.User) });
+			On("GET", "/scenario/clearedScenario", c =>
+			{
+				if (store.Ingame.RunningRoomOf(c.User.userNum) != null)
+				{
+					throw new ApiError(ErrorType.ABNORMAL_ACCESS, "a battle is running", ErrorAction.BATTLE_RESUME);
+				}
+				return new JObject { ["tasks"] = Tasks(c.User) };
+			});
 			On("GET", "/scenario/clearedTask", c => new JObject { ["clearedTask"] = new JArray(c.User.clearedTasks.Keys) });
 			On("GET", "/scenario/{task}/rewardAndClearedCount", c =>
 			{

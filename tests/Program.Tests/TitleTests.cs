@@ -162,6 +162,18 @@ public class TitleTests : IDisposable
 		AssertNoException("at Lobby_Initializer.Start()");
 	}
 
+	// A round left by quitting the program is rejoined at the next start: the Title's task list is refused with the running battle.
+	[Fact]
+	public void RoundLeftByQuittingIsRejoinedAtTheNextStart()
+	{
+		EnterLobbyAsNamedUser();
+		Round.StartFromLobby(PlayMode.AI);
+
+		StartApp(false);
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && EngineHost.FindByPath("Ingame_Socket_Rejoin") != null && Ingame_Panel<EffectManager>.inst != null, 30f), GameHost.Screen());
+		AssertNoException();
+	}
+
 	static string PopupText(Transform popup = null)
 	{
 		Transform label = (popup ?? EngineHost.FindByPath("SceneTitle/UIPanel/Panel_PopUp").transform).Find("ContentPivot/Substance_0");
