@@ -139,6 +139,7 @@ public class LobbySceneWiring : MonoBehaviour
 			wired = true;
 			LobbyScene.Wire();
 			GoodsScene.Wire();
+			LobbyViewsScene.Wire();
 		}
 	}
 }
@@ -177,10 +178,11 @@ public static class SceneFields
 		EngineHost.SetSceneFields(typeof(Ingame_ItemPopup), c => ((Ingame_ItemPopup)c).makeItem = Array.ConvertAll(new[] { 1, 2, 3, 4, 5 }, i => c.transform.Find("ItemFrameBasic/MakeItemList/Container/MakeItem_" + i).gameObject));
 		EngineHost.SetSceneFields(typeof(Lobby_Container_Main), c =>
 		{
-			foreach (string mode in new[] { "Rank", "Normal" })
+			foreach (string mode in new[] { "Rank", "Normal", "Practice" })
 			{
 				c.transform.Find("Contents/Main_Content/Modes/" + mode).GetComponent<ButtonProperty>().optionText = mode;
 			}
+			LobbyViewsScene.Home(c);
 		});
 		EngineHost.SetSceneFields(typeof(LobbyReadyView), c =>
 		{
@@ -242,23 +244,6 @@ public static class SceneFields
 			detail.record = c.transform.Find("Record").gameObject.AddComponent<StoryImgType>();
 			detail.interview = c.transform.Find("Interview").gameObject.AddComponent<StoryBigImgType>();
 		});
-		EngineHost.SetSceneFields(typeof(DictionaryContainerView), c => c.transform.Find("Preset").GetComponent<LobbyDictionaryViewPreset>());
-		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewPreset), c =>
-		{
-			LobbyDictionaryViewPreset preset = (LobbyDictionaryViewPreset)c;
-			for (int i = 0; i < 8; i++)
-			{
-				preset.itemContainer.Find("Slot_" + i);
-			}
-			for (int i = 0; i < 5; i++)
-			{
-				GameObject tab = c.transform.Find("GroupTabs/Tab_" + i).gameObject;
-				tab.GetComponent<ButtonProperty>().optionNumber = i;
-				preset.groupTabs.Add(tab);
-				preset.groupNames.Add(tab.transform.Find("Label").GetComponent<UILabel>());
-				preset.options.Add(c.transform.Find("Options/Option_" + i).gameObject);
-			}
-		});
-		EngineHost.SetSceneFields(typeof(PresetItemListView), c => ((PresetItemListView)c).preset = Lobby_Panel<Lobby_MainMenu>.inst.transform.Find("Containers/Dictionary/Preset").GetComponent<LobbyDictionaryViewPreset>());
+		LobbyViewsScene.Set();
 	}
 }

@@ -61,7 +61,7 @@ public class UICamera : MonoBehaviour
 		{
 			GameObject was = currentTouch.pressed;
 			currentTouch.pressed = null;
-			interactingWithUI = false;
+			interactingWithUI = target != null;
 			if (was != null)
 			{
 				was.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

@@ -71,12 +71,20 @@ public class AdminTests : IDisposable
 		GameHost.RunFor(0.6f);
 	}
 
+	static void LeagueChanged(League league)
+	{
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && AlertText() != null && AlertText().EndsWith("로 리그 변경 완료.") && !PopUpControl.inst.IsFading(), 10f), AlertText() + "\n" + GameHost.Screen());
+		Assert.Equal(league, Lobby.inst.user.PlayUser.league);
+		PopUpControl.inst.ClosePopUp();
+		GameHost.RunFor(0.6f);
+	}
+
 	[Fact]
 	public void AdminPanelOfADebugBuildEditsTheUserOnTheServer()
 	{
 		EnterDebugLobby();
 		Assert.True(EngineHost.FindByPath(Home + "/Contents/Sub_Content/Admin").activeSelf);
-		GameHost.Send(Home, "OnClickAdmin", new GameObject("Admin").AddComponent<ButtonProperty>());
+		GameHost.Send(Home, "OnClickAdmin", Home + "/Contents/Sub_Content/Admin");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Admin).activeInHierarchy, 10f), GameHost.Screen());
 		GameHost.RunFor(1f);
 
@@ -84,13 +92,13 @@ public class AdminTests : IDisposable
 		Do("OnClickCurrency", null, "재화 충전 완료");
 		Assert.True(Lobby.inst.user.PlayUser.gold > gold);
 
-		ButtonProperty league = new GameObject("League").AddComponent<ButtonProperty>();
-		league.optionNumber = (int)League.FOX3;
-		GameHost.Send(Admin, "OnClickQuickLeague", league);
-		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && AlertText() != null && AlertText().EndsWith("로 리그 변경 완료.") && !PopUpControl.inst.IsFading(), 10f), AlertText() + "\n" + GameHost.Screen());
-		Assert.Equal(League.FOX3, Lobby.inst.user.PlayUser.league);
-		PopUpControl.inst.ClosePopUp();
-		GameHost.RunFor(0.6f);
+		GameHost.Tap(Admin + "/QuickLeague/FOX5");
+		LeagueChanged(League.FOX5);
+		GameHost.Tap(Admin + "/leagueBox/SeletedBox");
+		GameHost.RunFor(0.3f);
+		LobbyTests.TapObject(Array.Find(LobbyTests.All<UILabel>(), l => l.text == League.FOX3.GetLocalizationName() && l.transform.parent.parent.name == "Container").transform.parent.Find("Bg").gameObject);
+		LeagueChanged(League.FOX3);
+		Assert.False(EngineHost.FindByPath(Admin + "/leagueBox/Container").activeSelf);
 
 		Do("OnClickHideLeague", null, "배치 상태로 변경 완료.");
 

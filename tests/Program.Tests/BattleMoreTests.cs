@@ -57,6 +57,8 @@ public class BattleMoreTests
 		}
 		Round.GiveUp();
 		LobbyTests.EnterLobby();
+		GameHost.Send(LobbyTests.Home, "OnClickMode", LobbyTests.Home + "/Contents/Main_Content/Modes/Practice");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Root + "Training_Panel").activeInHierarchy, 10f), GameHost.Screen());
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 		GameHost.Send(Ready, "OnclickCreateRoom");
@@ -67,9 +69,11 @@ public class BattleMoreTests
 	public void WaitingRoomChatComesBackUnderTheSendersName()
 	{
 		EnterWaitingRoom();
-		GameHost.Send(Root + "Panel_Chat", "SendChatMessage", "hello room");
+		GameHost.Send(WaitingRoom, "OnClickChatButton");
+		LobbyTests.Type(Root + "Panel_Chat/Widget/Spr_InputBox/Label_Input", "hello room");
 		GameHost.RunFor(2f);
 		Assert.Contains(Lobby.inst.user.PlayUser.nickname + " : hello room", GameHost.Screen());
+		Assert.Equal("", EngineHost.FindByPath(Root + "Panel_Chat/Widget/Spr_InputBox/Label_Input").GetComponent<UIInput>().value);
 	}
 
 	[Fact]

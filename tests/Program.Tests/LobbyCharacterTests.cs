@@ -89,13 +89,13 @@ public class LobbyCharacterTests
 		get { return Lobby.inst.user.PlayUser; }
 	}
 
-	static void Admin(string method, ButtonProperty property = null)
+	static void Admin(Action<string> use)
 	{
 		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
-			GameHost.Send(LobbyTests.Popup + "/Admin", method, property);
+			use(LobbyTests.Popup + "/Admin");
 			GameHost.RunFor(0.7f);
 			GameHost.Tap(LobbyTests.PopupButton);
 			GameHost.Send(LobbyTests.Popup, "OnClickClose");
@@ -108,7 +108,7 @@ public class LobbyCharacterTests
 
 	static void KillEntryAndOpenIt()
 	{
-		Admin("OnClickKillEnterCharacter");
+		Admin(admin => GameHost.Send(admin, "OnClickKillEnterCharacter"));
 		OpenDetail(1);
 		Assert.Equal("Revive", EngineHost.FindByPath(Detail + "/labelEntry").GetComponent<UILabel>().text);
 		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Entry"));
@@ -137,10 +137,8 @@ public class LobbyCharacterTests
 		Assert.Equal(CharacterStatus.NORMAL, Lobby.inst.lobby.EnterCharacter.characterStatus);
 		Assert.Equal(gold, User.gold);
 
-		ButtonProperty carnivore = LobbyTests.Property(null);
-		carnivore.optionNumber = (int)League.ELEPHANT1 + 1;
 		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("BackPage"));
-		Admin("OnClickQuickLeague", carnivore);
+		Admin(admin => GameHost.Tap(admin + "/QuickLeague/FOX5"));
 		Assert.True(GameHost.RunUntil(() => User.league == League.ELEPHANT1 + 1, 5f));
 		int price = (int)GameDB.product.FindCharacterRecover().price;
 		for (int paid = 1; paid <= gold / price; paid++)
@@ -209,13 +207,6 @@ public class LobbyCharacterTests
 	const string OkButton = "Lobby_Initializer/root/SmallPopupPanel/ButtonPivot/Button_-1";
 	const string Preset = "Lobby_Initializer/root/TabPanel/Containers/Dictionary/Preset";
 
-	static ButtonProperty Number(int optionNumber)
-	{
-		ButtonProperty property = LobbyTests.Property(null);
-		property.optionNumber = optionNumber;
-		return property;
-	}
-
 	static void TypeInPopup(string text, string button = LobbyTests.PopupButton)
 	{
 		UIInput input = null;
@@ -231,21 +222,21 @@ public class LobbyCharacterTests
 		LobbyTests.EnterLobby();
 		LobbyTests.ShowTab(ContainerTab.Dictionary);
 		List<NavPresetGroup> before = Lobby.inst.user.PresetGroups;
-		GameHost.Send("Lobby_Initializer/root/TabPanel/Containers/Dictionary", "OnSelctTab", LobbyTests.Property("preset"));
+		GameHost.Tap("Lobby_Initializer/root/TabPanel/Containers/Dictionary/Tabs/Preset");
 		// The preset page's own list comes with its answer, which replaces the user's.
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Preset).activeInHierarchy && Lobby.inst.user.PresetGroups != null && Lobby.inst.user.PresetGroups != before, 5f), GameHost.Screen());
 		List<ItemData> items = GameDB.item.FindItemsByTypes(ItemType.NONE, WeaponType.BLADE);
 		foreach (int slot in new[] { 2, 5 })
 		{
 			int found = slot == 2 ? 0 : 1;
-			GameHost.Send(Preset, "OnClickItem", Number(slot));
+			GameHost.Tap(Preset + "/itemContainer/Slot_" + slot);
 			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/PresetItemListView").activeInHierarchy, 5f), GameHost.Screen());
-			GameHost.Send(LobbyTests.Popup + "/PresetItemListView", "OnClickSearchItem", Number(found));
+			GameHost.Tap(LobbyTests.Popup + "/PresetItemListView/SearchList/Grid/SearchItem_01 (" + found + ")");
 			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PresetGroups[0].presets.Exists(p => p.slotNum == slot && p.item == items[found].code), 5f), GameHost.Screen());
 			Assert.True(EngineHost.FindByPath(Preset + "/itemContainer/Slot_" + slot + "/Info").activeSelf);
 			GameHost.RunFor(0.3f);
 		}
-		GameHost.Send(Preset, "OnClickDelete", Number(5));
+		GameHost.Tap(Preset + "/itemContainer/Slot_5/Delete");
 		Assert.True(GameHost.RunUntil(() => !Lobby.inst.user.PresetGroups[0].presets.Exists(p => p.slotNum == 5), 5f));
 		Assert.False(EngineHost.FindByPath(Preset + "/itemContainer/Slot_5/Info").activeSelf);
 		Assert.True(EngineHost.FindByPath(Preset + "/itemContainer/Slot_2/Info").activeSelf);
@@ -277,7 +268,7 @@ public class LobbyCharacterTests
 
 		LobbyTests.ShowTab(ContainerTab.Default);
 		LobbyTests.ShowTab(ContainerTab.Dictionary);
-		GameHost.Send("Lobby_Initializer/root/TabPanel/Containers/Dictionary", "OnSelctTab", LobbyTests.Property("preset"));
+		GameHost.Tap("Lobby_Initializer/root/TabPanel/Containers/Dictionary/Tabs/Preset");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Preset + "/GroupTabs/Tab_0/Label").GetComponent<UILabel>().text == "Armor", 5f));
 		Assert.Equal("Weapons", EngineHost.FindByPath(Preset + "/GroupTabs/Tab_1/Label").GetComponent<UILabel>().text);
 	}
@@ -317,6 +308,15 @@ public class LobbyCharacterTests
 		}, 30f), GameHost.Screen());
 	}
 
+	// The language list opened from its box, and a language tapped in it.
+	static void PickLanguage(SupportLanguage language)
+	{
+		GameHost.Tap(Setting + "/languageBox/SeletedBox");
+		GameHost.RunFor(0.3f);
+		GameHost.Tap(Setting + "/languageBox/Container/" + language.FromDesc() + "/Bg");
+		GameHost.RunFor(0.6f);
+	}
+
 	[Fact]
 	public void HelpOpensTheFaqAndANewLanguageRestartsAtTheTitle()
 	{
@@ -333,9 +333,13 @@ public class LobbyCharacterTests
 		Assert.False(EngineHost.FindByPath(Setting + "/newFAQIcon").activeSelf);
 		try
 		{
-			EngineHost.FindByPath(Setting).GetComponent<SettingView>().languageBox.tool.SelectItem(SupportLanguage.Japanese.FromDesc());
-			GameHost.RunFor(0.6f);
+			PickLanguage(SupportLanguage.Japanese);
 			Assert.Contains("Really change the language setting?", Popup());
+			GameHost.Tap(LobbyTests.PopupButton);
+			GameHost.RunFor(0.6f);
+			Assert.Equal(language.FromDesc(), EngineHost.FindByPath(Setting + "/languageBox/SeletedBox/Label").GetComponent<UILabel>().text);
+			Assert.Equal(language, LocalizationDB.language);
+			PickLanguage(SupportLanguage.Japanese);
 			GameHost.Tap(OkButton);
 			Assert.True(GameHost.RunUntil(() => Popup().Contains("言語が変更されました。"), 5f), Popup());
 			LobbyTests.TapPopupButton();

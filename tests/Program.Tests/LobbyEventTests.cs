@@ -106,20 +106,20 @@ public class LobbyEventTests
 		User user = Lobby.inst.user.PlayUser;
 		int gold = user.gold;
 		int bearPoint = user.bearPoint;
-		ButtonProperty tutorial = LobbyTests.Property(null);
-		tutorial.optionNumber = (int)QuestRenewalType.TUTORIAL;
-		GameHost.Send(LobbyTests.Home, "OnClickQuest", tutorial);
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Quest).activeInHierarchy && QuestItem(7) != null, 5f), GameHost.Screen());
+		GameHost.Tap(LobbyTests.Home + "/Contents/Sub_Content/Button_Quest");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Quest).activeInHierarchy, 5f), GameHost.Screen());
+		GameHost.Tap(Quest + "/Tabs/TUTORIAL");
+		Assert.True(GameHost.RunUntil(() => QuestItem(7) != null, 5f), GameHost.Screen());
 		Assert.Equal("Obtained", QuestButton(7));
 		Assert.Equal("Obtained", QuestButton(6));
 		Assert.Equal("Incomplete", QuestButton(5));
 
-		QuestItem(5).SendMessage("onButton", null);
+		LobbyTests.TapObject(QuestItem(5).transform.Find("ConfirmButton").gameObject);
 		GameHost.RunFor(0.5f);
 		Assert.False(PopUpControl.inst.IsOpen());
 		Assert.Equal(gold, user.gold);
 
-		QuestItem(7).SendMessage("onButton", null);
+		LobbyTests.TapObject(QuestItem(7).transform.Find("ConfirmButton").gameObject);
 		Assert.True(GameHost.RunUntil(() => user.gold == gold + 150 && PopUpControl.inst.IsOpen(), 5f), "gold " + user.gold);
 		Assert.True(GameHost.RunUntil(() => QuestButton(7) == "Done", 5f), QuestButton(7));
 		LobbyTests.TapPopupButton();
@@ -206,10 +206,8 @@ public class LobbyEventTests
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
-			ButtonProperty league = LobbyTests.Property(null);
-			league.optionNumber = (int)League.FOX3;
-			GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickQuickLeague", league);
-			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.league == League.FOX3 && PopUpControl.inst.IsOpen(), 5f));
+			GameHost.Tap(LobbyTests.Popup + "/Admin/QuickLeague/FOX5");
+			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.league == League.FOX5 && PopUpControl.inst.IsOpen(), 5f));
 		}
 		finally
 		{

@@ -42,15 +42,11 @@ public class LobbyMoreTests
 	{
 		LobbyTests.EnterLobby();
 		int bearPoint = Lobby.inst.user.PlayUser.bearPoint;
-		ButtonProperty daily = LobbyTests.Property(null);
-		daily.optionNumber = (int)QuestRenewalType.DAILY;
-		GameHost.Send(LobbyTests.Home, "OnClickQuest", daily);
+		GameHost.Tap(LobbyTests.Home + "/Contents/Sub_Content/Button_Quest");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/Quest").activeInHierarchy && QuestItems().Length == 2, 5f), GameHost.Screen());
 		Assert.All(QuestItems(), q => Assert.Equal("Incomplete", EngineHost.FindByPath(LobbyTests.PathOf(q.transform) + "/ConfirmButtonLabel").GetComponent<UILabel>().text));
 
-		ButtonProperty weekly = LobbyTests.Property(null);
-		weekly.optionNumber = (int)QuestRenewalType.WEEKLY;
-		GameHost.Send(LobbyTests.Popup + "/Quest", "OnClickRenewalType", weekly);
+		GameHost.Tap(LobbyTests.Popup + "/Quest/Tabs/WEEKLY");
 		Assert.Equal(2, QuestItems().Length);
 
 		GameHost.Send(LobbyTests.Popup + "/Quest", "OnClickClearAll");
@@ -127,29 +123,67 @@ public class LobbyMoreTests
 		GameHost.Send(LobbyTests.Home, "OnLeagueClick");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(League).activeInHierarchy, 5f), GameHost.Screen());
 		GameHost.RunFor(1f);
-		GameHost.Send(League, "OnToggle", LobbyTests.Property("TotalRecord"));
+		Assert.True(EngineHost.FindByPath(League + "/RecentRecord").activeInHierarchy);
+		GameHost.Tap(League + "/Tab/TotalRecord");
 		Assert.True(EngineHost.FindByPath(League + "/TotalRecord").activeInHierarchy);
-		GameHost.Send(League, "OnToggle", LobbyTests.Property("Top100"));
+		GameHost.Tap(League + "/Tab/Top100");
 		Assert.True(EngineHost.FindByPath(League + "/Top100").activeInHierarchy);
 		Assert.False(EngineHost.FindByPath(League + "/TotalRecord").activeInHierarchy);
 		Assert.Contains(Lobby.inst.user.PlayUser.nickname, GameHost.Screen().Substring(GameHost.Screen().IndexOf("Top100")));
 	}
 
+	// Each page of the dictionary opens two of its entries in their popups.
 	[Fact]
-	public void DictionaryListsTheMonstersOfTheTableAndOpensOne()
+	public void DictionaryPagesOpenTheirEntries()
 	{
 		LobbyTests.EnterLobby();
 		const string Dictionary = "Lobby_Initializer/root/TabPanel/Containers/Dictionary";
-		GameObject monster = EngineHost.FindByPath(Dictionary).transform.Find("Monster").gameObject;
-		monster.SetActive(false);
-		monster.GetComponent<LobbyDictionaryViewMonster>().category = LobbyDicCategory.MONSTER;
 		LobbyTests.ShowTab(ContainerTab.Dictionary);
-		GameHost.Send(Dictionary, "OnSelctTab", LobbyTests.Property("monster"));
-		Assert.True(GameHost.RunUntil(() => monster.activeInHierarchy, 5f), GameHost.Screen());
-		LobbyItem[] cards = Array.FindAll(LobbyTests.All<LobbyItem>(), i => i.gameObject.activeInHierarchy && LobbyTests.PathOf(i.transform).StartsWith(Dictionary + "/Monster"));
-		Assert.Equal(GameDB.monster.FindClassAll().FindAll(m => m.monsterClass != 0).Count, cards.Length);
+		foreach (var page in new (string tab, string popup)[] { ("Item", "ItemView"), ("Map", "MapView"), ("Monster", "MonsterView"), ("Guide", null) })
+		{
+			GameHost.Tap(Dictionary + "/Tabs/" + page.tab);
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Dictionary + "/" + page.tab).activeInHierarchy, 5f), GameHost.Screen());
+			GameHost.RunFor(0.3f);
+			if (page.tab == "Monster")
+			{
+				Assert.Equal(GameDB.monster.FindClassAll().FindAll(m => m.monsterClass != 0).Count, Cards(Dictionary + "/Monster").Length);
+			}
+			for (int entry = 0; entry < 2; entry++)
+			{
+				LobbyTests.TapObject(Entry(Dictionary + "/" + page.tab, entry));
+				if (page.popup == null)
+				{
+					Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Dictionary + "/Guide/Guide_Detail").activeInHierarchy, 5f), GameHost.Screen());
+					GameHost.Send(Dictionary + "/Guide", "OnClickBack");
+					continue;
+				}
+				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/" + page.popup).activeInHierarchy, 5f), GameHost.Screen());
+				GameHost.Send(LobbyTests.Popup, "OnClickClose");
+				GameHost.RunFor(0.3f);
+			}
+		}
+	}
 
-		LobbyTests.TapObject(cards[1].uiButton.gameObject);
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/MonsterView").activeInHierarchy, 5f));
+	// The n-th entry of a dictionary page: a search row, a field, a monster card or a guide button.
+	static GameObject Entry(string page, int n)
+	{
+		if (page.EndsWith("Item"))
+		{
+			return EngineHost.FindByPath(page + "/SearchList/Grid/SearchItem_01 (" + n + ")");
+		}
+		if (page.EndsWith("Map"))
+		{
+			return EngineHost.FindByPath(page + "/Fields/" + GameDB.fieldType.FindAll()[n].code);
+		}
+		if (page.EndsWith("Monster"))
+		{
+			return Cards(page)[n].uiButton.gameObject;
+		}
+		return Array.FindAll(LobbyTests.All<LobbyGiudeButton>(), b => b.gameObject.activeInHierarchy && LobbyTests.PathOf(b.transform).StartsWith(page))[n].button.gameObject;
+	}
+
+	static LobbyItem[] Cards(string page)
+	{
+		return Array.FindAll(LobbyTests.All<LobbyItem>(), i => i.gameObject.activeInHierarchy && LobbyTests.PathOf(i.transform).StartsWith(page));
 	}
 }

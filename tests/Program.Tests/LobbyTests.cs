@@ -205,11 +205,13 @@ public class LobbyTests
 		Assert.Contains("Not enough points", SmallPopup());
 	}
 
-	// What a player's typing leaves: the input's value and its label's text.
-	static void Type(string inputPath, string text)
+	// A player's typing into the input, then its submit.
+	internal static void Type(string inputPath, string text)
 	{
-		EngineHost.FindByPath(inputPath).GetComponent<UIInput>().value = text;
-		EngineHost.FindByPath(inputPath + "/Bg/Label").GetComponent<UILabel>().text = text;
+		UIInput input = EngineHost.FindByPath(inputPath).GetComponent<UIInput>();
+		input.value = text;
+		input.Submit();
+		EngineHost.RunFrames(2);
 	}
 
 	[Fact]

@@ -1,0 +1,152 @@
+// What the Lobby scene holds by hand in its dictionary and presets, league, quests, profile motto, settings, admin panel and waiting-room chat.
+using System;
+using BlackSurvival.Model;
+using BlackSurvival.Protocol;
+using UnityEngine;
+
+public static class LobbyViewsScene
+{
+	static readonly (string name, Type view)[] DictionaryViews =
+	{
+		("Preset", typeof(LobbyDictionaryViewPreset)),
+		("Item", typeof(LobbyDictionaryViewItem)),
+		("Map", typeof(LobbyDictionaryViewMap)),
+		("Monster", typeof(LobbyDictionaryViewMonster)),
+		("Guide", typeof(LobbyDictionaryViewGuide)),
+	};
+
+	static readonly League[] QuickLeagues = { League.MOUSE5, League.RABBIT5, League.HORSE5, League.BUFFALO5, League.ELEPHANT5, League.FOX5, League.WOLF5, League.LION5, League.BEAR5, League.DRAGON5 };
+
+	// A button of the scene: its collider, its property, and a tap that hands the property to the method.
+	static ButtonProperty Button(Transform button, Component target, string method)
+	{
+		button.GetComponent<BoxCollider2D>();
+		ButtonProperty property = button.GetComponent<ButtonProperty>();
+		EventDelegate click = new EventDelegate((MonoBehaviour)target, method);
+		click.parameters[0].obj = property;
+		button.GetComponent<ArchTweenButton>().onClick.Add(click);
+		return property;
+	}
+
+	// The search rows of an item list, numbered in their order.
+	static void SearchRows(Component list)
+	{
+		for (int i = 0; i < 8; i++)
+		{
+			Button(list.transform.Find(string.Format("SearchList/Grid/SearchItem_01 ({0})", i)), list, "OnClickSearchItem").optionNumber = i;
+		}
+	}
+
+	// The home screen's quest button, opening the daily quests.
+	public static void Home(Component home)
+	{
+		Button(home.transform.Find("Contents/Sub_Content/Button_Quest"), home, "OnClickQuest").optionNumber = (int)QuestRenewalType.DAILY;
+	}
+
+	public static void Set()
+	{
+		EngineHost.SetSceneFields(typeof(DictionaryContainerView), c =>
+		{
+			for (int i = 0; i < DictionaryViews.Length; i++)
+			{
+				GameObject child = c.transform.Find(DictionaryViews[i].name).gameObject;
+				child.SetActive(false);
+				((LobbyDictionaryView)child.GetComponent(DictionaryViews[i].view)).category = (LobbyDicCategory)i;
+				Button(c.transform.Find("Tabs/" + DictionaryViews[i].name), c, "OnSelctTab").optionText = DictionaryViews[i].name.ToLower();
+			}
+		});
+		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewItem), SearchRows);
+		EngineHost.SetSceneFields(typeof(PresetItemListView), c =>
+		{
+			((PresetItemListView)c).preset = Lobby_Panel<Lobby_MainMenu>.inst.transform.Find("Containers/Dictionary/Preset").GetComponent<LobbyDictionaryViewPreset>();
+			SearchRows(c);
+		});
+		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewMap), c => GameDB.fieldType.FindAll().ForEach(f => Button(c.transform.Find("Fields/" + f.code), c, "OnClick").optionNumber = f.code));
+		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewPreset), c =>
+		{
+			LobbyDictionaryViewPreset preset = (LobbyDictionaryViewPreset)c;
+			for (int i = 0; i < 8; i++)
+			{
+				Transform slot = preset.itemContainer.Find("Slot_" + i);
+				Button(slot, c, "OnClickItem").optionNumber = i;
+				Button(slot.Find("Delete"), c, "OnClickDelete").optionNumber = i;
+			}
+			for (int i = 0; i < 5; i++)
+			{
+				GameObject tab = c.transform.Find("GroupTabs/Tab_" + i).gameObject;
+				Button(tab.transform, c, "OnClickGroup").optionNumber = i;
+				preset.groupTabs.Add(tab);
+				preset.groupNames.Add(tab.transform.Find("Label").GetComponent<UILabel>());
+				preset.options.Add(c.transform.Find("Options/Option_" + i).gameObject);
+			}
+		});
+		EngineHost.SetSceneFields(typeof(LeagueView), c =>
+		{
+			foreach (string name in new[] { "RecentRecord", "TotalRecord", "Top100" })
+			{
+				Transform tab = c.transform.Find("Tab/" + name);
+				tab.GetComponent<BoxCollider2D>();
+				tab.GetComponent<ButtonProperty>().optionText = name;
+				tab.GetComponent<ArchTabButton>().groupName = "LeagueTab";
+			}
+			for (int i = 0; i < 6; i++)
+			{
+				c.transform.Find("Top100/ListScroll/WrapContent").GetChild(i).GetComponent<Top100Item>();
+			}
+		});
+		EngineHost.SetSceneFields(typeof(LobbyQuestView), c =>
+		{
+			foreach (QuestRenewalType type in new[] { QuestRenewalType.DAILY, QuestRenewalType.WEEKLY, QuestRenewalType.TUTORIAL })
+			{
+				Button(c.transform.Find("Tabs/" + type), c, "OnClickRenewalType").optionNumber = (int)type;
+			}
+		});
+		EngineHost.SetSceneFields(typeof(LobbyQuestItem), c =>
+		{
+			c.transform.Find("ConfirmButton").GetComponent<BoxCollider2D>();
+			c.transform.Find("ConfirmButton").GetComponent<QuestRowConfirm>();
+		});
+		EngineHost.SetSceneFields(typeof(LobbyProfileSpeech), c =>
+		{
+			foreach (string input in new[] { "watchWord", "LastWord" })
+			{
+				c.transform.Find(input).GetComponent<UIInput>().label = c.transform.Find(input + "/Bg/Label").GetComponent<UILabel>();
+			}
+		});
+		EngineHost.SetSceneFields(typeof(SettingView), c =>
+		{
+			foreach (string tab in new[] { "Basic", "Game", "Steam" })
+			{
+				Button(c.transform.Find("Tabs/" + tab), c, "OnClickTab").optionText = tab;
+			}
+		});
+		EngineHost.SetSceneFields(typeof(LobbyAdminView), c =>
+		{
+			LobbyAdminView admin = (LobbyAdminView)c;
+			foreach (League league in QuickLeagues)
+			{
+				Button(c.transform.Find("QuickLeague/" + league), c, "OnClickQuickLeague").optionNumber = (int)league;
+			}
+			admin.leagueBox.transform.Find("SeletedBox").GetComponent<BoxCollider2D>();
+			admin.gradeBox.transform.Find("SeletedBox").GetComponent<BoxCollider2D>();
+		});
+	}
+
+	// Once the Lobby's panels are awake: the waiting-room chat's input, whose submit sends its text.
+	public static void Wire()
+	{
+		Lobby_Chatting chat = Lobby_Panel<Lobby_Chatting>.inst;
+		UIInput input = chat.transform.Find("Widget/Spr_InputBox/Label_Input").GetComponent<UIInput>();
+		input.label = input.GetComponent<UILabel>();
+		input.onSubmit.Add(new EventDelegate(() => chat.SendChatMessage(input.value)));
+	}
+}
+
+// The quest row prefab's confirm button, wired in the prefab to its row.
+public class QuestRowConfirm : MonoBehaviour
+{
+	void Awake()
+	{
+		GetComponent<ArchTweenButton>().onClick.Add(new EventDelegate(transform.parent.GetComponent<LobbyQuestItem>(), "onButton"));
+	}
+}
