@@ -115,9 +115,12 @@ public static class LobbyViewsScene
 		});
 		EngineHost.SetSceneFields(typeof(SettingView), c =>
 		{
-			foreach (string tab in new[] { "Basic", "Game", "Steam" })
+			SettingView setting = (SettingView)c;
+			setting.spriteGameButton = setting.gameTabButton.GetComponent<UISprite>();
+			setting.spriteSteamButton = setting.steamTabButton.GetComponent<UISprite>();
+			foreach (var tab in new (string name, Transform button)[] { ("Basic", setting.spriteBasicButton.transform), ("Game", setting.gameTabButton.transform), ("Steam", setting.steamTabButton.transform) })
 			{
-				Button(c.transform.Find("Tabs/" + tab), c, "OnClickTab").optionText = tab;
+				Button(tab.button, c, "OnClickTab").optionText = tab.name;
 			}
 		});
 		EngineHost.SetSceneFields(typeof(LobbyAdminView), c =>

@@ -244,6 +244,10 @@ public class LobbyTests
 		bool push = Lobby.inst.user.PlayUser.receivePushMsg;
 		GameHost.Send(Home, "OnSettingClick");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Popup + "/SettingView").activeInHierarchy, 5f));
+		GameHost.Tap(Popup + "/SettingView/gameTabButton");
+		Assert.True(EngineHost.FindByPath(Popup + "/SettingView/gameTab").activeSelf);
+		Assert.False(EngineHost.FindByPath(Popup + "/SettingView/basicTab").activeSelf);
+		GameHost.Tap(Popup + "/SettingView/spriteBasicButton");
 		GameHost.Send(Popup + "/SettingView", "OnClickLive2D");
 		Assert.Equal(!live2D, GlobalData.GetLive2DOption());
 		TapPopupButton();
