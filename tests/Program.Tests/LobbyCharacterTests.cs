@@ -257,6 +257,9 @@ public class LobbyCharacterTests
 		LobbyTests.TapPopupButton();
 
 		GameHost.Send(Preset, "OnClickGroupNameEditor");
+		TypeInPopup("", OkButton);
+		Assert.True(GameHost.RunUntil(() => Popup().Contains("Enter 2 to 8 characters."), 5f), Popup());
+		LobbyTests.TapPopupButton();
 		TypeInPopup("Armor", OkButton);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Preset + "/GroupTabs/Tab_0/Label").GetComponent<UILabel>().text == "Armor", 5f), Popup());
 		LobbyTests.TapPopupButton();
