@@ -220,11 +220,13 @@ public class LobbyTests
 		Assert.Contains("Not enough points", SmallPopup());
 	}
 
-	// What a player's typing leaves: the input's value and its label's text.
-	static void Type(string inputPath, string text)
+	// A player's typing into the input, then its submit.
+	internal static void Type(string inputPath, string text)
 	{
-		EngineHost.FindByPath(inputPath).GetComponent<UIInput>().value = text;
-		EngineHost.FindByPath(inputPath + "/Bg/Label").GetComponent<UILabel>().text = text;
+		UIInput input = EngineHost.FindByPath(inputPath).GetComponent<UIInput>();
+		input.value = text;
+		input.Submit();
+		EngineHost.RunFrames(2);
 	}
 
 	[Fact]
@@ -257,6 +259,10 @@ public class LobbyTests
 		bool push = Lobby.inst.user.PlayUser.receivePushMsg;
 		GameHost.Send(Home, "OnSettingClick");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Popup + "/SettingView").activeInHierarchy, 5f));
+		GameHost.Tap(Popup + "/SettingView/gameTabButton");
+		Assert.True(EngineHost.FindByPath(Popup + "/SettingView/gameTab").activeSelf);
+		Assert.False(EngineHost.FindByPath(Popup + "/SettingView/basicTab").activeSelf);
+		GameHost.Tap(Popup + "/SettingView/spriteBasicButton");
 		GameHost.Send(Popup + "/SettingView", "OnClickLive2D");
 		Assert.Equal(!live2D, GlobalData.GetLive2DOption());
 		TapPopupButton();
