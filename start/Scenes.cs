@@ -260,5 +260,6 @@ public static class SceneFields
 			}
 		});
 		EngineHost.SetSceneFields(typeof(PresetItemListView), c => ((PresetItemListView)c).preset = Lobby_Panel<Lobby_MainMenu>.inst.transform.Find("Containers/Dictionary/Preset").GetComponent<LobbyDictionaryViewPreset>());
+		IngameViewsScene.Set();
 	}
 }

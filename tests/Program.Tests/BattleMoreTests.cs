@@ -38,7 +38,7 @@ public class BattleMoreTests
 			Round.Enter(PlayMode.AI);
 			GameHost.Send(Basic, "OnClickChat");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<ChattingManager>.inst.IsOpened(), 5f), GameHost.Screen());
-			GameHost.Send("UIRoot/ChattingManager", "SendChatMessage", "hello there");
+			GameHost.Type("UIRoot/ChattingManager/Label_Input", "hello there");
 			GameHost.RunFor(3f);
 			Assert.Contains(" : hello there", GameHost.Screen());
 		}

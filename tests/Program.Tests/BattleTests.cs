@@ -50,9 +50,7 @@ public class BattleTests
 
 	static void OpenReadyView(string mode)
 	{
-		ButtonProperty button = new GameObject(mode).AddComponent<ButtonProperty>();
-		button.optionText = mode;
-		GameHost.Send(Home, "OnClickMode", button);
+		GameHost.Send(Home, "OnClickMode", Home + "/Contents/Main_Content/Modes/" + mode);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 	}
 
@@ -101,9 +99,6 @@ public class BattleTests
 		LobbyTests.EnterLobby();
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
-		LobbyReadyView view = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>();
-		view.observerCheck.SetActive(false);
-		view.buttons.observingCheck = view.observerCheck;
 		GameHost.Send(Ready, "OnClickObserverMode");
 		GameHost.Send(Ready, "OnclickCreateRoom");
 		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
@@ -139,6 +134,7 @@ public class BattleTests
 		bool picked = false;
 		bool attacked = false;
 		bool moved = false;
+		bool enemyShown = false;
 		int empty = 0;
 		for (int i = 0; i < 30 && !(picked && attacked && moved); i++)
 		{
@@ -147,19 +143,18 @@ public class BattleTests
 			{
 				GameHost.Send(Basic, "OnClickAttack1");
 				attacked = true;
-				Assert.True(GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle, 10f), GameHost.Screen());
+				Assert.True(GameHost.RunUntil(() => (enemyShown |= Ingame_Panel<Ingame_EnemyInfo>.inst.gameObject.activeInHierarchy) && Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle, 10f), GameHost.Screen());
 				continue;
 			}
 			Round.RestIfTired();
 			if (empty >= 2 || (picked && !moved))
 			{
 				int from = Ingame.inst.player.currentFieldType;
-				ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
-				place.optionNumber = from % 8 + 1;
+				int place = from % 8 + 1;
 				GameHost.Send(Basic, "OnClickMoveBtn");
 				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(MiniMap) != null && EngineHost.FindByPath(MiniMap).activeInHierarchy, 5f), GameHost.Screen());
-				GameHost.Send(MiniMap, "OnClickPlace", place);
-				Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == place.optionNumber, 15f), GameHost.Screen());
+				GameHost.Send(MiniMap, "OnClickPlace", MiniMap + "/Map/" + place);
+				Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == place, 15f), GameHost.Screen());
 				moved = true;
 				empty = 0;
 				continue;
@@ -177,13 +172,15 @@ public class BattleTests
 				empty++;
 			}
 		}
-		Assert.True(picked && attacked && moved, GameHost.Screen());
+		Assert.True(picked && attacked && moved && enemyShown, GameHost.Screen());
+		Assert.NotEmpty(EngineHost.FindByPath(Basic + "/ActionLog/ActionLog/Log_01").GetComponent<UILabel>().text);
 		GameHost.RunFor(3f);
 		GameHost.Send(Basic, "OnClickGiveUp");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(GameOver) != null && EngineHost.FindByPath(GameOver).activeInHierarchy && GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
 		GameHost.RunFor(2f);
 		GameHost.Send(GameOver, "OnClickEnd");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Result) != null && EngineHost.FindByPath(Result).activeInHierarchy, 10f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains("[UILabel \"" + LocalizationDB.Dynamic("플레이어 킬") + "\"]"), 10f), GameHost.Screen());
 		GameHost.Send(Result, "OnClickLeft");
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gold > gold, 10f), "gold " + gold + " -> " + Lobby.inst.user.PlayUser.gold);

@@ -108,6 +108,15 @@ public static class GameHost
 		EngineHost.RunFrames(2);
 	}
 
+	// Types the text into the scene's input and submits it.
+	public static void Type(string path, string text)
+	{
+		UIInput input = EngineHost.FindByPath(path).GetComponent<UIInput>();
+		input.value = text;
+		input.Submit();
+		EngineHost.RunFrames(2);
+	}
+
 	public static string Screen()
 	{
 		var writer = new StringWriter();

@@ -49,11 +49,9 @@ public class PracticeTests
 	{
 		Assert.True(Act(() =>
 		{
-			ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
-			place.optionNumber = field;
 			GameHost.Send(Round.Basic, "OnClickMoveBtn");
 			GameHost.RunUntil(() => Ingame_Panel<Ingame_MiniMap>.inst.IsOpened(), 5f);
-			GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", place);
+			GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", "UIRoot/Ingame_MiniMap/Map/" + field);
 			GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 10f);
 		}, () => Ingame.inst.player.currentFieldType == field), GameHost.Screen());
 	}
@@ -95,14 +93,8 @@ public class PracticeTests
 		TakeTheSystemKey();
 		MoveTo(RoundSkillTests.Laboratory);
 		Assert.True(Act(() => GameHost.Send(Round.Basic, "OnClickSearch"), () => Ingame_Panel<Ingame_Choices>.inst.IsOpened()), GameHost.Screen());
-		ButtonProperty first = new GameObject("Select").AddComponent<ButtonProperty>();
-		first.optionNumber = 1;
-		GameHost.Send("UIRoot/Ingame_Choices", "SelectQuestion", first);
+		GameHost.Send("UIRoot/Ingame_Choices", "SelectQuestion", "UIRoot/Ingame_Choices/Select_01");
 		Assert.Equal(GameMode.PASSCODE, GlobalData.ModeStatus);
-		string hack = LobbyTests.PathOf(LobbyTests.All<CheckHackStatus>().Single().transform);
-		GameHost.Send(hack, "CheckDead");
-		GameHost.RunFor(1f);
-		GameHost.Send(hack, "PasscodeEnter");
 		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Result>.inst.ResultStatus == Result_Status.SCENARIO && EngineHost.FindByPath("UIRoot/GameWinEffect").activeInHierarchy, 15f), GameHost.Screen());
 		Assert.Equal("CLEAR", EngineHost.FindByPath("UIRoot/Ingame_Result/Panel/bg_top/labelTitle").GetComponent<UILabel>().text);
 		GameHost.RunFor(4.5f);

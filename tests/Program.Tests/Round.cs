@@ -81,8 +81,6 @@ public static class Round
 		{
 			return;
 		}
-		ButtonProperty staminaRest = new GameObject("Stamina").AddComponent<ButtonProperty>();
-		staminaRest.optionNumber = 1;
 		// An entrant that comes upon the player holds the rest button until the fight ends.
 		for (int i = 0; i < 3 && !(Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f); i++)
 		{
@@ -91,7 +89,7 @@ public static class Round
 			GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f, 5f);
 		}
 		Assert.True(Ingame_Panel<Ingame_Rest>.inst.IsOpened(), GameHost.Screen());
-		GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", staminaRest);
+		GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", "UIRoot/Ingame_Rest/Box_01");
 		GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= 30f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
 		GameHost.Send(Basic, "OnClickRestBtn");
 		GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f);

@@ -20,11 +20,9 @@ public class RoundItemTests
 		{
 			return;
 		}
-		ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
-		place.optionNumber = field;
 		GameHost.Send(Basic, "OnClickMoveBtn");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(MiniMap) != null && EngineHost.FindByPath(MiniMap).activeInHierarchy, 5f), GameHost.Screen());
-		GameHost.Send(MiniMap, "OnClickPlace", place);
+		GameHost.Send(MiniMap, "OnClickPlace", MiniMap + "/Map/" + field);
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 15f), GameHost.Screen());
 		Round.Settle("OnClickDumpItem");
 	}
@@ -107,9 +105,7 @@ public class RoundItemTests
 
 			GameHost.Send(Basic, "OnClickMyInfo");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_CharInfo>.inst.IsOpened(), 5f), GameHost.Screen());
-			ButtonProperty weaponSlot = new GameObject("Weapon").AddComponent<ButtonProperty>();
-			weaponSlot.optionNumber = 1;
-			GameHost.Send(CharInfo, "OnClickEquipedItem", weaponSlot);
+			GameHost.Send(CharInfo, "OnClickEquipedItem", CharInfo + "/Info/Equip_1");
 			GameHost.Send(CharInfo, "OnClickUnEquipItem");
 			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.GetEquipedFieldItem(ItemType.WEAPON) == null && Carried(101001) != null, 10f), GameHost.Screen());
 			Ingame_Panel<Ingame_CharInfo>.inst.close();
@@ -118,6 +114,39 @@ public class RoundItemTests
 			OpenCarried(101001);
 			GameHost.Send(ItemPopup, "OnClickDropItem");
 			Assert.True(GameHost.RunUntil(() => Carried(101001) == null && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 10f), GameHost.Screen());
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+
+	static string Text(string path)
+	{
+		return EngineHost.FindByPath(path).GetComponent<UILabel>().text;
+	}
+
+	// The navigator's list, tapped on its first and then its second item, targets each in turn.
+	[Fact]
+	public void NavigatorTargetsTheTappedItemOfItsList()
+	{
+		const string Navigator = "UIRoot/Ingame_TreeNavigator";
+		const string Select = Navigator + "/select";
+		try
+		{
+			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			string first = null;
+			foreach (string slot in new[] { "SearchItem_01", "SearchItem_02" })
+			{
+				Round.Settle("OnClickDumpItem");
+				GameHost.Send(Navigator, "OnOpenSelectPanel");
+				GameHost.Send(Select, "OnClickTypeButton", Select + "/dictionaryButton");
+				string item = Text(Select + "/Dictionary/items/list/grid/" + slot + "/Label_Name");
+				Assert.NotEqual(first, item);
+				first = item;
+				GameHost.Send(Select, "OnClickSearchItem", Select + "/Dictionary/items/list/grid/" + slot);
+				Assert.True(GameHost.RunUntil(() => Text(Navigator + "/target/Label_Name") == item + "[-]", 5f), item + "\n" + GameHost.Screen());
+			}
 		}
 		finally
 		{
@@ -169,14 +198,10 @@ public class RoundItemTests
 			GameHost.Send(Basic, "OnClickRestBtn");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f && Ingame_Panel<Ingame_Rest>.inst.GetStaminaTick() == 2f, 5f), GameHost.Screen());
 
-			ButtonProperty bandage = new GameObject("Bandage").AddComponent<ButtonProperty>();
-			bandage.optionNumber = 3;
-			GameHost.Send(Rest, "OnClickStartRest", bandage);
+			GameHost.Send(Rest, "OnClickStartRest", Rest + "/Box_03");
 			Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("부상상태가 아냐.")), 5f), GameHost.Screen());
 			Assert.False(MonoBehaviourInstance<CastingUI>.inst.GetRestStatus());
 
-			ButtonProperty staminaRest = new GameObject("Stamina").AddComponent<ButtonProperty>();
-			staminaRest.optionNumber = 1;
 			float stamina = 0f;
 			bool rested = false;
 			for (int attempt = 0; attempt < 3 && !rested; attempt++)
@@ -189,7 +214,7 @@ public class RoundItemTests
 				}
 				stamina = Ingame.inst.player.GetStamina();
 				Assert.True(stamina < Ingame.inst.player.GetMaxStamina(), "stamina " + stamina);
-				GameHost.Send(Rest, "OnClickStartRest", staminaRest);
+				GameHost.Send(Rest, "OnClickStartRest", Rest + "/Box_01");
 				Assert.True(GameHost.RunUntil(() => MonoBehaviourInstance<CastingUI>.inst.GetRestStatus() && !Ingame_Panel<Ingame_Rest>.inst.IsOpened(), 5f), GameHost.Screen());
 				GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= stamina + 4f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 10f);
 				rested = Ingame.inst.player.GetStamina() >= stamina + 4f;
@@ -233,9 +258,7 @@ public class RoundItemTests
 			Assert.True(Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), GameHost.Screen());
 			Assert.Null(Carried(31007));
 
-			ButtonProperty first = new GameObject("Item").AddComponent<ButtonProperty>();
-			first.optionNumber = 0;
-			GameHost.Send(Corpse, "OnClickHaveItem", first);
+			GameHost.Send(Corpse, "OnClickHaveItem", Corpse + "/ItemParent/Inven_01");
 			GameHost.Send(Corpse, "GetSelectedItem");
 			Assert.True(GameHost.RunUntil(() => Carried(31007) != null && !Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 10f), GameHost.Screen());
 		}

@@ -53,8 +53,7 @@ public class RoundSkillTests
 		AliveListItem first = EngineHost.FindByPath(AliveList + "/ListScroll/Grid/UserListInfo_01").GetComponent<AliveListItem>();
 		string rival = first.GetNickName();
 		Assert.StartsWith("AI-", rival);
-		ButtonProperty mute = new GameObject("Mute").AddComponent<ButtonProperty>();
-		mute.optionNumber = 1;
+		string mute = AliveList + "/ListScroll/Grid/UserListInfo_01/Mute_Icon/Mute_Button";
 		GameHost.Send(AliveList, "OnclickMute", mute);
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.IsEnemyMute(rival), 5f), GameHost.Screen());
 		GameHost.Send(AliveList, "OnclickMute", mute);
@@ -109,11 +108,9 @@ public class RoundSkillTests
 			return;
 		}
 		Round.Settle();
-		ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
-		place.optionNumber = field;
 		GameHost.Send(Basic, "OnClickMoveBtn");
 		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_MiniMap>.inst.IsOpened(), 5f), GameHost.Screen());
-		GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", place);
+		GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", "UIRoot/Ingame_MiniMap/Map/" + field);
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 15f), GameHost.Screen());
 	}
 
@@ -137,15 +134,10 @@ public class RoundSkillTests
 		MoveTo(Laboratory);
 		SearchUntil(() => Ingame_Panel<Ingame_Choices>.inst.IsOpened());
 		Assert.Contains(LocalizationDB.Dynamic("시스템 해제 코드 사용"), GameHost.Screen());
-		ButtonProperty first = new GameObject("Select").AddComponent<ButtonProperty>();
-		first.optionNumber = 1;
-		GameHost.Send("UIRoot/Ingame_Choices", "SelectQuestion", first);
+		GameHost.Send("UIRoot/Ingame_Choices", "SelectQuestion", "UIRoot/Ingame_Choices/Select_01");
 		Assert.Equal(GameMode.PASSCODE, GlobalData.ModeStatus);
-		string hack = LobbyTests.PathOf(LobbyTests.All<CheckHackStatus>().Single().transform);
-		GameHost.Send(hack, "CheckDead");
-		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.allEnemyInfomation.enemyInfos.Values.All(e => e.Dead), 5f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.allEnemyInfomation.enemyInfos.Values.All(e => e.Dead), 10f), GameHost.Screen());
 		Assert.Equal(GameMode.PASSCODE, GlobalData.ModeStatus);
-		GameHost.Send(hack, "PasscodeEnter");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/GameWinEffect") != null && EngineHost.FindByPath("UIRoot/GameWinEffect").activeInHierarchy, 10f), GameHost.Screen());
 	}
 

@@ -17,11 +17,9 @@ public class TutorialTests
 
 	static void MoveTo(int field)
 	{
-		ButtonProperty place = new GameObject("Place").AddComponent<ButtonProperty>();
-		place.optionNumber = field;
 		GameHost.Send(Basic, "OnClickMoveBtn");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/Ingame_MiniMap").activeInHierarchy, 5f), GameHost.Screen());
-		GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", place);
+		GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", "UIRoot/Ingame_MiniMap/Map/" + field);
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 10f), GameHost.Screen());
 	}
 
