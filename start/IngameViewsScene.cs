@@ -67,7 +67,9 @@ public static class IngameViewsScene
 		});
 		EngineHost.SetSceneFields(typeof(BloodEffect), c =>
 		{
-			((BloodEffect)c).Blood = Off(c.transform, "Blood_{0:00}", 7);
+			UISprite[] blood = Rows<UISprite>(c.transform, "Blood_{0:00}", 7);
+			Array.ForEach(blood, b => b.alpha = 0f);
+			((BloodEffect)c).Blood = Array.ConvertAll(blood, b => b.gameObject);
 			((BloodEffect)c).Back = Off(c.transform, "Back_{0:00}", 2);
 		});
 		EngineHost.SetSceneFields(typeof(PanelStartWeapon), c => ((PanelStartWeapon)c).weaponItemViews.AddRange(Rows<StartWeaponView>(c.transform, "Weapon_{0:00}", 6)));

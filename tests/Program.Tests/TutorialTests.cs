@@ -66,4 +66,25 @@ public class TutorialTests
 		Assert.Empty(ScenarioLoader.Instance.GetScenarioData());
 		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
 	}
+
+	// Giving the tutorial up shows the failed stage's result screen, which leads back to the lobby.
+	[Fact]
+	public void GivingTheTutorialUpShowsItsResultScreen()
+	{
+		LobbyTests.EnterLobby();
+		TraningView view = StoryTests.OpenTraining("Mode_Tutorial");
+		GameHost.Tap(LobbyRoot + "BigPopupPanel/" + view.name + "/Button");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && MonoBehaviourInstance<IntroEffect>.inst != null && MonoBehaviourInstance<IntroEffect>.inst.IsEnd, 15f), GameHost.Screen());
+		GameHost.Send(Basic, "OnPopupGiveup");
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+		BattleTests.TapPopUpButton("예");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/GameOverEffect").activeInHierarchy && GlobalData.ModeStatus == GameMode.PLAYEND, 15f), GameHost.Screen());
+		GameHost.RunFor(8f);
+		Assert.Contains(LocalizationDB.Dynamic("게임을 포기했습니다!"), GameHost.Screen());
+		GameHost.Send("UIRoot/GameOverEffect", "OnClickEnd");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Result>.inst.IsOpened() && EngineHost.FindByPath("UIRoot/Ingame_Result").activeInHierarchy, 10f), GameHost.Screen());
+		Assert.Equal("FAIL", EngineHost.FindByPath("UIRoot/Ingame_Result/Panel/bg_top/labelTitle").GetComponent<UILabel>().text);
+		GameHost.Send("UIRoot/Ingame_Result", "OnClickLeft");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
+	}
 }
