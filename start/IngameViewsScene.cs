@@ -74,6 +74,12 @@ public static class IngameViewsScene
 		});
 		EngineHost.SetSceneFields(typeof(PanelStartWeapon), c => ((PanelStartWeapon)c).weaponItemViews.AddRange(Rows<StartWeaponView>(c.transform, "Weapon_{0:00}", 6)));
 		EngineHost.SetSceneFields(typeof(Ingame_CharInfo), c => Numbers(c.transform, "Info/Equip_{0}", 6, 1));
+		EngineHost.SetSceneFields(typeof(Ingame_TreeNavigator), c =>
+		{
+			Ingame_TreeNavigator navigator = (Ingame_TreeNavigator)c;
+			UnityEngine.Object.DestroyImmediate(navigator.targetSelectList.gameObject);
+			UnityEngine.Object.DestroyImmediate(navigator.treeListPanel.gameObject);
+		});
 		EngineHost.SetSceneFields(typeof(NavigatorTargetList), c =>
 		{
 			NavigatorTargetList list = (NavigatorTargetList)c;

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using BlackSurvival;
 using BlackSurvival.Model;
 using Scenario;
