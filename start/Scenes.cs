@@ -258,5 +258,6 @@ public static class SceneFields
 			detail.interview = c.transform.Find("Interview").gameObject.AddComponent<StoryBigImgType>();
 		});
 		LobbyViewsScene.Set();
+		IngameViewsScene.Set();
 	}
 }
