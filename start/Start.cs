@@ -49,6 +49,7 @@ public static class Start
 		EngineHost.RegisterScene("Ingame", "UIRoot", typeof(IntroEffect), typeof(Ingame_Basic), typeof(Ingame_ItemPopup), typeof(Ingame_MakeItem), typeof(EffectManager), typeof(Ingame_MiniMap), typeof(Ingame_Result), typeof(Ingame_Result_Players), typeof(Ingame_Corpse), typeof(Ingame_RememberBox), typeof(ChattingManager), typeof(Ingame_CharInfo), typeof(GameOverEffect), typeof(GameWinEffect), typeof(EventEffect), typeof(BloodEffect), typeof(Ingame_Rest), typeof(Ingame_Stance), typeof(Ingame_Choices), typeof(Ingame_EnemyInfo), typeof(Ingame_AliveList), typeof(Ingame_StartEquip), typeof(Ingame_SmartCommand), typeof(PanelSkillCasting), typeof(PanelStartWeapon), typeof(PanelTooltip), typeof(PanelHacking), typeof(MoveMapEffect), typeof(IngameLoading), typeof(IngameUIManager), typeof(SearchManager), typeof(BattleManager), typeof(BattleCharacter), typeof(Ingame_MainCollider), typeof(Ingame_Cursor), typeof(Ingame_TreeNavigator), typeof(BackGroundMapEffect), typeof(CastingUI), typeof(DamageEffect), typeof(InventoryRotate), typeof(PanelStatusIcon), typeof(RankUpEffect), typeof(RankDownEffect), typeof(BackKeyControl), typeof(Scenario.ScenarioManager), typeof(UITexturePool), typeof(IngameSceneWiring), typeof(Ingame_Emoji));
 		SceneFields.Set();
 		EngineHost.RegisterScene("Observer", "UIRoot", typeof(IntroEffect), typeof(Ingame_Observer), typeof(ObserverUserUI), typeof(Observer_UserList), typeof(Observer_Minimap), typeof(Observer_Result), typeof(Observer_EndEffect), typeof(ObserverItemPopup), typeof(ObserverCorpse), typeof(Observer_EffectUI), typeof(Observer_CharacterAnim), typeof(Observer_ChatLog), typeof(Observer_StatusIconUI), typeof(ObserverBattleManager), typeof(Roulette_Effect), typeof(EffectManager), typeof(Ingame_MiniMap), typeof(Ingame_EnemyInfo), typeof(ChattingManager), typeof(MoveMapEffect), typeof(BackGroundMapEffect), typeof(CastingUI), typeof(DamageEffect), typeof(BackKeyControl));
+		ToolScenes.Register();
 	}
 
 	static bool Handle(string line)
@@ -69,6 +70,11 @@ public static class Start
 		else if (words[0] == "screen")
 		{
 			EngineHost.DumpHierarchy(Console.Out);
+		}
+		else if (words[0] == "scene" && words.Length > 1)
+		{
+			SceneManager.LoadScene(words[1]);
+			RunFor(0.1f);
 		}
 		else if (words[0] == "tap" && words.Length > 1)
 		{

@@ -136,6 +136,7 @@ public class AdminTests : IDisposable
 	{
 		GameHost.NewEngine();
 		ScenarioLoader.Instance.Clear();
+		WaitForFreePort(10414);
 		SceneManager.LoadScene("Story");
 		Assert.True(GameHost.RunUntil(() => ScenarioManager.Instance != null, 5f));
 		ScenarioManager m = ScenarioManager.Instance;
@@ -146,13 +147,7 @@ public class AdminTests : IDisposable
 		Assert.True(GameHost.RunUntil(() => m.GetSwitch("tested") == "true", 5f));
 		Assert.False(tester.run);
 
-		WaitForFreePort(10414);
-		GameObject camera = new GameObject("Camera");
-		camera.AddComponent<Camera>();
-		GameObject debugger = new GameObject("ScenarioDebugger");
-		debugger.transform.parent = camera.transform;
-		debugger.AddComponent<ScenarioDebugger>();
-		EngineHost.RunFrames(2);
+		Assert.NotNull(EngineHost.FindByPath("UIRoot/StoryDebugCamera/ScenarioDebugger"));
 		using (var client = new System.Net.Sockets.TcpClient("127.0.0.1", 10414))
 		{
 			byte[] script = System.Text.Encoding.UTF8.GetBytes("@<contents><switch id='debugged' value='true'/></contents>");
@@ -165,7 +160,6 @@ public class AdminTests : IDisposable
 	public void TestScreensSwitchTheirViewsAndShowTheFrameRate()
 	{
 		GameHost.NewEngine();
-		EngineHost.RegisterScene("TestZone", typeof(TestZone_Switch), typeof(FPSDisplay));
 		SceneManager.LoadScene("TestZone");
 		EngineHost.RunFrames(2);
 
@@ -187,6 +181,21 @@ public class AdminTests : IDisposable
 		FPSDisplay fps = (FPSDisplay)UnityEngine.Object.FindObjectOfType(typeof(FPSDisplay));
 		GameHost.RunFor(0.5f);
 		Assert.Matches(@"^\d+\.\d ms \(\d+ fps\)$", fps.label.text);
+	}
+
+	// The admin panel's test-scene button opens the effect test scene: an attack there plays the hit effect, and the frame checker reports.
+	[Fact]
+	public void TestSceneButtonOpensTheEffectSceneWhereAnAttackPlaysItsHit()
+	{
+		EnterDebugLobby();
+		GameHost.Send(Home, "OnClickAdmin", Home + "/Contents/Sub_Content/Admin");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Admin).activeInHierarchy, 10f), GameHost.Screen());
+		GameHost.Send(Admin, "OnClickTestScene");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame_Effect", 5f), GameHost.Screen());
+		GameHost.Send("UIRoot/testBattleManager", "MyAttack", WeaponType.BLADE);
+		UISprite hit = Ingame_Panel<EffectManager>.inst.transform.Find("Battle_Hit").GetComponent<UISprite>();
+		Assert.True(GameHost.RunUntil(() => hit.gameObject.activeSelf && hit.spriteName == "Fx_Battle_Hit", 2f), GameHost.Screen());
+		Assert.Matches(@"GUI ""\d+\.\d ms \(\d+ fps\)""", GameHost.Screen());
 	}
 
 	[Fact]

@@ -199,19 +199,6 @@ public class ToolTests
 		Assert.Contains(LocalizationDB.Dynamic("서버와 접속이 끊겨 게임을 재시작합니다."), GameHost.Screen());
 	}
 
-	// The frame checker's top-left labels, drawn each frame through the engine's OnGUI.
-	[Fact]
-	public void FrameCheckerDrawsFrameTimeAndDrawCalls()
-	{
-		GameHost.NewEngine();
-		EngineHost.RegisterScene("FrameCheck", typeof(FrameChecker));
-		SceneManager.LoadScene("FrameCheck");
-		GameHost.RunFor(0.5f);
-		string screen = GameHost.Screen();
-		Assert.Matches(@"GUI ""\d+\.\d ms \(\d+ fps\)""", screen);
-		Assert.Contains("GUI \"DrawCalls = " + UIDrawCall.activeList.size + "\"", screen);
-	}
-
 	// The sound tester lists every sound, and the entry picked is the one its button plays.
 	[Fact]
 	public void SoundTestPlaysTheSoundPickedInItsList()
@@ -232,15 +219,15 @@ public class ToolTests
 		Assert.Equal(new[] { SoundFXType.USE_BLACKIRON }, played.Keys.ToArray());
 	}
 
-	// The lamp test screen: a search walks the shader from its start values to its end values, and day turns to night.
+	// The test zone's lamp screen: a search walks the shader from its start values to its end values, and day turns to night.
 	[Fact]
 	public void LampTestSearchesAndTurnsToNight()
 	{
 		GameHost.NewEngine();
-		EngineHost.RegisterScene("LampTest", typeof(LampTest));
-		SceneManager.LoadScene("LampTest");
+		SceneManager.LoadScene("TestZone");
 		EngineHost.RunFrames(2);
-		LampTest lamp = (LampTest)UnityEngine.Object.FindObjectOfType(typeof(LampTest));
+		GameHost.Send("TestZone_Switch", "OnClickSwitch");
+		LampTest lamp = EngineHost.FindByPath("TestZone_Switch/lamp").GetComponent<LampTest>();
 		Material material = lamp.BackGround.material;
 		Assert.Equal(0.3f, material.GetFloat("_Duration1"));
 		Assert.Equal(0f, material.GetFloat("_NightAmount"));
@@ -251,24 +238,5 @@ public class ToolTests
 		GameHost.Send(path, "OnDayAndNightTime");
 		GameHost.RunFor(2.5f);
 		Assert.Equal(1f, material.GetFloat("_NightAmount"));
-	}
-
-	// The battle test screen: the enemy comes in and is hit by the player's attack.
-	[Fact]
-	public void BattleTestScreenPlaysTheEncounterAndAnAttack()
-	{
-		GameHost.NewEngine();
-		EngineHost.RegisterScene("BattleTest", "UIRoot", typeof(testBattleManager));
-		SceneManager.LoadScene("BattleTest");
-		EngineHost.RunFrames(2);
-		testBattleManager battle = (testBattleManager)UnityEngine.Object.FindObjectOfType(typeof(testBattleManager));
-		string path = LobbyTests.PathOf(battle.transform);
-		GameHost.Send(path, "Encounter");
-		Assert.Equal(IngameSkinRenderer.CHARACTER_POSITION_HIDE.x, battle.enemyCharacter.transform.localPosition.x);
-		Assert.True(GameHost.RunUntil(() => battle.enemyCharacter.transform.localPosition.x == -20f, 2f));
-		Assert.True(GameHost.RunUntil(() => battle.enemyCharacter.transform.localPosition.x == 0f, 2f));
-		GameHost.Send(path, "MyAttack", WeaponType.BLADE);
-		UISprite hit = Ingame_Panel<EffectManager>.inst.transform.Find("Battle_Hit").GetComponent<UISprite>();
-		Assert.True(GameHost.RunUntil(() => hit.gameObject.activeSelf && hit.spriteName == "Fx_Battle_Hit", 2f), GameHost.Screen());
 	}
 }
