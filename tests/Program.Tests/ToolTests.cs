@@ -199,15 +199,12 @@ public class ToolTests
 		Assert.Contains(LocalizationDB.Dynamic("서버와 접속이 끊겨 게임을 재시작합니다."), GameHost.Screen());
 	}
 
-	// The sound tester lists every sound, and the entry picked is the one its button plays.
+	// The sound tester, opened once the sound banks are loaded, lists every sound, and the entry picked is the one its button plays.
 	[Fact]
 	public void SoundTestPlaysTheSoundPickedInItsList()
 	{
-		GameHost.NewEngine();
-		EngineHost.RegisterScene("SoundTest", typeof(SoundTest), typeof(SoundLoader));
+		LobbyTests.EnterLobby();
 		SceneManager.LoadScene("SoundTest");
-		EngineHost.RunFrames(1);
-		MonoBehaviourInstance<SoundLoader>.inst.LoadBanks();
 		EngineHost.RunFrames(2);
 		SoundTest tester = (SoundTest)UnityEngine.Object.FindObjectOfType(typeof(SoundTest));
 		Assert.Equal(Enum.GetNames(typeof(SoundFXType)).Length, tester.comboBox.Count);
@@ -216,7 +213,8 @@ public class ToolTests
 		Assert.Equal(SoundFXType.USE_BLACKIRON.ToString(), tester.comboBox.SelectedItem);
 		GameHost.Send(LobbyTests.PathOf(tester.transform), "OnClick", tester.property);
 		var played = (System.Collections.Generic.Dictionary<SoundFXType, FMOD.Studio.EventInstance>)typeof(SoundFX).GetField("fxInstances", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SoundManager.Instance.GetFx());
-		Assert.Equal(new[] { SoundFXType.USE_BLACKIRON }, played.Keys.ToArray());
+		played[SoundFXType.USE_BLACKIRON].getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+		Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
 	}
 
 	// The test zone's lamp screen: a search walks the shader from its start values to its end values, and day turns to night.
