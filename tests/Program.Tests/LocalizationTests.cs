@@ -17,4 +17,13 @@ public class LocalizationTests
 		Assert.Equal("DMM 세션 만료", LocalizationDB.Dynamic("DMM 세션 만료"));
 		LocalizationDB.SetLanguage(SupportLanguage.English);
 	}
+
+	[Fact]
+	public void TheCodesValidityKeepsItsMinutesAndSeconds()
+	{
+		LocalizationDB.Init();
+		LocalizationDB.SetLanguage(SupportLanguage.English);
+		string remain = LocalizationDB.StringFormat("몇분남음", 4) + " " + LocalizationDB.StringFormat("몇초남음", 5);
+		Assert.Equal("Code valid for: 4m 5s", LocalizationDB.StringFormat("코드 유효시간: {0}", remain));
+	}
 }
