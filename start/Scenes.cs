@@ -139,6 +139,7 @@ public class LobbySceneWiring : MonoBehaviour
 			wired = true;
 			LobbyScene.Wire();
 			GoodsScene.Wire();
+			LobbyGoodsScene.Wire();
 		}
 	}
 }

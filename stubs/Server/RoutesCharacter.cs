@@ -25,8 +25,8 @@ namespace Server
 		private void AddCharacterRoutes()
 		{
 			On("GET", "/characters", c => new JObject { ["characters"] = new JArray(c.User.characters.Concat(data.Rows("character", "characterClass").Select(r => (int)r["cn"]).Where(cls => c.User.FindCharacter(cls) == null).Select(cls => new CharacterState { owner = c.User, userNum = c.User.userNum, characterClass = cls, activeCharacterSkinType = data.DefaultSkin(cls), characterPurchaseType = 0 })).Select(Views.Character)) });
-			On("GET", "/characters/skins", c => new JObject { ["skins"] = new JArray(c.User.skins.Select(Views.Skin)) });
-			On("GET", "/characters/{class}/skins", c => new JObject { ["skins"] = new JArray(c.User.skins.Where(s => s.characterClass == c.IntArg("class")).Select(Views.Skin)) });
+			On("GET", "/characters/skins", c => new JObject { ["skins"] = new JArray(data.SkinRows().Select(r => Views.Skin(r, c.User))) });
+			On("GET", "/characters/{class}/skins", c => new JObject { ["skins"] = new JArray(data.SkinRows().Where(r => (int)r["cc"] == c.IntArg("class")).Select(r => Views.Skin(r, c.User))) });
 			On("PUT", "/characters/activeSkin/{skin}", c =>
 			{
 				UserState u = c.User;

@@ -149,7 +149,7 @@ namespace Server
 			{
 				UserState u = Self(c);
 				long now = Micros.Now();
-				return new JObject { ["list"] = new JArray(u.potentialSkills.Where(p => p.Value > now).Select(p => new JObject { ["si"] = p.Key, ["rt"] = (p.Value - now) / Micros.Second, ["fi"] = false })) };
+				return new JObject { ["list"] = new JArray(u.potentialSkills.Where(p => p.Value > now).Select(p => new JObject { ["si"] = p.Key, ["rt"] = (p.Value - now) / 1000, ["fi"] = false })) };
 			});
 			On("PUT", "/users/{u}/potentialSkills/{skillId}", c =>
 			{

@@ -112,6 +112,13 @@ namespace Server
 			return new JObject { ["cst"] = s.characterSkinType, ["cc"] = s.characterClass, ["ps"] = s.parentSkin, ["own"] = true, ["al2d"] = s.activeLive2D };
 		}
 
+		// A skin of the table, owned where the user holds it.
+		public static JObject Skin(JObject row, UserState u)
+		{
+			SkinState s = u.skins.FirstOrDefault(x => x.characterSkinType == (int)row["csc"]);
+			return s != null ? Skin(s) : new JObject { ["cst"] = row["csc"], ["cc"] = row["cc"], ["ps"] = row["ps"], ["own"] = false, ["al2d"] = false };
+		}
+
 		public static JObject Inven(GoodsState g)
 		{
 			JObject o = Goods(g.goodsType, g.subType, g.amount);

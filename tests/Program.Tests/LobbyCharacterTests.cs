@@ -11,12 +11,13 @@ public class LobbyCharacterTests
 	const string Detail = "Lobby_Initializer/root/Character_Panel";
 	const string PromotionPopup = "Lobby_Initializer/root/PanelPromotionPopup";
 
+	// The character's card in the list, tapped.
 	internal static void OpenDetail(int characterClass)
 	{
 		LobbyTests.ShowTab(ContainerTab.Character);
-		ButtonProperty item = LobbyTests.Property(null);
-		item.optionNumber = characterClass;
-		GameHost.Send("Lobby_Initializer/root/TabPanel/Containers/Character", "OnClickItem", item);
+		Lobby250Item card = null;
+		Assert.True(GameHost.RunUntil(() => (card = Array.Find(LobbyTests.All<Lobby250Item>(), i => i.gameObject.activeInHierarchy && LobbyTests.PathOf(i.transform).StartsWith("Lobby_Initializer/root/TabPanel/Containers/Character/") && i.GetComponent<ButtonProperty>().optionNumber == characterClass)) != null, 5f), GameHost.Screen());
+		LobbyTests.TapObject(card.uiButton.gameObject);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Detail).activeInHierarchy && Lobby_Panel<LobbyCharacterDetail>.inst.SelectedCharacterClass == characterClass, 5f));
 		GameHost.RunFor(0.5f);
 	}
@@ -31,7 +32,7 @@ public class LobbyCharacterTests
 	{
 		LobbyTests.EnterLobby();
 		OpenDetail(1);
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Promotion"));
+		GameHost.Tap(Detail + "/classContainer/Promotion");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(PromotionPopup).activeInHierarchy, 5f), GameHost.Screen());
 		for (int i = 0; i < 6; i++)
 		{
@@ -48,7 +49,7 @@ public class LobbyCharacterTests
 
 		GameHost.Send(PromotionPopup, "OnClickClose");
 		GameHost.RunFor(0.5f);
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Promotion"));
+		GameHost.Tap(Detail + "/classContainer/Promotion");
 		GameHost.Send(PromotionPopup, "OnClickPlus");
 		GameHost.Send(PromotionPopup, "OnClickPlus");
 		Assert.Equal("1", popup.expInjectionCount.text);
@@ -58,9 +59,9 @@ public class LobbyCharacterTests
 		GameHost.RunFor(0.5f);
 		Assert.Equal("Promote", EngineHost.FindByPath(Detail + "/classContainer/Promotion/Desc").GetComponent<UILabel>().text);
 
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Promotion"));
+		GameHost.Tap(Detail + "/classContainer/Promotion");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("Lobby_Initializer/root/PanelPromotionAni/ConfirmButton").activeInHierarchy, 10f), GameHost.Screen());
-		GameHost.Send("Lobby_Initializer/root/PanelPromotionAni", "OnClickButton", LobbyTests.Property("Confirm"));
+		GameHost.Tap("Lobby_Initializer/root/PanelPromotionAni/ConfirmButton");
 		Assert.True(GameHost.RunUntil(() => Owned(1).characterGrade == CharacterGrade.TWO_STAR, 5f));
 		Assert.Equal(0, Owned(1).enhanceExp);
 		Assert.Equal(CharacterGrade.TWO_STAR, Lobby.inst.lobby.EnterCharacter.characterGrade);
@@ -89,13 +90,13 @@ public class LobbyCharacterTests
 		get { return Lobby.inst.user.PlayUser; }
 	}
 
-	static void Admin(string method, ButtonProperty property = null)
+	static void Admin(Action use)
 	{
 		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
-			GameHost.Send(LobbyTests.Popup + "/Admin", method, property);
+			use();
 			GameHost.RunFor(0.7f);
 			GameHost.Tap(LobbyTests.PopupButton);
 			GameHost.Send(LobbyTests.Popup, "OnClickClose");
@@ -106,12 +107,20 @@ public class LobbyCharacterTests
 		}
 	}
 
-	static void KillEntryAndOpenIt()
+	// The admin's league box moves the user to a carnivore league.
+	static void ToCarnivoreLeague()
 	{
-		Admin("OnClickKillEnterCharacter");
+		Admin(() => EngineHost.FindByPath(LobbyTests.Popup + "/Admin").GetComponent<LobbyAdminView>().leagueBox.tool.SelectItem((League.ELEPHANT1 + 1).GetLocalizationName()));
+		Assert.True(GameHost.RunUntil(() => User.league == League.ELEPHANT1 + 1, 5f));
+	}
+
+	static void KillEntryAndOpenIt(string button = "spriteEntry")
+	{
+		Admin(() => GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickKillEnterCharacter"));
 		OpenDetail(1);
 		Assert.Equal("Revive", EngineHost.FindByPath(Detail + "/labelEntry").GetComponent<UILabel>().text);
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Entry"));
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Detail + "/" + button).activeInHierarchy, 5f), GameHost.Screen());
+		GameHost.Tap(Detail + "/" + button);
 		GameHost.RunFor(0.6f);
 	}
 
@@ -119,11 +128,11 @@ public class LobbyCharacterTests
 	internal static void ReviveEntry()
 	{
 		OpenDetail(Lobby.inst.lobby.EnterCharacter.characterClass);
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Entry"));
+		GameHost.Tap(Detail + "/spriteEntry");
 		GameHost.RunFor(0.6f);
 		GameHost.Tap(LobbyTests.PopupButton);
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.lobby.EnterCharacter.characterStatus == CharacterStatus.NORMAL, 5f), GameHost.Screen());
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("BackPage"));
+		GameHost.Tap(Detail + "/BackPage");
 	}
 
 	[Fact]
@@ -137,11 +146,8 @@ public class LobbyCharacterTests
 		Assert.Equal(CharacterStatus.NORMAL, Lobby.inst.lobby.EnterCharacter.characterStatus);
 		Assert.Equal(gold, User.gold);
 
-		ButtonProperty carnivore = LobbyTests.Property(null);
-		carnivore.optionNumber = (int)League.ELEPHANT1 + 1;
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("BackPage"));
-		Admin("OnClickQuickLeague", carnivore);
-		Assert.True(GameHost.RunUntil(() => User.league == League.ELEPHANT1 + 1, 5f));
+		GameHost.Tap(Detail + "/BackPage");
+		ToCarnivoreLeague();
 		int price = (int)GameDB.product.FindCharacterRecover().price;
 		for (int paid = 1; paid <= gold / price; paid++)
 		{
@@ -150,7 +156,7 @@ public class LobbyCharacterTests
 			GameHost.Tap(LobbyTests.PopupButton);
 			Assert.True(GameHost.RunUntil(() => Owned(1).characterStatus == CharacterStatus.NORMAL, 5f), GameHost.Screen());
 			Assert.Equal(gold - paid * price, User.gold);
-			GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("BackPage"));
+			GameHost.Tap(Detail + "/BackPage");
 		}
 		KillEntryAndOpenIt();
 		GameHost.Tap(LobbyTests.PopupButton);
@@ -164,10 +170,9 @@ public class LobbyCharacterTests
 	public void AdWatchedToTheEndRevivesTheEntryAndUsesOneView()
 	{
 		LobbyTests.EnterLobby();
+		ToCarnivoreLeague();
 		int views = User.GetRemainAdViewCount();
-		KillEntryAndOpenIt();
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Ads"));
-		GameHost.RunFor(0.6f);
+		KillEntryAndOpenIt("adsButton");
 		Assert.Contains(views.ToString(), Popup());
 		GameHost.Tap(LobbyTests.PopupButton);
 		Assert.True(GameHost.RunUntil(() => Owned(1).characterStatus == CharacterStatus.NORMAL, 5f), GameHost.Screen());
@@ -182,13 +187,13 @@ public class LobbyCharacterTests
 	{
 		LobbyTests.EnterLobby();
 		OpenDetail(2);
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Diary"));
+		GameHost.Tap(Detail + "/Diary");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Diary).activeInHierarchy, 5f), GameHost.Screen());
 		GameHost.RunFor(0.5f);
 		LobbyStoryView view = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<LobbyStoryView>();
 		Assert.True(view.tabs.recordTabCollider.enabled);
 		Assert.True(view.detail.story.gameObject.activeSelf);
-		GameHost.Send(Diary, "OnClickTab", LobbyTests.Property("Record"));
+		GameHost.Tap(Diary + "/tabs/recordTabCollider");
 		LobbyRecordButton[] records = Array.FindAll(LobbyTests.All<LobbyRecordButton>(), b => b.gameObject.activeInHierarchy);
 		Assert.Equal(GameDB.character.FindDiaryData(2).size, records.Length);
 		Assert.Equal("Behavior patterns\n(0/3)", EngineHost.FindByPath(Diary + "/list/Exp_Bg_Button 1/label").GetComponent<UILabel>().text);
@@ -198,9 +203,9 @@ public class LobbyCharacterTests
 
 		GameHost.Send(LobbyTests.Popup, "OnClickClose");
 		GameHost.RunFor(0.6f);
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("BackPage"));
+		GameHost.Tap(Detail + "/BackPage");
 		OpenDetail(3);
-		GameHost.Send(Detail, "OnClickButton", LobbyTests.Property("Diary"));
+		GameHost.Tap(Detail + "/Diary");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Diary).activeInHierarchy, 5f), GameHost.Screen());
 		Assert.False(view.tabs.recordTabCollider.enabled);
 		Assert.True(view.detail.story.gameObject.activeSelf);

@@ -17,7 +17,7 @@ public class LobbyGoodsTests
 	static void Buy(string productId)
 	{
 		LobbyTests.ShowTab(ContainerTab.Shop);
-		GameHost.Send(Shop, "OnTabChange", LobbyTests.Property("Item"));
+		GameHost.Tap(Shop + "/Tab/Item");
 		LobbyItem item = Array.Find(LobbyTests.All<LobbyItem>(), i => i.gameObject.activeInHierarchy && i.GetComponent<ButtonProperty>() != null && i.GetComponent<ButtonProperty>().optionText == productId);
 		LobbyTests.TapObject(item.uiButton.gameObject);
 		LobbyTests.TapPopupButton();

@@ -130,7 +130,7 @@ public class LobbyTests
 	static void OpenShopItems()
 	{
 		ShowTab(ContainerTab.Shop);
-		GameHost.Send(Shop, "OnTabChange", Property("Item"));
+		GameHost.Tap(Shop + "/Tab/Item");
 	}
 
 	[Fact]
@@ -162,7 +162,7 @@ public class LobbyTests
 		User user = Lobby.inst.user.PlayUser;
 		int gem = user.gem;
 		ShowTab(ContainerTab.Shop);
-		GameHost.Send(Shop, "OnTabChange", Property("IAP"));
+		GameHost.Tap(Shop + "/Tab/IAP");
 		TapObject(ShopItem("GMIP001").uiButton.gameObject);
 		TapPopupButton();
 		GameHost.RunFor(1f);
@@ -175,13 +175,8 @@ public class LobbyTests
 	{
 		EnterLobby();
 		Assert.Equal(1, Lobby.inst.lobby.EnterCharacter.characterClass);
-		ShowTab(ContainerTab.Character);
-		ButtonProperty second = Property(null);
-		second.optionNumber = 2;
-		GameHost.Send("Lobby_Initializer/root/TabPanel/Containers/Character", "OnClickItem", second);
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("Lobby_Initializer/root/Character_Panel").activeInHierarchy && Lobby_Panel<LobbyCharacterDetail>.inst.SelectedCharacterClass == 2, 5f));
-		GameHost.RunFor(0.5f);
-		GameHost.Send("Lobby_Initializer/root/Character_Panel", "OnClickButton", Property("Entry"));
+		LobbyCharacterTests.OpenDetail(2);
+		GameHost.Tap("Lobby_Initializer/root/Character_Panel/spriteEntry");
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.lobby.EnterCharacter.characterClass == 2, 5f));
 		Assert.True(GameHost.RunUntil(() => SmallPopup().Contains("Skin and entry character changed"), 5f));
 		Assert.Equal(Lobby.inst.lobby.EnterCharacter.characterNum, Lobby.inst.user.PlayUser.activeCharacterNum);
@@ -192,14 +187,14 @@ public class LobbyTests
 	{
 		EnterLobby();
 		int points = Lobby.inst.user.PlayUser.bearPoint;
-		GameHost.Send("Lobby_Initializer/root/TopPanel", "OnClick", Property("BP"));
+		GameHost.Tap("Lobby_Initializer/root/TopPanel/Table/BP_Area");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Popup + "/ROULETTE").activeInHierarchy, 5f));
-		GameHost.Send(Popup + "/ROULETTE", "SelectCard", Property("Once"));
+		GameHost.Tap(Popup + "/ROULETTE/Main/Buttons/Once");
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.bearPoint == points - 50, 5f), "points " + Lobby.inst.user.PlayUser.bearPoint);
 
 		GameHost.Send(Popup, "OnClickClose");
-		GameHost.Send("Lobby_Initializer/root/TopPanel", "OnClick", Property("BP"));
-		GameHost.Send(Popup + "/ROULETTE", "SelectCard", Property("Six"));
+		GameHost.Tap("Lobby_Initializer/root/TopPanel/Table/BP_Area");
+		GameHost.Tap(Popup + "/ROULETTE/Main/Buttons/Six");
 		GameHost.RunFor(0.5f);
 		Assert.Equal(points - 50, Lobby.inst.user.PlayUser.bearPoint);
 		Assert.Contains("Not enough points", SmallPopup());

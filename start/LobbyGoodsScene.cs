@@ -1,0 +1,92 @@
+// What the Lobby scene holds by hand for the characters, the shop and the roulettes: the list's rows, the detail page's buttons, the containers' tabs, the top bar's areas and the bear-point cards.
+using System.Collections.Generic;
+using BlackSurvival.Model;
+using UnityEngine;
+
+public static class LobbyGoodsScene
+{
+	const int RowCount = 4;
+
+	public static void Wire()
+	{
+		Transform containers = Lobby_Panel<Lobby_MainMenu>.inst.transform.Find("Containers");
+		CharacterContainerView characters = containers.Find("Character").GetComponent<CharacterContainerView>();
+		foreach (WeaponType type in new[] { WeaponType.NONE, WeaponType.PUNCH, WeaponType.BLUNT, WeaponType.BLADE, WeaponType.STAB, WeaponType.THROW, WeaponType.GUN, WeaponType.BOW })
+		{
+			Tab(characters, type == WeaponType.NONE ? "ALL" : type.ToString(), (int)type);
+		}
+		ShopContainerView shop = containers.Find("Shop").GetComponent<ShopContainerView>();
+		foreach (string tab in new[] { "Recommend", "IAP", "Item", "Skin", "Potential" })
+		{
+			Tab(shop, tab, 0);
+		}
+		for (int i = 0; i < RowCount; i++)
+		{
+			characters.transform.Find("Table/WrapScrollView/WrapContent").GetChild(i).GetComponent<Lobby250ItemGroup>();
+			shop.transform.Find("Table/WrapScrollView/WrapContent").GetChild(i).GetComponent<LobbyItemGroup>();
+		}
+		foreach (string view in new[] { "Gacha", "Mileage", "Credit" })
+		{
+			containers.Find("MysteryPC/SubViews/" + view + "/tab").GetComponent<ArchTabButton>().groupName = "MysteryPC";
+		}
+
+		LobbyCharacterDetail detail = Lobby_Panel<LobbyCharacterDetail>.inst;
+		Transform page = detail.transform;
+		var buttons = new (Transform button, string text, int number)[]
+		{
+			(detail.spriteEntry.transform, "Entry", 0), (detail.adsButton.transform, "Ads", 0), (detail.skinInfomation.transform, "SkinInfomation", 0),
+			(detail.ArrowLeft.transform, "ArrowLeft", -1), (detail.ArrowRight.transform, "ArrowRight", 1), (detail.classContainer.transform.Find("Promotion"), "Promotion", 0),
+			(detail.purchaseContainer.transform.Find("PurchaseGold"), "PurchaseGold", 0), (detail.purchaseContainer.transform.Find("PurchaseDiamond"), "PurchaseDiamond", 0),
+			(detail.freeTrialContainer.transform.Find("PurchaseGold"), "PurchaseGold", 0), (detail.freeTrialContainer.transform.Find("PurchaseDiamond"), "PurchaseDiamond", 0),
+			(detail.skillAbility[0].transform, "SkillFirst", 0), (detail.skillAbility[1].transform, "SkillSecond", 0),
+			(page.Find("BackPage"), "BackPage", 0), (page.Find("Diary"), "Diary", 0), (page.Find("Voice"), "Voice", 0), (page.Find("Ability"), "Ability", 0),
+		};
+		foreach (var entry in buttons)
+		{
+			Button(entry.button, detail, "OnClickButton", entry.text, entry.number);
+		}
+		LobbyStoryView story = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<LobbyStoryView>();
+		Button(story.tabs.transform.Find("Story"), story, "OnClickTab", "Story", 0);
+		Button(story.tabs.recordTabCollider.transform, story, "OnClickTab", "Record", 0);
+		Button(Lobby_Panel<LobbyPromotionAni>.inst.transform.Find("ConfirmButton"), Lobby_Panel<LobbyPromotionAni>.inst, "OnClickButton", "Confirm", 0);
+
+		LobbyTopPanel top = Lobby_Panel<LobbyTopPanel>.inst;
+		foreach (string area in new[] { "BP", "Gem", "Gold", "AccessCode" })
+		{
+			Button(top.transform.Find("Table/" + area + "_Area"), top, "OnClick", area, 0);
+		}
+		BearPointCardView roulette = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<BearPointCardView>();
+		Button(roulette.transform.Find("Main/Buttons/Once"), roulette, "SelectCard", "Once", 1);
+		Button(roulette.transform.Find("Main/Buttons/Six"), roulette, "SelectCard", "Six", 6);
+		for (int i = 0; i < 6; i++)
+		{
+			Transform card = roulette.transform.Find("Rollet/Cards/Card_" + i);
+			roulette.smallCards.Add(card.GetComponent<BearPointSmallCard>());
+			Button(card, roulette, "SelectSmallCard", null, i);
+		}
+	}
+
+	// A tab of a container: its tab button pushed calls OnTabChange with the tab's property.
+	static void Tab(ContainerView container, string name, int number)
+	{
+		Transform tab = container.transform.Find("Tab/" + name);
+		tab.GetComponent<ArchTabButton>().groupName = container.containerType.ToString();
+		Click(tab.GetComponent<ArchTabButton>().onClick, tab, container, "OnTabChange", name, number);
+	}
+
+	static void Button(Transform button, MonoBehaviour target, string method, string text, int number)
+	{
+		Click(button.GetComponent<UIButton>().onClick, button, target, method, text, number);
+	}
+
+	// The button's property carries its text and number, and its click hands the property to the target's method.
+	static void Click(List<EventDelegate> onClick, Transform button, MonoBehaviour target, string method, string text, int number)
+	{
+		ButtonProperty property = button.GetComponent<ButtonProperty>();
+		property.optionText = text;
+		property.optionNumber = number;
+		EventDelegate click = new EventDelegate(target, method);
+		click.parameters[0].obj = property;
+		onClick.Add(click);
+	}
+}
