@@ -180,6 +180,31 @@ public class LobbyCharacterTests
 		Assert.Equal(CharacterStatus.NORMAL, Lobby.inst.lobby.EnterCharacter.characterStatus);
 	}
 
+	// The detail page lists the class's skins that are not owned yet: one bought there is worn and sent as the entry's skin.
+	[Fact]
+	public void SkinBoughtOnTheDetailPageBecomesTheEntrySkin()
+	{
+		LobbyTests.EnterLobby();
+		LobbyMoreTests.AdminGrant();
+		OpenDetail(1);
+		TapSkin(102);
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/PurchaseView").activeInHierarchy, 5f), GameHost.Screen());
+		GameHost.Tap(LobbyTests.Popup + "/PurchaseView/Right/PurchaseButton");
+		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyCharacterDetail>.inst.SkinList.Exists(s => s.characterSkinType == 102 && s.owned), 5f), Popup());
+		LobbyTests.TapPopupButton();
+		GameHost.RunFor(0.6f);
+		TapSkin(102);
+		GameHost.Tap(Detail + "/spriteEntry");
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.lobby.EnterCharacter.activeCharacterSkinType == 102, 5f), Popup());
+	}
+
+	static void TapSkin(int skin)
+	{
+		Lobby250Item card = Array.Find(LobbyTests.All<Lobby250Item>(), i => i.gameObject.activeInHierarchy && LobbyTests.PathOf(i.transform).StartsWith(Detail + "/Skin/") && i.GetComponent<ButtonProperty>().optionNumber == skin);
+		Assert.True(card != null, GameHost.Screen());
+		LobbyTests.TapObject(card.uiButton.gameObject);
+	}
+
 	const string Diary = LobbyTests.Popup + "/StoryView";
 
 	[Fact]

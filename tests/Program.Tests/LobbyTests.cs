@@ -155,6 +155,22 @@ public class LobbyTests
 		Assert.Contains("Not enough", GameHost.Screen());
 	}
 
+	// A potential skill bought for gold lists with the day it has left.
+	[Fact]
+	public void PotentialSkillBoughtForGoldShowsTheDayLeft()
+	{
+		EnterLobby();
+		int gold = Gold;
+		ShowTab(ContainerTab.Shop);
+		GameHost.Tap(Shop + "/Tab/Potential");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Shop + "/Table/ScrollView/Potential/NoHaveList/LobbyItemGroup/LobbyItemCard(Clone)/uiButton") != null, 5f), GameHost.Screen());
+		GameHost.Tap(Shop + "/Table/ScrollView/Potential/NoHaveList/LobbyItemGroup/LobbyItemCard(Clone)/uiButton");
+		TapPopupButton();
+		Assert.True(GameHost.RunUntil(() => Gold == gold - 500, 10f), "gold " + Gold);
+		TapPopupButton();
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains("23h 59m left"), 5f), GameHost.Screen());
+	}
+
 	[Fact]
 	public void RealMoneyPurchaseEndsUnpaid()
 	{
