@@ -25,10 +25,6 @@ public static class LobbyGoodsScene
 			characters.transform.Find("Table/WrapScrollView/WrapContent").GetChild(i).GetComponent<Lobby250ItemGroup>();
 			shop.transform.Find("Table/WrapScrollView/WrapContent").GetChild(i).GetComponent<LobbyItemGroup>();
 		}
-		foreach (string view in new[] { "Gacha", "Mileage", "Credit" })
-		{
-			containers.Find("MysteryPC/SubViews/" + view + "/tab").GetComponent<ArchTabButton>().groupName = "MysteryPC";
-		}
 
 		LobbyCharacterDetail detail = Lobby_Panel<LobbyCharacterDetail>.inst;
 		Transform page = detail.transform;
