@@ -163,8 +163,9 @@ public class LobbyTests
 		int gold = Gold;
 		ShowTab(ContainerTab.Shop);
 		GameHost.Tap(Shop + "/Tab/Potential");
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Shop + "/Table/ScrollView/Potential/NoHaveList/LobbyItemGroup/LobbyItemCard(Clone)/uiButton") != null, 5f), GameHost.Screen());
-		GameHost.Tap(Shop + "/Table/ScrollView/Potential/NoHaveList/LobbyItemGroup/LobbyItemCard(Clone)/uiButton");
+		string card = Shop + "/Table/ScrollView/Potential/NoHaveList/LobbyItemGroup/LobbyItemCard(Clone)/uiButton";
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(card) != null && EngineHost.FindByPath(card).activeInHierarchy, 5f), GameHost.Screen());
+		GameHost.Tap(card);
 		TapPopupButton();
 		Assert.True(GameHost.RunUntil(() => Gold == gold - 500, 10f), "gold " + Gold);
 		TapPopupButton();
@@ -207,6 +208,8 @@ public class LobbyTests
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Popup + "/ROULETTE").activeInHierarchy, 5f));
 		GameHost.Tap(Popup + "/ROULETTE/Main/Buttons/Once");
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.bearPoint == points - 50, 5f), "points " + Lobby.inst.user.PlayUser.bearPoint);
+		GameHost.Tap(Popup + "/ROULETTE/Rollet/Cards/Card_2");
+		Assert.NotEqual("", EngineHost.FindByPath(Popup + "/ROULETTE/Rollet/Cards/Card_2/ProductItem/Label").GetComponent<UILabel>().text);
 
 		GameHost.Send(Popup, "OnClickClose");
 		GameHost.Tap("Lobby_Initializer/root/TopPanel/Table/BP_Area");
