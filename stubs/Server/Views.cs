@@ -112,7 +112,6 @@ namespace Server
 			return new JObject { ["cst"] = s.characterSkinType, ["cc"] = s.characterClass, ["ps"] = s.parentSkin, ["own"] = true, ["al2d"] = s.activeLive2D };
 		}
 
-		// A skin of the table, owned where the user holds it.
 		public static JObject Skin(JObject row, UserState u)
 		{
 			SkinState s = u.skins.FirstOrDefault(x => x.characterSkinType == (int)row["csc"]);
