@@ -20,6 +20,7 @@ public static class LobbyGoodsScene
 		{
 			Tab(shop, tab, 0);
 		}
+		shop.transform.Find("Table/ComboBox/SeletedBox").GetComponent<BoxCollider2D>();
 		for (int i = 0; i < RowCount; i++)
 		{
 			characters.transform.Find("Table/WrapScrollView/WrapContent").GetChild(i).GetComponent<Lobby250ItemGroup>();
