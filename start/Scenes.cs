@@ -140,6 +140,7 @@ public class LobbySceneWiring : MonoBehaviour
 			LobbyScene.Wire();
 			GoodsScene.Wire();
 			LobbyViewsScene.Wire();
+			LobbyGoodsScene.Wire();
 		}
 	}
 }
