@@ -19,6 +19,7 @@ namespace Server
 		private const int SEARCH_CLUE = 9;
 		private const int LABORATORY = 8;
 		private const int GUN = 4;
+		private const int DETECTION = 2009;
 
 		private JToken Handle(Connection conn, ref Player me, string method, JObject prm)
 		{
@@ -109,12 +110,7 @@ namespace Server
 				case "everythingLocation": return Locations(room, me);
 				case "makeWound": throw Fail(BattleActionErrorType.NO_WOUND);
 				case "useFieldSkill": return UseFieldSkill(room, me, Int(prm, "skillId"));
-				case "finishSkillDuration":
-					if (!data.CharacterSkills(me.CharacterClass).Contains(Int(prm, "skillId")))
-					{
-						throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
-					}
-					return new JObject { ["me"] = FieldCharacterView(room, me), ["skillStatus"] = SkillStatusView(me, Int(prm, "skillId")) };
+				case "finishSkillDuration": return FinishSkill(room, me, Int(prm, "skillId"));
 				case "potentialDeactivate": return PotentialDeactivate(room, me);
 				case "checkHackStatus":
 					if (me.Field != LABORATORY)
@@ -254,7 +250,7 @@ namespace Server
 				rst["enemySkinType"] = enemy.SkinType;
 				rst["fightInfoList"] = new JArray();
 				rst["items"] = new JArray();
-				if (enemy.Conn != null)
+				if (enemy.Conn != null && PlayerSkills(enemy).Contains(DETECTION))
 				{
 					enemy.Conn.Push("enemyDetection", new JObject { ["enemyInformation"] = EnemyView(me), ["enemyInformations"] = new JArray(EnemyView(me)) });
 				}
@@ -387,21 +383,30 @@ namespace Server
 			UseStamina(me, ATTACK_STAMINA);
 			Train(me);
 			Meet(me, enemy);
-			JArray fights = new JArray();
 			int dealt = Damage(Offence(me), Defence(enemy));
 			enemy.Hp = Math.Max(0, enemy.Hp - dealt);
-			fights.Add(FightInfo(FightUnit(me, 0, me.Hp, me.MaxHp), FightUnit(enemy, 0, enemy.Hp, enemy.MaxHp), dealt, enemy.Hp == 0));
+			int myHp = me.Hp, enemyHp = enemy.Hp, taken = 0;
 			if (enemy.Hp > 0)
 			{
-				int taken = Damage(Offence(enemy), Defence(me));
+				taken = Damage(Offence(enemy), Defence(me));
 				me.Hp = Math.Max(0, me.Hp - taken);
+			}
+			bool enemyKilled = enemy.Hp == 0 && Record(room, enemy, me, DEAD_DAMAGE);
+			bool meKilled = me.Hp == 0 && Record(room, me, enemy, DEAD_DAMAGE);
+			JArray fights = new JArray(FightInfo(FightUnit(me, 0, myHp, me.MaxHp), FightUnit(enemy, 0, enemyHp, enemy.MaxHp), dealt, enemyHp == 0));
+			if (enemyHp > 0)
+			{
 				fights.Add(FightInfo(FightUnit(enemy, 0, enemy.Hp, enemy.MaxHp), FightUnit(me, 0, me.Hp, me.MaxHp), taken, me.Hp == 0));
 			}
-			List<ItemState> dropped = new List<ItemState>();
+			List<ItemState> dropped = enemyKilled ? room.Corpses[enemy.Field].Last().Items : new List<ItemState>();
 			if (enemy.Hp == 0)
 			{
-				dropped = enemy.Inventory.Concat(enemy.Equipment.Values).ToList();
+				me.Looting = enemyKilled ? room.Corpses[enemy.Field].Last() : null;
 				GainExp(me, 20);
+			}
+			if (meKilled)
+			{
+				enemy.Looting = room.Corpses[me.Field].Last();
 			}
 			if (enemy.Conn != null)
 			{
@@ -412,7 +417,7 @@ namespace Server
 					["characterAbility"] = AbilityView(enemy),
 					["enemyInformation"] = EnemyView(me),
 					["fightInfoList"] = fights,
-					["items"] = new JArray(),
+					["items"] = new JArray((meKilled ? enemy.Looting.Items : new List<ItemState>()).Select(ItemView)),
 					["characterOffence"] = Offence(enemy),
 					["characterDefence"] = Defence(enemy),
 					["exhaust"] = false,
@@ -425,12 +430,11 @@ namespace Server
 			}
 			if (enemy.Hp == 0)
 			{
-				Kill(room, enemy, me, DEAD_DAMAGE);
-				me.Looting = room.Corpses[enemy.Field].Last();
+				Announce(room, enemy, me);
 			}
 			if (me.Hp == 0)
 			{
-				Kill(room, me, enemy, DEAD_DAMAGE);
+				Announce(room, me, enemy);
 			}
 			JObject rst = ActionView(room, me);
 			rst["fightInfoList"] = fights;
@@ -439,7 +443,7 @@ namespace Server
 			rst["enemySkinType"] = enemy.SkinType;
 			rst["damage"] = dealt;
 			rst["items"] = new JArray(dropped.Select(ItemView));
-			if (me.Dead)
+			if (me.Hp == 0)
 			{
 				rst["deadReasonResult"] = DeadReason(me);
 				rst["killerNickname"] = enemy.Nickname;
@@ -465,6 +469,10 @@ namespace Server
 			{
 				int taken = Damage(monster.Attack, Defence(me));
 				me.Hp = Math.Max(0, me.Hp - taken);
+				if (me.Hp == 0)
+				{
+					Kill(room, me, null, DEAD_MONSTER, monsterClass);
+				}
 				fights.Add(FightInfo(FightUnit(null, monsterClass, monster.Hp, monster.MaxHp), FightUnit(me, 0, me.Hp, me.MaxHp), taken, me.Hp == 0));
 			}
 			else
@@ -473,10 +481,6 @@ namespace Server
 				me.MonsterKills++;
 				GainExp(me, 10);
 				me.Found.AddRange(monster.Drops);
-			}
-			if (me.Hp == 0)
-			{
-				Kill(room, me, null, DEAD_MONSTER, monsterClass);
 			}
 			JObject rst = MonsterResult(room, me, monster);
 			rst["fightInfoList"] = fights;
@@ -831,6 +835,32 @@ namespace Server
 			return rst;
 		}
 
+		private JToken FinishSkill(Room room, Player me, int skillId)
+		{
+			if (!PlayerSkills(me).Contains(skillId))
+			{
+				throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
+			}
+			if (SkillUntil(me).TryGetValue(skillId, out long until) && until <= Micros.Now() + Micros.Second)
+			{
+				SkillUntil(me).Remove(skillId);
+				int found = (int?)data.Skill(skillId)["fit"] ?? 0;
+				if (found != 0)
+				{
+					ItemState item = new ItemState { Code = room.NextItemCode++, ItemCode = found };
+					if (me.Inventory.Count >= ((int?)data.Server["inventorySize"] ?? 10) && !me.Inventory.Any(i => i.ItemCode == found && i.Count < data.ItemStack(found)))
+					{
+						me.Found.Add(item);
+					}
+					else
+					{
+						AddToInventory(me, item);
+					}
+				}
+			}
+			return new JObject { ["me"] = FieldCharacterView(room, me), ["skillStatus"] = SkillStatusView(me, skillId) };
+		}
+
 		private const int SYSTEM_KEY = 53004;
 		private const int DEAD_HACKING = 6;
 
@@ -885,7 +915,7 @@ namespace Server
 				["chatType"] = Int(prm, "chatType"),
 				["chatSubType"] = Int(prm, "chatSubType"),
 			};
-			foreach (Player p in room.Players.Where(x => !x.IsAi && !x.Left && x.Conn != null && !x.Muted.Contains(me.Nickname)))
+			foreach (Player p in room.Players.Where(x => x != me && !x.IsAi && !x.Left && x.Conn != null && !x.Muted.Contains(me.Nickname)))
 			{
 				p.Conn.Push("userChat", chat);
 			}

@@ -332,7 +332,6 @@ namespace Server
 			{
 				UseStartGoods(room, p);
 				p.Field = fields.Count == 0 ? 0 : fields[random.Next(fields.Count)];
-				p.NextAiMicros = room.StartMicros + 3 * Micros.Second;
 			}
 			foreach (Player p in room.Players.Where(x => !x.IsAi && x.Conn != null))
 			{
@@ -399,30 +398,61 @@ namespace Server
 		private JToken Ready(Player me)
 		{
 			Room room = RoomOf(me);
-			bool was = room.Players.Where(p => !p.Left && !p.Observer).All(p => p.Ready || p.Conn == null);
+			bool was = room.Begun;
 			me.Ready = true;
-			if (!was && room.Players.Where(p => !p.Left && !p.Observer).All(p => p.Ready || p.Conn == null))
+			if (!was && AllReady(room))
 			{
-				Broadcast(room, "readyGame", new JObject());
+				Begin(room);
 			}
 			return new JObject { ["wasStarted"] = was };
 		}
 
+		private static bool AllReady(Room room)
+		{
+			return room.Players.Where(p => !p.Left && !p.Observer).All(p => p.Ready || p.Conn == null);
+		}
+
+		private void Begin(Room room)
+		{
+			long now = Micros.Now();
+			room.Begun = true;
+			room.NextRestrictMicros = now + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+			foreach (Player ai in room.Players.Where(p => p.IsAi))
+			{
+				ai.NextAiMicros = now + 3 * Micros.Second;
+			}
+			Broadcast(room, "readyGame", new JObject());
+		}
+
 		private void Tick(Room room)
 		{
+			if (!room.Started && !room.Ended && room.PlayMode == PlayMode.SCENARIO && room.Players.Any(p => !p.IsAi && p.Conn != null))
+			{
+				FillWithAi(room);
+				StartGame(room);
+			}
 			if (!room.Started || room.Ended)
 			{
 				return;
 			}
 			long now = Micros.Now();
+			if (!room.Begun && AllReady(room) && now >= room.StartMicros + (long)(((double?)data.Server["readySeconds"] ?? 10) * Micros.Second))
+			{
+				Begin(room);
+			}
+			if (!room.Begun)
+			{
+				return;
+			}
 			if (now >= room.NextRestrictMicros)
 			{
 				Restrict(room);
 				room.NextRestrictMicros = now + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
 			}
-			foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && x.RestSinceMicros == 0))
+			foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && x.RestSinceMicros == 0 && x.Stamina < x.MaxStamina))
 			{
-				p.Stamina = Math.Min(p.MaxStamina, p.Stamina + 1);
+				p.Stamina++;
+				p.Conn?.Push("characterAbilityUpdated", new JObject { ["setCharacterAbility"] = AbilityView(p), ["setCharacterStatUpdate"] = new JObject { ["hea"] = 0, ["mht"] = 0, ["sta"] = 1, ["msm"] = 0 } });
 			}
 			foreach (Player ai in room.Players.Where(p => p.IsAi && !p.Dead && p.NextAiMicros <= now).ToList())
 			{
@@ -485,9 +515,17 @@ namespace Server
 
 		private void Kill(Room room, Player dead, Player killer, int reason = 0, int monsterClass = 0)
 		{
+			if (Record(room, dead, killer, reason, monsterClass) || (!dead.Dead && dead.Hp == 0))
+			{
+				Announce(room, dead, killer);
+			}
+		}
+
+		private bool Record(Room room, Player dead, Player killer, int reason, int monsterClass = 0)
+		{
 			if (dead.Dead)
 			{
-				return;
+				return false;
 			}
 			dead.Dead = room.PlayMode != PlayMode.SCENARIO || dead.IsAi || reason == DEAD_GIVE_UP;
 			dead.Hp = 0;
@@ -502,8 +540,7 @@ namespace Server
 			}
 			if (!dead.Dead)
 			{
-				dead.Conn?.Push("dead", DeathView(room, dead, killer, true));
-				return;
+				return false;
 			}
 			if (!room.Corpses.ContainsKey(dead.Field))
 			{
@@ -512,6 +549,16 @@ namespace Server
 			room.Corpses[dead.Field].Add(new CorpseState { Nickname = dead.Nickname, SkinType = dead.SkinType, Killer = dead.KilledBy, KillerMonster = dead.KilledByMonsterClass, Items = dead.Inventory.Concat(dead.Equipment.Values).ToList() });
 			dead.Inventory.Clear();
 			dead.Equipment.Clear();
+			return true;
+		}
+
+		private void Announce(Room room, Player dead, Player killer)
+		{
+			if (!dead.Dead)
+			{
+				dead.Conn?.Push("dead", DeathView(room, dead, killer, true));
+				return;
+			}
 			Broadcast(room, "dead", DeathView(room, dead, killer, false), dead);
 			if (!dead.IsAi && !dead.Left && dead.Conn != null)
 			{

@@ -94,12 +94,12 @@ namespace Server
 
 		private int Offence(Player p)
 		{
-			return p.Attack + WeaponAttack(p);
+			return (int)Math.Round((p.Attack + WeaponAttack(p)) * data.StanceRate(p.Stance, "ofr"));
 		}
 
 		private int Defence(Player p)
 		{
-			return p.Defence + ArmorDefence(p);
+			return (int)Math.Round((p.Defence + ArmorDefence(p)) * data.StanceRate(p.Stance, "dfr"));
 		}
 
 		private static int HealthStatus(int hp, int max)
@@ -234,6 +234,7 @@ namespace Server
 				["itm"] = weapon == null ? 0 : weapon.ItemCode,
 				["wpt"] = p == null ? 0 : WeaponTypeOf(p),
 				["cht"] = HealthStatus(hp, maxHp),
+				["drr"] = p != null && hp == 0 ? DeadReason(p) : null,
 			};
 		}
 
@@ -396,6 +397,12 @@ namespace Server
 		{
 			JObject row = Rows("item", "item").FirstOrDefault(i => ((int?)i["mt1"] == a && (int?)i["mt2"] == b) || ((int?)i["mt1"] == b && (int?)i["mt2"] == a));
 			return row == null || a == 0 || b == 0 ? 0 : (int)row["cod"];
+		}
+
+		public double StanceRate(int stance, string rate)
+		{
+			JObject row = Rows("battle", "stance").FirstOrDefault(s => (int)s["sst"] == stance);
+			return row == null ? 1 : (double?)row[rate] ?? 1;
 		}
 
 		public int MasteryGrade(int weaponType, float familiarity)

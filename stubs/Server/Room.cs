@@ -97,6 +97,7 @@ namespace Server
 		public long HostUserNum;
 		public bool Reserved;
 		public bool Started;
+		public bool Begun;
 		public bool Ended;
 		public long StartMicros;
 		public long NextRestrictMicros;
