@@ -101,6 +101,18 @@ namespace Server
 			routes.Add(new Route { Verb = verb, Parts = Split(pattern), Handler = handler, Open = false });
 		}
 
+		private void Admin(string verb, string pattern, Handler handler)
+		{
+			On(verb, pattern, c =>
+			{
+				if (!data.AdminCommands)
+				{
+					throw new ApiError(ErrorType.ABNORMAL_ACCESS, "admin commands are off");
+				}
+				return handler(c);
+			});
+		}
+
 		private static string[] Split(string path)
 		{
 			return path.Trim('/').Split('/', StringSplitOptions.RemoveEmptyEntries);

@@ -45,6 +45,11 @@ namespace Server
 			return hash;
 		}
 
+		public bool AdminCommands
+		{
+			get { return System.Environment.GetEnvironmentVariable("SERVER_ADMIN_COMMANDS") == "1" || (bool?)Server["adminCommands"] == true; }
+		}
+
 		public JToken Table(string key)
 		{
 			return Tables[key];

@@ -132,7 +132,7 @@ namespace Server
 
 		private JToken Admin(Room room, Player me, string method, JObject prm)
 		{
-			if (Environment.GetEnvironmentVariable("SERVER_ADMIN_COMMANDS") != "1" && (bool?)data.Server["adminCommands"] != true)
+			if (!data.AdminCommands)
 			{
 				throw Fail(BattleActionErrorType.NO_ADMIN);
 			}

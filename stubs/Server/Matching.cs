@@ -24,6 +24,7 @@ namespace Server
 			public int Difficulty;
 			public int RankPoint;
 			public long SinceMicros;
+			public int BonusSteps;
 		}
 
 		private readonly Store store;
@@ -45,6 +46,17 @@ namespace Server
 					MatchUp();
 				}
 			}
+		}
+
+		public bool PayRankBonus(long userNum, int step)
+		{
+			Waiter w = queue.FirstOrDefault(x => x.Seat.UserNum == userNum && x.Mode == PlayMode.RANK && !x.Conn.Closed);
+			if (w == null || step != w.BonusSteps)
+			{
+				return false;
+			}
+			w.BonusSteps++;
+			return true;
 		}
 
 		private void MatchUp()

@@ -29,6 +29,7 @@ namespace Server
 			Matching matching = new Matching(store);
 			Ingame ingame = new Ingame(store, data);
 			store.Ingame = ingame;
+			store.Matching = matching;
 
 			WebApplicationBuilder builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { Args = new string[0] });
 			builder.Logging.ClearProviders();

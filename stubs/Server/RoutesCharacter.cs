@@ -105,7 +105,7 @@ namespace Server
 				ch.characterStatus = CHARACTER_NORMAL;
 				return new JObject { ["character"] = Views.Character(ch) };
 			});
-			On("GET", "/characters/{class}/characterEdit/{grade}", c =>
+			Admin("GET", "/characters/{class}/characterEdit/{grade}", c =>
 			{
 				CharacterState ch = c.User.FindCharacter(c.IntArg("class")) ?? c.User.AddCharacter(store, c.IntArg("class"), 3);
 				ch.characterGrade = Math.Max(1, Math.Min(5, c.IntArg("grade")));

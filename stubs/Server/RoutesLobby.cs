@@ -185,9 +185,10 @@ namespace Server
 					a.count++;
 					a.lastMicros = today;
 					JObject goods = data.AttendanceReward(ev, a.count);
+					JObject mail = (JObject)data.Server["attendanceMail"] ?? new JObject();
 					if (goods != null)
 					{
-						Give(u, goods);
+						u.AddMail(store, (int?)mail["type"] ?? 1, (string)mail["title"], string.Format((string)mail["content"] ?? "", a.count), goods);
 					}
 				}
 				JObject record = Views.Attendance(u, a);

@@ -168,7 +168,7 @@ namespace Server
 				UserState u = Self(c);
 				int count = c.IntArg("bonusCount");
 				JArray bonus = (JArray)data.Server["rankWaitingBonus"] ?? new JArray();
-				if (count < 0 || count >= bonus.Count)
+				if (count < 0 || count >= bonus.Count || !store.Matching.PayRankBonus(u.userNum, count))
 				{
 					throw new ApiError(ErrorType.NOT_PURCHASABLE_GOODS, "no more bonus");
 				}
@@ -217,7 +217,7 @@ namespace Server
 				bool current = c.IntArg("season") == ((int?)data.Server["currentSeason"] ?? 0);
 				return new JObject { ["honor"] = current ? new JArray(Ranked().Take(100).Select((x, i) => Views.Ranking(data, x, i + 1))) : new JArray() };
 			});
-			On("DELETE", "/users/assets", c =>
+			Admin("DELETE", "/users/assets", c =>
 			{
 				UserState u = c.User;
 				u.gold = u.gem = u.bearPoint = u.credit = u.mileage = u.accessCode = 0;
@@ -267,7 +267,7 @@ namespace Server
 				}
 				return new JObject { ["character"] = record };
 			});
-			On("GET", "/users/{u}/deadCharacter", c =>
+			Admin("GET", "/users/{u}/deadCharacter", c =>
 			{
 				CharacterState ch = Self(c).ActiveCharacter();
 				ch.characterStatus = 3;
@@ -280,12 +280,12 @@ namespace Server
 				ch.characterGrade = Math.Min(5, ch.characterGrade + 1);
 				return new JObject { ["character"] = Views.Character(ch) };
 			});
-			On("GET", "/users/{u}/edit/hideLeague", c =>
+			Admin("GET", "/users/{u}/edit/hideLeague", c =>
 			{
 				Self(c).hideLeague = !c.User.hideLeague;
 				return new JObject { ["battleRecord"] = Views.Record(c.User) };
 			});
-			On("GET", "/users/{u}/edit/{rankPoint}", c =>
+			Admin("GET", "/users/{u}/edit/{rankPoint}", c =>
 			{
 				UserState u = Self(c);
 				int rp = c.IntArg("rankPoint");

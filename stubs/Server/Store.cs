@@ -19,6 +19,7 @@ namespace Server
 	{
 		public readonly GameData Data;
 		public Ingame Ingame;
+		public Matching Matching;
 		public bool Maintenance;
 		public string MaintenanceMessage = "";
 		public readonly Dictionary<long, UserState> Users = new Dictionary<long, UserState>();

@@ -29,6 +29,7 @@ public class AdminTests : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", null);
 		string file = Path.Combine(Application.persistentDataPath, "device-id");
 		if (deviceId != null)
 		{
@@ -74,6 +75,7 @@ public class AdminTests : IDisposable
 	[Fact]
 	public void AdminPanelOfADebugBuildEditsTheUserOnTheServer()
 	{
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
 		EnterDebugLobby();
 		Assert.True(EngineHost.FindByPath(Home + "/Contents/Sub_Content/Admin").activeSelf);
 		GameHost.Send(Home, "OnClickAdmin", new GameObject("Admin").AddComponent<ButtonProperty>());
@@ -109,6 +111,20 @@ public class AdminTests : IDisposable
 		BattleTests.TapPopUpButton("확인");
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Title", 10f));
 		Assert.True(string.IsNullOrEmpty(GlobalData.GetEncryptedUserNum()));
+	}
+
+	// A server without admin commands refuses the admin panel's edits: the currency grant changes nothing.
+	[Fact]
+	public void AdminPanelEditsAreRefusedByAServerWithoutAdminCommands()
+	{
+		EnterDebugLobby();
+		GameHost.Send(Home, "OnClickAdmin", new GameObject("Admin").AddComponent<ButtonProperty>());
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Admin).activeInHierarchy, 10f), GameHost.Screen());
+		int gold = Lobby.inst.user.PlayUser.gold;
+		GameHost.Send(Admin, "OnClickCurrency");
+		GameHost.RunFor(2f);
+		Assert.NotEqual("재화 충전 완료", AlertText());
+		Assert.Equal(gold, Lobby.inst.user.PlayUser.gold);
 	}
 
 	// The story debugger listens on a fixed port; another test run on this machine may hold it for a while.

@@ -92,6 +92,7 @@ public class LobbyCharacterTests
 	static void Admin(string method, ButtonProperty property = null)
 	{
 		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
@@ -103,6 +104,7 @@ public class LobbyCharacterTests
 		finally
 		{
 			Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
+			Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", null);
 		}
 	}
 

@@ -203,6 +203,7 @@ public class LobbyEventTests
 		LobbyTests.TapPopupButton();
 
 		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
@@ -214,6 +215,7 @@ public class LobbyEventTests
 		finally
 		{
 			Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
+			Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", null);
 		}
 		LobbyTests.TapPopupButton();
 		GameHost.Send(LobbyTests.Popup, "OnClickClose");

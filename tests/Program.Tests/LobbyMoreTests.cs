@@ -64,6 +64,7 @@ public class LobbyMoreTests
 	{
 		int gem = Lobby.inst.user.PlayUser.gem;
 		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
@@ -73,6 +74,7 @@ public class LobbyMoreTests
 		finally
 		{
 			Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
+			Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", null);
 		}
 		LobbyTests.TapPopupButton();
 		GameHost.Send(LobbyTests.Popup, "OnClickClose");

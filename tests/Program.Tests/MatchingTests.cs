@@ -50,7 +50,15 @@ public class MatchingTests
 	// The admin panel's edits: 0 grants the admin's currencies, other values set the rank points and the league.
 	internal static void Edit(int rankPoint)
 	{
-		Lobby.inst.user.Update(Call<EditResult>(HttpRequestFactory.Get(ApiConstants.Url(string.Format("/users/{0}/edit/{1}", Me.userNum, rankPoint)))).user);
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
+		try
+		{
+			Lobby.inst.user.Update(Call<EditResult>(HttpRequestFactory.Get(ApiConstants.Url(string.Format("/users/{0}/edit/{1}", Me.userNum, rankPoint)))).user);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", null);
+		}
 	}
 
 	static LobbyReadyView OpenReadyView(string mode)
