@@ -12,11 +12,14 @@ namespace Server
 		private const int MOVE_STAMINA = 10;
 		private const int ATTACK_STAMINA = 8;
 		private const int SEARCH_NONE = 0;
+		private const int SEARCH_TRAP = 2;
 		private const int SEARCH_ENEMY = 3;
 		private const int SEARCH_MONSTER = 4;
 		private const int SEARCH_DEAD_ENEMY = 5;
 		private const int SEARCH_ITEM = 7;
 		private const int SEARCH_CLUE = 9;
+		private const int SEARCH_SUPPLY = 10;
+		private const int TRAP = 12;
 		private const int LABORATORY = 8;
 		private const int GUN = 4;
 		private const int DETECTION = 2009;
@@ -230,7 +233,19 @@ namespace Server
 			List<CorpseState> corpses = room.Corpses.TryGetValue(me.Field, out List<CorpseState> c) ? c.Where(x => x.Items.Count > 0).ToList() : new List<CorpseState>();
 			int roll = random.Next(100);
 			JObject rst = null;
-			if (wantedItem != 0)
+			TrapState trap = Spring(room, me);
+			if (trap != null)
+			{
+				rst = ActionView(room, me);
+				rst["searchResultType"] = SEARCH_TRAP;
+				rst["trap"] = TrapView(trap);
+				rst["damage"] = data.ItemAttack(trap.Item.ItemCode);
+				if (me.Dead)
+				{
+					rst["deadReasonResult"] = DeadReason(me);
+				}
+			}
+			else if (wantedItem != 0)
 			{
 				ItemState item = items.FirstOrDefault(i => i.ItemCode == wantedItem);
 				if (item != null)
@@ -254,6 +269,15 @@ namespace Server
 				{
 					enemy.Conn.Push("enemyDetection", new JObject { ["enemyInformation"] = EnemyView(me), ["enemyInformations"] = new JArray(EnemyView(me)) });
 				}
+			}
+			else if (room.Supply != null && room.SupplyField == me.Field)
+			{
+				me.Found.Add(room.Supply);
+				rst = ActionView(room, me);
+				rst["searchResultType"] = SEARCH_SUPPLY;
+				rst["supplyItem"] = ItemView(room.Supply);
+				room.Supply = null;
+				Broadcast(room, "disappearedSupplyItem", new JObject { ["fieldType"] = me.Field });
 			}
 			else if (me.Field == LABORATORY && me.Inventory.Any(i => i.ItemCode == SYSTEM_KEY))
 			{
@@ -333,7 +357,33 @@ namespace Server
 			{
 				p.Conn.Push("enemyMoved", new JObject { ["enemyNickname"] = me.Nickname, ["targetDisappearType"] = 0 });
 			}
+			TrapState trap = Spring(room, me);
+			if (trap != null)
+			{
+				me.Conn?.Push("trapBomb", new JObject { ["fieldType"] = field, ["damage"] = data.ItemAttack(trap.Item.ItemCode), ["trap"] = trap.Item.ItemCode, ["healthStatus"] = HealthStatus(me.Hp, me.MaxHp) });
+				CheckEnd(room);
+			}
 			return Observe(room, me, "shiftField", ActionView(room, me));
+		}
+
+		private TrapState Spring(Room room, Player me)
+		{
+			if (!room.Traps.TryGetValue(me.Field, out TrapState trap) || trap.Installer == me)
+			{
+				return null;
+			}
+			room.Traps.Remove(me.Field);
+			me.Hp = Math.Max(0, me.Hp - data.ItemAttack(trap.Item.ItemCode));
+			if (me.Hp == 0)
+			{
+				Kill(room, me, trap.Installer, DEAD_TRAP);
+			}
+			return trap;
+		}
+
+		private static JObject TrapView(TrapState trap)
+		{
+			return new JObject { ["isn"] = trap.Installer.Nickname, ["trp"] = trap.Item.ItemCode, ["ist"] = trap.Installer.SkinType };
 		}
 
 		private const float FAMILIARITY_PER_ATTACK = 10;
@@ -616,6 +666,15 @@ namespace Server
 					me.Inventory.Remove(item);
 				}
 			}
+			else if (data.ItemType(item.ItemCode) == TRAP)
+			{
+				if (room.Traps.ContainsKey(me.Field) || !data.FieldCodes().Contains(me.Field))
+				{
+					throw Fail(BattleActionErrorType.NOT_ALLOWED_FIELD_TYPE);
+				}
+				Remove(me, item);
+				room.Traps[me.Field] = new TrapState { Item = item, Installer = me };
+			}
 			else
 			{
 				int slot = data.ItemSlot(item.ItemCode);
@@ -635,6 +694,7 @@ namespace Server
 			rst["increaseStamina"] = me.Stamina - spBefore;
 			rst["hackCoolTime"] = 0;
 			rst["item"] = item.ItemCode;
+			rst["trap"] = room.Traps.TryGetValue(me.Field, out TrapState trap) && trap.Item == item ? TrapView(trap) : null;
 			return Observe(room, me, "useItem", rst);
 		}
 
@@ -932,7 +992,7 @@ namespace Server
 			}
 			Player enemy = room.Players.FirstOrDefault(p => p != ai && !p.Dead && !p.Observer && p.Field == ai.Field);
 			List<int> open = data.FieldCodes().Where(f => !room.Restricted.Contains(f) && !room.WillRestrict.Contains(f) && f != ai.Field).ToList();
-			if ((room.WillRestrict.Contains(ai.Field) || random.Next(100) < 15) && open.Count > 0)
+			if ((room.WillRestrict.Contains(ai.Field) || !data.FieldCodes().Contains(ai.Field) || random.Next(100) < 15) && open.Count > 0)
 			{
 				Move(room, ai, open[random.Next(open.Count)]);
 			}

@@ -330,8 +330,12 @@ namespace Server
 			}
 			foreach (Player p in room.Players.Where(x => !x.Observer))
 			{
+				foreach (int code in ((JArray)data.Server["startItems"] ?? new JArray()).Select(c => (int)c))
+				{
+					p.Inventory.Add(new ItemState { Code = room.NextItemCode++, ItemCode = code, Count = data.ItemBundle(code) });
+				}
 				UseStartGoods(room, p);
-				p.Field = fields.Count == 0 ? 0 : fields[random.Next(fields.Count)];
+				p.Field = (int?)data.Server["startField"] ?? (fields.Count == 0 ? 0 : fields[random.Next(fields.Count)]);
 			}
 			foreach (Player p in room.Players.Where(x => !x.IsAi && x.Conn != null))
 			{
@@ -421,6 +425,7 @@ namespace Server
 			{
 				ai.NextAiMicros = now + 3 * Micros.Second;
 			}
+			DropSupply(room);
 			Broadcast(room, "readyGame", new JObject());
 		}
 
@@ -449,10 +454,14 @@ namespace Server
 				Restrict(room);
 				room.NextRestrictMicros = now + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
 			}
-			foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && x.RestSinceMicros == 0 && x.Stamina < x.MaxStamina))
+			if (now >= room.NextStaminaMicros)
 			{
-				p.Stamina++;
-				p.Conn?.Push("characterAbilityUpdated", new JObject { ["setCharacterAbility"] = AbilityView(p), ["setCharacterStatUpdate"] = new JObject { ["hea"] = 0, ["mht"] = 0, ["sta"] = 1, ["msm"] = 0 } });
+				room.NextStaminaMicros = now + (long)(((double?)data.Server["staminaSeconds"] ?? 10) * Micros.Second);
+				foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && x.RestSinceMicros == 0 && x.Stamina < x.MaxStamina))
+				{
+					p.Stamina++;
+					p.Conn?.Push("characterAbilityUpdated", new JObject { ["setCharacterAbility"] = AbilityView(p), ["setCharacterStatUpdate"] = new JObject { ["hea"] = 0, ["mht"] = 0, ["sta"] = 1, ["msm"] = 0 } });
+				}
 			}
 			foreach (Player ai in room.Players.Where(p => p.IsAi && !p.Dead && p.NextAiMicros <= now).ToList())
 			{
@@ -480,6 +489,10 @@ namespace Server
 			room.RestrictStep++;
 			open = open.Except(next).ToList();
 			room.WillRestrict = open.Count > 1 ? new List<int> { open[random.Next(open.Count)] } : new List<int>();
+			if (room.Supply == null || room.Restricted.Contains(room.SupplyField))
+			{
+				DropSupply(room);
+			}
 			foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && room.Restricted.Contains(x.Field)).ToList())
 			{
 				Kill(room, p, null, DEAD_RESTRICTED_FIELD);
@@ -488,6 +501,14 @@ namespace Server
 			{
 				p.Conn.Push("restrictField", RestrictInfo(room, p));
 			}
+		}
+
+		private void DropSupply(Room room)
+		{
+			List<int> open = data.FieldCodes().Where(f => f != 0 && !room.Restricted.Contains(f) && !room.WillRestrict.Contains(f)).ToList();
+			int code = data.SupplyBoxItem("OFFENSIVE_BOX", random);
+			room.Supply = open.Count == 0 || code == 0 ? null : new ItemState { Code = room.NextItemCode++, ItemCode = code };
+			room.SupplyField = room.Supply == null ? 0 : open[random.Next(open.Count)];
 		}
 
 		private long RemainSeconds(Room room)
@@ -502,7 +523,7 @@ namespace Server
 				["restrictedFieldTypes"] = new JArray(room.Restricted),
 				["willRestrictFieldTypes"] = new JArray(room.WillRestrict),
 				["remainRestrictionCounts"] = new JObject(),
-				["randomBoxField"] = 0,
+				["randomBoxField"] = room.SupplyField,
 				["fieldRestrictRemainSec"] = RemainSeconds(room),
 				["restrictionFieldStep"] = room.RestrictStep,
 				["characterAbility"] = AbilityView(p),

@@ -8,6 +8,7 @@ namespace Server
 {
 	public partial class Ingame
 	{
+		private const int DEAD_TRAP = 2;
 		private const int DEAD_DAMAGE = 3;
 		private const int DEAD_RESTRICTED_FIELD = 4;
 		private const int DEAD_GIVE_UP = 8;
@@ -377,6 +378,7 @@ namespace Server
 		public int ItemDefence(int code) { JObject i = Item(code); return i == null || ItemSlot(code) <= 0 ? 0 : (int)((double?)i["bdf"] ?? 0); }
 		public int ItemHeal(int code) { JObject i = Item(code); return i == null || ItemType(code) != 6 ? 0 : (int)((double?)i["bdf"] ?? 0); }
 		public int ItemStamina(int code) { JObject i = Item(code); return i == null || ItemType(code) != 7 ? 0 : (int)((double?)i["bdf"] ?? 0); }
+		public int ItemBundle(int code) { JObject i = Item(code); return i == null ? 1 : Math.Max(1, (int?)i["ibq"] ?? 1); }
 		public int ItemStack(int code) { JObject i = Item(code); return i == null ? 1 : Math.Max(1, (int?)i["moq"] ?? 1); }
 
 		public int ItemSlot(int code)

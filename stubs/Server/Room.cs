@@ -22,6 +22,12 @@ namespace Server
 		public List<ItemState> Items = new List<ItemState>();
 	}
 
+	public class TrapState
+	{
+		public ItemState Item;
+		public Player Installer;
+	}
+
 	public class MonsterState
 	{
 		public int MonsterClass;
@@ -101,6 +107,7 @@ namespace Server
 		public bool Ended;
 		public long StartMicros;
 		public long NextRestrictMicros;
+		public long NextStaminaMicros;
 		public int RestrictStep;
 		public long NextItemCode = 1;
 		public List<Player> Players = new List<Player>();
@@ -109,5 +116,8 @@ namespace Server
 		public Dictionary<int, List<ItemState>> FieldItems = new Dictionary<int, List<ItemState>>();
 		public Dictionary<int, List<MonsterState>> Monsters = new Dictionary<int, List<MonsterState>>();
 		public Dictionary<int, List<CorpseState>> Corpses = new Dictionary<int, List<CorpseState>>();
+		public Dictionary<int, TrapState> Traps = new Dictionary<int, TrapState>();
+		public int SupplyField;
+		public ItemState Supply;
 	}
 }

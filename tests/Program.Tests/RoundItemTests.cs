@@ -133,6 +133,10 @@ public class RoundItemTests
 			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
 			MoveTo(1);
 			Gather(101001, 113001, 32004);
+			// The bread given at the start would make the water's sandwich: it is dropped first.
+			OpenCarried(31007);
+			GameHost.Send(ItemPopup, "OnClickDropItem");
+			Assert.True(GameHost.RunUntil(() => Carried(31007) == null && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 10f), GameHost.Screen());
 
 			OpenCarried(32004);
 			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
@@ -161,6 +165,7 @@ public class RoundItemTests
 		try
 		{
 			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			MoveTo(1);
 			for (int i = 0; i < 3; i++)
 			{
 				SearchFindsItem();
@@ -231,13 +236,13 @@ public class RoundItemTests
 				GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
 			}
 			Assert.True(Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), GameHost.Screen());
-			Assert.Null(Carried(31007));
+			int bread = Carried(31007) == null ? 0 : Carried(31007).quantity;
 
 			ButtonProperty first = new GameObject("Item").AddComponent<ButtonProperty>();
 			first.optionNumber = 0;
 			GameHost.Send(Corpse, "OnClickHaveItem", first);
 			GameHost.Send(Corpse, "GetSelectedItem");
-			Assert.True(GameHost.RunUntil(() => Carried(31007) != null && !Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 10f), GameHost.Screen());
+			Assert.True(GameHost.RunUntil(() => Carried(31007) != null && Carried(31007).quantity > bread && !Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 10f), GameHost.Screen());
 		}
 		finally
 		{

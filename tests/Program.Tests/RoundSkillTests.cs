@@ -102,7 +102,7 @@ public class RoundSkillTests
 	internal const int Laboratory = 8;
 	internal const int SystemKey = 53004;
 
-	static void MoveTo(int field)
+	internal static void MoveTo(int field)
 	{
 		if (Ingame.inst.player.currentFieldType == field)
 		{

@@ -114,6 +114,7 @@ public class ToolTests
 		try
 		{
 			EnterDebugRound();
+			RoundSkillTests.MoveTo(1);
 			int level = Ingame.inst.player.ability.level;
 			GameHost.Send(Basic, "OnClickSearch");
 			Assert.Equal(GameContext.IngameStatus.Searching, Ingame.inst.game.gameStatus);
