@@ -901,10 +901,11 @@ namespace Server
 			{
 				throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
 			}
-			if (SkillUntil(me).TryGetValue(skillId, out long until) && until <= Micros.Now() + Micros.Second)
+			JObject skill = data.Skill(skillId);
+			if (skill != null && SkillUntil(me).TryGetValue(skillId, out long until) && until - Micros.Now() <= ((int?)skill["dur"] ?? 0) * Micros.Second / 10)
 			{
 				SkillUntil(me).Remove(skillId);
-				int found = (int?)data.Skill(skillId)["fit"] ?? 0;
+				int found = (int?)skill["fit"] ?? 0;
 				if (found != 0)
 				{
 					ItemState item = new ItemState { Code = room.NextItemCode++, ItemCode = found };
