@@ -104,21 +104,22 @@ public class LobbyTests
 		int gold = Gold;
 		GameHost.Send(Home, "OnMailClick");
 		LobbyMailItem reward = null;
-		Assert.True(GameHost.RunUntil(() => (reward = Array.Find(All<LobbyMailItem>(), m => m.gameObject.activeInHierarchy && EngineHost.FindByPath(PathOf(m.transform) + "/Icon/mailTypeLabel").GetComponent<UILabel>().text.EndsWith("Reward"))) != null, 10f));
+		Assert.True(GameHost.RunUntil(() => (reward = Array.Find(MailItems(), m => Label(m, "TitleLabel").text == "Welcome")) != null, 10f));
+		int mails = MailItems().Length;
 		GameHost.Tap(PathOf(reward.transform) + "/ConfirmButton");
 		TapPopupButton();
 		Assert.True(GameHost.RunUntil(() => Gold == gold + 500, 10f), "gold " + Gold);
-		Assert.True(GameHost.RunUntil(() => MailItems().Length == 1, 5f));
+		Assert.True(GameHost.RunUntil(() => MailItems().Length == mails - 1, 5f));
 		GameHost.RunFor(0.6f);
 
-		GameHost.Tap(PathOf(MailItems()[0].transform) + "/ConfirmButton");
+		GameHost.Tap(PathOf(Array.Find(MailItems(), m => !Label(m, "Icon/mailTypeLabel").text.EndsWith("Reward")).transform) + "/ConfirmButton");
 		GameHost.RunFor(0.6f);
 		TapPopupButton();
-		Assert.True(GameHost.RunUntil(() => MailItems().Length == 0, 5f));
+		Assert.True(GameHost.RunUntil(() => MailItems().Length == mails - 2, 5f));
 		GameHost.Send(Popup, "OnClickClose");
 		GameHost.Send(Home, "OnMailClick");
 		GameHost.RunFor(0.5f);
-		Assert.Empty(MailItems());
+		Assert.Equal(mails - 2, MailItems().Length);
 		Assert.Equal(gold + 500, Gold);
 	}
 
@@ -283,6 +284,11 @@ public class LobbyTests
 	{
 		GameHost.RunFor(0.6f);
 		GameHost.Tap(PopupButton);
+	}
+
+	static UILabel Label(LobbyMailItem mail, string path)
+	{
+		return EngineHost.FindByPath(PathOf(mail.transform) + "/" + path).GetComponent<UILabel>();
 	}
 
 	static LobbyMailItem[] MailItems()
