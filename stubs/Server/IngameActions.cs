@@ -493,7 +493,7 @@ namespace Server
 			rst["enemySkinType"] = enemy.SkinType;
 			rst["damage"] = dealt;
 			rst["items"] = new JArray(dropped.Select(ItemView));
-			if (me.Hp == 0)
+			if (me.Dead)
 			{
 				rst["deadReasonResult"] = DeadReason(me);
 				rst["killerNickname"] = enemy.Nickname;
