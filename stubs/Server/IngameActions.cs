@@ -12,13 +12,17 @@ namespace Server
 		private const int MOVE_STAMINA = 10;
 		private const int ATTACK_STAMINA = 8;
 		private const int SEARCH_NONE = 0;
+		private const int SEARCH_TRAP = 2;
 		private const int SEARCH_ENEMY = 3;
 		private const int SEARCH_MONSTER = 4;
 		private const int SEARCH_DEAD_ENEMY = 5;
 		private const int SEARCH_ITEM = 7;
 		private const int SEARCH_CLUE = 9;
+		private const int SEARCH_SUPPLY = 10;
+		private const int TRAP = 12;
 		private const int LABORATORY = 8;
 		private const int GUN = 4;
+		private const int DETECTION = 2009;
 
 		private JToken Handle(Connection conn, ref Player me, string method, JObject prm)
 		{
@@ -109,12 +113,7 @@ namespace Server
 				case "everythingLocation": return Locations(room, me);
 				case "makeWound": throw Fail(BattleActionErrorType.NO_WOUND);
 				case "useFieldSkill": return UseFieldSkill(room, me, Int(prm, "skillId"));
-				case "finishSkillDuration":
-					if (!data.CharacterSkills(me.CharacterClass).Contains(Int(prm, "skillId")))
-					{
-						throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
-					}
-					return new JObject { ["me"] = FieldCharacterView(room, me), ["skillStatus"] = SkillStatusView(me, Int(prm, "skillId")) };
+				case "finishSkillDuration": return FinishSkill(room, me, Int(prm, "skillId"));
 				case "potentialDeactivate": return PotentialDeactivate(room, me);
 				case "checkHackStatus":
 					if (me.Field != LABORATORY)
@@ -136,7 +135,7 @@ namespace Server
 
 		private JToken Admin(Room room, Player me, string method, JObject prm)
 		{
-			if (Environment.GetEnvironmentVariable("SERVER_ADMIN_COMMANDS") != "1" && (bool?)data.Server["adminCommands"] != true)
+			if (!data.AdminCommands)
 			{
 				throw Fail(BattleActionErrorType.NO_ADMIN);
 			}
@@ -234,7 +233,19 @@ namespace Server
 			List<CorpseState> corpses = room.Corpses.TryGetValue(me.Field, out List<CorpseState> c) ? c.Where(x => x.Items.Count > 0).ToList() : new List<CorpseState>();
 			int roll = random.Next(100);
 			JObject rst = null;
-			if (wantedItem != 0)
+			TrapState trap = Spring(room, me);
+			if (trap != null)
+			{
+				rst = ActionView(room, me);
+				rst["searchResultType"] = SEARCH_TRAP;
+				rst["trap"] = TrapView(trap);
+				rst["damage"] = data.ItemAttack(trap.Item.ItemCode);
+				if (me.Dead)
+				{
+					rst["deadReasonResult"] = DeadReason(me);
+				}
+			}
+			else if (wantedItem != 0)
 			{
 				ItemState item = items.FirstOrDefault(i => i.ItemCode == wantedItem);
 				if (item != null)
@@ -254,10 +265,19 @@ namespace Server
 				rst["enemySkinType"] = enemy.SkinType;
 				rst["fightInfoList"] = new JArray();
 				rst["items"] = new JArray();
-				if (enemy.Conn != null)
+				if (enemy.Conn != null && PlayerSkills(enemy).Contains(DETECTION))
 				{
 					enemy.Conn.Push("enemyDetection", new JObject { ["enemyInformation"] = EnemyView(me), ["enemyInformations"] = new JArray(EnemyView(me)) });
 				}
+			}
+			else if (room.Supply != null && room.SupplyField == me.Field)
+			{
+				me.Found.Add(room.Supply);
+				rst = ActionView(room, me);
+				rst["searchResultType"] = SEARCH_SUPPLY;
+				rst["supplyItem"] = ItemView(room.Supply);
+				room.Supply = null;
+				Broadcast(room, "disappearedSupplyItem", new JObject { ["fieldType"] = me.Field });
 			}
 			else if (me.Field == LABORATORY && me.Inventory.Any(i => i.ItemCode == SYSTEM_KEY))
 			{
@@ -337,7 +357,33 @@ namespace Server
 			{
 				p.Conn.Push("enemyMoved", new JObject { ["enemyNickname"] = me.Nickname, ["targetDisappearType"] = 0 });
 			}
+			TrapState trap = Spring(room, me);
+			if (trap != null)
+			{
+				me.Conn?.Push("trapBomb", new JObject { ["fieldType"] = field, ["damage"] = data.ItemAttack(trap.Item.ItemCode), ["trap"] = trap.Item.ItemCode, ["healthStatus"] = HealthStatus(me.Hp, me.MaxHp) });
+				CheckEnd(room);
+			}
 			return Observe(room, me, "shiftField", ActionView(room, me));
+		}
+
+		private TrapState Spring(Room room, Player me)
+		{
+			if (!room.Traps.TryGetValue(me.Field, out TrapState trap) || trap.Installer == me)
+			{
+				return null;
+			}
+			room.Traps.Remove(me.Field);
+			me.Hp = Math.Max(0, me.Hp - data.ItemAttack(trap.Item.ItemCode));
+			if (me.Hp == 0)
+			{
+				Kill(room, me, trap.Installer, DEAD_TRAP);
+			}
+			return trap;
+		}
+
+		private static JObject TrapView(TrapState trap)
+		{
+			return new JObject { ["isn"] = trap.Installer.Nickname, ["trp"] = trap.Item.ItemCode, ["ist"] = trap.Installer.SkinType };
 		}
 
 		private const float FAMILIARITY_PER_ATTACK = 10;
@@ -387,21 +433,30 @@ namespace Server
 			UseStamina(me, ATTACK_STAMINA);
 			Train(me);
 			Meet(me, enemy);
-			JArray fights = new JArray();
 			int dealt = Damage(Offence(me), Defence(enemy));
 			enemy.Hp = Math.Max(0, enemy.Hp - dealt);
-			fights.Add(FightInfo(FightUnit(me, 0, me.Hp, me.MaxHp), FightUnit(enemy, 0, enemy.Hp, enemy.MaxHp), dealt, enemy.Hp == 0));
+			int myHp = me.Hp, enemyHp = enemy.Hp, taken = 0;
 			if (enemy.Hp > 0)
 			{
-				int taken = Damage(Offence(enemy), Defence(me));
+				taken = Damage(Offence(enemy), Defence(me));
 				me.Hp = Math.Max(0, me.Hp - taken);
+			}
+			bool enemyKilled = enemy.Hp == 0 && Record(room, enemy, me, DEAD_DAMAGE);
+			bool meKilled = me.Hp == 0 && Record(room, me, enemy, DEAD_DAMAGE);
+			JArray fights = new JArray(FightInfo(FightUnit(me, 0, myHp, me.MaxHp), FightUnit(enemy, 0, enemyHp, enemy.MaxHp), dealt, enemyHp == 0));
+			if (enemyHp > 0)
+			{
 				fights.Add(FightInfo(FightUnit(enemy, 0, enemy.Hp, enemy.MaxHp), FightUnit(me, 0, me.Hp, me.MaxHp), taken, me.Hp == 0));
 			}
-			List<ItemState> dropped = new List<ItemState>();
+			List<ItemState> dropped = enemyKilled ? room.Corpses[enemy.Field].Last().Items : new List<ItemState>();
 			if (enemy.Hp == 0)
 			{
-				dropped = enemy.Inventory.Concat(enemy.Equipment.Values).ToList();
+				me.Looting = enemyKilled ? room.Corpses[enemy.Field].Last() : null;
 				GainExp(me, 20);
+			}
+			if (meKilled)
+			{
+				enemy.Looting = room.Corpses[me.Field].Last();
 			}
 			if (enemy.Conn != null)
 			{
@@ -412,7 +467,7 @@ namespace Server
 					["characterAbility"] = AbilityView(enemy),
 					["enemyInformation"] = EnemyView(me),
 					["fightInfoList"] = fights,
-					["items"] = new JArray(),
+					["items"] = new JArray((meKilled ? enemy.Looting.Items : new List<ItemState>()).Select(ItemView)),
 					["characterOffence"] = Offence(enemy),
 					["characterDefence"] = Defence(enemy),
 					["exhaust"] = false,
@@ -425,12 +480,11 @@ namespace Server
 			}
 			if (enemy.Hp == 0)
 			{
-				Kill(room, enemy, me, DEAD_DAMAGE);
-				me.Looting = room.Corpses[enemy.Field].Last();
+				Announce(room, enemy, me);
 			}
 			if (me.Hp == 0)
 			{
-				Kill(room, me, enemy, DEAD_DAMAGE);
+				Announce(room, me, enemy);
 			}
 			JObject rst = ActionView(room, me);
 			rst["fightInfoList"] = fights;
@@ -465,6 +519,10 @@ namespace Server
 			{
 				int taken = Damage(monster.Attack, Defence(me));
 				me.Hp = Math.Max(0, me.Hp - taken);
+				if (me.Hp == 0)
+				{
+					Kill(room, me, null, DEAD_MONSTER, monsterClass);
+				}
 				fights.Add(FightInfo(FightUnit(null, monsterClass, monster.Hp, monster.MaxHp), FightUnit(me, 0, me.Hp, me.MaxHp), taken, me.Hp == 0));
 			}
 			else
@@ -473,10 +531,6 @@ namespace Server
 				me.MonsterKills++;
 				GainExp(me, 10);
 				me.Found.AddRange(monster.Drops);
-			}
-			if (me.Hp == 0)
-			{
-				Kill(room, me, null, DEAD_MONSTER, monsterClass);
 			}
 			JObject rst = MonsterResult(room, me, monster);
 			rst["fightInfoList"] = fights;
@@ -612,6 +666,15 @@ namespace Server
 					me.Inventory.Remove(item);
 				}
 			}
+			else if (data.ItemType(item.ItemCode) == TRAP)
+			{
+				if (room.Traps.ContainsKey(me.Field) || !data.FieldCodes().Contains(me.Field))
+				{
+					throw Fail(BattleActionErrorType.NOT_ALLOWED_FIELD_TYPE);
+				}
+				Remove(me, item);
+				room.Traps[me.Field] = new TrapState { Item = item, Installer = me };
+			}
 			else
 			{
 				int slot = data.ItemSlot(item.ItemCode);
@@ -631,6 +694,7 @@ namespace Server
 			rst["increaseStamina"] = me.Stamina - spBefore;
 			rst["hackCoolTime"] = 0;
 			rst["item"] = item.ItemCode;
+			rst["trap"] = room.Traps.TryGetValue(me.Field, out TrapState trap) && trap.Item == item ? TrapView(trap) : null;
 			return Observe(room, me, "useItem", rst);
 		}
 
@@ -831,6 +895,33 @@ namespace Server
 			return rst;
 		}
 
+		private JToken FinishSkill(Room room, Player me, int skillId)
+		{
+			if (!PlayerSkills(me).Contains(skillId))
+			{
+				throw Fail(BattleActionErrorType.NO_SPECIALTY_EXISTS);
+			}
+			JObject skill = data.Skill(skillId);
+			if (skill != null && SkillUntil(me).TryGetValue(skillId, out long until) && until - Micros.Now() <= ((int?)skill["dur"] ?? 0) * Micros.Second / 10)
+			{
+				SkillUntil(me).Remove(skillId);
+				int found = (int?)skill["fit"] ?? 0;
+				if (found != 0)
+				{
+					ItemState item = new ItemState { Code = room.NextItemCode++, ItemCode = found };
+					if (me.Inventory.Count >= ((int?)data.Server["inventorySize"] ?? 10) && !me.Inventory.Any(i => i.ItemCode == found && i.Count < data.ItemStack(found)))
+					{
+						me.Found.Add(item);
+					}
+					else
+					{
+						AddToInventory(me, item);
+					}
+				}
+			}
+			return new JObject { ["me"] = FieldCharacterView(room, me), ["skillStatus"] = SkillStatusView(me, skillId) };
+		}
+
 		private const int SYSTEM_KEY = 53004;
 		private const int DEAD_HACKING = 6;
 
@@ -885,7 +976,7 @@ namespace Server
 				["chatType"] = Int(prm, "chatType"),
 				["chatSubType"] = Int(prm, "chatSubType"),
 			};
-			foreach (Player p in room.Players.Where(x => !x.IsAi && !x.Left && x.Conn != null && !x.Muted.Contains(me.Nickname)))
+			foreach (Player p in room.Players.Where(x => x != me && !x.IsAi && !x.Left && x.Conn != null && !x.Muted.Contains(me.Nickname)))
 			{
 				p.Conn.Push("userChat", chat);
 			}
@@ -902,7 +993,7 @@ namespace Server
 			}
 			Player enemy = room.Players.FirstOrDefault(p => p != ai && !p.Dead && !p.Observer && p.Field == ai.Field);
 			List<int> open = data.FieldCodes().Where(f => !room.Restricted.Contains(f) && !room.WillRestrict.Contains(f) && f != ai.Field).ToList();
-			if ((room.WillRestrict.Contains(ai.Field) || random.Next(100) < 15) && open.Count > 0)
+			if ((room.WillRestrict.Contains(ai.Field) || !data.FieldCodes().Contains(ai.Field) || random.Next(100) < 15) && open.Count > 0)
 			{
 				Move(room, ai, open[random.Next(open.Count)]);
 			}

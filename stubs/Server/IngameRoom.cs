@@ -330,9 +330,12 @@ namespace Server
 			}
 			foreach (Player p in room.Players.Where(x => !x.Observer))
 			{
+				foreach (int code in ((JArray)data.Server["startItems"] ?? new JArray()).Select(c => (int)c))
+				{
+					p.Inventory.Add(new ItemState { Code = room.NextItemCode++, ItemCode = code, Count = data.ItemBundle(code) });
+				}
 				UseStartGoods(room, p);
-				p.Field = fields.Count == 0 ? 0 : fields[random.Next(fields.Count)];
-				p.NextAiMicros = room.StartMicros + 3 * Micros.Second;
+				p.Field = (int?)data.Server["startField"] ?? (fields.Count == 0 ? 0 : fields[random.Next(fields.Count)]);
 			}
 			foreach (Player p in room.Players.Where(x => !x.IsAi && x.Conn != null))
 			{
@@ -399,30 +402,66 @@ namespace Server
 		private JToken Ready(Player me)
 		{
 			Room room = RoomOf(me);
-			bool was = room.Players.Where(p => !p.Left && !p.Observer).All(p => p.Ready || p.Conn == null);
+			bool was = room.Begun;
 			me.Ready = true;
-			if (!was && room.Players.Where(p => !p.Left && !p.Observer).All(p => p.Ready || p.Conn == null))
+			if (!was && AllReady(room))
 			{
-				Broadcast(room, "readyGame", new JObject());
+				Begin(room);
 			}
 			return new JObject { ["wasStarted"] = was };
 		}
 
+		private static bool AllReady(Room room)
+		{
+			return room.Players.Where(p => !p.Left && !p.Observer).All(p => p.Ready || p.Conn == null);
+		}
+
+		private void Begin(Room room)
+		{
+			long now = Micros.Now();
+			room.Begun = true;
+			room.NextRestrictMicros = now + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+			foreach (Player ai in room.Players.Where(p => p.IsAi))
+			{
+				ai.NextAiMicros = now + 3 * Micros.Second;
+			}
+			DropSupply(room);
+			Broadcast(room, "readyGame", new JObject());
+		}
+
 		private void Tick(Room room)
 		{
+			if (!room.Started && !room.Ended && room.PlayMode == PlayMode.SCENARIO && room.Players.Any(p => !p.IsAi && p.Conn != null))
+			{
+				FillWithAi(room);
+				StartGame(room);
+			}
 			if (!room.Started || room.Ended)
 			{
 				return;
 			}
 			long now = Micros.Now();
+			if (!room.Begun && AllReady(room) && now >= room.StartMicros + (long)(((double?)data.Server["readySeconds"] ?? 10) * Micros.Second))
+			{
+				Begin(room);
+			}
+			if (!room.Begun)
+			{
+				return;
+			}
 			if (now >= room.NextRestrictMicros)
 			{
 				Restrict(room);
 				room.NextRestrictMicros = now + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
 			}
-			foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && x.RestSinceMicros == 0))
+			if (now >= room.NextStaminaMicros)
 			{
-				p.Stamina = Math.Min(p.MaxStamina, p.Stamina + 1);
+				room.NextStaminaMicros = now + (long)(((double?)data.Server["staminaSeconds"] ?? 10) * Micros.Second);
+				foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && x.RestSinceMicros == 0 && x.Stamina < x.MaxStamina))
+				{
+					p.Stamina++;
+					p.Conn?.Push("characterAbilityUpdated", new JObject { ["setCharacterAbility"] = AbilityView(p), ["setCharacterStatUpdate"] = new JObject { ["hea"] = 0, ["mht"] = 0, ["sta"] = 1, ["msm"] = 0 } });
+				}
 			}
 			foreach (Player ai in room.Players.Where(p => p.IsAi && !p.Dead && p.NextAiMicros <= now).ToList())
 			{
@@ -450,6 +489,10 @@ namespace Server
 			room.RestrictStep++;
 			open = open.Except(next).ToList();
 			room.WillRestrict = open.Count > 1 ? new List<int> { open[random.Next(open.Count)] } : new List<int>();
+			if (room.Supply == null || room.Restricted.Contains(room.SupplyField))
+			{
+				DropSupply(room);
+			}
 			foreach (Player p in room.Players.Where(x => !x.Dead && !x.Observer && room.Restricted.Contains(x.Field)).ToList())
 			{
 				Kill(room, p, null, DEAD_RESTRICTED_FIELD);
@@ -458,6 +501,14 @@ namespace Server
 			{
 				p.Conn.Push("restrictField", RestrictInfo(room, p));
 			}
+		}
+
+		private void DropSupply(Room room)
+		{
+			List<int> open = data.FieldCodes().Where(f => f != 0 && !room.Restricted.Contains(f) && !room.WillRestrict.Contains(f)).ToList();
+			int code = data.SupplyBoxItem("OFFENSIVE_BOX", random);
+			room.Supply = open.Count == 0 || code == 0 ? null : new ItemState { Code = room.NextItemCode++, ItemCode = code };
+			room.SupplyField = room.Supply == null ? 0 : open[random.Next(open.Count)];
 		}
 
 		private long RemainSeconds(Room room)
@@ -472,7 +523,7 @@ namespace Server
 				["restrictedFieldTypes"] = new JArray(room.Restricted),
 				["willRestrictFieldTypes"] = new JArray(room.WillRestrict),
 				["remainRestrictionCounts"] = new JObject(),
-				["randomBoxField"] = 0,
+				["randomBoxField"] = room.SupplyField,
 				["fieldRestrictRemainSec"] = RemainSeconds(room),
 				["restrictionFieldStep"] = room.RestrictStep,
 				["characterAbility"] = AbilityView(p),
@@ -485,9 +536,17 @@ namespace Server
 
 		private void Kill(Room room, Player dead, Player killer, int reason = 0, int monsterClass = 0)
 		{
+			if (Record(room, dead, killer, reason, monsterClass) || (!dead.Dead && dead.Hp == 0))
+			{
+				Announce(room, dead, killer);
+			}
+		}
+
+		private bool Record(Room room, Player dead, Player killer, int reason, int monsterClass = 0)
+		{
 			if (dead.Dead)
 			{
-				return;
+				return false;
 			}
 			dead.Dead = room.PlayMode != PlayMode.SCENARIO || dead.IsAi || reason == DEAD_GIVE_UP;
 			dead.Hp = 0;
@@ -502,8 +561,7 @@ namespace Server
 			}
 			if (!dead.Dead)
 			{
-				dead.Conn?.Push("dead", DeathView(room, dead, killer, true));
-				return;
+				return false;
 			}
 			if (!room.Corpses.ContainsKey(dead.Field))
 			{
@@ -512,6 +570,16 @@ namespace Server
 			room.Corpses[dead.Field].Add(new CorpseState { Nickname = dead.Nickname, SkinType = dead.SkinType, Killer = dead.KilledBy, KillerMonster = dead.KilledByMonsterClass, Items = dead.Inventory.Concat(dead.Equipment.Values).ToList() });
 			dead.Inventory.Clear();
 			dead.Equipment.Clear();
+			return true;
+		}
+
+		private void Announce(Room room, Player dead, Player killer)
+		{
+			if (!dead.Dead)
+			{
+				dead.Conn?.Push("dead", DeathView(room, dead, killer, true));
+				return;
+			}
 			Broadcast(room, "dead", DeathView(room, dead, killer, false), dead);
 			if (!dead.IsAi && !dead.Left && dead.Conn != null)
 			{

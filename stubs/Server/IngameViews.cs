@@ -8,6 +8,7 @@ namespace Server
 {
 	public partial class Ingame
 	{
+		private const int DEAD_TRAP = 2;
 		private const int DEAD_DAMAGE = 3;
 		private const int DEAD_RESTRICTED_FIELD = 4;
 		private const int DEAD_GIVE_UP = 8;
@@ -94,12 +95,12 @@ namespace Server
 
 		private int Offence(Player p)
 		{
-			return p.Attack + WeaponAttack(p);
+			return (int)Math.Round((p.Attack + WeaponAttack(p)) * data.StanceRate(p.Stance, "ofr"));
 		}
 
 		private int Defence(Player p)
 		{
-			return p.Defence + ArmorDefence(p);
+			return (int)Math.Round((p.Defence + ArmorDefence(p)) * data.StanceRate(p.Stance, "dfr"));
 		}
 
 		private static int HealthStatus(int hp, int max)
@@ -234,6 +235,7 @@ namespace Server
 				["itm"] = weapon == null ? 0 : weapon.ItemCode,
 				["wpt"] = p == null ? 0 : WeaponTypeOf(p),
 				["cht"] = HealthStatus(hp, maxHp),
+				["drr"] = p != null && hp == 0 ? DeadReason(p) : null,
 			};
 		}
 
@@ -376,6 +378,7 @@ namespace Server
 		public int ItemDefence(int code) { JObject i = Item(code); return i == null || ItemSlot(code) <= 0 ? 0 : (int)((double?)i["bdf"] ?? 0); }
 		public int ItemHeal(int code) { JObject i = Item(code); return i == null || ItemType(code) != 6 ? 0 : (int)((double?)i["bdf"] ?? 0); }
 		public int ItemStamina(int code) { JObject i = Item(code); return i == null || ItemType(code) != 7 ? 0 : (int)((double?)i["bdf"] ?? 0); }
+		public int ItemBundle(int code) { JObject i = Item(code); return i == null ? 1 : Math.Max(1, (int?)i["ibq"] ?? 1); }
 		public int ItemStack(int code) { JObject i = Item(code); return i == null ? 1 : Math.Max(1, (int?)i["moq"] ?? 1); }
 
 		public int ItemSlot(int code)
@@ -396,6 +399,12 @@ namespace Server
 		{
 			JObject row = Rows("item", "item").FirstOrDefault(i => ((int?)i["mt1"] == a && (int?)i["mt2"] == b) || ((int?)i["mt1"] == b && (int?)i["mt2"] == a));
 			return row == null || a == 0 || b == 0 ? 0 : (int)row["cod"];
+		}
+
+		public double StanceRate(int stance, string rate)
+		{
+			JObject row = Rows("battle", "stance").FirstOrDefault(s => (int)s["sst"] == stance);
+			return row == null ? 1 : (double?)row[rate] ?? 1;
 		}
 
 		public int MasteryGrade(int weaponType, float familiarity)

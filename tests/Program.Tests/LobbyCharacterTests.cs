@@ -93,6 +93,7 @@ public class LobbyCharacterTests
 	static void Admin(Action<string> use)
 	{
 		Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", "1");
+		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
@@ -104,6 +105,7 @@ public class LobbyCharacterTests
 		finally
 		{
 			Environment.SetEnvironmentVariable("ENGINE_DEBUG_BUILD", null);
+			Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", null);
 		}
 	}
 
