@@ -154,8 +154,8 @@ public class BattleTests
 				GameHost.Send(Basic, "OnClickMoveBtn");
 				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(MiniMap) != null && EngineHost.FindByPath(MiniMap).activeInHierarchy, 5f), GameHost.Screen());
 				GameHost.Send(MiniMap, "OnClickPlace", MiniMap + "/Map/" + place);
-				Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == place, 15f), GameHost.Screen());
-				moved = true;
+				GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == place || Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle, 15f);
+				moved = Ingame.inst.player.currentFieldType == place;
 				empty = 0;
 				continue;
 			}

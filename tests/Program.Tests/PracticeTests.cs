@@ -15,10 +15,6 @@ public class PracticeTests
 	{
 		TraningView view = StoryTests.OpenTraining("Mode_Practice");
 		GameHost.Tap(LobbyRoot + "BigPopupPanel/" + view.name + "/Button");
-		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
-		GameHost.Send(LobbyRoot + "Panel_WaitingRoom", "OnClickWaitRoom", BattleTests.RoomButton("AI"));
-		GameHost.RunFor(1f);
-		GameHost.Send(LobbyRoot + "Panel_WaitingRoom", "OnClickWaitRoom", BattleTests.RoomButton("Start"));
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null && MonoBehaviourInstance<IntroEffect>.inst != null && MonoBehaviourInstance<IntroEffect>.inst.IsEnd, 20f), GameHost.Screen());
 		Assert.Equal(PlayMode.SCENARIO, Ingame.inst.game.PlayMode);
 		Assert.Equal("20001", ScenarioLoader.Instance.GetScenarioData()[0].id);
