@@ -404,7 +404,7 @@ namespace Server
 		public double StanceRate(int stance, string rate)
 		{
 			JObject row = Rows("battle", "stance").FirstOrDefault(s => (int)s["sst"] == stance);
-			return row == null ? 1 : (double?)row[rate] ?? 1;
+			return 1 + (row == null ? 0 : (double?)row[rate] ?? 0);
 		}
 
 		public int MasteryGrade(int weaponType, float familiarity)
