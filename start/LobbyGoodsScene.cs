@@ -76,14 +76,21 @@ public static class LobbyGoodsScene
 		Click(button.GetComponent<UIButton>().onClick, button, target, method, text, number);
 	}
 
-	// The button's property carries its text and number, and its click hands the property to the target's method.
+	// The button's property carries its text and number.
 	static void Click(List<EventDelegate> onClick, Transform button, MonoBehaviour target, string method, string text, int number)
 	{
-		ButtonProperty property = button.GetComponent<ButtonProperty>();
+		ButtonProperty property = Click(onClick, button, target, method);
 		property.optionText = text;
 		property.optionNumber = number;
+	}
+
+	// The button's click hands its property to the target's method.
+	internal static ButtonProperty Click(List<EventDelegate> onClick, Transform button, MonoBehaviour target, string method)
+	{
+		ButtonProperty property = button.GetComponent<ButtonProperty>();
 		EventDelegate click = new EventDelegate(target, method);
 		click.parameters[0].obj = property;
 		onClick.Add(click);
+		return property;
 	}
 }

@@ -21,11 +21,7 @@ public static class LobbyViewsScene
 	static ButtonProperty Button(Transform button, Component target, string method)
 	{
 		button.GetComponent<BoxCollider2D>();
-		ButtonProperty property = button.GetComponent<ButtonProperty>();
-		EventDelegate click = new EventDelegate((MonoBehaviour)target, method);
-		click.parameters[0].obj = property;
-		button.GetComponent<ArchTweenButton>().onClick.Add(click);
-		return property;
+		return LobbyGoodsScene.Click(button.GetComponent<ArchTweenButton>().onClick, button, (MonoBehaviour)target, method);
 	}
 
 	// The search rows of an item list, numbered in their order.

@@ -20,7 +20,6 @@ public static class ToolScenes
 			((LampTest)c).textureNightTime = new Texture2D(2, 2);
 		});
 		EngineHost.RegisterScene("SoundTest", typeof(SoundTest));
-		EngineHost.AddToScene("Story", typeof(StoryDebugCamera));
 	}
 }
 

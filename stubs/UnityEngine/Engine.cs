@@ -988,14 +988,6 @@ namespace UnityEngine
 			sceneRootParents.Remove(sceneName);
 		}
 
-		internal static void AddToScene(string sceneName, Type[] sceneObjects)
-		{
-			Type[] roots = scenes[sceneName];
-			Array.Resize(ref roots, roots.Length + sceneObjects.Length);
-			sceneObjects.CopyTo(roots, roots.Length - sceneObjects.Length);
-			scenes[sceneName] = roots;
-		}
-
 		internal static AsyncOperation RequestScene(string sceneName)
 		{
 			if (!scenes.ContainsKey(sceneName))

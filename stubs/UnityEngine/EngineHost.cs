@@ -32,11 +32,6 @@ namespace UnityEngine
 			Engine.sceneRootParents[sceneName] = rootParent;
 		}
 
-		public static void AddToScene(string sceneName, params Type[] sceneObjects)
-		{
-			Engine.AddToScene(sceneName, sceneObjects);
-		}
-
 		public static void SetSceneFields(Type behaviour, Action<Component> setFields)
 		{
 			Engine.sceneFieldSetters[behaviour] = setFields;

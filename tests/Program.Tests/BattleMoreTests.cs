@@ -70,7 +70,7 @@ public class BattleMoreTests
 	{
 		EnterWaitingRoom();
 		GameHost.Send(WaitingRoom, "OnClickChatButton");
-		LobbyTests.Type(Root + "Panel_Chat/Widget/Spr_InputBox/Label_Input", "hello room");
+		GameHost.Type(Root + "Panel_Chat/Widget/Spr_InputBox/Label_Input", "hello room");
 		GameHost.RunFor(2f);
 		Assert.Contains(Lobby.inst.user.PlayUser.nickname + " : hello room", GameHost.Screen());
 		Assert.Equal("", EngineHost.FindByPath(Root + "Panel_Chat/Widget/Spr_InputBox/Label_Input").GetComponent<UIInput>().value);

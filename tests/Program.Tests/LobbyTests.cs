@@ -236,14 +236,6 @@ public class LobbyTests
 	}
 
 	// A player's typing into the input, then its submit.
-	internal static void Type(string inputPath, string text)
-	{
-		UIInput input = EngineHost.FindByPath(inputPath).GetComponent<UIInput>();
-		input.value = text;
-		input.Submit();
-		EngineHost.RunFrames(2);
-	}
-
 	[Fact]
 	public void MottoIsSwearCheckedThenSaved()
 	{
@@ -252,7 +244,7 @@ public class LobbyTests
 		GameHost.Send(Home, "OnProfileClick");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Speech) != null, 5f));
 
-		Type(Speech + "/watchWord", "you bitch");
+		GameHost.Type(Speech + "/watchWord", "you bitch");
 		GameHost.Send(Speech, "OnClickWatchWord");
 		GameHost.RunFor(0.5f);
 		Assert.Equal(before, Lobby.inst.user.PlayUser.watchword);
@@ -260,7 +252,7 @@ public class LobbyTests
 
 		GameHost.RunFor(0.6f);
 		TapPopupButton();
-		Type(Speech + "/watchWord", "stay calm");
+		GameHost.Type(Speech + "/watchWord", "stay calm");
 		GameHost.Send(Speech, "OnClickWatchWord");
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.watchword == "stay calm", 5f), "watchword " + Lobby.inst.user.PlayUser.watchword);
 		Assert.Equal("stay calm", EngineHost.FindByPath(Speech + "/watchWord/Bg/Label").GetComponent<UILabel>().text);
