@@ -27,7 +27,7 @@ public class RoundItemTests
 		Round.Settle("OnClickDumpItem");
 	}
 
-	// Searches the area once; true when the item popup opened on what was found.
+	// Searches the area once; true when the item popup opened on what was found (not the round's supply box).
 	static bool SearchFindsItem()
 	{
 		// An entrant may end the round first: a new round goes on where the searches were.
@@ -41,7 +41,7 @@ public class RoundItemTests
 		Round.RestIfTired();
 		GameHost.Send(Basic, "OnClickSearch");
 		GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_Corpse>.inst.IsOpened() || (Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED) || (MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened()), 15f);
-		return Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED && Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0;
+		return Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED && Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() != Ingame_ItemPopup.PopupType.SupplyItem;
 	}
 
 	static FieldItem Carried(int itemCode)
