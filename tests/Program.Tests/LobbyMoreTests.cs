@@ -64,6 +64,7 @@ public class LobbyMoreTests
 		try
 		{
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/Admin").activeInHierarchy, 10f), GameHost.Screen());
 			GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickCurrency");
 			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 5f));
 		}
