@@ -1,4 +1,5 @@
-// What the Lobby scene holds by hand for the characters, the shop and the roulettes: the list's rows, the detail page's buttons, the containers' tabs, the top bar's areas and the bear-point cards.
+// What the Lobby scene holds by hand for the characters, the shop and the roulettes: the list's rows, the detail page's buttons, the promotion popup's confirm, the containers' tabs, the top bar's areas and the bear-point cards with their clips.
+using System.Collections;
 using System.Collections.Generic;
 using BlackSurvival.Model;
 using UnityEngine;
@@ -46,6 +47,7 @@ public static class LobbyGoodsScene
 		Button(story.tabs.transform.Find("Story"), story, "OnClickTab", "Story", 0);
 		Button(story.tabs.recordTabCollider.transform, story, "OnClickTab", "Record", 0);
 		Button(Lobby_Panel<LobbyPromotionAni>.inst.transform.Find("ConfirmButton"), Lobby_Panel<LobbyPromotionAni>.inst, "OnClickButton", "Confirm", 0);
+		LobbyViewsScene.Call(Lobby_Panel<LobbyPromotionPopup>.inst.buttonConfirm.transform, Lobby_Panel<LobbyPromotionPopup>.inst, "OnClickUseInjection");
 
 		LobbyTopPanel top = Lobby_Panel<LobbyTopPanel>.inst;
 		foreach (string area in new[] { "BP", "Gem", "Gold", "AccessCode" })
@@ -59,6 +61,8 @@ public static class LobbyGoodsScene
 		{
 			Transform card = roulette.transform.Find("Rollet/Cards/Card_" + i);
 			roulette.smallCards.Add(card.GetComponent<BearPointSmallCard>());
+			card.GetComponent<SmallCardAnimation>();
+			card.gameObject.AddComponent<SmallCardClip>();
 			Button(card, roulette, "SelectSmallCard", null, i);
 		}
 	}
@@ -92,5 +96,41 @@ public static class LobbyGoodsScene
 		click.parameters[0].obj = property;
 		onClick.Add(click);
 		return property;
+	}
+}
+
+// The clips of a bear-point card (Rollet/Cards/Card_i): Finish turns the card over, with its events selecting the card at the start and leaving it at the end; Ready turns it back.
+public class SmallCardClip : MonoBehaviour
+{
+	const float Length = 1f;
+
+	Animator animator;
+	bool finished;
+
+	void Awake()
+	{
+		animator = GetComponent<Animator>();
+	}
+
+	void Update()
+	{
+		bool finish = animator.GetCurrentAnimatorStateInfo(0).IsName("Finish");
+		if (finish && !finished)
+		{
+			StartCoroutine(Finish());
+		}
+		else if (!finish && finished)
+		{
+			transform.rotation = Quaternion.identity;
+		}
+		finished = finish;
+	}
+
+	IEnumerator Finish()
+	{
+		gameObject.SendMessage("Select", SendMessageOptions.DontRequireReceiver);
+		transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		yield return new WaitForSeconds(Length);
+		gameObject.SendMessage("Exit", SendMessageOptions.DontRequireReceiver);
 	}
 }

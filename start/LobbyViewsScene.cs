@@ -18,10 +18,26 @@ public static class LobbyViewsScene
 	static readonly League[] QuickLeagues = { League.MOUSE5, League.RABBIT5, League.HORSE5, League.BUFFALO5, League.ELEPHANT5, League.FOX5, League.WOLF5, League.LION5, League.BEAR5, League.DRAGON5 };
 
 	// A button of the scene: its collider, its property, and a tap that hands the property to the method.
-	static ButtonProperty Button(Transform button, Component target, string method)
+	internal static ButtonProperty Button(Transform button, Component target, string method)
 	{
 		button.GetComponent<BoxCollider2D>();
 		return LobbyGoodsScene.Click(button.GetComponent<ArchTweenButton>().onClick, button, (MonoBehaviour)target, method);
+	}
+
+	// A button of the scene whose tap calls the target's method, which takes nothing.
+	internal static void Call(Transform button, Component target, string method)
+	{
+		button.GetComponent<BoxCollider2D>();
+		button.GetComponent<ArchTweenButton>().onClick.Add(new EventDelegate((MonoBehaviour)target, method));
+	}
+
+	// A button of a row prefab whose tap calls the row's method, which takes nothing.
+	internal static void RowCall(Transform button, Component row, string method)
+	{
+		button.GetComponent<BoxCollider2D>();
+		RowButton wiring = button.GetComponent<RowButton>();
+		wiring.row = (MonoBehaviour)row;
+		wiring.method = method;
 	}
 
 	// The search rows of an item list, numbered in their order.
@@ -96,12 +112,9 @@ public static class LobbyViewsScene
 			{
 				Button(c.transform.Find("Tabs/" + type), c, "OnClickRenewalType").optionNumber = (int)type;
 			}
+			Call(c.transform.Find("Btn_ClearAll"), c, "OnClickClearAll");
 		});
-		EngineHost.SetSceneFields(typeof(LobbyQuestItem), c =>
-		{
-			c.transform.Find("ConfirmButton").GetComponent<BoxCollider2D>();
-			c.transform.Find("ConfirmButton").GetComponent<QuestRowConfirm>();
-		});
+		EngineHost.SetSceneFields(typeof(LobbyQuestItem), c => RowCall(c.transform.Find("ConfirmButton"), c, "onButton"));
 		EngineHost.SetSceneFields(typeof(LobbyProfileSpeech), c =>
 		{
 			foreach (string input in new[] { "watchWord", "LastWord" })
@@ -141,11 +154,14 @@ public static class LobbyViewsScene
 	}
 }
 
-// The quest row prefab's confirm button, wired in the prefab to its row.
-public class QuestRowConfirm : MonoBehaviour
+// A row prefab's button, wired in the prefab to its row: each copy of the row calls its own.
+public class RowButton : MonoBehaviour
 {
+	public MonoBehaviour row;
+	public string method;
+
 	void Awake()
 	{
-		GetComponent<ArchTweenButton>().onClick.Add(new EventDelegate(transform.parent.GetComponent<LobbyQuestItem>(), "onButton"));
+		GetComponent<ArchTweenButton>().onClick.Add(new EventDelegate(row, method));
 	}
 }

@@ -1,5 +1,6 @@
 // The host's part of the Lobby and Ingame scenes, which are not written: what each scene wires by hand, set by a scene object once its panels are awake, or given to a behaviour before it wakes.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 // What the Lobby scene wires by hand: the tab bar's containers and buttons in Lobby_MainMenu, and the big popup's views under BigPopupControl.
@@ -64,9 +65,10 @@ public static class LobbyScene
 			ContainerView view = (ContainerView)container.GetComponent(entry.view);
 			view.containerType = entry.tab;
 			menu.containers.Add(view);
-			GameObject button = menu.table.Find(entry.tab.ToString()).gameObject;
-			button.GetComponent<ButtonProperty>().optionText = entry.tab.ToString();
-			menu.tabButtons.Add(button.GetComponent<ArchMainTabButton>());
+			ArchMainTabButton button = menu.table.Find(entry.tab.ToString()).GetComponent<ArchMainTabButton>();
+			button.groupName = "MainTab";
+			LobbyGoodsScene.Click(button.onClick, button.transform, menu, "OnClick").optionText = entry.tab.ToString();
+			menu.tabButtons.Add(button);
 		}
 	}
 }
@@ -86,11 +88,14 @@ public static class GoodsScene
 	public static void Wire()
 	{
 		Transform pc = EngineHost.FindByPath("Lobby_Initializer/root/TabPanel/Containers/MysteryPC").transform;
-		pc.Find("SubViews/Gacha").GetComponent<MysteryPCGacha>();
+		MysteryPCGacha gacha = pc.Find("SubViews/Gacha").GetComponent<MysteryPCGacha>();
 		pc.Find("SubViews/Mileage").GetComponent<MysteryPCMileage>();
 		pc.Find("SubViews/Credit").GetComponent<MysteryPCCredit>();
-		pc.Find("SubViews/Gacha/OneButton").GetComponent<ButtonProperty>().optionText = "ONE";
-		pc.Find("SubViews/Gacha/ElevenButton").GetComponent<ButtonProperty>().optionText = "ELEVEN";
+		foreach (string count in new[] { "One", "Eleven" })
+		{
+			Transform button = gacha.transform.Find(count + "Button");
+			LobbyGoodsScene.Click(button.GetComponent<UIButton>().onClick, button, gacha, "StartGacha").optionText = count.ToUpper();
+		}
 		CollectionContainerView collection = EngineHost.FindByPath("Lobby_Initializer/root/TabPanel/Containers/Collection").GetComponent<CollectionContainerView>();
 		foreach (var entry in new (string name, CollectionCategory category, Type type)[] { ("Inven", CollectionCategory.INVEN, typeof(LobbyCollectionViewInven)), ("Housing", CollectionCategory.HOUSING, typeof(LobbyCollectionViewHousing)), ("Story", CollectionCategory.STORY, typeof(LobbyCollectionViewStory)) })
 		{
@@ -99,7 +104,7 @@ public static class GoodsScene
 			LobbyCollectionView view = (LobbyCollectionView)child.GetComponent(entry.type);
 			view.category = entry.category;
 			collection.view.Add(view);
-			collection.transform.Find("Tabs/" + entry.name).GetComponent<ButtonProperty>().optionText = entry.name.ToLower();
+			LobbyViewsScene.Button(collection.transform.Find("Tabs/" + entry.name), collection, "OnSelctTab").optionText = entry.name.ToLower();
 		}
 		Transform room = EngineHost.FindByPath("Lobby_Initializer/root/Room_Panel").transform;
 		Rows(room.Find("backgroundPopup/wrapContent"), "BackgroundItem");
@@ -174,6 +179,21 @@ public static class SceneFields
 		}
 	}
 
+	// The cards of a part of the ready view, each named by its product, whose click hands the card to the part.
+	static void ReadyCards(Component part, List<LobbyReadyCard> cards, string method, params string[] products)
+	{
+		foreach (string product in products)
+		{
+			LobbyReadyCard card = part.transform.Find(product.Split(':')[0]).GetComponent<LobbyReadyCard>();
+			card.productId = product.Split(':')[0];
+			card.subType = product.Split(':')[1];
+			EventDelegate click = new EventDelegate((MonoBehaviour)part, method);
+			click.parameters[0].obj = card;
+			card.GetComponent<UIButton>().onClick.Add(click);
+			cards.Add(card);
+		}
+	}
+
 	public static void Set()
 	{
 		EngineHost.SetSceneFields(typeof(Ingame_ItemPopup), c => ((Ingame_ItemPopup)c).makeItem = Array.ConvertAll(new[] { 1, 2, 3, 4, 5 }, i => c.transform.Find("ItemFrameBasic/MakeItemList/Container/MakeItem_" + i).gameObject));
@@ -190,17 +210,16 @@ public static class SceneFields
 			LobbyReadyView view = (LobbyReadyView)c;
 			view.observerCheck.SetActive(false);
 			view.buttons.observingCheck = view.observerCheck;
-		});
-		EngineHost.SetSceneFields(typeof(LobbyReadySupply), c =>
-		{
-			foreach (string box in new[] { "SBGM001:OFFENSIVE_BOX", "SBGM002:DEFENSIVE_BOX", "SBGM003:ICE_BOX" })
+			foreach (GameObject start in new[] { view.buttons.btnStart, view.buttons.btnStartLeft, view.buttons.btnStartRight })
 			{
-				LobbyReadyCard card = c.transform.Find(box.Split(':')[0]).GetComponent<LobbyReadyCard>();
-				card.productId = box.Split(':')[0];
-				card.subType = box.Split(':')[1];
-				((LobbyReadySupply)c).supplyList.Add(card);
+				LobbyViewsScene.Button(start.transform, c, "OnClickStart");
 			}
+			LobbyViewsScene.Call(view.buttons.btnCreate.transform, c, "OnclickCreateRoom");
 		});
+		EngineHost.SetSceneFields(typeof(LobbyReadySupply), c => ReadyCards(c, ((LobbyReadySupply)c).supplyList, "OnClickSupplyItem", "SBGM001:OFFENSIVE_BOX", "SBGM002:DEFENSIVE_BOX", "SBGM003:ICE_BOX"));
+		EngineHost.SetSceneFields(typeof(LobbyReadyItem), c => ReadyCards(c, ((LobbyReadyItem)c).boosterList, "OnClickBoosterItem", "GBGM001:GOLD", "EBGM001:RANKPOINT"));
+		EngineHost.SetSceneFields(typeof(CollectionInvenItem), c => LobbyViewsScene.RowCall(c.transform, c, "onClick"));
+		EngineHost.SetSceneFields(typeof(LobbyCollectionViewInven), c => LobbyViewsScene.Call(c.transform.Find("ItemDesc/button"), c, "OnChange"));
 		EngineHost.SetSceneFields(typeof(LobbyWaitingRoom), c =>
 		{
 			c.transform.Find("Hidden/Button/Start");

@@ -42,7 +42,7 @@ public class LobbyCharacterTests
 		Assert.Equal("4", popup.expInjectionCount.text);
 		Assert.Equal("100 / 100 (100%)", EngineHost.FindByPath(PromotionPopup + "/Basic/Injection/ExpContainer/DetailExpLabel").GetComponent<UILabel>().text);
 		GameHost.Send(PromotionPopup, "OnClickMinus");
-		GameHost.Send(PromotionPopup, "OnClickUseInjection");
+		GameHost.Tap(PromotionPopup + "/buttonConfirm");
 		Assert.True(GameHost.RunUntil(() => popup.resultObject.activeSelf, 5f), GameHost.Screen());
 		Assert.Equal(75, Owned(1).enhanceExp);
 		Assert.Equal("75", popup.enhanceExp.text);
@@ -53,7 +53,7 @@ public class LobbyCharacterTests
 		GameHost.Send(PromotionPopup, "OnClickPlus");
 		GameHost.Send(PromotionPopup, "OnClickPlus");
 		Assert.Equal("1", popup.expInjectionCount.text);
-		GameHost.Send(PromotionPopup, "OnClickUseInjection");
+		GameHost.Tap(PromotionPopup + "/buttonConfirm");
 		Assert.True(GameHost.RunUntil(() => Owned(1).enhanceExp == 100, 5f));
 		GameHost.Send(PromotionPopup, "OnClickClose");
 		GameHost.RunFor(0.5f);

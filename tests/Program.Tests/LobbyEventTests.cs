@@ -135,7 +135,7 @@ public class LobbyEventTests
 		Assert.True(GameHost.RunUntil(() => QuestButton(7) == "Done", 5f), QuestButton(7));
 		LobbyTests.TapPopupButton();
 
-		GameHost.Send(Quest, "OnClickClearAll");
+		GameHost.Tap(Quest + "/Btn_ClearAll");
 		Assert.True(GameHost.RunUntil(() => user.bearPoint == bearPoint + 20 && PopUpControl.inst.IsOpen(), 5f), "bear points " + user.bearPoint);
 		Assert.Equal("Done", QuestButton(6));
 		Assert.Equal("Incomplete", QuestButton(5));

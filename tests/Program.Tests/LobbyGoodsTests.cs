@@ -51,7 +51,7 @@ public class LobbyGoodsTests
 		LobbyTests.ShowTab(ContainerTab.MysteryPC);
 		Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
 
-		GameHost.Send(MysteryPC + "/SubViews/Gacha", "StartGacha", MysteryPC + "/SubViews/Gacha/ElevenButton");
+		GameHost.Tap(MysteryPC + "/SubViews/Gacha/ElevenButton");
 		Assert.Contains("Not enough access codes", LobbyTests.SmallPopup());
 		GameHost.RunFor(0.6f);
 		GameHost.Tap(PopupOk);
@@ -61,7 +61,7 @@ public class LobbyGoodsTests
 		LobbyTests.ShowTab(ContainerTab.Default);
 		LobbyTests.ShowTab(ContainerTab.MysteryPC);
 		Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
-		GameHost.Send(MysteryPC + "/SubViews/Gacha", "StartGacha", MysteryPC + "/SubViews/Gacha/OneButton");
+		GameHost.Tap(MysteryPC + "/SubViews/Gacha/OneButton");
 		GameHost.RunFor(0.6f);
 		GameHost.Tap(PopupOk);
 		Assert.True(GameHost.RunUntil(() => LobbyGachaManager.inst.IsOpened(), 5f));
@@ -87,7 +87,7 @@ public class LobbyGoodsTests
 		GameHost.RunFor(0.6f);
 		LobbyTests.ShowTab(ContainerTab.MysteryPC);
 		Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
-		GameHost.Send(MysteryPC + "/SubViews/Gacha", "StartGacha", MysteryPC + "/SubViews/Gacha/ElevenButton");
+		GameHost.Tap(MysteryPC + "/SubViews/Gacha/ElevenButton");
 		GameHost.RunFor(0.6f);
 		GameHost.Tap(PopupOk);
 		Assert.True(GameHost.RunUntil(() => LobbyGachaManager.inst.IsOpened(), 5f));
@@ -136,13 +136,6 @@ public class LobbyGoodsTests
 		Assert.Null(Lobby.inst.inven.GetInvenGoods(GoodsType.LANTERN, "RED"));
 	}
 
-	// The item's button, wired in its prefab to onClick.
-	static void Click(CollectionInvenItem item)
-	{
-		item.gameObject.SendMessage("onClick", null, SendMessageOptions.RequireReceiver);
-		EngineHost.RunFrames(2);
-	}
-
 	static CollectionInvenItem InvenItem(string name)
 	{
 		return Array.Find(LobbyTests.All<CollectionInvenItem>(), i => i.gameObject.activeInHierarchy && i.InvenGoods != null && i.InvenGoods.GetName() == name);
@@ -164,16 +157,16 @@ public class LobbyGoodsTests
 		GameHost.Send(Collection, "OnSelctTab", Collection + "/Tabs/Inven");
 		Assert.True(GameHost.RunUntil(() => InvenItem("Star announcer") != null && InvenItem("Tomas") != null, 5f), GameHost.Screen());
 		Assert.Equal("Applied", InvenItem("Tomas").transform.Find("ExpiredLabel").GetComponent<UILabel>().text);
-		Click(InvenItem("Star announcer"));
+		LobbyTests.TapObject(InvenItem("Star announcer").gameObject);
 		Assert.Equal("Star announcer", EngineHost.FindByPath(Collection + "/Inven/ItemDesc/name").GetComponent<UILabel>().text);
 		Assert.Equal("Apply", EngineHost.FindByPath(Collection + "/Inven/ItemDesc/button/Label").GetComponent<UILabel>().text);
-		GameHost.Send(Collection + "/Inven", "OnChange");
+		GameHost.Tap(Collection + "/Inven/ItemDesc/button");
 		Assert.True(GameHost.RunUntil(() => LobbyTests.SmallPopup().Contains("Star announcer"), 5f), LobbyTests.SmallPopup());
 		Assert.True(Lobby.inst.inven.GetInvenGoods(GoodsType.ANNOUNCE, "STAR").isActivated);
 		Assert.False(Lobby.inst.inven.GetInvenGoods(GoodsType.ANNOUNCE, "TOMAS").isActivated);
 		LobbyTests.TapPopupButton();
 
-		Click(InvenItem("Expert research support"));
+		LobbyTests.TapObject(InvenItem("Expert research support").gameObject);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Collection + "/Inven/ItemDesc/desc").GetComponent<UILabel>().text.Contains("Gems left: 300"), 5f), EngineHost.FindByPath(Collection + "/Inven/ItemDesc/desc").GetComponent<UILabel>().text);
 	}
 

@@ -20,8 +20,7 @@ public class LobbyTests
 
 	internal static void ShowTab(ContainerTab tab)
 	{
-		GameObject button = Lobby_Panel<Lobby_MainMenu>.inst.table.Find(tab.ToString()).gameObject;
-		GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClick", button.GetComponent<ButtonProperty>());
+		GameHost.Tap("Lobby_Initializer/root/TabPanel/table/" + tab);
 	}
 
 	// A new install from the Title scene: guest login, the nickname the story step would create, the terms, then the Lobby scene.
@@ -226,8 +225,13 @@ public class LobbyTests
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.bearPoint == points - 50, 5f), "points " + Lobby.inst.user.PlayUser.bearPoint);
 		GameHost.Tap(Popup + "/ROULETTE/Rollet/Cards/Card_2");
 		Assert.NotEqual("", EngineHost.FindByPath(Popup + "/ROULETTE/Rollet/Cards/Card_2/ProductItem/Label").GetComponent<UILabel>().text);
+		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen(), 5f), GameHost.Screen());
+		TapPopupButton();
+		InputFeed.Press(KeyCode.Escape);
+		GameHost.RunFor(0.1f);
+		InputFeed.Release(KeyCode.Escape);
+		Assert.True(GameHost.RunUntil(() => !EngineHost.FindByPath(Popup + "/ROULETTE").activeInHierarchy, 5f), GameHost.Screen());
 
-		GameHost.Send(Popup, "OnClickClose");
 		GameHost.Tap("Lobby_Initializer/root/TopPanel/Table/BP_Area");
 		GameHost.Tap(Popup + "/ROULETTE/Main/Buttons/Six");
 		GameHost.RunFor(0.5f);

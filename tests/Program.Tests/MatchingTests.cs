@@ -83,7 +83,7 @@ public class MatchingTests
 
 	static void StartRankMatching(LobbyReadyView view)
 	{
-		GameHost.Send(Ready, "OnClickStart", view.buttons.btnStart.GetComponent<ButtonProperty>());
+		GameHost.Tap(Ready + "/buttons/btnStart");
 		Assert.True(GameHost.RunUntil(() => Lobby_Panel<Lobby_WaitingMatch>.inst.IsWaiting() && MatchingSocket.inst != null, 10f), GameHost.Screen());
 	}
 
@@ -110,15 +110,18 @@ public class MatchingTests
 		Assert.Equal(GameDB.skill.Find(100013).GetName(), view.potential.labelName.text);
 
 		int gem = Me.gem;
-		GameHost.Send(Ready + "/supply", "OnClickSupplyItem", Card(view, "SBGM001"));
+		LobbyTests.TapObject(Card(view, "SBGM001").gameObject);
 		Assert.True(Card(view, "SBGM001").GetCheck());
 		Assert.Equal(gem - 300, Me.gem);
 		Assert.Contains(LocalizationDB.Dynamic("MatchingReadyView/SBGM001"), view.summary.desc.text);
+		LobbyTests.TapObject(view.item.boosterList.Find(c => c.productId == "GBGM001").gameObject);
+		Assert.Equal(gem - 400, Me.gem);
 
 		StartRankMatching(view);
 		Assert.Equal(100013, Me.activatedPotentialSkillId);
 		Assert.Equal(new List<string> { "SBGM001" }, Lobby.inst.lobby.SupplyIdList);
-		Assert.Equal(gem - 300, Me.gem);
+		Assert.Equal(new List<string> { "GBGM001" }, Lobby.inst.lobby.BoosterIdList);
+		Assert.Equal(gem - 400, Me.gem);
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame.inst.player != null && Ingame.inst.player.inventory != null, 20f), GameHost.Screen());
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.inventory.FieldItems.Exists(i => GameDB.item.Find(i.item).itemType == ItemType.WEAPON), 5f), GameHost.Screen());
 		GiveUpTheRound();

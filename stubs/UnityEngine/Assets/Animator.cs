@@ -30,6 +30,11 @@ namespace UnityEngine
 			playbackStopped = true;
 		}
 
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo(currentState);
+		}
+
 		public void SetTrigger(string name)
 		{
 			triggers.Add(name);
@@ -53,6 +58,21 @@ namespace UnityEngine
 		public void SetInteger(string name, int value)
 		{
 			integers[name] = value;
+		}
+	}
+
+	public struct AnimatorStateInfo
+	{
+		private readonly string state;
+
+		internal AnimatorStateInfo(string state)
+		{
+			this.state = state;
+		}
+
+		public bool IsName(string name)
+		{
+			return state == name;
 		}
 	}
 
