@@ -11,6 +11,7 @@ public static class LobbyGoodsScene
 	{
 		Transform containers = Lobby_Panel<Lobby_MainMenu>.inst.transform.Find("Containers");
 		CharacterContainerView characters = containers.Find("Character").GetComponent<CharacterContainerView>();
+		characters.transform.Find("Table/WrapScrollView").GetComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
 		foreach (WeaponType type in new[] { WeaponType.NONE, WeaponType.PUNCH, WeaponType.BLUNT, WeaponType.BLADE, WeaponType.STAB, WeaponType.THROW, WeaponType.GUN, WeaponType.BOW })
 		{
 			Tab(characters, type == WeaponType.NONE ? "ALL" : type.ToString(), (int)type);
@@ -29,6 +30,7 @@ public static class LobbyGoodsScene
 
 		LobbyCharacterDetail detail = Lobby_Panel<LobbyCharacterDetail>.inst;
 		Transform page = detail.transform;
+		page.Find("Skin/ListScroll").GetComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
 		var buttons = new (Transform button, string text, int number)[]
 		{
 			(detail.spriteEntry.transform, "Entry", 0), (detail.adsButton.transform, "Ads", 0), (detail.skinInfomation.transform, "SkinInfomation", 0),

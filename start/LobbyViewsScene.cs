@@ -15,6 +15,14 @@ public static class LobbyViewsScene
 		("Guide", typeof(LobbyDictionaryViewGuide)),
 	};
 
+	static readonly (string type, int[] numbers)[] ItemChecks =
+	{
+		("Weapon", new[] { 1, 6, 4, 8, 5, 2, 7, 12 }),
+		("Armor", new[] { 2, 3, 1, 4, 5 }),
+		("Food", new[] { 6, 7 }),
+		("Miscellany", new[] { 9, 14, 13 }),
+	};
+
 	static readonly League[] QuickLeagues = { League.MOUSE5, League.RABBIT5, League.HORSE5, League.BUFFALO5, League.ELEPHANT5, League.FOX5, League.WOLF5, League.LION5, League.BEAR5, League.DRAGON5 };
 
 	// A button of the scene: its collider, its property, and a tap that hands the property to the method.
@@ -22,6 +30,33 @@ public static class LobbyViewsScene
 	{
 		button.GetComponent<BoxCollider2D>();
 		return LobbyGoodsScene.Click(button.GetComponent<ArchTweenButton>().onClick, button, (MonoBehaviour)target, method);
+	}
+
+	// A button of the scene whose tap calls the method with no argument.
+	static void Press(Transform button, MonoBehaviour target, string method)
+	{
+		button.GetComponent<BoxCollider2D>();
+		button.GetComponent<ArchTweenButton>().onClick.Add(new EventDelegate(target, method));
+	}
+
+	// The item list's type buttons and their check boxes, a radio group a type from the given one, the first of each checked as the scene starts.
+	static void CheckBoxes(Component list, int group)
+	{
+		for (int i = 0; i < ItemChecks.Length; i++)
+		{
+			Button(list.transform.Find("CheckButtons/BigType_0" + (i + 1)), list, "SetupItemDetailType").optionNumber = i + 1;
+			foreach (int number in ItemChecks[i].numbers)
+			{
+				Transform check = list.transform.Find(string.Format("CheckButtons/Check_{0}/Check_{0}_{1}/Collider", ItemChecks[i].type, number));
+				check.GetComponent<BoxCollider2D>();
+				UIToggle toggle = check.GetComponent<UIToggle>();
+				toggle.group = group + i;
+				toggle.Set(number == ItemChecks[i].numbers[0], false);
+				ButtonProperty property = LobbyGoodsScene.Click(toggle.onChange, check, (MonoBehaviour)list, "ToggleCheckBox");
+				property.optionText = ItemChecks[i].type;
+				property.optionNumber = number;
+			}
+		}
 	}
 
 	// The search rows of an item list, numbered in their order.
@@ -51,11 +86,26 @@ public static class LobbyViewsScene
 				Button(c.transform.Find("Tabs/" + DictionaryViews[i].name), c, "OnSelctTab").optionText = DictionaryViews[i].name.ToLower();
 			}
 		});
-		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewItem), SearchRows);
+		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewItem), c =>
+		{
+			SearchRows(c);
+			CheckBoxes(c, 1);
+		});
 		EngineHost.SetSceneFields(typeof(PresetItemListView), c =>
 		{
+			UnityEngine.Object.DestroyImmediate(((PresetItemListView)c).preset.gameObject);
 			((PresetItemListView)c).preset = Lobby_Panel<Lobby_MainMenu>.inst.transform.Find("Containers/Dictionary/Preset").GetComponent<LobbyDictionaryViewPreset>();
 			SearchRows(c);
+			CheckBoxes(c, 1 + ItemChecks.Length);
+		});
+		EngineHost.SetSceneFields(typeof(LobbyItemView), c =>
+		{
+			UIWrapContent grid = c.transform.Find("HighRank/Grid").GetComponent<UIWrapContent>();
+			grid.hideInactive = true;
+			for (int i = 0; i < 5; i++)
+			{
+				grid.transform.Find("HighRankItem_" + (i + 1)).localPosition = new Vector3(i * grid.itemSize, 0f, 0f);
+			}
 		});
 		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewMap), c => GameDB.fieldType.FindAll().ForEach(f => Button(c.transform.Find("Fields/" + f.code), c, "OnClick").optionNumber = f.code));
 		EngineHost.SetSceneFields(typeof(LobbyDictionaryViewPreset), c =>
@@ -74,7 +124,10 @@ public static class LobbyViewsScene
 				preset.groupTabs.Add(tab);
 				preset.groupNames.Add(tab.transform.Find("Label").GetComponent<UILabel>());
 				preset.options.Add(c.transform.Find("Options/Option_" + i).gameObject);
+				Press(c.transform.Find("Options/Option_" + i + "/Rename"), preset, "OnClickGroupNameEditor");
+				Press(c.transform.Find("Options/Option_" + i + "/Reset"), preset, "OnClickResetGroup");
 			}
+			Press(preset.addPresetGroupButton, preset, "OnClickAddGroup");
 		});
 		EngineHost.SetSceneFields(typeof(LeagueView), c =>
 		{

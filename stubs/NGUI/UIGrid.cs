@@ -27,8 +27,18 @@ public class UIGrid : UIWidgetContainer
 				list.Add(child);
 		}
 		if (onCustomSort != null)
-			list.Sort(onCustomSort);
+			Sort(list, onCustomSort);
 		return list;
+	}
+
+	internal static void Sort(List<Transform> list, Comparison<Transform> compare)
+	{
+		List<Transform> order = new List<Transform>(list);
+		list.Sort((a, b) =>
+		{
+			int c = compare(a, b);
+			return c != 0 ? c : order.IndexOf(a).CompareTo(order.IndexOf(b));
+		});
 	}
 
 	public virtual void Reposition()
@@ -79,17 +89,17 @@ public class UITable : UIWidgetContainer
 		switch (sorting)
 		{
 			case Sorting.Alphabetic:
-				list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+				UIGrid.Sort(list, (a, b) => string.CompareOrdinal(a.name, b.name));
 				break;
 			case Sorting.Horizontal:
-				list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
+				UIGrid.Sort(list, (a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
 				break;
 			case Sorting.Vertical:
-				list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
+				UIGrid.Sort(list, (a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
 				break;
 			case Sorting.Custom:
 				if (onCustomSort != null)
-					list.Sort(onCustomSort);
+					UIGrid.Sort(list, onCustomSort);
 				break;
 		}
 		return list;

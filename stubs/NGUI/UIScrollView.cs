@@ -208,6 +208,7 @@ public class UIWrapContent : MonoBehaviour
 	public bool cullContent = true;
 	public int minIndex;
 	public int maxIndex;
+	public bool hideInactive;
 	public OnInitializeItem onInitializeItem;
 
 	protected bool mFirstTime = true;
@@ -243,20 +244,24 @@ public class UIWrapContent : MonoBehaviour
 		CacheScrollView();
 		mChildren.Clear();
 		for (int i = 0; i < transform.childCount; i++)
-			mChildren.Add(transform.GetChild(i));
+		{
+			Transform t = transform.GetChild(i);
+			if (!hideInactive || t.gameObject.activeInHierarchy)
+				mChildren.Add(t);
+		}
 	}
 
 	public void SortAlphabetically()
 	{
 		CollectChildren();
-		mChildren.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		UIGrid.Sort(mChildren, (a, b) => string.CompareOrdinal(a.name, b.name));
 		ResetChildPositions();
 	}
 
 	public void SortAlphabeticallyReverse()
 	{
 		CollectChildren();
-		mChildren.Sort((a, b) => string.CompareOrdinal(b.name, a.name));
+		UIGrid.Sort(mChildren, (a, b) => string.CompareOrdinal(b.name, a.name));
 		ResetChildPositions();
 	}
 
@@ -264,9 +269,9 @@ public class UIWrapContent : MonoBehaviour
 	{
 		CollectChildren();
 		if (mHorizontal)
-			mChildren.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
+			UIGrid.Sort(mChildren, (a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
 		else
-			mChildren.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
+			UIGrid.Sort(mChildren, (a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
 		ResetChildPositions();
 	}
 

@@ -188,6 +188,8 @@ public class LobbyCharacterTests
 	{
 		LobbyTests.EnterLobby();
 		LobbyMoreTests.AdminGrant();
+		OpenDetail(6);
+		GameHost.Tap(Detail + "/BackPage");
 		OpenDetail(1);
 		TapSkin(102);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/PurchaseView").activeInHierarchy, 5f), GameHost.Screen());
@@ -198,6 +200,10 @@ public class LobbyCharacterTests
 		TapSkin(102);
 		GameHost.Tap(Detail + "/spriteEntry");
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.lobby.EnterCharacter.activeCharacterSkinType == 102, 5f), Popup());
+		LobbyTests.TapPopupButton();
+		TapSkin(101);
+		GameHost.Tap(Detail + "/spriteEntry");
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.lobby.EnterCharacter.activeCharacterSkinType == 101, 5f), Popup());
 	}
 
 	static void TapSkin(int skin)
@@ -276,7 +282,7 @@ public class LobbyCharacterTests
 		Assert.True(EngineHost.FindByPath(Preset + "/itemContainer/Slot_2/Info").activeSelf);
 
 		int gold = User.gold;
-		GameHost.Send(Preset, "OnClickAddGroup");
+		GameHost.Tap(Preset + "/addPresetGroupButton");
 		GameHost.RunFor(0.6f);
 		Assert.Contains("300", Popup());
 		TypeInPopup("bitch");
@@ -290,14 +296,14 @@ public class LobbyCharacterTests
 		Assert.True(EngineHost.FindByPath(Preset + "/GroupTabs/Tab_1").activeSelf);
 		LobbyTests.TapPopupButton();
 
-		GameHost.Send(Preset, "OnClickGroupNameEditor");
+		GameHost.Tap(Preset + "/Options/Option_0/Rename");
 		TypeInPopup("", OkButton);
 		Assert.True(GameHost.RunUntil(() => Popup().Contains("Enter 2 to 8 characters."), 5f), Popup());
 		LobbyTests.TapPopupButton();
 		TypeInPopup("Armor", OkButton);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Preset + "/GroupTabs/Tab_0/Label").GetComponent<UILabel>().text == "Armor", 5f), Popup());
 		LobbyTests.TapPopupButton();
-		GameHost.Send(Preset, "OnClickResetGroup");
+		GameHost.Tap(Preset + "/Options/Option_0/Reset");
 		GameHost.RunFor(0.6f);
 		GameHost.Tap(OkButton);
 		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PresetGroups[0].presets.Count == 0, 5f), Popup());

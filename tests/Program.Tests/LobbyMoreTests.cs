@@ -151,7 +151,15 @@ public class LobbyMoreTests
 			{
 				Assert.Equal(GameDB.monster.FindClassAll().FindAll(m => m.monsterClass != 0).Count, Cards(Dictionary + "/Monster").Length);
 			}
-			for (int entry = 0; entry < 2; entry++)
+			if (page.tab == "Item")
+			{
+				foreach (WeaponType weapon in new[] { WeaponType.BOW, WeaponType.GUN, WeaponType.BLADE })
+				{
+					GameHost.Tap(Dictionary + "/Item/CheckButtons/Check_Weapon/Check_Weapon_" + (int)weapon + "/Collider");
+					Assert.Contains(GameDB.item.FindItemsByTypes(ItemType.NONE, weapon)[0].GetDicItemName(), Entry(Dictionary + "/Item", 0).transform.Find("Label_Name").GetComponent<UILabel>().text);
+				}
+			}
+			for (int entry = 1; entry >= 0; entry--)
 			{
 				LobbyTests.TapObject(Entry(Dictionary + "/" + page.tab, entry));
 				if (page.popup == null)
@@ -161,6 +169,12 @@ public class LobbyMoreTests
 					continue;
 				}
 				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/" + page.popup).activeInHierarchy, 5f), GameHost.Screen());
+				if (page.tab == "Item")
+				{
+					GameHost.RunFor(0.3f);
+					HighRankInfo[] made = Array.FindAll(LobbyTests.All<HighRankInfo>(), h => h.gameObject.activeInHierarchy);
+					Assert.Equal(GameDB.item.FindItemsByTypes(ItemType.NONE, WeaponType.BLADE)[entry].GetSynthesizableItems().ConvertAll(i => i.GetItemColorName()), Array.ConvertAll(made, h => h.transform.Find("Label_Name").GetComponent<UILabel>().text));
+				}
 				GameHost.Send(LobbyTests.Popup, "OnClickClose");
 				GameHost.RunFor(0.3f);
 			}
