@@ -182,7 +182,7 @@ public class LobbyCharacterTests
 		Assert.Equal(CharacterStatus.NORMAL, Lobby.inst.lobby.EnterCharacter.characterStatus);
 	}
 
-	// The detail page lists the class's skins that are not owned yet: one bought there is worn and sent as the entry's skin.
+	// The list reaches the sixth character; the detail page lists the class's skins that are not owned yet: one bought there is worn and sent as the entry's skin, and the default one can be chosen again.
 	[Fact]
 	public void SkinBoughtOnTheDetailPageBecomesTheEntrySkin()
 	{

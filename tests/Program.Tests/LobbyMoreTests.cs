@@ -135,7 +135,7 @@ public class LobbyMoreTests
 		Assert.Contains(Lobby.inst.user.PlayUser.nickname, GameHost.Screen().Substring(GameHost.Screen().IndexOf("Top100")));
 	}
 
-	// Each page of the dictionary opens two of its entries in their popups.
+	// Each page of the dictionary opens two of its entries in their popups; the item page lists the weapon type its check box picks, and an item's popup the items made from it.
 	[Fact]
 	public void DictionaryPagesOpenTheirEntries()
 	{
