@@ -634,7 +634,7 @@ namespace Server
 			}
 			int players = room.Players.Count(x => !x.Observer);
 			int league = data.LeagueOf(u.leaguePoint);
-			int gainedRp = room.PlayMode == PlayMode.RANK ? Math.Max(-u.leaguePoint, (players / 2 - p.Rank) * 10 + p.Kills * 5) : 0;
+			int gainedRp = room.PlayMode == PlayMode.RANK || room.PlayMode == PlayMode.NORMAL && league <= Api.ELEPHANT1 ? Math.Max(-u.leaguePoint, (players / 2 - p.Rank) * 10 + p.Kills * 5) : 0;
 			int gold = room.PlayMode == PlayMode.SCENARIO ? 0 : Math.Max(10, (players - p.Rank + 1) * 10 + p.Kills * 20);
 			int bearpoint = p.Rank == 1 ? 10 : 2;
 			int exp = room.PlayMode == PlayMode.SCENARIO ? 0 : (players - p.Rank + 1) * 5;
@@ -693,7 +693,7 @@ namespace Server
 				q.progress = Math.Min(q.goal, q.progress + QuestGain(room, p, q.questType));
 			}
 			u.bestLeaguePoint = Math.Max(u.bestLeaguePoint, u.leaguePoint);
-			u.records.Add(new BattleRecordState { battleNum = store.NextNum(), playMode = room.PlayMode, characterClass = p.CharacterClass, rank = p.Rank, killCount = p.Kills, rankPoint = u.leaguePoint, endMicros = Micros.Now(), playSeconds = (Micros.Now() - room.StartMicros) / (double)Micros.Second, players = players, skinType = p.SkinType, level = p.Level, killer = p.KilledBy, monsterKills = p.MonsterKills });
+			u.records.Add(new BattleRecordState { battleNum = store.NextNum(), playMode = room.PlayMode, characterClass = p.CharacterClass, rank = p.Rank, killCount = p.Kills, rankPoint = u.leaguePoint, endMicros = Micros.Now(), playSeconds = (Micros.Now() - room.StartMicros) / (double)Micros.Second, players = players, skinType = p.SkinType, level = p.Level, killer = p.KilledBy, monsterKills = p.MonsterKills, ability = AbilityView(p) });
 			u.lastBattleResult = new JObject
 			{
 				["rnk"] = p.Rank,

@@ -152,7 +152,13 @@ namespace Server
 				["dfn"] = Defence(p),
 				["dead"] = p.Dead,
 				["iau"] = false,
+				["fam"] = new JArray(data.Rows("battle", "masteryRank").Select(m => (int)m["wpt"]).Distinct().Select(t => FamiliarityView(t, p.Familiarity.TryGetValue(t, out float f) ? f : 0))),
 			};
+		}
+
+		private JObject FamiliarityView(int weaponType, float familiarity)
+		{
+			return new JObject { ["wtp"] = weaponType, ["bfy"] = familiarity, ["afy"] = 0, ["mrk"] = data.MasteryGrade(weaponType, familiarity) };
 		}
 
 		private JObject FieldCharacterView(Room room, Player p)
@@ -183,7 +189,7 @@ namespace Server
 				["ssl"] = new JArray(PlayerSkills(p).Select(id => SkillStatusView(p, id))),
 				["mfi"] = new JArray(p.Found.Select(ItemView)),
 				["eif"] = new JObject(room.Players.Where(x => x != p && !x.Observer).Select(x => new JProperty(x.Nickname, EnemyView(x, p)))),
-				["wvg"] = new JArray(p.Familiarity.Select(f => new JObject { ["wtp"] = f.Key, ["bfy"] = f.Value, ["afy"] = 0, ["mrk"] = data.MasteryGrade(f.Key, f.Value) })),
+				["wvg"] = new JArray(p.Familiarity.Select(f => FamiliarityView(f.Key, f.Value))),
 				["prp"] = new JArray(),
 			};
 		}

@@ -41,7 +41,7 @@ namespace Server
 
 	public partial class Api
 	{
-		private const int ELEPHANT1 = 25;
+		public const int ELEPHANT1 = 25;
 
 		private SeatState BuyFailedProducts(UserState u, SeatState seat)
 		{

@@ -88,7 +88,7 @@ namespace Server
 					u.credit += data.DuplicateCredit(prize);
 				}
 				one["rg"] = prize;
-				one["cbr"] = 0;
+				one["cbr"] = 1;
 				results.Add(one);
 			}
 			return new JObject { ["rs"] = results };

@@ -8,6 +8,7 @@ namespace Server
 	public partial class Api
 	{
 		private const int AUTH_NONE = 0;
+		private const long VALIDATION_CODE_LIFETIME = 180 * Micros.Second;
 
 		private JObject LoginResult(UserState u, SessionState s)
 		{
@@ -235,11 +236,12 @@ namespace Server
 			{
 				UserState u = Self(c);
 				u.validationCode = Random.Shared.Next(10000000, 99999999).ToString();
+				u.validationMicros = Micros.Now();
 				return new JObject { ["validationCode"] = u.validationCode };
 			});
 			On("GET", "/users/{u}/receiveValidationCode/{code}", c =>
 			{
-				UserState from = store.Users.Values.FirstOrDefault(x => x.validationCode != null && x.validationCode == c.Arg("code") && x.userNum != c.User.userNum);
+				UserState from = store.Users.Values.FirstOrDefault(x => x.validationCode != null && x.validationCode == c.Arg("code") && x.userNum != c.User.userNum && Micros.Now() - x.validationMicros <= VALIDATION_CODE_LIFETIME);
 				if (from == null)
 				{
 					return new JObject { ["success"] = false };

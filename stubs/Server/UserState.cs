@@ -124,6 +124,7 @@ namespace Server
 		public int level;
 		public string killer;
 		public int monsterKills;
+		public JObject ability;
 	}
 
 	public class UserState
@@ -166,6 +167,7 @@ namespace Server
 		public long restrictionEndMicros;
 		public bool hideLeague;
 		public string validationCode;
+		public long validationMicros;
 		public string iapToken;
 		public long miniLeagueGroup;
 		public int miniLeagueTier;
@@ -270,9 +272,11 @@ namespace Server
 		public const long Second = 1000000;
 		public const long Day = 86400 * Second;
 
+		public static long Shift;
+
 		public static long Now()
 		{
-			return (DateTime.UtcNow - DateTime.UnixEpoch).Ticks / 10;
+			return (DateTime.UtcNow - DateTime.UnixEpoch).Ticks / 10 + Shift;
 		}
 
 		public static long Of(DateTime utc)

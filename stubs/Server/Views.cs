@@ -167,11 +167,13 @@ namespace Server
 			return new JObject
 			{
 				["gm"] = r.playMode,
+				["bd"] = r.endMicros,
 				["pts"] = r.playSeconds,
 				["rnk"] = r.rank,
 				["pls"] = r.players,
 				["cst"] = r.skinType,
 				["clv"] = r.level,
+				["cab"] = r.ability,
 				["psk"] = 0,
 				["inv"] = new JArray(),
 				["knn"] = r.killer,
