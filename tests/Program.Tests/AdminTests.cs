@@ -80,6 +80,15 @@ public class AdminTests : IDisposable
 		GameHost.RunFor(0.6f);
 	}
 
+	// The league tapped in the admin panel's league box.
+	static void PickLeague(League league)
+	{
+		GameHost.Tap(Admin + "/leagueBox/SeletedBox");
+		GameHost.RunFor(0.3f);
+		LobbyTests.TapObject(Array.Find(LobbyTests.All<UILabel>(), l => l.text == league.GetLocalizationName() && l.transform.parent.parent.name == "Container").transform.parent.Find("Bg").gameObject);
+		LeagueChanged(league);
+	}
+
 	[Fact]
 	public void AdminPanelOfADebugBuildEditsTheUserOnTheServer()
 	{
@@ -96,13 +105,11 @@ public class AdminTests : IDisposable
 
 		GameHost.Tap(Admin + "/QuickLeague/FOX5");
 		LeagueChanged(League.FOX5);
-		GameHost.Tap(Admin + "/leagueBox/SeletedBox");
-		GameHost.RunFor(0.3f);
-		LobbyTests.TapObject(Array.Find(LobbyTests.All<UILabel>(), l => l.text == League.FOX3.GetLocalizationName() && l.transform.parent.parent.name == "Container").transform.parent.Find("Bg").gameObject);
-		LeagueChanged(League.FOX3);
+		PickLeague(League.FOX3);
 		Assert.False(EngineHost.FindByPath(Admin + "/leagueBox/Container").activeSelf);
 
 		Do("OnClickHideLeague", null, "배치 상태로 변경 완료.");
+		PickLeague(League.NONE);
 
 		Do("OnClickKillEnterCharacter", null, "출전 캐릭 사망 완료");
 		Do("OnClickEnterCharRevival", null, "출전 캐릭 부활 완료");

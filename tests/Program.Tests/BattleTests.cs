@@ -58,6 +58,8 @@ public class BattleTests
 	public void NormalMatchingCanBeCancelledAndThenMatchesIntoARound()
 	{
 		LobbyTests.EnterLobby();
+		MatchingTests.Edit(100);
+		Assert.Equal(League.MOUSE4, Lobby.inst.user.PlayUser.league);
 		OpenReadyView("Normal");
 		ButtonProperty start = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>().buttons.btnStartRight.GetComponent<ButtonProperty>();
 		GameHost.Send(Ready, "OnClickStart", start);
@@ -76,6 +78,10 @@ public class BattleTests
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.None && Ingame_Panel<Ingame_Basic>.inst != null, 20f), GameHost.Screen());
 		GameHost.Send(Basic, "OnClickGiveUp");
 		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
+		GameHost.RunFor(2f);
+		GameHost.Send(GameOver, "OnClickEnd");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/RankDownEffect/Label_RankDown_Desc").GetComponent<UILabel>().text.Length > 0, 15f), GameHost.Screen());
+		Assert.Equal(LocalizationDB.StringFormat("{0}리그로 강등되었습니다!", League.MOUSE5.GetLocalizationName()), EngineHost.FindByPath("UIRoot/RankDownEffect/Label_RankDown_Desc").GetComponent<UILabel>().text);
 	}
 
 	[Fact]

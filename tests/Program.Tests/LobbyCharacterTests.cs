@@ -31,6 +31,7 @@ public class LobbyCharacterTests
 	public void InjectionsRaiseTheExperienceThenThePromotionRaisesTheGrade()
 	{
 		LobbyTests.EnterLobby();
+		int gold = Lobby.inst.user.PlayUser.gold;
 		OpenDetail(1);
 		GameHost.Tap(Detail + "/classContainer/Promotion");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(PromotionPopup).activeInHierarchy, 5f), GameHost.Screen());
@@ -46,6 +47,7 @@ public class LobbyCharacterTests
 		Assert.True(GameHost.RunUntil(() => popup.resultObject.activeSelf, 5f), GameHost.Screen());
 		Assert.Equal(75, Owned(1).enhanceExp);
 		Assert.Equal("75", popup.enhanceExp.text);
+		Assert.Equal(gold - 300, Lobby.inst.user.PlayUser.gold);
 
 		GameHost.Send(PromotionPopup, "OnClickClose");
 		GameHost.RunFor(0.5f);
@@ -65,6 +67,16 @@ public class LobbyCharacterTests
 		Assert.True(GameHost.RunUntil(() => Owned(1).characterGrade == CharacterGrade.TWO_STAR, 5f));
 		Assert.Equal(0, Owned(1).enhanceExp);
 		Assert.Equal(CharacterGrade.TWO_STAR, Lobby.inst.lobby.EnterCharacter.characterGrade);
+		Assert.Equal(gold - 400, Lobby.inst.user.PlayUser.gold);
+
+		GameHost.Tap(Detail + "/classContainer/Promotion");
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(PromotionPopup).activeInHierarchy, 5f), GameHost.Screen());
+		for (int i = 0; i <= (gold - 400) / 100; i++)
+		{
+			GameHost.Send(PromotionPopup, "OnClickPlus");
+		}
+		Assert.Equal(((gold - 400) / 100).ToString(), popup.expInjectionCount.text);
+		Assert.True(GameHost.RunUntil(() => LobbyTests.SmallPopup().Contains("Not enough gold."), 5f), LobbyTests.SmallPopup());
 	}
 
 	// The small popup's part of the screen: its line and the deeper lines under it.
@@ -333,6 +345,18 @@ public class LobbyCharacterTests
 		GameHost.Send(Setting, "OnClickGetDevice");
 		TypeInPopup(code == "12345678" ? "87654321" : "12345678", OkButton);
 		Assert.True(GameHost.RunUntil(() => Popup().Contains("The code is wrong"), 5f), Popup());
+		LobbyTests.TapPopupButton();
+		Server.Micros.Shift = 181 * Server.Micros.Second;
+		try
+		{
+			GameHost.Send(Setting, "OnClickGetDevice");
+			TypeInPopup(code, OkButton);
+			Assert.True(GameHost.RunUntil(() => Popup().Contains("The code is wrong"), 5f), Popup());
+		}
+		finally
+		{
+			Server.Micros.Shift = 0;
+		}
 		LobbyTests.TapPopupButton();
 		GameHost.Send(Setting, "OnClickGetDevice");
 		TypeInPopup(code, OkButton);

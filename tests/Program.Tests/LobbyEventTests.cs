@@ -77,7 +77,7 @@ public class LobbyEventTests
 	const string Quest = LobbyTests.Popup + "/Quest";
 
 	// A round against AI from a single room: given up at once, it still counts as a finished single-mode game.
-	static void PlaySingleRoundAgainstAi()
+	internal static void PlaySingleRoundAgainstAi()
 	{
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Root + "BigPopupPanel/MatchingReadyView").activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
@@ -121,6 +121,7 @@ public class LobbyEventTests
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Quest).activeInHierarchy, 5f), GameHost.Screen());
 		GameHost.Tap(Quest + "/Tabs/TUTORIAL");
 		Assert.True(GameHost.RunUntil(() => QuestItem(7) != null, 5f), GameHost.Screen());
+		Assert.Equal(LeagueTypeDetail.MOUSE.GetLocalizationName() + " (2/3)", QuestItem(7).GetComponentInParent<GrowthQuest>().desc.text);
 		Assert.Equal("Obtained", QuestButton(7));
 		Assert.Equal("Obtained", QuestButton(6));
 		Assert.Equal("Incomplete", QuestButton(5));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BlackSurvival;
 using BlackSurvival.Model;
 using UnityEngine;
@@ -122,11 +123,17 @@ public class LobbyMoreTests
 	public void LeagueShowsRecordsAndTheTop100WithMyRank()
 	{
 		LobbyTests.EnterLobby();
+		LobbyEventTests.PlaySingleRoundAgainstAi();
 		const string League = LobbyTests.Popup + "/LeagueView";
 		GameHost.Send(LobbyTests.Home, "OnLeagueClick");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(League).activeInHierarchy, 5f), GameHost.Screen());
 		GameHost.RunFor(1f);
 		Assert.True(EngineHost.FindByPath(League + "/RecentRecord").activeInHierarchy);
+		const string Record = League + "/RecentRecord/RecordListScroll/ListTable/RecordItem(Clone)";
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Record) != null, 5f), GameHost.Screen());
+		Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd"), EngineHost.FindByPath(Record + "/Summary/GameTime/GameStartTime").GetComponent<UILabel>().text);
+		GameHost.Tap(Record);
+		Assert.StartsWith(LocalizationDB.Dynamic("공격") + ": ", EngineHost.FindByPath(Record + "/Detail/DetailInfo/Attack").GetComponent<UILabel>().text);
 		GameHost.Tap(League + "/Tab/TotalRecord");
 		Assert.True(EngineHost.FindByPath(League + "/TotalRecord").activeInHierarchy);
 		GameHost.Tap(League + "/Tab/Top100");
@@ -161,6 +168,13 @@ public class LobbyMoreTests
 					continue;
 				}
 				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/" + page.popup).activeInHierarchy, 5f), GameHost.Screen());
+				if (page.tab == "Monster")
+				{
+					List<UISprite> places = GameDB.fieldType.FindAll().FindAll(f => f.code <= 22).ConvertAll(f => EngineHost.FindByPath(LobbyTests.Popup + "/MonsterView/Obj_Map_List/Spr_Map_" + f.MapCode).GetComponent<UISprite>());
+					Assert.Equal(22, places.Count);
+					Assert.Contains(places, m => m.color == Color.white);
+					Assert.Contains(places, m => m.color == Color.gray);
+				}
 				GameHost.Send(LobbyTests.Popup, "OnClickClose");
 				GameHost.RunFor(0.3f);
 			}
