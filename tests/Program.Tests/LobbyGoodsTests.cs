@@ -82,19 +82,33 @@ public class LobbyGoodsTests
 		LobbyTests.EnterLobby();
 		LobbyMoreTests.AdminGrant();
 		User user = Lobby.inst.user.PlayUser;
-		Buy("AC100");
-		Assert.True(GameHost.RunUntil(() => user.accessCode == 100, 10f));
-		GameHost.RunFor(0.6f);
-		LobbyTests.ShowTab(ContainerTab.MysteryPC);
-		Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
-		GameHost.Send(MysteryPC + "/SubViews/Gacha", "StartGacha", MysteryPC + "/SubViews/Gacha/ElevenButton");
-		GameHost.RunFor(0.6f);
-		GameHost.Tap(PopupOk);
-		Assert.True(GameHost.RunUntil(() => LobbyGachaManager.inst.IsOpened(), 5f));
-		DrawUntilResult();
-		Assert.Equal(0, user.accessCode);
-		Assert.True(Active(Gacha + "/Result/Eleven"));
-		Assert.Equal(11, Array.FindAll(LobbyTests.All<GachaResultItem>(), i => i.gameObject.activeInHierarchy && LobbyTests.PathOf(i.transform).Contains("/Eleven/")).Length);
+		GachaResultItem[] duplicates = new GachaResultItem[0];
+		// Prizes owned before are paid in credit; a second draw holds some where the first held none.
+		for (int draw = 0; draw < 2 && duplicates.Length == 0; draw++)
+		{
+			if (draw > 0)
+			{
+				GameHost.Send(Gacha + "/Result", "CloseGacha");
+				Assert.True(GameHost.RunUntil(() => !LobbyGachaManager.inst.IsOpened(), 5f));
+			}
+			Buy("AC100");
+			Assert.True(GameHost.RunUntil(() => user.accessCode == 100, 10f));
+			GameHost.RunFor(0.6f);
+			LobbyTests.ShowTab(ContainerTab.MysteryPC);
+			Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
+			GameHost.Send(MysteryPC + "/SubViews/Gacha", "StartGacha", MysteryPC + "/SubViews/Gacha/ElevenButton");
+			GameHost.RunFor(0.6f);
+			GameHost.Tap(PopupOk);
+			Assert.True(GameHost.RunUntil(() => LobbyGachaManager.inst.IsOpened(), 5f));
+			DrawUntilResult();
+			Assert.Equal(0, user.accessCode);
+			Assert.True(Active(Gacha + "/Result/Eleven"));
+			GachaResultItem[] cards = Array.FindAll(LobbyTests.All<GachaResultItem>(), i => i.gameObject.activeInHierarchy && LobbyTests.PathOf(i.transform).Contains("/Eleven/"));
+			Assert.Equal(11, cards.Length);
+			duplicates = Array.FindAll(cards, i => i.transform.Find("CreditEffect").gameObject.activeSelf);
+		}
+		Assert.NotEmpty(duplicates);
+		Assert.All(duplicates, i => Assert.Matches("^\\+[1-9]", i.transform.Find("CreditEffect/Shutter/Reward/Label").GetComponent<UILabel>().text));
 	}
 
 	static LobbyGoodsCard Card(string view, string name)
