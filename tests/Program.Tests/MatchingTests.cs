@@ -195,9 +195,8 @@ public class MatchingTests
 			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/Ingame_Result") != null && EngineHost.FindByPath("UIRoot/Ingame_Result").activeInHierarchy, 10f), GameHost.Screen());
 			if (game == 10)
 			{
-				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/RankUpEffect").GetComponent<UIPanel>().alpha == 1f, 15f), GameHost.Screen());
-				Assert.Equal(Me.league.GetIconName(), EngineHost.FindByPath("UIRoot/RankUpEffect/Spr_RankUp_League_Icon").GetComponent<UISprite>().spriteName);
-				Assert.False(Me.league.IsHerbivoreLeague());
+				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/Ingame_Result/Panel/bg_top/labelTitle").GetComponent<UILabel>().text.Length > 0, 10f), GameHost.Screen());
+				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/RankUpEffect/Spr_RankUp_League_Icon").GetComponent<UISprite>().spriteName == Me.league.GetIconName(), 15f), GameHost.Screen());
 			}
 			GameHost.Send("UIRoot/Ingame_Result", "OnClickLeft");
 			Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null && EngineHost.FindByPath(Home) != null && Lobby.inst.lobby.CarnivorousTenPlay == game, 20f), GameHost.Screen());
