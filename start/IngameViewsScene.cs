@@ -1,4 +1,4 @@
-// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, equipment, navigator, rest, stance, corpse, chat, hacking, the enemy panel on the battle view and the observer views.
+// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, start weapon and its tooltip's button, equipment, navigator, rest, stance, the main collider, corpse, chat, hacking, the enemy panel on the battle view and the observer views and event pop-ups.
 using System;
 using System.Collections;
 using BlackSurvival.Model;
@@ -73,6 +73,8 @@ public static class IngameViewsScene
 			((BloodEffect)c).Back = Off(c.transform, "Back_{0:00}", 2);
 		});
 		EngineHost.SetSceneFields(typeof(PanelStartWeapon), c => ((PanelStartWeapon)c).weaponItemViews.AddRange(Rows<StartWeaponView>(c.transform, "Weapon_{0:00}", 6)));
+		EngineHost.SetSceneFields(typeof(PanelTooltip), c => EventDelegate.Add(((PanelTooltip)c).button.GetComponent<UIButton>().onClick, ((PanelTooltip)c).OnClickButton));
+		EngineHost.SetSceneFields(typeof(Ingame_MainCollider), c => EventDelegate.Add(c.GetComponent<UIButton>().onClick, ((Ingame_MainCollider)c).OnClickCloseCollider));
 		EngineHost.SetSceneFields(typeof(Ingame_CharInfo), c => Numbers(c.transform, "Info/Equip_{0}", 6, 1));
 		EngineHost.SetSceneFields(typeof(Ingame_TreeNavigator), c =>
 		{
@@ -101,6 +103,7 @@ public static class IngameViewsScene
 				CharacterStanceButton button = c.transform.Find("Stance_" + stance).GetComponent<CharacterStanceButton>();
 				button.stance = stance;
 				((Ingame_Stance)c).stanceButtons.Add(button);
+				EventDelegate.Add(button.GetComponent<UIButton>().onClick, () => ((Ingame_Stance)c).OnClickChangeStance(button.stance));
 			}
 		});
 		EngineHost.SetSceneFields(typeof(Ingame_Corpse), c =>
@@ -122,6 +125,7 @@ public static class IngameViewsScene
 		});
 		EngineHost.SetSceneFields(typeof(BattleCharacter), c => c.gameObject.AddComponent<Ingame_EnemyInfo>());
 		EngineHost.SetSceneFields(typeof(ObserverCorpse), c => ((ObserverCorpse)c).items.AddRange(Rows<ObserverCorpseItem>(c.transform, "ItemParent/Inven_{0:00}", 12)));
+		EngineHost.SetSceneFields(typeof(Observer_EffectUI), c => ((Observer_EffectUI)c).eventStats = Rows<ObserverEventEffect>(c.transform, "EventStat_{0:00}", 4));
 		EngineHost.SetSceneFields(typeof(ObserverUserUI), c =>
 		{
 			ObserverUserUI ui = (ObserverUserUI)c;
