@@ -40,12 +40,6 @@ public class IngamePanelManager : Singleton<IngamePanelManager>
 
     public void openPopupPanel(Ingame_Panel_Interface targetPanel)
     {
-        foreach (Ingame_Panel_Interface panel in panelList.ToArray())
-        {
-            if (panel == targetPanel || panel.IsStaticPanel()) continue;
-            if (panel.IsClosable() && panel.IsOpened()) { panel.close(); }
-        }
-
         targetPanel.open();
         openedPanel = targetPanel;
 
