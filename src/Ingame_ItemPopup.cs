@@ -1213,9 +1213,9 @@ public class Ingame_ItemPopup : Ingame_Panel<Ingame_ItemPopup>
             "보급아이템 줍기! 두근두근..",
             () =>
             {
-                if (handOneItem != null)
+                if (playerAddItem != null)
                 {
-                    FieldItem desc = (FieldItem)handOneItem.DeepCopy();
+                    FieldItem desc = (FieldItem)playerAddItem.DeepCopy();
                     Ingame_Socket.Instance.GetSupplyItem(desc);
                 }
                 else
