@@ -21,7 +21,7 @@ public class BattleMoreTests
 			CharacterStance next = Ingame.inst.player.fieldCharacter.characterStance == CharacterStance.HIDE ? CharacterStance.ATTACK : CharacterStance.HIDE;
 			GameHost.Send(Basic, "OnClickChangeStanceBtn");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Stance>.inst.IsOpened(), 5f), GameHost.Screen());
-			GameHost.Send("UIRoot/Ingame_Stance", "OnClickChangeStance", next);
+			GameHost.Tap("UIRoot/Ingame_Stance/Stance_" + next);
 			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.fieldCharacter.characterStance == next, 10f), GameHost.Screen());
 		}
 		finally

@@ -130,6 +130,10 @@ public class BattleTests
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
 		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle, 20f), GameHost.Screen());
 		GameHost.RunFor(3f);
+		GameHost.Tap("UIRoot/PanelTooltip/button");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<PanelStartWeapon>.inst.IsOpened(), 5f), GameHost.Screen());
+		GameHost.Tap("UIRoot/Ingame_MainCollider");
+		Assert.True(GameHost.RunUntil(() => !Ingame_Panel<PanelStartWeapon>.inst.IsOpened(), 5f), GameHost.Screen());
 		int carried = Ingame.inst.player.inventory.FieldItems.Count;
 		bool picked = false;
 		bool attacked = false;

@@ -162,6 +162,13 @@ public class RoundItemTests
 			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
 			MoveTo(1);
 			Gather(101001, 113001, 32004);
+			// Crafting from a found item keeps it in hand under the crafting panel, which a tap beside closes.
+			Assert.True(Enumerable.Range(0, 20).Any(i => SearchFindsItem()), GameHost.Screen());
+			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
+			GameHost.RunFor(1f);
+			Assert.True(Ingame_Panel<Ingame_MakeItem>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED, GameHost.Screen());
+			GameHost.Tap("UIRoot/Ingame_MainCollider");
+			Assert.True(GameHost.RunUntil(() => !Ingame_Panel<Ingame_MakeItem>.inst.IsOpened(), 5f), GameHost.Screen());
 			// The bread given at the start would make the water's sandwich: it is dropped first.
 			OpenCarried(31007);
 			GameHost.Send(ItemPopup, "OnClickDropItem");
