@@ -109,6 +109,7 @@ public class BattleTests
 		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("Start"));
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Observer" && Ingame.inst != null && Ingame.inst.observer != null, 20f), GameHost.Screen());
 		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Observer>.inst != null && PopUpControl.inst != null && GlobalData.ModeStatus == GameMode.PLAYING, 10f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => Array.Exists(MonoBehaviourInstance<Observer_EffectUI>.inst.eventStats, e => e.transform.Find("LabelBack/Label").GetComponent<UILabel>().text != ""), 90f), GameHost.Screen());
 		GameHost.Send("UIRoot/Ingame_Observer", "OnClickGiveUp");
 		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
 		TapPopUpButton("예");
