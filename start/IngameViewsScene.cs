@@ -1,4 +1,4 @@
-// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, start weapon and its tooltip's button, equipment, navigator, rest, stance, the main collider, corpse, chat, hacking, the enemy panel on the battle view and the observer views and event pop-ups.
+// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, start weapon and its tooltip's button, equipment, navigator, rest, stance, the main collider, corpse, chat, hacking, the enemy panel on the battle view and the observer views, event pop-ups and end and result buttons.
 using System;
 using System.Collections;
 using BlackSurvival.Model;
@@ -126,6 +126,13 @@ public static class IngameViewsScene
 		EngineHost.SetSceneFields(typeof(BattleCharacter), c => c.gameObject.AddComponent<Ingame_EnemyInfo>());
 		EngineHost.SetSceneFields(typeof(ObserverCorpse), c => ((ObserverCorpse)c).items.AddRange(Rows<ObserverCorpseItem>(c.transform, "ItemParent/Inven_{0:00}", 12)));
 		EngineHost.SetSceneFields(typeof(Observer_EffectUI), c => ((Observer_EffectUI)c).eventStats = Rows<ObserverEventEffect>(c.transform, "EventStat_{0:00}", 4));
+		EngineHost.SetSceneFields(typeof(Observer_EndEffect), c => EventDelegate.Add(c.transform.Find("Btn_Result").GetComponent<UIButton>().onClick, ((Observer_EndEffect)c).OnClickEnd));
+		EngineHost.SetSceneFields(typeof(Observer_Result), c =>
+		{
+			Observer_Result result = (Observer_Result)c;
+			EventDelegate.Add(result.roulette_btn.GetComponent<UIButton>().onClick, result.OnClickRoulette);
+			EventDelegate.Add(c.transform.Find("BasicResult/Btn_End").GetComponent<UIButton>().onClick, result.OnClickEndLastShow);
+		});
 		EngineHost.SetSceneFields(typeof(ObserverUserUI), c =>
 		{
 			ObserverUserUI ui = (ObserverUserUI)c;
