@@ -339,6 +339,10 @@ public class Ingame_MakeItem : Ingame_Panel<Ingame_MakeItem>
         List<FieldItem> haveItems = new List<FieldItem>();
         haveItems.AddRange(Ingame.inst.player.inventory.FieldItems);
         haveItems.AddRange(Ingame.inst.player.equipments.GetAllItems());
+        if (Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() == Ingame_ItemPopup.PopupType.FindItem && Ingame_Panel<Ingame_ItemPopup>.inst.GetHandItem() != null)
+        {
+            haveItems.Add(Ingame_Panel<Ingame_ItemPopup>.inst.GetHandItem());
+        }
 
         return itemData.CheckMaterialInFieldItems(haveItems);
     }

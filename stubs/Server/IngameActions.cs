@@ -734,8 +734,9 @@ namespace Server
 
 		private JToken Craft(Room room, Player me, int material1, int material2, int target)
 		{
-			ItemState a = OwnByItemCode(me, material1);
-			ItemState b = material1 == material2 ? me.Inventory.FirstOrDefault(i => i.ItemCode == material2 && (i != a || i.Count >= 2)) : OwnByItemCode(me, material2);
+			Func<int, ItemState> own = code => OwnByItemCode(me, code) ?? me.Found.FirstOrDefault(i => i.ItemCode == code);
+			ItemState a = own(material1);
+			ItemState b = material1 == material2 ? me.Inventory.FirstOrDefault(i => i.ItemCode == material2 && (i != a || i.Count >= 2)) : own(material2);
 			if (a == null || b == null)
 			{
 				throw Fail(BattleActionErrorType.LACK_OF_QUANTITY);
@@ -751,6 +752,7 @@ namespace Server
 				if (used.Count <= 0)
 				{
 					Remove(me, used);
+					me.Found.Remove(used);
 				}
 			}
 			ItemState made = new ItemState { Code = room.NextItemCode++, ItemCode = result };
