@@ -205,6 +205,7 @@ public class LobbyCharacterTests
 		OpenDetail(1);
 		TapSkin(102);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/PurchaseView").activeInHierarchy, 5f), GameHost.Screen());
+		Assert.Equal("A second look for Jackie.", EngineHost.FindByPath(LobbyTests.Popup + "/PurchaseView/Right/SkinDesc").GetComponent<UILabel>().text);
 		GameHost.Tap(LobbyTests.Popup + "/PurchaseView/Right/PurchaseButton");
 		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyCharacterDetail>.inst.SkinList.Exists(s => s.characterSkinType == 102 && s.owned), 5f), Popup());
 		LobbyTests.TapPopupButton();
@@ -238,12 +239,14 @@ public class LobbyCharacterTests
 		LobbyStoryView view = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<LobbyStoryView>();
 		Assert.True(view.tabs.recordTabCollider.enabled);
 		Assert.True(view.detail.story.gameObject.activeSelf);
+		Assert.StartsWith("[77CAFF]Fiora (002)[-]\nA test subject", ((StoryNoImgType)view.detail.story).contentLabel.text);
 		GameHost.Tap(Diary + "/tabs/recordTabCollider");
 		LobbyRecordButton[] records = Array.FindAll(LobbyTests.All<LobbyRecordButton>(), b => b.gameObject.activeInHierarchy);
 		Assert.Equal(GameDB.character.FindDiaryData(2).size, records.Length);
 		Assert.Equal("Behavior patterns\n(0/3)", EngineHost.FindByPath(Diary + "/list/Exp_Bg_Button 1/label").GetComponent<UILabel>().text);
 		GameHost.Send(Diary, "viewRecord", (int)RecordType.PATTERN);
 		Assert.True(view.detail.record.gameObject.activeSelf);
+		Assert.Equal("Looks for a blunt weapon first and fights with it.", ((StoryImgType)view.detail.record).contentLabel.text);
 		Assert.False(view.list.gameObject.activeSelf);
 
 		GameHost.Send(LobbyTests.Popup, "OnClickClose");
