@@ -151,6 +151,7 @@ public static class LobbyViewsScene
 			{
 				c.transform.Find("Top100/ListScroll/WrapContent").GetChild(i).GetComponent<Top100Item>();
 			}
+			c.transform.Find("TotalRecord/DenyLabel").GetComponent<UILabel>().text = LocalizationDB.Dynamic("Lobby_RUI/Record_Total/Deny");
 		});
 		EngineHost.SetSceneFields(typeof(LobbyQuestView), c =>
 		{
