@@ -64,7 +64,7 @@ namespace Server
 		public int Exp;
 		public int Attack = 10;
 		public int Defence = 2;
-		public int Stance;
+		public int Stance = 1;
 		public int StartWeapon;
 		public bool TookStartEquip;
 		public int Kills;

@@ -18,6 +18,7 @@ public class BattleMoreTests
 		try
 		{
 			Round.Enter(PlayMode.AI);
+			Assert.Equal(CharacterStance.NORMAL, Ingame.inst.player.fieldCharacter.characterStance);
 			CharacterStance next = Ingame.inst.player.fieldCharacter.characterStance == CharacterStance.HIDE ? CharacterStance.ATTACK : CharacterStance.HIDE;
 			GameHost.Send(Basic, "OnClickChangeStanceBtn");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Stance>.inst.IsOpened(), 5f), GameHost.Screen());
