@@ -86,6 +86,8 @@ namespace Server
 						throw Fail(BattleActionErrorType.ALREADY_GOT_START_ITEM);
 					}
 					me.StartWeapon = Int(prm, "weapon");
+					AddToInventory(me, new ItemState { Code = room.NextItemCode++, ItemCode = data.StartWeapon(me.StartWeapon) });
+					me.TookStartEquip = true;
 					return ActionView(room, me);
 				case "takeStartEquip": return TakeStartEquip(room, me, Int(prm, "familiarity"));
 				case "attack": return AttackPlayer(room, me, Str(prm, "enemyUserNick"));

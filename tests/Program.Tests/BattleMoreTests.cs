@@ -48,6 +48,43 @@ public class BattleMoreTests
 		}
 	}
 
+	const int Knife = 13000;
+
+	// On the start field the tooltip opens the start weapons.
+	static void OpenStartWeapons()
+	{
+		GameHost.RunUntil(() => !Ingame_Panel<PanelStartWeapon>.inst.IsOpened() && !Ingame_Panel<PanelStartWeapon>.inst.IsFading(), 5f);
+		GameHost.Tap("UIRoot/PanelTooltip/button");
+		Assert.True(GameHost.RunUntil(() => Ingame_Panel<PanelStartWeapon>.inst.IsOpened(), 5f), GameHost.Screen());
+	}
+
+	static void TapStartWeapon(int itemCode)
+	{
+		GameHost.Tap("UIRoot/PanelStartWeapon/" + Ingame_Panel<PanelStartWeapon>.inst.weaponItemViews.Find(v => v.GetItemCode() == itemCode).name);
+	}
+
+	[Fact]
+	public void StartWeaponsAreNamedAndOneIsGivenIntoTheInventory()
+	{
+		try
+		{
+			Round.GiveUp();
+			Round.Enter(PlayMode.HIDDEN);
+			OpenStartWeapons();
+			Assert.DoesNotContain(Ingame_Panel<PanelStartWeapon>.inst.weaponItemViews, v => string.IsNullOrEmpty(v.transform.Find("Label_Name").GetComponent<UILabel>().text));
+			TapStartWeapon(Knife);
+			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.inventory.HaveItem(Knife), 10f), GameHost.Screen());
+			OpenStartWeapons();
+			TapStartWeapon(12000);
+			Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("이미 시작 아이템을 지급 받았어")), 10f), GameHost.Screen());
+			Assert.False(Ingame.inst.player.inventory.HaveItem(12000));
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+
 	// From the Title into a single room of one's own, waiting for the start.
 	static void EnterWaitingRoom()
 	{
