@@ -49,6 +49,9 @@ namespace Server
 				case "ready": return Ready(me);
 				case "sendChatMessage": return Chat(room, me, prm);
 				case "showBattleStatus": return new JObject { ["fieldCharacterStatus"] = new JArray(room.Players.Where(p => !p.Observer).Select(CharacterStatusView)) };
+				case "abandonDeadEnemy":
+					me.Looting = null;
+					return new JObject();
 			}
 			if (!room.Started || room.Ended)
 			{
@@ -108,9 +111,6 @@ namespace Server
 				case "endRest": return EndRest(room, me);
 				case "takeEnemyItem": return TakeCorpse(room, me, Long(prm, "fieldItemCode"));
 				case "takeMonsterItem": return TakeFound(room, me, Long(prm, "fieldItemCode"));
-				case "abandonDeadEnemy":
-					me.Looting = null;
-					return new JObject();
 				case "abandonDeadMonster": return new JObject();
 				case "everythingLocation": return Locations(room, me);
 				case "makeWound": throw Fail(BattleActionErrorType.NO_WOUND);
@@ -553,7 +553,7 @@ namespace Server
 		private void GainExp(Player me, int exp)
 		{
 			me.Exp += exp;
-			int level = me.Level;
+			int level = me.Level, maxHp = me.MaxHp;
 			while (me.Exp >= me.Level * 20)
 			{
 				me.Exp -= me.Level * 20;
@@ -563,7 +563,7 @@ namespace Server
 			}
 			if (me.Level != level && me.Conn != null)
 			{
-				me.Conn.Push("characterAbilityUpdated", new JObject { ["setCharacterAbility"] = AbilityView(me), ["stack"] = 0 });
+				me.Conn.Push("characterAbilityUpdated", new JObject { ["setCharacterAbility"] = AbilityView(me), ["setCharacterStatUpdate"] = new JObject { ["hea"] = 0, ["mht"] = me.MaxHp - maxHp, ["sta"] = 0, ["msm"] = 0 }, ["stack"] = 0 });
 			}
 		}
 

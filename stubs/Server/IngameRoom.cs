@@ -553,6 +553,7 @@ namespace Server
 			dead.DeadMicros = Micros.Now();
 			dead.KilledBy = killer == null ? null : killer.Nickname;
 			dead.KilledByMonsterClass = monsterClass;
+			dead.KilledByItem = killer != null && killer.Equipment.TryGetValue(0, out ItemState weapon) ? weapon.ItemCode : 0;
 			dead.DeadReason = reason;
 			dead.Rank = room.Players.Count(p => !p.Dead && !p.Observer) + 1;
 			if (killer != null)

@@ -278,7 +278,7 @@ namespace Server
 
 		private JObject DeadReason(Player p)
 		{
-			return new JObject { ["drt"] = p.DeadReason, ["kwi"] = 0, ["knn"] = p.KilledBy, ["klm"] = p.KilledByMonsterClass, ["dsi"] = 0 };
+			return new JObject { ["drt"] = p.DeadReason, ["kwi"] = p.KilledByItem, ["knn"] = p.KilledBy, ["klm"] = p.KilledByMonsterClass, ["dsi"] = 0 };
 		}
 
 		private JObject MyInfo(Room room, Player me)

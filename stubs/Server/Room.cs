@@ -81,6 +81,7 @@ namespace Server
 		public HashSet<string> Met = new HashSet<string>();
 		public string KilledByMonster;
 		public int KilledByMonsterClass;
+		public int KilledByItem;
 		public int DeadReason;
 		public List<ItemState> Inventory = new List<ItemState>();
 		public Dictionary<int, ItemState> Equipment = new Dictionary<int, ItemState>();
