@@ -201,7 +201,7 @@ public static class SceneFields
 		{
 			foreach (string mode in new[] { "Rank", "Normal", "Practice" })
 			{
-				c.transform.Find("Contents/Main_Content/Modes/" + mode).GetComponent<ButtonProperty>().optionText = mode;
+				LobbyViewsScene.Button(c.transform.Find("Contents/Main_Content/Modes/" + mode), c, "OnClickMode").optionText = mode;
 			}
 			LobbyViewsScene.Home(c);
 		});

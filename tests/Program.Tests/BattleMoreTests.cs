@@ -95,7 +95,7 @@ public class BattleMoreTests
 		}
 		Round.GiveUp();
 		LobbyTests.EnterLobby();
-		GameHost.Send(LobbyTests.Home, "OnClickMode", LobbyTests.Home + "/Contents/Main_Content/Modes/Practice");
+		GameHost.Tap(LobbyTests.Home + "/Contents/Main_Content/Modes/Practice");
 		Assert.True(GameHost.RunUntil(() => !EngineHost.FindByPath(LobbyTests.Home).activeInHierarchy && EngineHost.FindByPath(Root + "Training_Panel").activeInHierarchy, 10f), GameHost.Screen());
 		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Single");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());

@@ -50,7 +50,7 @@ public class BattleTests
 
 	static void OpenReadyView(string mode)
 	{
-		GameHost.Send(Home, "OnClickMode", Home + "/Contents/Main_Content/Modes/" + mode);
+		GameHost.Tap(Home + "/Contents/Main_Content/Modes/" + mode);
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 	}
 

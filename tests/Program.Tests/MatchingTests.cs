@@ -64,7 +64,7 @@ public class MatchingTests
 	static LobbyReadyView OpenReadyView(string mode)
 	{
 		LobbyReadyView view = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>();
-		GameHost.Send(Home, "OnClickMode", EngineHost.FindByPath(Home + "/Contents/Main_Content/Modes/" + mode).GetComponent<ButtonProperty>());
+		GameHost.Tap(Home + "/Contents/Main_Content/Modes/" + mode);
 		Assert.True(GameHost.RunUntil(() => view.gameObject.activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 		GameHost.RunFor(0.5f);
 		return view;
