@@ -123,6 +123,7 @@ public static class IngameViewsScene
 				c.gameObject.AddComponent<HackingClip>();
 			}
 		});
+		EngineHost.SetSceneFields(typeof(PanelHacking), c => ((PanelHacking)c).progressBar.foregroundWidget = ((PanelHacking)c).progressBar.transform.Find("Foreground").GetComponent<UISprite>());
 		EngineHost.SetSceneFields(typeof(BattleCharacter), c => c.gameObject.AddComponent<Ingame_EnemyInfo>());
 		EngineHost.SetSceneFields(typeof(ObserverCorpse), c => ((ObserverCorpse)c).items.AddRange(Rows<ObserverCorpseItem>(c.transform, "ItemParent/Inven_{0:00}", 12)));
 		EngineHost.SetSceneFields(typeof(Observer_EffectUI), c => ((Observer_EffectUI)c).eventStats = Rows<ObserverEventEffect>(c.transform, "EventStat_{0:00}", 4));

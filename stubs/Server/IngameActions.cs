@@ -76,7 +76,7 @@ namespace Server
 				case "startSearch": return Search(room, me, 0);
 				case "startItemSearch": return Search(room, me, prm["fieldItem"] is JObject fi ? (int?)fi["itm"] ?? 0 : 0);
 				case "moveMap": return Move(room, me, Int(prm, "fieldType"));
-				case "unlockMap": return new JObject();
+				case "unlockMap": return UnlockMap(room, me);
 				case "changeStance":
 					me.Stance = Int(prm, "stance");
 					return ActionView(room, me);
@@ -88,7 +88,7 @@ namespace Server
 					me.StartWeapon = Int(prm, "weapon");
 					return ActionView(room, me);
 				case "takeStartEquip": return TakeStartEquip(room, me, Int(prm, "familiarity"));
-				case "attack": return AttackPlayer(room, me, Str(prm, "enemyUserNick"));
+				case "attack": return AttackPlayer(room, me, Str(prm, "enemyUserNick"), Int(prm, "skillId"));
 				case "attackMonster": return AttackMonster(room, me, Int(prm, "monsterClass"));
 				case "targetingEnemy":
 					me.Target = Str(prm, "nickname");
@@ -115,12 +115,7 @@ namespace Server
 				case "useFieldSkill": return UseFieldSkill(room, me, Int(prm, "skillId"));
 				case "finishSkillDuration": return FinishSkill(room, me, Int(prm, "skillId"));
 				case "potentialDeactivate": return PotentialDeactivate(room, me);
-				case "checkHackStatus":
-					if (me.Field != LABORATORY)
-					{
-						throw Fail(BattleActionErrorType.ONLY_AVAILABLE_IN_LABORATORY);
-					}
-					return new JObject();
+				case "checkHackStatus": return new JObject();
 				case "enterPassCode": return EnterPassCode(room, me);
 				case "cancelHackingProgress": return new JObject();
 			}
@@ -415,7 +410,7 @@ namespace Server
 			return Math.Max(1, offence + random.Next(0, 6) - defence);
 		}
 
-		private JToken AttackPlayer(Room room, Player me, string nickname)
+		private JToken AttackPlayer(Room room, Player me, string nickname, int skillId = 0)
 		{
 			Player enemy = room.Players.FirstOrDefault(p => p.Nickname == nickname && !p.Observer);
 			if (enemy == me)
@@ -431,6 +426,11 @@ namespace Server
 				throw Fail(BattleActionErrorType.DEAD_ENEMY_CHARACTER);
 			}
 			UseStamina(me, ATTACK_STAMINA);
+			if (skillId != 0)
+			{
+				TakeSkill(me, skillId, SKILL_COMBAT);
+				me.SkillTarget = nickname;
+			}
 			Train(me);
 			Meet(me, enemy);
 			int dealt = Damage(Offence(me), Defence(enemy));
@@ -444,6 +444,11 @@ namespace Server
 			bool enemyKilled = enemy.Hp == 0 && Record(room, enemy, me, DEAD_DAMAGE);
 			bool meKilled = me.Hp == 0 && Record(room, me, enemy, DEAD_DAMAGE);
 			JArray fights = new JArray(FightInfo(FightUnit(me, 0, myHp, me.MaxHp), FightUnit(enemy, 0, enemyHp, enemy.MaxHp), dealt, enemyHp == 0));
+			if (skillId != 0)
+			{
+				fights[0]["fat"] = FIGHT_COMBAT;
+				fights[0]["aif"]["hsl"] = new JArray(skillId);
+			}
 			if (enemyHp > 0)
 			{
 				fights.Add(FightInfo(FightUnit(enemy, 0, enemy.Hp, enemy.MaxHp), FightUnit(me, 0, me.Hp, me.MaxHp), taken, me.Hp == 0));
@@ -648,7 +653,17 @@ namespace Server
 			int heal = data.ItemHeal(item.ItemCode);
 			int stamina = data.ItemStamina(item.ItemCode);
 			int hpBefore = me.Hp, spBefore = me.Stamina;
-			if (heal > 0 || stamina > 0)
+			int? hack = null;
+			if (item.ItemCode == NETWORK_PC)
+			{
+				hack = Micros.Now() < room.HackedMicros + HackCoolMicros() ? HACK_COOL_TIME : HACK_SUCCESS;
+				if (hack == HACK_SUCCESS)
+				{
+					room.HackedMicros = Micros.Now();
+					room.Hacker = me;
+				}
+			}
+			else if (heal > 0 || stamina > 0)
 			{
 				if (heal > 0 && me.Hp >= me.MaxHp)
 				{
@@ -692,7 +707,8 @@ namespace Server
 			JObject rst = ActionView(room, me);
 			rst["increaseHealth"] = me.Hp - hpBefore;
 			rst["increaseStamina"] = me.Stamina - spBefore;
-			rst["hackCoolTime"] = 0;
+			rst["hackCoolTime"] = Math.Max(0, (room.HackedMicros + HackCoolMicros() - Micros.Now()) / Micros.Second);
+			rst["hackResult"] = hack;
 			rst["item"] = item.ItemCode;
 			rst["trap"] = room.Traps.TryGetValue(me.Field, out TrapState trap) && trap.Item == item ? TrapView(trap) : null;
 			return Observe(room, me, "useItem", rst);
@@ -870,10 +886,10 @@ namespace Server
 			return ActionView(room, me);
 		}
 
-		private JToken UseFieldSkill(Room room, Player me, int skillId)
+		private void TakeSkill(Player me, int skillId, params int[] activateTypes)
 		{
 			JObject skill = data.Skill(skillId);
-			if (skill == null || !PlayerSkills(me).Contains(skillId) || ((int?)skill["sat"] != SKILL_FIELD && (int?)skill["sat"] != SKILL_POTENTIAL))
+			if (skill == null || !PlayerSkills(me).Contains(skillId) || !activateTypes.Contains((int?)skill["sat"] ?? 0))
 			{
 				throw Fail(BattleActionErrorType.NOT_ALLOWED_SKILL);
 			}
@@ -883,6 +899,11 @@ namespace Server
 			}
 			SkillReady(me)[skillId] = Micros.Now() + ((int?)skill["clt"] ?? 0) * Micros.Second;
 			SkillUntil(me)[skillId] = Micros.Now() + ((int?)skill["dur"] ?? 0) * Micros.Second;
+		}
+
+		private JToken UseFieldSkill(Room room, Player me, int skillId)
+		{
+			TakeSkill(me, skillId, SKILL_FIELD, SKILL_POTENTIAL);
 			JObject rst = ActionView(room, me);
 			rst["fieldSkillResult"] = true;
 			rst["skillStatus"] = SkillStatusView(me, skillId);
@@ -926,6 +947,32 @@ namespace Server
 
 		private const int SYSTEM_KEY = 53004;
 		private const int DEAD_HACKING = 6;
+
+		private const int NETWORK_PC = 53009;
+		private const int HACK_SUCCESS = 1;
+		private const int HACK_COOL_TIME = 5;
+
+		private long HackCoolMicros()
+		{
+			return (long)(((double?)data.Server["hackCoolSeconds"] ?? 120) * Micros.Second);
+		}
+
+		private JToken UnlockMap(Room room, Player me)
+		{
+			if (room.Hacker != me)
+			{
+				throw Fail(BattleActionErrorType.ALREADY_HACKED);
+			}
+			room.Hacker = null;
+			room.Restricted.Clear();
+			room.WillRestrict.Clear();
+			room.NextRestrictMicros = Micros.Now() + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+			foreach (Player p in room.Players.Where(x => x != me && !x.IsAi && !x.Left && x.Conn != null))
+			{
+				p.Conn.Push("hacked", RestrictInfo(room, p));
+			}
+			return new JObject();
+		}
 
 		private JToken EnterPassCode(Room room, Player me)
 		{

@@ -15,8 +15,10 @@ namespace Server
 		private const int DEAD_MONSTER = 11;
 		private const int FIGHT_DEAD = 1;
 		private const int FIGHT_DAMAGED = 2;
+		private const int FIGHT_COMBAT = 2;
 
 		private const int SKILL_FIELD = 2;
+		private const int SKILL_COMBAT = 3;
 		private const int SKILL_POTENTIAL = 4;
 		private readonly Dictionary<Player, Dictionary<int, long>> skillReady = new Dictionary<Player, Dictionary<int, long>>();
 
@@ -65,7 +67,7 @@ namespace Server
 		private JObject SkillStatusView(Player p, int skillId)
 		{
 			JObject skill = data.Skill(skillId);
-			return new JObject { ["ski"] = skillId, ["isa"] = SkillDuration(p, skillId) > 0, ["stc"] = 0, ["stm"] = 0, ["lta"] = null, ["rdu"] = SkillDuration(p, skillId), ["idr"] = skill == null ? 0 : (int?)skill["dur"] ?? 0, ["rco"] = SkillCooltime(p, skillId), ["ict"] = skill == null ? 0 : (int?)skill["clt"] ?? 0 };
+			return new JObject { ["ski"] = skillId, ["isa"] = SkillDuration(p, skillId) > 0, ["stc"] = 0, ["stm"] = 0, ["lta"] = p.SkillTarget, ["rdu"] = SkillDuration(p, skillId), ["idr"] = skill == null ? 0 : (int?)skill["dur"] ?? 0, ["rco"] = SkillCooltime(p, skillId), ["ict"] = skill == null ? 0 : (int?)skill["clt"] ?? 0 };
 		}
 
 		private JObject MonsterCounts(Room room)

@@ -77,6 +77,7 @@ namespace Server
 		public long RestSinceMicros;
 		public int RestType;
 		public string Target;
+		public string SkillTarget;
 		public CorpseState Looting;
 		public HashSet<string> Met = new HashSet<string>();
 		public string KilledByMonster;
@@ -119,5 +120,7 @@ namespace Server
 		public Dictionary<int, TrapState> Traps = new Dictionary<int, TrapState>();
 		public int SupplyField;
 		public ItemState Supply;
+		public long HackedMicros;
+		public Player Hacker;
 	}
 }

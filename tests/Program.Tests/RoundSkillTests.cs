@@ -98,6 +98,80 @@ public class RoundSkillTests
 		Assert.Equal(CharacterSkillContext.Status.Cooldown, skill.status);
 	}
 
+	// In a fight with a rival the combat skill's cast targets the rival; the fight names the skill, which cools down and keeps that rival as its last target.
+	[Fact]
+	public void CombatSkillCastAtARivalNamesTheSkillAndCoolsDown()
+	{
+		Round.GiveUp();
+		CharacterSkillContext skill = null;
+		for (int i = 0; i < 60 && (skill == null || skill.status != CharacterSkillContext.Status.Cooldown); i++)
+		{
+			if (skill == null || GlobalData.ModeStatus != GameMode.PLAYING)
+			{
+				Round.Enter(PlayMode.AI, "OnClickDumpItem");
+				skill = Ingame.inst.player.characterSkillContextList.Find(c => c.GetActivateType() == SkillActivateType.Combat);
+				Assert.NotNull(skill);
+			}
+			GameHost.RunUntil(Round.Quiet, 10f);
+			if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle && skill.status == CharacterSkillContext.Status.Enable)
+			{
+				GameHost.Send(Basic, "OnUseCombatSkill");
+				GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Cooldown, 10f);
+				continue;
+			}
+			Round.Settle("OnClickDumpItem");
+			Round.RestIfTired();
+			int next = Ingame.inst.player.currentFieldType % 12 + 1;
+			if (i % 3 == 0 && !Ingame.inst.game.IsRestrictedField(next))
+			{
+				GameHost.Send(Basic, "OnClickMoveBtn");
+				GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", "UIRoot/Ingame_MiniMap/Map/" + next);
+			}
+			else
+			{
+				GameHost.Send(Basic, "OnClickSearch");
+			}
+			GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Round.Quiet(), 15f);
+		}
+		Assert.Equal(CharacterSkillContext.Status.Cooldown, skill.status);
+		Assert.StartsWith("AI-", skill.lastTarget);
+		Assert.Equal("[b]" + skill.skillData.GetName() + "[/b]", EngineHost.FindByPath(Basic + "/SkillEffect/SkillEffect/border/Label").GetComponent<UILabel>().text);
+	}
+
+	internal const int NetworkPc = 53009;
+
+	static void UseNetworkPc()
+	{
+		// An entrant may come upon the player first: the inventory answers after the fight.
+		for (int i = 0; i < 3 && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(); i++)
+		{
+			Round.Settle("OnClickDumpItem");
+			int slot = Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(NetworkPc);
+			GameHost.Send(Basic, "OnClickHaveItem", Basic + "/Inventory/InvenScroll/Inven_" + (slot + 1).ToString("00"));
+			GameHost.RunUntil(() => Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 5f);
+		}
+		Assert.True(Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickUseItem");
+	}
+
+	// Waiting in the start area, which is never restricted, for the first restricted area; the network PC found elsewhere hacks it open (the player then walks in); a second hack within the cool time is refused.
+	[Fact]
+	public void NetworkPcHackReopensTheRestrictedAreasAndASecondIsRefusedInItsCoolTime()
+	{
+		Round.GiveUp();
+		Round.Enter(PlayMode.AI);
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.GetRestrictedFieldTypes().Count > 0, 180f), GameHost.Screen());
+		int restricted = Ingame.inst.game.GetRestrictedFieldTypes()[0];
+		MoveTo(restricted == 6 ? Laboratory : 6);
+		SearchUntil(() => Ingame.inst.player.inventory.HaveItem(NetworkPc));
+		UseNetworkPc();
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("useitem/hacking_success")), 30f), GameHost.Screen());
+		Assert.Empty(Ingame.inst.game.GetRestrictedFieldTypes());
+		MoveTo(restricted);
+		UseNetworkPc();
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("useitem/hacking_coolTime").Split('{')[0]), 10f), GameHost.Screen());
+	}
+
 	internal const int Laboratory = 8;
 	internal const int SystemKey = 53004;
 
