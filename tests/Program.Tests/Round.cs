@@ -75,9 +75,9 @@ public static class Round
 	}
 
 	// Rests a while, as the player would, when a move or a search would be refused for the lack of stamina.
-	public static void RestIfTired()
+	public static void RestIfTired(float need = 10f)
 	{
-		if (Ingame.inst.player.GetStamina() >= 10f)
+		if (Ingame.inst.player.GetStamina() >= need)
 		{
 			return;
 		}
@@ -90,7 +90,7 @@ public static class Round
 		}
 		Assert.True(Ingame_Panel<Ingame_Rest>.inst.IsOpened(), GameHost.Screen());
 		GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", "UIRoot/Ingame_Rest/Box_01");
-		GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= 30f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
+		GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= need + 20f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
 		GameHost.Send(Basic, "OnClickRestBtn");
 		GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f);
 		Settle("OnClickDumpItem");

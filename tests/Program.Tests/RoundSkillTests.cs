@@ -145,6 +145,7 @@ public class RoundSkillTests
 		// An entrant may come upon the player first: the inventory answers after the fight.
 		for (int i = 0; i < 3 && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(); i++)
 		{
+			Round.RestIfTired(31f);
 			Round.Settle("OnClickDumpItem");
 			int slot = Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(NetworkPc);
 			GameHost.Send(Basic, "OnClickHaveItem", Basic + "/Inventory/InvenScroll/Inven_" + (slot + 1).ToString("00"));
@@ -158,18 +159,33 @@ public class RoundSkillTests
 	[Fact]
 	public void NetworkPcHackReopensTheRestrictedAreasAndASecondIsRefusedInItsCoolTime()
 	{
-		Round.GiveUp();
-		Round.Enter(PlayMode.AI);
-		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.GetRestrictedFieldTypes().Count > 0, 180f), GameHost.Screen());
-		int restricted = Ingame.inst.game.GetRestrictedFieldTypes()[0];
-		MoveTo(restricted == 6 ? Laboratory : 6);
-		SearchUntil(() => Ingame.inst.player.inventory.HaveItem(NetworkPc));
+		int restricted = 0;
+		// The one entrant may stand in the first restricted area and end the round there.
+		for (int i = 0; i < 2 && restricted == 0; i++)
+		{
+			Round.GiveUp();
+			Round.Enter(PlayMode.HIDDEN);
+			GameHost.RunUntil(() => Ingame.inst.game.GetRestrictedFieldTypes().Count > 0 || GlobalData.ModeStatus != GameMode.PLAYING, 180f);
+			restricted = GlobalData.ModeStatus == GameMode.PLAYING && Ingame.inst.game.GetRestrictedFieldTypes().Count > 0 ? Ingame.inst.game.GetRestrictedFieldTypes()[0] : 0;
+		}
+		Assert.NotEqual(0, restricted);
+		foreach (int field in new[] { 6, Laboratory })
+		{
+			if (field != restricted && !Ingame.inst.player.inventory.HaveItem(NetworkPc))
+			{
+				Round.RestIfTired();
+				MoveTo(field);
+				SearchUntil(() => Ingame.inst.player.inventory.HaveItem(NetworkPc));
+			}
+		}
+		Assert.True(Ingame.inst.player.inventory.HaveItem(NetworkPc), GameHost.Screen());
 		UseNetworkPc();
 		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("useitem/hacking_success")), 30f), GameHost.Screen());
 		Assert.Empty(Ingame.inst.game.GetRestrictedFieldTypes());
 		MoveTo(restricted);
 		UseNetworkPc();
 		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("useitem/hacking_coolTime").Split('{')[0]), 10f), GameHost.Screen());
+		Round.GiveUp();
 	}
 
 	internal const int Laboratory = 8;
@@ -188,7 +204,7 @@ public class RoundSkillTests
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 15f), GameHost.Screen());
 	}
 
-	static void SearchUntil(Func<bool> done)
+	static bool SearchUntil(Func<bool> done)
 	{
 		for (int i = 0; i < 15 && !done() && GlobalData.ModeStatus == GameMode.PLAYING; i++)
 		{
@@ -197,16 +213,16 @@ public class RoundSkillTests
 			GameHost.Send(Basic, "OnClickSearch");
 			GameHost.RunUntil(() => done() || Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
 		}
-		Assert.True(done(), GameHost.Screen());
+		return done();
 	}
 
 	// The system key lies in the archery range; a search in the laboratory with it turns up the control system, and the key's passcode wins the round.
 	static void HackTheLaboratory()
 	{
 		MoveTo(1);
-		SearchUntil(() => Ingame.inst.player.inventory.HaveItem(SystemKey));
+		Assert.True(SearchUntil(() => Ingame.inst.player.inventory.HaveItem(SystemKey)), GameHost.Screen());
 		MoveTo(Laboratory);
-		SearchUntil(() => Ingame_Panel<Ingame_Choices>.inst.IsOpened());
+		Assert.True(SearchUntil(() => Ingame_Panel<Ingame_Choices>.inst.IsOpened()), GameHost.Screen());
 		Assert.Contains(LocalizationDB.Dynamic("시스템 해제 코드 사용"), GameHost.Screen());
 		GameHost.Send("UIRoot/Ingame_Choices", "SelectQuestion", "UIRoot/Ingame_Choices/Select_01");
 		Assert.Equal(GameMode.PASSCODE, GlobalData.ModeStatus);
