@@ -98,6 +98,96 @@ public class RoundSkillTests
 		Assert.Equal(CharacterSkillContext.Status.Cooldown, skill.status);
 	}
 
+	// In a fight with a rival the combat skill's cast targets the rival; the fight names the skill, which cools down and keeps that rival as its last target.
+	[Fact]
+	public void CombatSkillCastAtARivalNamesTheSkillAndCoolsDown()
+	{
+		Round.GiveUp();
+		CharacterSkillContext skill = null;
+		for (int i = 0; i < 60 && (skill == null || skill.status != CharacterSkillContext.Status.Cooldown); i++)
+		{
+			if (skill == null || GlobalData.ModeStatus != GameMode.PLAYING)
+			{
+				Round.Enter(PlayMode.AI, "OnClickDumpItem");
+				skill = Ingame.inst.player.characterSkillContextList.Find(c => c.GetActivateType() == SkillActivateType.Combat);
+				Assert.NotNull(skill);
+			}
+			GameHost.RunUntil(Round.Quiet, 10f);
+			if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle && skill.status == CharacterSkillContext.Status.Enable)
+			{
+				GameHost.Send(Basic, "OnUseCombatSkill");
+				GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Cooldown, 10f);
+				continue;
+			}
+			Round.Settle("OnClickDumpItem");
+			Round.RestIfTired();
+			int next = Ingame.inst.player.currentFieldType % 12 + 1;
+			if (i % 3 == 0 && !Ingame.inst.game.IsRestrictedField(next))
+			{
+				GameHost.Send(Basic, "OnClickMoveBtn");
+				GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", "UIRoot/Ingame_MiniMap/Map/" + next);
+			}
+			else
+			{
+				GameHost.Send(Basic, "OnClickSearch");
+			}
+			GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Round.Quiet(), 15f);
+		}
+		Assert.Equal(CharacterSkillContext.Status.Cooldown, skill.status);
+		Assert.StartsWith("AI-", skill.lastTarget);
+		Assert.Equal("[b]" + skill.skillData.GetName() + "[/b]", EngineHost.FindByPath(Basic + "/SkillEffect/SkillEffect/border/Label").GetComponent<UILabel>().text);
+	}
+
+	internal const int NetworkPc = 53009;
+
+	static void UseNetworkPc()
+	{
+		// An entrant may come upon the player first: the inventory answers after the fight.
+		for (int i = 0; i < 3 && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(); i++)
+		{
+			Round.RestIfTired(31f);
+			Round.Settle("OnClickDumpItem");
+			int slot = Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(NetworkPc);
+			GameHost.Send(Basic, "OnClickHaveItem", Basic + "/Inventory/InvenScroll/Inven_" + (slot + 1).ToString("00"));
+			GameHost.RunUntil(() => Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 5f);
+		}
+		Assert.True(Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), GameHost.Screen());
+		GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickUseItem");
+	}
+
+	// Waiting in the start area, which is never restricted, for the first restricted area; the network PC found elsewhere hacks it open (the player then walks in); a second hack within the cool time is refused.
+	[Fact]
+	public void NetworkPcHackReopensTheRestrictedAreasAndASecondIsRefusedInItsCoolTime()
+	{
+		int restricted = 0;
+		// The one entrant may stand in the first restricted area and end the round there.
+		for (int i = 0; i < 2 && restricted == 0; i++)
+		{
+			Round.GiveUp();
+			Round.Enter(PlayMode.HIDDEN);
+			GameHost.RunUntil(() => Ingame.inst.game.GetRestrictedFieldTypes().Count > 0 || GlobalData.ModeStatus != GameMode.PLAYING, 180f);
+			restricted = GlobalData.ModeStatus == GameMode.PLAYING && Ingame.inst.game.GetRestrictedFieldTypes().Count > 0 ? Ingame.inst.game.GetRestrictedFieldTypes()[0] : 0;
+		}
+		Assert.NotEqual(0, restricted);
+		foreach (int field in new[] { 6, Laboratory })
+		{
+			if (field != restricted && !Ingame.inst.player.inventory.HaveItem(NetworkPc))
+			{
+				Round.RestIfTired();
+				MoveTo(field);
+				SearchUntil(() => Ingame.inst.player.inventory.HaveItem(NetworkPc));
+			}
+		}
+		Assert.True(Ingame.inst.player.inventory.HaveItem(NetworkPc), GameHost.Screen());
+		UseNetworkPc();
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("useitem/hacking_success")), 30f), GameHost.Screen());
+		Assert.Empty(Ingame.inst.game.GetRestrictedFieldTypes());
+		MoveTo(restricted);
+		UseNetworkPc();
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("useitem/hacking_coolTime").Split('{')[0]), 10f), GameHost.Screen());
+		Round.GiveUp();
+	}
+
 	internal const int Laboratory = 8;
 	internal const int SystemKey = 53004;
 
@@ -114,7 +204,7 @@ public class RoundSkillTests
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.player.currentFieldType == field, 15f), GameHost.Screen());
 	}
 
-	static void SearchUntil(Func<bool> done)
+	static bool SearchUntil(Func<bool> done)
 	{
 		for (int i = 0; i < 15 && !done() && GlobalData.ModeStatus == GameMode.PLAYING; i++)
 		{
@@ -123,16 +213,16 @@ public class RoundSkillTests
 			GameHost.Send(Basic, "OnClickSearch");
 			GameHost.RunUntil(() => done() || Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
 		}
-		Assert.True(done(), GameHost.Screen());
+		return done();
 	}
 
 	// The system key lies in the archery range; a search in the laboratory with it turns up the control system, and the key's passcode wins the round.
 	static void HackTheLaboratory()
 	{
 		MoveTo(1);
-		SearchUntil(() => Ingame.inst.player.inventory.HaveItem(SystemKey));
+		Assert.True(SearchUntil(() => Ingame.inst.player.inventory.HaveItem(SystemKey)), GameHost.Screen());
 		MoveTo(Laboratory);
-		SearchUntil(() => Ingame_Panel<Ingame_Choices>.inst.IsOpened());
+		Assert.True(SearchUntil(() => Ingame_Panel<Ingame_Choices>.inst.IsOpened()), GameHost.Screen());
 		Assert.Contains(LocalizationDB.Dynamic("시스템 해제 코드 사용"), GameHost.Screen());
 		GameHost.Send("UIRoot/Ingame_Choices", "SelectQuestion", "UIRoot/Ingame_Choices/Select_01");
 		Assert.Equal(GameMode.PASSCODE, GlobalData.ModeStatus);
