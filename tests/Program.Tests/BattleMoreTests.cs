@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BlackSurvival;
 using BlackSurvival.Model;
 using UnityEngine;
@@ -79,6 +80,55 @@ public class BattleMoreTests
 			TapStartWeapon(12000);
 			Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("이미 시작 아이템을 지급 받았어")), 10f), GameHost.Screen());
 			Assert.False(Ingame.inst.player.inventory.HaveItem(12000));
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+
+	// Of two AI entrants held still, the one weakened on the player's field is met by a search and killed with the start knife, and its death names the knife; the other then dies in a new restricted area, and the win that closes the corpse shows no error.
+	[Fact]
+	public void AKnifeKillIsNamedAndTheWinAfterItShowsNoError()
+	{
+		try
+		{
+			Round.GiveUp();
+			LobbyTests.EnterLobby();
+			Round.StartFromLobby(PlayMode.HIDDEN, 2);
+			OpenStartWeapons();
+			TapStartWeapon(Knife);
+			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.inventory.HaveItem(Knife), 10f), GameHost.Screen());
+			GameHost.Send(Basic, "OnClickHaveItem", EngineHost.FindByPath(Basic + "/Inventory/InvenScroll/Inven_0" + (Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(Knife) + 1)));
+			GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickUseItem");
+			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.equipments.IsEquip(Knife), 10f), GameHost.Screen());
+			RoundSkillTests.MoveTo(1);
+			Round.OnServer(room =>
+			{
+				Server.Player[] ais = room.Players.Where(p => p.IsAi).ToArray();
+				Array.ForEach(ais, p => p.NextAiMicros = long.MaxValue);
+				ais[0].Field = 1;
+				ais[0].Hp = 1;
+				ais[1].Field = 2;
+			});
+			for (int i = 0; i < 20 && Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle; i++)
+			{
+				Round.Settle("OnClickDumpItem");
+				Round.RestIfTired();
+				GameHost.Send(Basic, "OnClickSearch");
+				GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
+			}
+			GameHost.Send(Basic, "OnClickAttack1");
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 10f), GameHost.Screen());
+			Assert.Contains(" with " + GameDB.item.GetItemName(Knife) + ".", string.Join("\n", EngineHost.FindByPath(Basic + "/ActionLog/ActionLog").GetComponentsInChildren<UILabel>(true).Select(l => l.text)));
+			Round.OnServer(room =>
+			{
+				room.WillRestrict = new System.Collections.Generic.List<int> { 2 };
+				room.NextRestrictMicros = 0;
+			});
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/GameWinEffect") != null && EngineHost.FindByPath("UIRoot/GameWinEffect").activeInHierarchy, 10f), GameHost.Screen());
+			GameHost.RunFor(3f);
+			Assert.False(PopUpControl.inst.IsOpen(), GameHost.Screen());
 		}
 		finally
 		{

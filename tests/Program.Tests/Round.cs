@@ -1,3 +1,6 @@
+using System;
+using System.Reflection;
+using System.Threading;
 using BlackSurvival;
 using BlackSurvival.Model;
 using UnityEngine;
@@ -26,15 +29,18 @@ public static class Round
 		Settle(foundItemButton);
 	}
 
-	// From the Lobby: the ready view, a room with one AI entrant, started, until the player stands idle on the map.
-	public static void StartFromLobby(PlayMode mode)
+	// From the Lobby: the ready view, a room with one AI entrant (or the given number), started, until the player stands idle on the map.
+	public static void StartFromLobby(PlayMode mode, int ais = 1)
 	{
 		GameHost.Send(Root + "Training_Panel", "OnClick", mode == PlayMode.AI ? "Mode_Single" : "Mode_Private");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
 		GameHost.Send(Ready, "OnclickCreateRoom");
 		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
-		GameHost.RunFor(1f);
+		for (int i = 0; i < ais; i++)
+		{
+			GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("AI"));
+			GameHost.RunFor(1f);
+		}
 		GameHost.Send(WaitingRoom, "OnClickWaitRoom", BattleTests.RoomButton("Start"));
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame_Panel<EffectManager>.inst != null, 20f), GameHost.Screen());
 		Assert.True(GameHost.RunUntil(() => Ingame.inst != null && Ingame.inst.game.gameStatus == GameContext.IngameStatus.Idle && MonoBehaviourInstance<IntroEffect>.inst.IsEnd, 20f), GameHost.Screen());
@@ -94,6 +100,49 @@ public static class Round
 		GameHost.Send(Basic, "OnClickRestBtn");
 		GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f);
 		Settle("OnClickDumpItem");
+	}
+
+	static object Field(object o, string name)
+	{
+		for (Type t = o == null ? null : o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f != null)
+			{
+				return f.GetValue(o);
+			}
+		}
+		return null;
+	}
+
+	// The server stand-in runs in this process: its rounds are reached through the one-second wait of their tick.
+	static Server.Ingame ServerIngame()
+	{
+		foreach (object queue in (Array)typeof(Timer).Assembly.GetType("System.Threading.TimerQueue").GetProperty("Instances", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null))
+		{
+			foreach (string list in new[] { "_shortTimers", "_longTimers" })
+			{
+				for (object timer = Field(queue, list); timer != null; timer = Field(timer, "_next"))
+				{
+					if (Field(Field(Field(Field(timer, "_state"), "m_continuationObject"), "StateMachine"), "<>4__this") is Server.Ingame ingame)
+					{
+						return ingame;
+					}
+				}
+			}
+		}
+		return null;
+	}
+
+	// Changes the server stand-in's state of the player's round under the lock its tick takes.
+	public static void OnServer(Action<Server.Room> change)
+	{
+		Server.Ingame ingame = null;
+		Assert.True(GameHost.RunUntil(() => (ingame = ServerIngame()) != null, 5f));
+		lock (Field(ingame, "store"))
+		{
+			change(((System.Collections.Generic.Dictionary<string, Server.Room>)Field(ingame, "rooms"))[GlobalData.secretRoomKey]);
+		}
 	}
 
 	public static void GiveUp()

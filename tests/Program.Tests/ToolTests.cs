@@ -116,6 +116,14 @@ public class ToolTests
 			EnterDebugRound();
 			RoundSkillTests.MoveTo(1);
 			int level = Ingame.inst.player.ability.level;
+			List<string> errors = new List<string>();
+			Application.logMessageReceived += (text, stack, type) =>
+			{
+				if (type == LogType.Error && text.Contains("CharacterAbilityUpdated"))
+				{
+					errors.Add(text);
+				}
+			};
 			GameHost.Send(Basic, "OnClickSearch");
 			Assert.Equal(GameContext.IngameStatus.Searching, Ingame.inst.game.gameStatus);
 			GameHost.Send(Chat, "SendChatMessage", "E" + level * 20);
@@ -129,6 +137,7 @@ public class ToolTests
 			}
 			Assert.True(GameHost.RunUntil(() => !SingletonMonoBehaviour<NotificationsQueueMananger>.Instance.IsRemainQue(), 5f), GameHost.Screen());
 			Assert.Equal(level + 1, Ingame.inst.player.ability.level);
+			Assert.Empty(errors);
 		}
 		finally
 		{
