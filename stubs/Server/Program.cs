@@ -14,6 +14,8 @@ namespace Server
 	{
 		public static int Port = 18080;
 
+		public static Ingame Ingame;
+
 		public static string HttpBase { get { return "http://127.0.0.1:" + Port; } }
 
 		public static string WsBase { get { return "ws://127.0.0.1:" + Port; } }
@@ -27,7 +29,7 @@ namespace Server
 			Store store = new Store(data);
 			Api api = new Api(store, data);
 			Matching matching = new Matching(store);
-			Ingame ingame = new Ingame(store, data);
+			Ingame ingame = Ingame = new Ingame(store, data);
 			store.Ingame = ingame;
 			store.Matching = matching;
 

@@ -115,30 +115,10 @@ public static class Round
 		return null;
 	}
 
-	// The server stand-in runs in this process: its rounds are reached through the one-second wait of their tick.
-	static Server.Ingame ServerIngame()
-	{
-		foreach (object queue in (Array)typeof(Timer).Assembly.GetType("System.Threading.TimerQueue").GetProperty("Instances", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null))
-		{
-			foreach (string list in new[] { "_shortTimers", "_longTimers" })
-			{
-				for (object timer = Field(queue, list); timer != null; timer = Field(timer, "_next"))
-				{
-					if (Field(Field(Field(Field(timer, "_state"), "m_continuationObject"), "StateMachine"), "<>4__this") is Server.Ingame ingame)
-					{
-						return ingame;
-					}
-				}
-			}
-		}
-		return null;
-	}
-
 	// Changes the server stand-in's state of the player's round under the lock its tick takes.
 	public static void OnServer(Action<Server.Room> change)
 	{
-		Server.Ingame ingame = null;
-		Assert.True(GameHost.RunUntil(() => (ingame = ServerIngame()) != null, 5f));
+		Server.Ingame ingame = Server.Program.Ingame;
 		lock (Field(ingame, "store"))
 		{
 			change(((System.Collections.Generic.Dictionary<string, Server.Room>)Field(ingame, "rooms"))[GlobalData.secretRoomKey]);
