@@ -1,4 +1,4 @@
-// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, start weapon and its tooltip's button, equipment, navigator, rest, stance, the main collider, corpse, chat, hacking, the enemy panel on the battle view and the observer views, event pop-ups and end and result buttons.
+// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, the item popup's make list and buttons, start weapon and its tooltip's button, equipment, navigator, rest, stance, the main collider, corpse, chat, hacking, the enemy panel on the battle view and the observer views, event pop-ups and end and result buttons.
 using System;
 using System.Collections;
 using BlackSurvival.Model;
@@ -71,6 +71,15 @@ public static class IngameViewsScene
 			Array.ForEach(blood, b => b.alpha = 0f);
 			((BloodEffect)c).Blood = Array.ConvertAll(blood, b => b.gameObject);
 			((BloodEffect)c).Back = Off(c.transform, "Back_{0:00}", 2);
+		});
+		EngineHost.SetSceneFields(typeof(Ingame_ItemPopup), c =>
+		{
+			((Ingame_ItemPopup)c).makeItem = Array.ConvertAll(new[] { 1, 2, 3, 4, 5 }, i => c.transform.Find("ItemFrameBasic/MakeItemList/Container/MakeItem_" + i).gameObject);
+			Numbers(c.transform, "ItemFrameBasic/Btn_{0:00}", 3, 0);
+			foreach (ButtonProperty button in Rows<ButtonProperty>(c.transform, "ItemFrameBasic/Btn_{0:00}", 3))
+			{
+				EventDelegate.Add(button.GetComponent<UIButton>().onClick, () => ((Ingame_ItemPopup)c).OnClickExcute(button));
+			}
 		});
 		EngineHost.SetSceneFields(typeof(PanelStartWeapon), c => ((PanelStartWeapon)c).weaponItemViews.AddRange(Rows<StartWeaponView>(c.transform, "Weapon_{0:00}", 6)));
 		EngineHost.SetSceneFields(typeof(PanelTooltip), c => EventDelegate.Add(((PanelTooltip)c).button.GetComponent<UIButton>().onClick, ((PanelTooltip)c).OnClickButton));

@@ -196,7 +196,6 @@ public static class SceneFields
 
 	public static void Set()
 	{
-		EngineHost.SetSceneFields(typeof(Ingame_ItemPopup), c => ((Ingame_ItemPopup)c).makeItem = Array.ConvertAll(new[] { 1, 2, 3, 4, 5 }, i => c.transform.Find("ItemFrameBasic/MakeItemList/Container/MakeItem_" + i).gameObject));
 		EngineHost.SetSceneFields(typeof(Lobby_Container_Main), c =>
 		{
 			foreach (string mode in new[] { "Rank", "Normal", "Practice" })
