@@ -27,8 +27,8 @@ public class RoundItemTests
 		Round.Settle("OnClickDumpItem");
 	}
 
-	// Searches the area once; true when the item popup opened on what was found (not the round's supply box).
-	static bool SearchFindsItem()
+	// Searches the area once; true when the item popup opened on what was found (or, when asked, on the round's supply box).
+	static bool SearchFindsItem(bool supply = false)
 	{
 		// An entrant may end the round first: a new round goes on where the searches were.
 		if (GlobalData.ModeStatus != GameMode.PLAYING || Ingame.inst.player.GetHealth() <= 0)
@@ -41,7 +41,7 @@ public class RoundItemTests
 		Round.RestIfTired();
 		GameHost.Send(Basic, "OnClickSearch");
 		GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_Corpse>.inst.IsOpened() || (Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED) || (MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened()), 15f);
-		return Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED && Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() != Ingame_ItemPopup.PopupType.SupplyItem;
+		return Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED && Ingame_Panel<Ingame_ItemPopup>.inst.GetFindItemCount() > 0 && (Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() == Ingame_ItemPopup.PopupType.SupplyItem) == supply;
 	}
 
 	static FieldItem Carried(int itemCode)
@@ -121,6 +121,32 @@ public class RoundItemTests
 		}
 	}
 
+	// The supply box of a new round, searched for field by field and taken by the popup's first button, reaches the inventory after its cast.
+	[Fact]
+	public void ASupplyBoxFoundInTheRoundArrivesInTheInventory()
+	{
+		try
+		{
+			Round.GiveUp();
+			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
+			bool found = false;
+			for (int i = 0; i < 46 && !found; i++)
+			{
+				Round.Settle("OnClickDumpItem");
+				MoveTo(i % 23 + 1);
+				found = SearchFindsItem(true);
+			}
+			Assert.True(found, GameHost.Screen());
+			int box = Ingame_Panel<Ingame_ItemPopup>.inst.GetHandItem().item;
+			GameHost.Tap(ItemPopup + "/ItemFrameBasic/Btn_01");
+			Assert.True(GameHost.RunUntil(() => Carried(box) != null, 15f), GameHost.Screen());
+		}
+		finally
+		{
+			Round.GiveUp();
+		}
+	}
+
 	static string Text(string path)
 	{
 		return EngineHost.FindByPath(path).GetComponent<UILabel>().text;
@@ -161,14 +187,7 @@ public class RoundItemTests
 		{
 			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
 			MoveTo(1);
-			Gather(101001, 113001, 32004);
-			// Crafting from a found item keeps it in hand under the crafting panel, which a tap beside closes.
-			Assert.True(Enumerable.Range(0, 20).Any(i => SearchFindsItem()), GameHost.Screen());
-			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
-			GameHost.RunFor(1f);
-			Assert.True(Ingame_Panel<Ingame_MakeItem>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED, GameHost.Screen());
-			GameHost.Tap("UIRoot/Ingame_MainCollider");
-			Assert.True(GameHost.RunUntil(() => !Ingame_Panel<Ingame_MakeItem>.inst.IsOpened(), 5f), GameHost.Screen());
+			Gather(101001, 32004);
 			// The bread given at the start would make the water's sandwich: it is dropped first.
 			OpenCarried(31007);
 			GameHost.Send(ItemPopup, "OnClickDropItem");
@@ -180,12 +199,20 @@ public class RoundItemTests
 			GameHost.Send(MakeItem, "OnClickMakeSelectItem");
 			Assert.Contains(LocalizationDB.Dynamic("재료가 부족해"), GameHost.Screen());
 			Assert.NotNull(Carried(32004));
-			Ingame_Panel<Ingame_MakeItem>.inst.close();
-			GameHost.RunFor(1f);
+			GameHost.Tap("UIRoot/Ingame_MainCollider");
+			Assert.True(GameHost.RunUntil(() => !Ingame_Panel<Ingame_MakeItem>.inst.IsOpened(), 5f), GameHost.Screen());
 
-			OpenCarried(101001);
-			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
-			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_MakeItem>.inst.IsOpened() && Ingame_Panel<Ingame_MakeItem>.inst.GetCurrentItem().code == 101001, 5f), GameHost.Screen());
+			// A found whetstone, none carried, keeps its crafting panel open and makes the carried knife a sharp one.
+			for (int i = 0; i < 3 && Carried(113001) != null; i++)
+			{
+				OpenCarried(113001);
+				GameHost.Send(ItemPopup, "OnClickDropItem");
+				GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 10f);
+			}
+			Assert.True(Enumerable.Range(0, 20).Any(i => SearchFindsItem() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() == Ingame_ItemPopup.PopupType.FindItem && Ingame_Panel<Ingame_ItemPopup>.inst.GetHandItem().item == 113001), GameHost.Screen());
+			GameHost.Tap(ItemPopup + "/ItemFrameBasic/Btn_02");
+			GameHost.RunFor(1f);
+			Assert.True(Ingame_Panel<Ingame_MakeItem>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED, GameHost.Screen());
 			GameHost.Send(MakeItem, "OnClickMakeSelectItem");
 			Assert.True(GameHost.RunUntil(() => Carried(101101) != null && Carried(101001) == null, 10f), GameHost.Screen());
 		}
