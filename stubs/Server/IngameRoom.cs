@@ -307,7 +307,7 @@ namespace Server
 		private JToken GameExit(Player me)
 		{
 			Room room = RoomOf(me);
-			if (room.Started && !me.Dead)
+			if (room.Started && !me.Dead && !me.Observer)
 			{
 				Kill(room, me, null, DEAD_GIVE_UP);
 				CheckEnd(room);
