@@ -1,4 +1,4 @@
-// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, the item popup's make list and buttons, start weapon and its tooltip's button, equipment, navigator, rest, stance, the main collider, corpse, chat, hacking, the enemy panel on the battle view and the observer views, event pop-ups and end and result buttons.
+// What the Ingame and Observer scenes hold by hand for the action log, results, wounds, the item popup's make list and buttons, start weapon and its tooltip's button, equipment, navigator, rest, stance, the main collider, corpse, chat, hacking, the enemy panel on the battle view and the observer views, event pop-ups, end and result buttons and the roulette's confirm button.
 using System;
 using System.Collections;
 using BlackSurvival.Model;
@@ -142,6 +142,7 @@ public static class IngameViewsScene
 			EventDelegate.Add(result.roulette_btn.GetComponent<UIButton>().onClick, result.OnClickRoulette);
 			EventDelegate.Add(c.transform.Find("BasicResult/Btn_End").GetComponent<UIButton>().onClick, result.OnClickEndLastShow);
 		});
+		EngineHost.SetSceneFields(typeof(Roulette_Effect), c => EventDelegate.Add(c.transform.Find("Btn_Confirm").GetComponent<UIButton>().onClick, ((Roulette_Effect)c).OnclickClose));
 		EngineHost.SetSceneFields(typeof(ObserverUserUI), c =>
 		{
 			ObserverUserUI ui = (ObserverUserUI)c;

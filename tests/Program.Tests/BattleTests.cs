@@ -102,24 +102,70 @@ public class BattleTests
 	[Fact]
 	public void ObserverOfAPrivateRoomWatchesTheRoundInTheObserverScene()
 	{
-		LobbyTests.EnterLobby();
-		GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
-		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
-		GameHost.Send(Ready, "OnClickObserverMode");
-		GameHost.Send(Ready, "OnclickCreateRoom");
-		Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("AI"));
-		GameHost.RunFor(1f);
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("AI"));
-		GameHost.RunFor(1f);
-		GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("Start"));
-		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Observer" && Ingame.inst != null && Ingame.inst.observer != null, 20f), GameHost.Screen());
-		Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Observer>.inst != null && PopUpControl.inst != null && GlobalData.ModeStatus == GameMode.PLAYING, 10f), GameHost.Screen());
-		Assert.True(GameHost.RunUntil(() => Array.Exists(MonoBehaviourInstance<Observer_EffectUI>.inst.eventStats, e => e.transform.Find("LabelBack/Label").GetComponent<UILabel>().text != ""), 90f), GameHost.Screen());
-		GameHost.Send("UIRoot/Ingame_Observer", "OnClickGiveUp");
-		Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
-		TapPopUpButton("예");
-		Assert.True(GameHost.RunUntil(() => GlobalData.ModeStatus == GameMode.PLAYEND, 10f), GameHost.Screen());
+		for (int round = 0; round < 2; round++)
+		{
+			LobbyTests.EnterLobby();
+			GameHost.Send(Root + "Training_Panel", "OnClick", "Mode_Private");
+			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Ready) != null && EngineHost.FindByPath(Ready).activeInHierarchy && Lobby.inst.lobby.SupplyIdList != null, 10f), GameHost.Screen());
+			GameHost.Send(Ready, "OnClickObserverMode");
+			GameHost.Send(Ready, "OnclickCreateRoom");
+			Assert.True(GameHost.RunUntil(() => Lobby_Panel<LobbyWaitingRoom>.inst.Status == Wait_Room_Status.WAIT && !string.IsNullOrEmpty(GlobalData.secretRoomKey), 10f), GameHost.Screen());
+			GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("AI"));
+			GameHost.RunFor(1f);
+			GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("AI"));
+			GameHost.RunFor(1f);
+			GameHost.Send(WaitingRoom, "OnClickWaitRoom", RoomButton("Start"));
+			Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Observer" && Ingame.inst != null && Ingame.inst.observer != null, 20f), GameHost.Screen());
+			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Observer>.inst != null && Ingame_Panel<Ingame_Observer>.inst.IsOpened() && PopUpControl.inst != null && GlobalData.ModeStatus == GameMode.PLAYING, 20f), GameHost.Screen());
+			if (round == 0)
+			{
+				// The watched round shows its pop-ups and ends in the observer's result, whose roulette picks a player; its end goes back to the Lobby.
+				// The server's clock runs ahead, a restriction a step, until the areas left end the round.
+				bool shown = false;
+				Func<bool> ended = () => EngineHost.FindByPath("UIRoot/Observer_EndEffect/Btn_Result") != null && EngineHost.FindByPath("UIRoot/Observer_EndEffect/Btn_Result").activeInHierarchy;
+				try
+				{
+					for (int i = 0; i < 60 && !GameHost.RunUntil(() => (shown |= Array.Exists(MonoBehaviourInstance<Observer_EffectUI>.inst.eventStats, e => e.transform.Find("LabelBack/Label").GetComponent<UILabel>().text != "")) && ended(), 2f); i++)
+					{
+						Server.Micros.Shift += 120 * Server.Micros.Second;
+					}
+				}
+				finally
+				{
+					Server.Micros.Shift = 0;
+				}
+				Assert.True(shown && ended(), GameHost.Screen());
+				GameHost.Tap("UIRoot/Observer_EndEffect/Btn_Result");
+				Assert.True(GameHost.RunUntil(() => Observer_Result.inst.roulette_btn.activeInHierarchy && EngineHost.FindByPath("UIRoot/Observer_Result/BasicResult/Btn_End").activeInHierarchy && EngineHost.FindByPath("UIRoot/Observer_Result/BasicResult/Label_NickName").GetComponent<UILabel>().text.StartsWith("AI-"), 15f), GameHost.Screen());
+				GameHost.Tap(PathOf(Observer_Result.inst.roulette_btn.transform));
+				Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+				PopUpControl.inst.transform.Find("ContentPivot/PopupInput").GetComponent<UIInput>().value = "1";
+				TapPopUpButton("확인");
+				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/Roulette_Effect/Spr_Character/Label_Name").GetComponent<UILabel>().text.StartsWith("AI-"), 5f), GameHost.Screen());
+				Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/Roulette_Effect/Btn_Confirm").activeInHierarchy, 15f), GameHost.Screen());
+				GameHost.Tap("UIRoot/Roulette_Effect/Btn_Confirm");
+				Assert.Equal(0f, Roulette_Effect.inst.GetComponent<UIPanel>().alpha);
+				GameHost.Tap("UIRoot/Observer_Result/BasicResult/Btn_End");
+				Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
+				continue;
+			}
+			// Leaving a watched round mid-way goes back to the Lobby with no exception.
+			System.IO.TextWriter console = Console.Error;
+			var errors = new System.IO.StringWriter();
+			Console.SetError(errors);
+			try
+			{
+				GameHost.Send("UIRoot/Ingame_Observer", "OnClickGiveUp");
+				Assert.True(GameHost.RunUntil(() => PopUpControl.inst.IsOpen() && !PopUpControl.inst.IsFading(), 5f), GameHost.Screen());
+				TapPopUpButton("예");
+				Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
+			}
+			finally
+			{
+				Console.SetError(console);
+			}
+			Assert.False(errors.ToString().Contains("Exception:"), errors.ToString());
+		}
 	}
 
 	[Fact]
