@@ -119,8 +119,6 @@ public class BattleTests
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Observer>.inst != null && Ingame_Panel<Ingame_Observer>.inst.IsOpened() && PopUpControl.inst != null && GlobalData.ModeStatus == GameMode.PLAYING, 20f), GameHost.Screen());
 			if (round == 0)
 			{
-				// The watched round shows its pop-ups and ends in the observer's result, whose roulette picks a player; its end goes back to the Lobby.
-				// The server's clock runs ahead, a restriction a step, until the areas left end the round.
 				bool shown = false;
 				Func<bool> ended = () => EngineHost.FindByPath("UIRoot/Observer_EndEffect/Btn_Result") != null && EngineHost.FindByPath("UIRoot/Observer_EndEffect/Btn_Result").activeInHierarchy;
 				try
@@ -149,7 +147,6 @@ public class BattleTests
 				Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
 				continue;
 			}
-			// Leaving a watched round mid-way goes back to the Lobby with no exception.
 			System.IO.TextWriter console = Console.Error;
 			var errors = new System.IO.StringWriter();
 			Console.SetError(errors);

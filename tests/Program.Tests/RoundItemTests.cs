@@ -121,7 +121,6 @@ public class RoundItemTests
 		}
 	}
 
-	// The supply box of a new round, searched for field by field and taken by the popup's first button, reaches the inventory after its cast.
 	[Fact]
 	public void ASupplyBoxFoundInTheRoundArrivesInTheInventory()
 	{
@@ -202,7 +201,6 @@ public class RoundItemTests
 			GameHost.Tap("UIRoot/Ingame_MainCollider");
 			Assert.True(GameHost.RunUntil(() => !Ingame_Panel<Ingame_MakeItem>.inst.IsOpened(), 5f), GameHost.Screen());
 
-			// A found whetstone, none carried, keeps its crafting panel open and makes the carried knife a sharp one.
 			for (int i = 0; i < 3 && Carried(113001) != null; i++)
 			{
 				OpenCarried(113001);
@@ -210,7 +208,7 @@ public class RoundItemTests
 				GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 10f);
 			}
 			Assert.True(Enumerable.Range(0, 20).Any(i => SearchFindsItem() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() == Ingame_ItemPopup.PopupType.FindItem && Ingame_Panel<Ingame_ItemPopup>.inst.GetHandItem().item == 113001), GameHost.Screen());
-			GameHost.Tap(ItemPopup + "/ItemFrameBasic/Btn_02");
+			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
 			GameHost.RunFor(1f);
 			Assert.True(Ingame_Panel<Ingame_MakeItem>.inst.IsOpened() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopUpStatus() == ItemPopupStatus.OPENED, GameHost.Screen());
 			GameHost.Send(MakeItem, "OnClickMakeSelectItem");
