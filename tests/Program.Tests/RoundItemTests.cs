@@ -128,11 +128,16 @@ public class RoundItemTests
 		{
 			Round.GiveUp();
 			Round.Enter(PlayMode.HIDDEN, "OnClickDumpItem");
-			bool found = false;
-			for (int i = 0; i < 46 && !found; i++)
+			int field = 0;
+			Round.OnServer(room =>
 			{
-				Round.Settle("OnClickDumpItem");
-				MoveTo(i % 23 + 1);
+				room.Players.Where(p => p.IsAi).ToList().ForEach(p => p.NextAiMicros = long.MaxValue);
+				field = room.SupplyField;
+			});
+			MoveTo(field);
+			bool found = false;
+			for (int i = 0; i < 10 && !found; i++)
+			{
 				found = SearchFindsItem(true);
 			}
 			Assert.True(found, GameHost.Screen());
