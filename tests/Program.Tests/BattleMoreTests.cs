@@ -103,21 +103,12 @@ public class BattleMoreTests
 			GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickUseItem");
 			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.equipments.IsEquip(Knife), 10f), GameHost.Screen());
 			RoundSkillTests.MoveTo(1);
-			Round.OnServer(room =>
+			Round.MeetHeldEntrant(ais =>
 			{
-				Server.Player[] ais = room.Players.Where(p => p.IsAi).ToArray();
-				Array.ForEach(ais, p => p.NextAiMicros = long.MaxValue);
 				ais[0].Field = 1;
 				ais[0].Hp = 1;
 				ais[1].Field = 2;
 			});
-			for (int i = 0; i < 20 && Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle; i++)
-			{
-				Round.Settle("OnClickDumpItem");
-				Round.RestIfTired();
-				GameHost.Send(Basic, "OnClickSearch");
-				GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
-			}
 			GameHost.Send(Basic, "OnClickAttack1");
 			Assert.True(GameHost.RunUntil(() => Ingame_Panel<Ingame_Corpse>.inst.IsOpened(), 10f), GameHost.Screen());
 			Assert.Contains(" with " + GameDB.item.GetItemName(Knife) + ".", string.Join("\n", EngineHost.FindByPath(Basic + "/ActionLog/ActionLog").GetComponentsInChildren<UILabel>(true).Select(l => l.text)));

@@ -125,6 +125,24 @@ public static class Round
 		}
 	}
 
+	// Holds the AI entrants still where the given change puts them, then searches until the player meets one.
+	public static void MeetHeldEntrant(Action<Server.Player[]> place)
+	{
+		OnServer(room =>
+		{
+			Server.Player[] ais = Array.FindAll(room.Players.ToArray(), p => p.IsAi);
+			Array.ForEach(ais, p => p.NextAiMicros = long.MaxValue);
+			place(ais);
+		});
+		for (int i = 0; i < 20 && Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle; i++)
+		{
+			Settle("OnClickDumpItem");
+			RestIfTired();
+			GameHost.Send(Basic, "OnClickSearch");
+			GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() || MonoBehaviourInstance<SearchManager>.inst.GetSequence() == SearchManager.SequenceSearch.None, 15f);
+		}
+	}
+
 	public static void GiveUp()
 	{
 		if (GameHost.ActiveScene == "Ingame" && Ingame.inst != null && Ingame_Socket.Instance != null && GlobalData.ModeStatus == GameMode.PLAYING && EngineHost.FindByPath(Basic) != null && EngineHost.FindByPath(Basic).activeInHierarchy)

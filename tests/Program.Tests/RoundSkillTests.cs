@@ -103,36 +103,13 @@ public class RoundSkillTests
 	public void CombatSkillCastAtARivalNamesTheSkillAndCoolsDown()
 	{
 		Round.GiveUp();
-		CharacterSkillContext skill = null;
-		for (int i = 0; i < 60 && (skill == null || skill.status != CharacterSkillContext.Status.Cooldown); i++)
-		{
-			if (skill == null || GlobalData.ModeStatus != GameMode.PLAYING)
-			{
-				Round.Enter(PlayMode.AI, "OnClickDumpItem");
-				skill = Ingame.inst.player.characterSkillContextList.Find(c => c.GetActivateType() == SkillActivateType.Combat);
-				Assert.NotNull(skill);
-			}
-			GameHost.RunUntil(Round.Quiet, 10f);
-			if (Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle && skill.status == CharacterSkillContext.Status.Enable)
-			{
-				GameHost.Send(Basic, "OnUseCombatSkill");
-				GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Cooldown, 10f);
-				continue;
-			}
-			Round.Settle("OnClickDumpItem");
-			Round.RestIfTired();
-			int next = Ingame.inst.player.currentFieldType % 12 + 1;
-			if (i % 3 == 0 && !Ingame.inst.game.IsRestrictedField(next))
-			{
-				GameHost.Send(Basic, "OnClickMoveBtn");
-				GameHost.Send("UIRoot/Ingame_MiniMap", "OnClickPlace", "UIRoot/Ingame_MiniMap/Map/" + next);
-			}
-			else
-			{
-				GameHost.Send(Basic, "OnClickSearch");
-			}
-			GameHost.RunUntil(() => Ingame.inst.game.gameStatus == GameContext.IngameStatus.Battle || Round.Quiet(), 15f);
-		}
+		Round.Enter(PlayMode.AI, "OnClickDumpItem");
+		CharacterSkillContext skill = Ingame.inst.player.characterSkillContextList.Find(c => c.GetActivateType() == SkillActivateType.Combat);
+		MoveTo(1);
+		Round.MeetHeldEntrant(ais => ais[0].Field = 1);
+		Assert.Equal(CharacterSkillContext.Status.Enable, skill.status);
+		GameHost.Send(Basic, "OnUseCombatSkill");
+		GameHost.RunUntil(() => skill.status == CharacterSkillContext.Status.Cooldown, 10f);
 		Assert.Equal(CharacterSkillContext.Status.Cooldown, skill.status);
 		Assert.StartsWith("AI-", skill.lastTarget);
 		Assert.Equal("[b]" + skill.skillData.GetName() + "[/b]", EngineHost.FindByPath(Basic + "/SkillEffect/SkillEffect/border/Label").GetComponent<UILabel>().text);
