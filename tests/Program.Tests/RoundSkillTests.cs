@@ -132,23 +132,23 @@ public class RoundSkillTests
 		GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickUseItem");
 	}
 
-	// Waiting in the start area, which is never restricted, for the first restricted area; the network PC found elsewhere hacks it open (the player then walks in); a second hack within the cool time is refused.
+	// The first restricted area brought forward, the entrant held still: the network PC found elsewhere hacks it open (the player then walks in); a second hack within the cool time is refused.
 	[Fact]
 	public void NetworkPcHackReopensTheRestrictedAreasAndASecondIsRefusedInItsCoolTime()
 	{
-		int restricted = 0;
-		// The one entrant may stand in the first restricted area and end the round there.
-		for (int i = 0; i < 2 && restricted == 0; i++)
+		int restricted = 2;
+		Round.GiveUp();
+		Round.Enter(PlayMode.HIDDEN);
+		Round.OnServer(room =>
 		{
-			Round.GiveUp();
-			Round.Enter(PlayMode.HIDDEN);
-			GameHost.RunUntil(() => Ingame.inst.game.GetRestrictedFieldTypes().Count > 0 || GlobalData.ModeStatus != GameMode.PLAYING, 180f);
-			restricted = GlobalData.ModeStatus == GameMode.PLAYING && Ingame.inst.game.GetRestrictedFieldTypes().Count > 0 ? Ingame.inst.game.GetRestrictedFieldTypes()[0] : 0;
-		}
-		Assert.NotEqual(0, restricted);
+			room.Players.FindAll(p => p.IsAi).ForEach(p => { p.NextAiMicros = long.MaxValue; p.Field = 1; });
+			room.WillRestrict = new System.Collections.Generic.List<int> { restricted };
+			room.NextRestrictMicros = 0;
+		});
+		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.GetRestrictedFieldTypes().Contains(restricted), 10f), GameHost.Screen());
 		foreach (int field in new[] { 6, Laboratory })
 		{
-			if (field != restricted && !Ingame.inst.player.inventory.HaveItem(NetworkPc))
+			if (!Ingame.inst.player.inventory.HaveItem(NetworkPc))
 			{
 				Round.RestIfTired();
 				MoveTo(field);
