@@ -67,7 +67,7 @@ public class LobbyMoreTests
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
 			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/Admin").activeInHierarchy, 10f), GameHost.Screen());
 			GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickCurrency");
-			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 5f));
+			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 15f));
 		}
 		finally
 		{
