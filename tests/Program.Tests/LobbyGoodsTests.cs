@@ -59,12 +59,7 @@ public class LobbyGoodsTests
 		Assert.False(LobbyGachaManager.inst.IsOpened());
 
 		LobbyTests.ShowTab(ContainerTab.Default);
-		LobbyTests.ShowTab(ContainerTab.MysteryPC);
-		Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
-		GameHost.Tap(MysteryPC + "/SubViews/Gacha/OneButton");
-		GameHost.RunFor(0.6f);
-		GameHost.Tap(PopupOk);
-		Assert.True(GameHost.RunUntil(() => LobbyGachaManager.inst.IsOpened(), 5f));
+		OpenGacha("OneButton");
 		int gold = user.gold;
 		DrawUntilResult();
 		Assert.Equal(0, user.accessCode);
@@ -94,12 +89,7 @@ public class LobbyGoodsTests
 			Buy("AC100");
 			Assert.True(GameHost.RunUntil(() => user.accessCode == 100, 10f));
 			GameHost.RunFor(0.6f);
-			LobbyTests.ShowTab(ContainerTab.MysteryPC);
-			Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
-			GameHost.Tap(MysteryPC + "/SubViews/Gacha/ElevenButton");
-			GameHost.RunFor(0.6f);
-			GameHost.Tap(PopupOk);
-			Assert.True(GameHost.RunUntil(() => LobbyGachaManager.inst.IsOpened(), 5f));
+			OpenGacha("ElevenButton");
 			DrawUntilResult();
 			Assert.Equal(0, user.accessCode);
 			Assert.True(Active(Gacha + "/Result/Eleven"));
@@ -109,6 +99,17 @@ public class LobbyGoodsTests
 		}
 		Assert.NotEmpty(duplicates);
 		Assert.All(duplicates, i => Assert.Matches("^\\+[1-9]", i.transform.Find("CreditEffect/Shutter/Reward/Label").GetComponent<UILabel>().text));
+	}
+
+	// The Mystery PC tab's gacha button tapped and its cost agreed to, up to the open draw.
+	static void OpenGacha(string button)
+	{
+		LobbyTests.ShowTab(ContainerTab.MysteryPC);
+		Assert.True(GameHost.RunUntil(() => Active(MysteryPC + "/SubViews/Gacha"), 5f));
+		GameHost.Tap(MysteryPC + "/SubViews/Gacha/" + button);
+		GameHost.RunFor(0.6f);
+		GameHost.Tap(PopupOk);
+		Assert.True(GameHost.RunUntil(() => LobbyGachaManager.inst.IsOpened(), 5f));
 	}
 
 	static LobbyGoodsCard Card(string view, string name)
