@@ -64,10 +64,13 @@ public class LobbyMoreTests
 		Environment.SetEnvironmentVariable("SERVER_ADMIN_COMMANDS", "1");
 		try
 		{
+			bool productsAnswered = false;
+			MonoBehaviourInstance<Lobby_Product_Manager>.inst.OnUpdateAllProduct += () => productsAnswered = true;
 			GameHost.Send("Lobby_Initializer/root/TabPanel", "OnClickAdmin");
-			Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(LobbyTests.Popup + "/Admin").activeInHierarchy, 10f), GameHost.Screen());
+			// The panel's own loads answer with the currencies from before the grant: a late one would undo it on the client, so the grant waits for them.
+			Assert.True(GameHost.RunUntil(() => productsAnswered && Loaded("skins") && Loaded("characters"), 10f), GameHost.Screen());
 			GameHost.Send(LobbyTests.Popup + "/Admin", "OnClickCurrency");
-			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 15f));
+			Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gem == gem + 1000, 15f), gem + " -> " + Lobby.inst.user.PlayUser.gem + "\n" + GameHost.Screen());
 		}
 		finally
 		{
@@ -76,6 +79,12 @@ public class LobbyMoreTests
 		}
 		LobbyTests.TapPopupButton();
 		GameHost.Send(LobbyTests.Popup, "OnClickClose");
+	}
+
+	static bool Loaded(string field)
+	{
+		GameObject admin = EngineHost.FindByPath(LobbyTests.Popup + "/Admin");
+		return admin.activeInHierarchy && typeof(LobbyAdminView).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(admin.GetComponent<LobbyAdminView>()) != null;
 	}
 
 	static void TypeNickname(string name)
