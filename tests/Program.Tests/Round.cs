@@ -83,23 +83,23 @@ public static class Round
 	// Rests a while, as the player would, when a move or a search would be refused for the lack of stamina.
 	public static void RestIfTired(float need = 10f)
 	{
-		if (Ingame.inst.player.GetStamina() >= need)
+		// The client counts the rest's stamina by its own clock, the server by real time: a rest the server cut short is taken again.
+		for (int rest = 0; rest < 3 && Ingame.inst.player.GetStamina() < need; rest++)
 		{
-			return;
-		}
-		// An entrant that comes upon the player holds the rest button until the fight ends.
-		for (int i = 0; i < 3 && !(Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f); i++)
-		{
-			Settle("OnClickDumpItem");
+			// An entrant that comes upon the player holds the rest button until the fight ends.
+			for (int i = 0; i < 3 && !(Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f); i++)
+			{
+				Settle("OnClickDumpItem");
+				GameHost.Send(Basic, "OnClickRestBtn");
+				GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f, 5f);
+			}
+			Assert.True(Ingame_Panel<Ingame_Rest>.inst.IsOpened(), GameHost.Screen());
+			GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", "UIRoot/Ingame_Rest/Box_01");
+			GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= need + 20f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
 			GameHost.Send(Basic, "OnClickRestBtn");
-			GameHost.RunUntil(() => Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f, 5f);
+			GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f);
+			Settle("OnClickDumpItem");
 		}
-		Assert.True(Ingame_Panel<Ingame_Rest>.inst.IsOpened(), GameHost.Screen());
-		GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", "UIRoot/Ingame_Rest/Box_01");
-		GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= need + 20f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
-		GameHost.Send(Basic, "OnClickRestBtn");
-		GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f);
-		Settle("OnClickDumpItem");
 	}
 
 	static object Field(object o, string name)
