@@ -83,8 +83,9 @@ public static class Round
 	// Rests a while, as the player would, when a move or a search would be refused for the lack of stamina.
 	public static void RestIfTired(float need = 10f)
 	{
-		// The client counts the rest's stamina by its own clock, the server by real time: a rest the server cut short is taken again.
-		for (int rest = 0; rest < 3 && Ingame.inst.player.GetStamina() < need; rest++)
+		// The client counts the rest by its frames, which run faster here than the server's real time: the rest lasts the real seconds
+		// that the stamina needs at its rate, and one that the client's count ended first is taken again.
+		for (int rest = 0; rest < 5 && Ingame.inst.player.GetStamina() < need; rest++)
 		{
 			// An entrant that comes upon the player holds the rest button until the fight ends.
 			for (int i = 0; i < 3 && !(Ingame_Panel<Ingame_Rest>.inst.IsOpened() && Ingame_Panel<Ingame_Rest>.inst.getAlpha() == 1f); i++)
@@ -95,7 +96,8 @@ public static class Round
 			}
 			Assert.True(Ingame_Panel<Ingame_Rest>.inst.IsOpened(), GameHost.Screen());
 			GameHost.Send("UIRoot/Ingame_Rest", "OnClickStartRest", "UIRoot/Ingame_Rest/Box_01");
-			GameHost.RunUntil(() => Ingame.inst.player.GetStamina() >= need + 20f || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 20f);
+			DateTime end = DateTime.UtcNow.AddSeconds((need + 20f - Ingame.inst.player.GetStamina()) / Ingame_Panel<Ingame_Rest>.inst.GetStaminaTick());
+			GameHost.RunUntil(() => DateTime.UtcNow >= end || !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 40f);
 			GameHost.Send(Basic, "OnClickRestBtn");
 			GameHost.RunUntil(() => !MonoBehaviourInstance<CastingUI>.inst.GetRestStatus(), 5f);
 			Settle("OnClickDumpItem");
