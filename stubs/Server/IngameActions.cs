@@ -959,6 +959,11 @@ namespace Server
 			return (long)(((double?)data.Server["hackCoolSeconds"] ?? 120) * Micros.Second);
 		}
 
+		private long RestrictMicros()
+		{
+			return (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+		}
+
 		private JToken UnlockMap(Room room, Player me)
 		{
 			if (room.Hacker != me)
@@ -968,7 +973,7 @@ namespace Server
 			room.Hacker = null;
 			room.Restricted.Clear();
 			room.WillRestrict.Clear();
-			room.NextRestrictMicros = Micros.Now() + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+			room.NextRestrictMicros = Micros.Now() + RestrictMicros();
 			foreach (Player p in room.Players.Where(x => x != me && !x.IsAi && !x.Left && x.Conn != null))
 			{
 				p.Conn.Push("hacked", RestrictInfo(room, p));

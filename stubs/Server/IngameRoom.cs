@@ -320,7 +320,7 @@ namespace Server
 			room.Started = true;
 			room.Reserved = false;
 			room.StartMicros = Micros.Now();
-			room.NextRestrictMicros = room.StartMicros + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+			room.NextRestrictMicros = room.StartMicros + RestrictMicros();
 			List<int> fields = data.FieldCodes().Where(f => f != 0).ToList();
 			foreach (int f in fields)
 			{
@@ -420,7 +420,7 @@ namespace Server
 		{
 			long now = Micros.Now();
 			room.Begun = true;
-			room.NextRestrictMicros = now + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+			room.NextRestrictMicros = now + RestrictMicros();
 			foreach (Player ai in room.Players.Where(p => p.IsAi))
 			{
 				ai.NextAiMicros = now + 3 * Micros.Second;
@@ -452,7 +452,7 @@ namespace Server
 			if (now >= room.NextRestrictMicros)
 			{
 				Restrict(room);
-				room.NextRestrictMicros = now + (long)(((double?)data.Server["restrictSeconds"] ?? 120) * Micros.Second);
+				room.NextRestrictMicros = now + RestrictMicros();
 			}
 			if (now >= room.NextStaminaMicros)
 			{
