@@ -99,7 +99,7 @@ public class BattleMoreTests
 			OpenStartWeapons();
 			TapStartWeapon(Knife);
 			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.inventory.HaveItem(Knife), 10f), GameHost.Screen());
-			GameHost.Send(Basic, "OnClickHaveItem", EngineHost.FindByPath(Basic + "/Inventory/InvenScroll/Inven_0" + (Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(Knife) + 1)));
+			RoundItemTests.OpenCarried(Knife);
 			GameHost.Send("UIRoot/Ingame_ItemPopup", "OnClickUseItem");
 			Assert.True(GameHost.RunUntil(() => Ingame.inst.player.equipments.IsEquip(Knife), 10f), GameHost.Screen());
 			RoundSkillTests.MoveTo(1);

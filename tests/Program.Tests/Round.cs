@@ -127,15 +127,18 @@ public static class Round
 		}
 	}
 
+	// Holds the round's AI entrants still, as they stand, and gives them for a change.
+	public static Server.Player[] HoldEntrants(Server.Room room)
+	{
+		Server.Player[] ais = Array.FindAll(room.Players.ToArray(), p => p.IsAi);
+		Array.ForEach(ais, p => p.NextAiMicros = long.MaxValue);
+		return ais;
+	}
+
 	// Holds the AI entrants still where the given change puts them, then searches until the player meets one.
 	public static void MeetHeldEntrant(Action<Server.Player[]> place)
 	{
-		OnServer(room =>
-		{
-			Server.Player[] ais = Array.FindAll(room.Players.ToArray(), p => p.IsAi);
-			Array.ForEach(ais, p => p.NextAiMicros = long.MaxValue);
-			place(ais);
-		});
+		OnServer(room => place(HoldEntrants(room)));
 		for (int i = 0; i < 20 && Ingame.inst.game.gameStatus != GameContext.IngameStatus.Battle; i++)
 		{
 			Settle("OnClickDumpItem");

@@ -65,7 +65,7 @@ public class RoundItemTests
 	}
 
 	// Taps the inventory slot that holds the item, as the player would, opening the item popup on it.
-	static void OpenCarried(int itemCode)
+	internal static void OpenCarried(int itemCode)
 	{
 		Round.Settle("OnClickDumpItem");
 		int slot = Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(itemCode);
@@ -131,7 +131,7 @@ public class RoundItemTests
 			int field = 0;
 			Round.OnServer(room =>
 			{
-				room.Players.Where(p => p.IsAi).ToList().ForEach(p => p.NextAiMicros = long.MaxValue);
+				Round.HoldEntrants(room);
 				field = room.SupplyField;
 			});
 			MoveTo(field);

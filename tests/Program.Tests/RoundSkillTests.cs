@@ -141,7 +141,7 @@ public class RoundSkillTests
 		Round.Enter(PlayMode.HIDDEN);
 		Round.OnServer(room =>
 		{
-			room.Players.FindAll(p => p.IsAi).ForEach(p => { p.NextAiMicros = long.MaxValue; p.Field = 1; });
+			Array.ForEach(Round.HoldEntrants(room), p => p.Field = 1);
 			room.WillRestrict = new System.Collections.Generic.List<int> { restricted };
 			room.NextRestrictMicros = 0;
 		});
