@@ -204,6 +204,11 @@ public static class SceneFields
 			}
 			LobbyViewsScene.Home(c);
 		});
+		EngineHost.SetSceneFields(typeof(LobbyRankButton), c =>
+		{
+			((LobbyRankButton)c).col = c.GetComponent<BoxCollider2D>();
+			((LobbyRankButton)c).buttonSprite = c.GetComponent<UISprite>();
+		});
 		EngineHost.SetSceneFields(typeof(LobbyReadyView), c =>
 		{
 			LobbyReadyView view = (LobbyReadyView)c;

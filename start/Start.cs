@@ -111,11 +111,23 @@ public static class Start
 			Console.WriteLine("no object at " + path);
 			return;
 		}
+		Touch(target);
+		RunFor(0.1f);
+	}
+
+	// A touch pressed and released over the object, as NGUI's camera reports it; the camera hits no switched-off collider and no invisible widget.
+	public static bool Touch(GameObject target)
+	{
+		if (Array.Exists(target.GetComponents<Collider2D>(), c => !c.enabled) || Array.Exists(target.GetComponents<Collider>(), c => !c.enabled) || Array.Exists(target.GetComponents<UIWidget>(), w => w.alpha < 0.001f))
+		{
+			Console.WriteLine("nothing to hit at " + target.name + ": its collider is off or it is not visible");
+			return false;
+		}
 		UICamera.hoveredObject = target;
 		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
 		camera.FakeInput(Vector2.zero, true, false, true, false);
 		camera.FakeInput(Vector2.zero, false, true, false, false);
-		RunFor(0.1f);
+		return true;
 	}
 
 	static void Type(string[] words)

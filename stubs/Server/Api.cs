@@ -29,6 +29,7 @@ namespace Server
 		public const int FORCEUPDATE = 2;
 		public const int BATTLE_RESUME = 3;
 		public const int SERVER_ERROR = 4;
+		public const int CHECK = 9998;
 	}
 
 	public class Call

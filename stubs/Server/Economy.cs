@@ -31,11 +31,11 @@ namespace Server
 			switch (price.Method)
 			{
 				case PurchaseMethod.GOLD:
-					if (u.gold < amount) throw new ApiError(ErrorType.RACK_OF_GOLD, "not enough gold");
+					if (u.gold < amount) throw new ApiError(ErrorType.RACK_OF_GOLD, "not enough gold", ErrorAction.CHECK);
 					u.gold -= amount;
 					break;
 				case PurchaseMethod.GEM:
-					if (u.gem < amount) throw new ApiError(ErrorType.RACK_OF_GEM, "not enough gems");
+					if (u.gem < amount) throw new ApiError(ErrorType.RACK_OF_GEM, "not enough gems", ErrorAction.CHECK);
 					u.gem -= amount;
 					break;
 				case PurchaseMethod.BEARPOINT:

@@ -58,6 +58,7 @@ public class BattleTests
 	public void NormalMatchingCanBeCancelledAndThenMatchesIntoARound()
 	{
 		LobbyTests.EnterLobby();
+		MatchingTests.Edit(0);
 		MatchingTests.Edit(100);
 		Assert.Equal(League.MOUSE4, Lobby.inst.user.PlayUser.league);
 		OpenReadyView("Normal");
@@ -72,8 +73,15 @@ public class BattleTests
 		Assert.Equal("Lobby", GameHost.ActiveScene);
 
 		OpenReadyView("Normal");
+		int gem = Lobby.inst.user.PlayUser.gem;
+		int gold = Lobby.inst.user.PlayUser.gold;
+		LobbyReadyView view = EngineHost.FindByPath(Ready).GetComponent<LobbyReadyView>();
+		LobbyTests.TapObject(view.supply.supplyList.Find(c => c.productId == "SBGM001").gameObject);
+		LobbyTests.TapObject(view.item.boosterList.Find(c => c.productId == "GBGM001").gameObject);
+		Assert.Equal(gem - 100, Lobby.inst.user.PlayUser.gem);
 		GameHost.Send(Ready, "OnClickStart", start);
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame", 20f), GameHost.Screen());
+		Assert.Equal(gem - 100, Lobby.inst.user.PlayUser.gem);
 		Assert.Equal(PlayMode.NORMAL, Ingame.inst.game.PlayMode);
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.gameStatus != GameContext.IngameStatus.None && Ingame_Panel<Ingame_Basic>.inst != null, 20f), GameHost.Screen());
 		GameHost.Send(Basic, "OnClickGiveUp");
@@ -82,6 +90,20 @@ public class BattleTests
 		GameHost.Send(GameOver, "OnClickEnd");
 		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath("UIRoot/RankDownEffect/Label_RankDown_Desc").GetComponent<UILabel>().text.Length > 0, 15f), GameHost.Screen());
 		Assert.Equal(LocalizationDB.StringFormat("{0}리그로 강등되었습니다!", League.MOUSE5.GetLocalizationName()), EngineHost.FindByPath("UIRoot/RankDownEffect/Label_RankDown_Desc").GetComponent<UILabel>().text);
+		Assert.True(GameHost.RunUntil(() => GoldReward("Booster") > 0, 10f), GameHost.Screen());
+		Assert.Equal(GoldReward("Gold reward"), GoldReward("Base") + GoldReward("Booster"));
+		int reward = GoldReward("Gold reward");
+		GameHost.Send(Result, "OnClickLeft");
+		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Lobby" && Lobby_Initializer.inst != null, 20f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => EngineHost.FindByPath(Root + "TopPanel/Table/Gem_Area/Label").GetComponent<UILabel>().text == (gem - 100).ToString(), 10f), GameHost.Screen());
+		Assert.True(GameHost.RunUntil(() => Lobby.inst.user.PlayUser.gold == gold + reward, 10f), "gold " + gold + " + " + reward + " -> " + Lobby.inst.user.PlayUser.gold);
+	}
+
+	// The shown amount of a row of the result's gold rewards.
+	static int GoldReward(string title)
+	{
+		IngameRewardEntry entry = Array.Find(EngineHost.FindByPath(Result + "/widgetRight/rewardTable/Group_0").GetComponentsInChildren<IngameRewardEntry>(), e => e.title.text == title);
+		return entry == null || entry.desc.text == string.Empty ? 0 : int.Parse(entry.desc.text);
 	}
 
 	[Fact]

@@ -101,10 +101,7 @@ public static class GameHost
 	{
 		GameObject target = EngineHost.FindByPath(path);
 		Assert.True(target != null && target.activeInHierarchy, "no object at " + path);
-		UICamera.hoveredObject = target;
-		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
-		camera.FakeInput(Vector2.zero, true, false, true, false);
-		camera.FakeInput(Vector2.zero, false, true, false, false);
+		Start.Touch(target);
 		EngineHost.RunFrames(2);
 	}
 

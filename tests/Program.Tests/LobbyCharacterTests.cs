@@ -150,7 +150,7 @@ public class LobbyCharacterTests
 	}
 
 	[Fact]
-	public void DeadEntryIsRevivedFreeInTheHerbivoreLeaguesAndForGoldAbove()
+	public void DeadEntryIsRevivedFreeInTheHerbivoreLeaguesAndForGoldAboveUntilTheGoldIsShort()
 	{
 		LobbyTests.EnterLobby();
 		int gold = User.gold;
@@ -174,7 +174,7 @@ public class LobbyCharacterTests
 		}
 		KillEntryAndOpenIt();
 		GameHost.Tap(LobbyTests.PopupButton);
-		GameHost.RunFor(1f);
+		Assert.True(GameHost.RunUntil(() => LobbyTests.SmallPopup().Contains("Not enough gold."), 5f), LobbyTests.SmallPopup());
 		Assert.Equal(gold % price, User.gold);
 		Assert.Equal(CharacterStatus.DEAD, Owned(1).characterStatus);
 		Assert.Equal("Revive", EngineHost.FindByPath(Detail + "/labelEntry").GetComponent<UILabel>().text);

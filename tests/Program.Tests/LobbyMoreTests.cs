@@ -151,7 +151,7 @@ public class LobbyMoreTests
 		Assert.Contains(Lobby.inst.user.PlayUser.nickname, GameHost.Screen().Substring(GameHost.Screen().IndexOf("Top100")));
 	}
 
-	// Each page of the dictionary opens two of its entries in their popups; the item page lists the weapon type its check box picks, and an item's popup the items made from it.
+	// Each page of the dictionary opens two of its entries in their popups; the item page lists the weapon type its check box picks, and an empty row of it opens nothing; an item's popup lists the items made from it.
 	[Fact]
 	public void DictionaryPagesOpenTheirEntries()
 	{
@@ -173,6 +173,13 @@ public class LobbyMoreTests
 				{
 					GameHost.Tap(Dictionary + "/Item/CheckButtons/Check_Weapon/Check_Weapon_" + (int)weapon + "/Collider");
 					Assert.Contains(GameDB.item.FindItemsByTypes(ItemType.NONE, weapon)[0].GetDicItemName(), Entry(Dictionary + "/Item", 0).transform.Find("Label_Name").GetComponent<UILabel>().text);
+					if (weapon == WeaponType.GUN)
+					{
+						GameHost.Tap(LobbyTests.PathOf(Entry(Dictionary + "/Item", GameDB.item.FindItemsByTypes(ItemType.NONE, weapon).Count).transform));
+						GameHost.RunFor(0.5f);
+						GameObject view = EngineHost.FindByPath(LobbyTests.Popup + "/ItemView");
+						Assert.False(view != null && view.activeInHierarchy);
+					}
 				}
 			}
 			for (int entry = 1; entry >= 0; entry--)

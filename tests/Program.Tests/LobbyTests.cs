@@ -289,10 +289,7 @@ public class LobbyTests
 	internal static void TapObject(GameObject target)
 	{
 		Assert.True(target.activeInHierarchy, target.name + " is hidden");
-		UICamera.hoveredObject = target;
-		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
-		camera.FakeInput(Vector2.zero, true, false, true, false);
-		camera.FakeInput(Vector2.zero, false, true, false, false);
+		Start.Touch(target);
 		EngineHost.RunFrames(2);
 	}
 

@@ -166,10 +166,17 @@ public class MatchingTests
 		Assert.Equal(gem, Me.gem);
 	}
 
+	// Rank is locked in a herbivore league: its tap opens nothing; a fox's tap starts the rank matching.
 	[Fact]
-	public void RankMatchingStartsARankRoundInTheIngameScene()
+	public void RankMatchingIsLockedForHerbivoresAndStartsARankRoundInTheIngameScene()
 	{
 		LobbyTests.EnterLobby();
+		GameHost.Tap(Home + "/Contents/Main_Content/Modes/Rank");
+		GameHost.RunFor(1f);
+		Assert.False(EngineHost.FindByPath(Ready).activeInHierarchy);
+		Assert.Equal("Main_Lock", EngineHost.FindByPath(Home + "/Contents/Main_Content/Modes/Rank").GetComponent<UISprite>().spriteName);
+		Edit(2500);
+		Assert.Equal(League.FOX5, Me.league);
 		StartRankMatching(OpenReadyView("Rank"));
 		Assert.True(GameHost.RunUntil(() => GameHost.ActiveScene == "Ingame" && Ingame.inst != null, 20f), GameHost.Screen());
 		Assert.Equal(PlayMode.RANK, Ingame.inst.game.PlayMode);
@@ -231,6 +238,7 @@ public class MatchingTests
 	public void RankWaitingBonusPaysEachStepOnceAndNoMore()
 	{
 		LobbyTests.EnterLobby();
+		Edit(2500);
 		int points = Me.bearPoint;
 		int gold = Me.gold;
 		StartRankMatching(OpenReadyView("Rank"));
@@ -354,6 +362,7 @@ public class MatchingTests
 	public void ARunningBattleFoundWhenTheMatchingIsCancelledIsRejoined()
 	{
 		LobbyTests.EnterLobby();
+		Edit(2500);
 		IngameApi.IngameRequestResult seat = Call<IngameApi.IngameRequestResult>(IngameApi.RequestCreatePrivateRoom(new BattleOptionParam(), PlayMode.AI));
 		using (OtherHost device = new OtherHost(seat.ingameServerInfo, PlayMode.AI))
 		{
