@@ -116,18 +116,17 @@ public static class Start
 	}
 
 	// A touch pressed and released over the object, as NGUI's camera reports it; the camera hits no switched-off collider and no invisible widget.
-	public static bool Touch(GameObject target)
+	public static void Touch(GameObject target)
 	{
 		if (Array.Exists(target.GetComponents<Collider2D>(), c => !c.enabled) || Array.Exists(target.GetComponents<Collider>(), c => !c.enabled) || Array.Exists(target.GetComponents<UIWidget>(), w => w.alpha < 0.001f))
 		{
 			Console.WriteLine("nothing to hit at " + target.name + ": its collider is off or it is not visible");
-			return false;
+			return;
 		}
 		UICamera.hoveredObject = target;
 		UICamera camera = UICamera.first ?? new GameObject("UI Camera").AddComponent<UICamera>();
 		camera.FakeInput(Vector2.zero, true, false, true, false);
 		camera.FakeInput(Vector2.zero, false, true, false, false);
-		return true;
 	}
 
 	static void Type(string[] words)

@@ -208,9 +208,10 @@ public class RoundItemTests
 
 			for (int i = 0; i < 3 && Carried(113001) != null; i++)
 			{
+				int carried = Ingame.inst.player.inventory.FieldItems.Count(f => f.item == 113001);
 				OpenCarried(113001);
 				GameHost.Send(ItemPopup, "OnClickDropItem");
-				GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 10f);
+				GameHost.RunUntil(() => !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened() && Ingame.inst.player.inventory.FieldItems.Count(f => f.item == 113001) < carried, 10f);
 			}
 			Assert.True(Enumerable.Range(0, 20).Any(i => SearchFindsItem() && Ingame_Panel<Ingame_ItemPopup>.inst.GetItemPopupType() == Ingame_ItemPopup.PopupType.FindItem && Ingame_Panel<Ingame_ItemPopup>.inst.GetHandItem().item == 113001), GameHost.Screen());
 			GameHost.Send(ItemPopup, "OnClickMakeItemPopup");
