@@ -51,7 +51,7 @@ namespace Server
 				return seat;
 			}
 			List<JObject> products = ids.Select(id => data.Product((string)id)).ToList();
-			int gem = products.Where(p => u.league > ELEPHANT1 || GoodsType.Name((int)data.GoodsOf(p)["gt"]) != "SUPPLY_BOX").Sum(p => data.PriceOf(p).Amount);
+			int gem = products.Where(p => u.league > ELEPHANT1 || GoodsType.Name(Views.GoodsTypeOf(data.GoodsOf(p))) != "SUPPLY_BOX").Sum(p => data.PriceOf(p).Amount);
 			Spend(u, new Price { Method = PurchaseMethod.GEM, Amount = gem });
 			seat.PaidGem = gem;
 			JArray use = option["ugs"] as JArray ?? new JArray();
