@@ -119,11 +119,11 @@ public class RoundSkillTests
 
 	static void UseNetworkPc()
 	{
-		// An entrant may come upon the player first: the inventory answers after the fight.
+		// An entrant may come upon the player first: the inventory answers after the fight, and the rest after it gives back the stamina that the hack needs.
 		for (int i = 0; i < 3 && !Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(); i++)
 		{
-			Round.RestIfTired(31f);
 			Round.Settle("OnClickDumpItem");
+			Round.RestIfTired(31f);
 			int slot = Ingame_Panel<Ingame_Basic>.inst.GetSelectItemNumber(NetworkPc);
 			GameHost.Send(Basic, "OnClickHaveItem", Basic + "/Inventory/InvenScroll/Inven_" + (slot + 1).ToString("00"));
 			GameHost.RunUntil(() => Ingame_Panel<Ingame_ItemPopup>.inst.IsOpened(), 5f);
