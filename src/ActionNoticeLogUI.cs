@@ -46,6 +46,11 @@ public class ActionNoticeLogUI : MonoBehaviour
     void OnEnable()
     {
         Ingame.inst.eventManager.OnSendNotiMsg += ShowLog;
+        moveEnd = queLog.Count > 0;
+        if (moveEnd)
+        {
+            StartCoroutine(UpdateLog());
+        }
 
     }
 
