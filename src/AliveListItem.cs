@@ -38,7 +38,7 @@ public class AliveListItem : MonoBehaviour
     GameObject[] ObjItem;
     string ShowMap;
     /// <summary>
-    /// Set to now by SetInfo; UpdateTime reads it, and null selects the no-place text.
+    /// Set by SetInfo to the last encounter moment; UpdateTime reads it, and null selects the no-place text.
     /// </summary>
     DateTime? MeetTime;
 
@@ -148,7 +148,7 @@ public class AliveListItem : MonoBehaviour
         SetLabelKillNum(pInfo.characterKillCount);
         SetEquipInfo(pInfo.equipments);
 
-        MeetTime = DateTime.Now;
+        MeetTime = DateTime.Now.AddSeconds(-pInfo.GetLastTime());
 
         SetMuteButton(pInfo.mute);
 
@@ -220,9 +220,9 @@ public class AliveListItem : MonoBehaviour
         {
             TimeSpan? pSpan = (DateTime.Now - MeetTime);
             ArchLogger.Debug(string.Format("Span :: {0}", pSpan.Value.Seconds));
-            // Passes the minutes component of the span since SetInfo, together with the place
+            // Passes the whole seconds since the last encounter, together with the place
             // saved then.
-            SetLabelMeetInfo(pSpan.Value.Minutes, ShowMap);
+            SetLabelMeetInfo((int)pSpan.Value.TotalSeconds, ShowMap);
         }
     }
 
