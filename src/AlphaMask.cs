@@ -26,6 +26,7 @@ public class AlphaMask : MonoBehaviour {
             Play();
         } else {
             isPlaying = false;
+            StopAllCoroutines();
             SetProperty("_CutOff", 1);
         }
     }
