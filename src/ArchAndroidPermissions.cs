@@ -75,7 +75,8 @@ public class ArchAndroidPermissions {
 		{
 			// A returned 2 maps to PERMISSION_RESPONSE_CAN_REQUEST, and 1 maps to
 			// PERMISSION_RESPONSE_PROVIDE_RATIONALE.
-			return (StatusResponse)pluginClass.CallStatic<int>("getPermissionStatus", GetArchActivity(), permission);
+			using (var activity = GetArchActivity())
+				return (StatusResponse)pluginClass.CallStatic<int>("getPermissionStatus", activity, permission);
 		}
 	}
 
@@ -85,7 +86,8 @@ public class ArchAndroidPermissions {
 		{
 			// Nothing is returned; results are later delivered to AndroidPermissionCallback on the
 			// bridge.
-			pluginClass.CallStatic("requestPermission", GetArchActivity(), permissions);
+			using (var activity = GetArchActivity())
+				pluginClass.CallStatic("requestPermission", activity, permissions);
 		}
 	}
 
@@ -94,7 +96,7 @@ public class ArchAndroidPermissions {
 	/// </summary>
 	public bool GetAndroidShouldShowPermissionRationale(string permission)
 	{
-		AndroidJavaObject unityActivity = GetArchActivity();
+		using (AndroidJavaObject unityActivity = GetArchActivity())
 		using (var pluginClass = new AndroidJavaClass("com.brinovan.utils.UnityInterface"))
 		{
 			return pluginClass.CallStatic<bool>("shouldShowRequestPermissionRationale", unityActivity, permission);
