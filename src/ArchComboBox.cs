@@ -35,10 +35,11 @@ public class ArchComboBox : MonoBehaviour, ComboBoxInterface {
 		if (uiPanel == null)
 			uiPanel = GetComponent<UIPanel> ();
 
+		bool clearItems = false;
 		if (container == null) {
 			container = transform.Bind<Transform> ("Container");
 			container.localPosition = Vector3.zero;
-			ClearAllItem ();
+			clearItems = true;
 		}
 
 		if (comboxBg == null)
@@ -58,6 +59,9 @@ public class ArchComboBox : MonoBehaviour, ComboBoxInterface {
 
 		if (scrollbar == null)
 			scrollbar = transform.Bind<UISprite> ("Container/Scrollbar");
+
+		if (clearItems)
+			ClearAllItem ();
 
 		SetFontSize (selectedLabel.fontSize);
 	}
@@ -123,7 +127,8 @@ public class ArchComboBox : MonoBehaviour, ComboBoxInterface {
 			item.SetText (name);
 			AttachEvent (item, callback);
 
-			comboBoxItemList.Add (item);
+			if (!comboBoxItemList.Contains (item))
+				comboBoxItemList.Add (item);
 		}
 
 		UpdateChildEventObjectList ();
@@ -322,6 +327,8 @@ public class ArchComboBox : MonoBehaviour, ComboBoxInterface {
 		public void Release() {
 			obj.SetActive (false);
 			obj.name = string.Empty;
+			if (uiLabel != null)
+				uiLabel.text = string.Empty;
 		}
 		public void SetActive(bool active) {
 			uiWidget.alpha = active ? 1 : 0;
@@ -346,6 +353,7 @@ public class ArchComboBox : MonoBehaviour, ComboBoxInterface {
 			if (uiLabel != null) {
 				uiLabel.text = text;
 				obj.name = text;
+				obj.SetActive (true);
 			}
 		}
 		public void SetFontSize(int fontSize) {
