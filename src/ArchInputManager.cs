@@ -253,9 +253,9 @@ public class ArchInputManager : SingletonMonoBehaviour<ArchInputManager>
                     Input.GetAxis(str);
                     archInput.BindKey(str, axiType);
                 }
-                catch
+                catch(Exception e)
                 {
-
+                    ArchLogger.Error ("[ArchInputManager.Setting] " + e.Message);
                 }
             }
         }
@@ -305,8 +305,10 @@ public class ArchInputManager : SingletonMonoBehaviour<ArchInputManager>
     public void LoadSettingFile(string key)
     {
         string init = Application.streamingAssetsPath + "/BaseKeySetting.dat";
-        StreamReader sr = new StreamReader (init);
-        string info = sr.ReadToEnd ();
+        string info;
+        using (StreamReader sr = new StreamReader (init)) {
+            info = sr.ReadToEnd ();
+        }
         string settingFile = PlayerPrefs.GetString (key, info);
         
         if (!string.IsNullOrEmpty (settingFile)) {
