@@ -28,7 +28,7 @@ public class ArchMainTabButton : ArchTabButton {
 	}
 
 	protected override void DeselectEvent() {
-		label.color = MAIN_ICON_COLOR;
+		label.color = MAIN_TAB_COLOR;
 		label.effectStyle = UILabel.Effect.None;
 		icon.color = MAIN_ICON_COLOR;
 
