@@ -17,7 +17,7 @@ public static class ArchTextureHelper
         if (tex_obj == null) return;
         if (tex2d == null) return;
 
-        if (tex_obj.material != null) tex_obj.material = null;
+        if (tex_obj.material != null) { if (tex_obj.material.shader == maskShader) Object.Destroy(tex_obj.material); tex_obj.material = null; }
 
         // The shader and mask texture load once on first use and are shared; each call still
         // builds a new Material.
