@@ -82,11 +82,11 @@ public class ArchTooltip : MonoBehaviour {
     {
         get
         {
-            return this.text;
+            return this.fontSize.ToString();
         }
         set
         {
-            this.text = value;
+            this.fontSize = int.Parse(value);
             if (this.isOpen)
                 UpdateUI();
         }
