@@ -346,7 +346,7 @@ public class ArchTweenButton : MonoBehaviour
 
                 EventDelegate.Execute(onClick);
             }
-            else if (!pressed && isCorrect)
+            else if (!pressed && isCorrect && !(GlobalData.GetIngameButtonTrigger() && optionActive))
             {
                 if (SoundManager.Instance != null && enabledFx)
                     SoundManager.Instance.GetFx().PlaySoundFX(onclickFXType);
