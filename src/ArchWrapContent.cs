@@ -84,7 +84,10 @@ public class ArchWrapContent : UIWrapContent
         if (this.scrollView.movement == UIScrollView.Movement.Vertical)
             this.minIndex = -(realitemCount - 1);
         else
-            this.minIndex = (realitemCount - 1);
+        {
+            this.minIndex = 0;
+            this.maxIndex = (realitemCount - 1);
+        }
 
         this.Reset();
     }
