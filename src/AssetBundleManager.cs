@@ -31,7 +31,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
     private BlackSurvival.Model.AssetBundle _assetBundleInfo = null;
     /// <summary>
     /// Opened bundles, found by the name set in GetAssetBundle; entries leave only through
-    /// UnloadAssetBundle or OnDestroySingleton.
+    /// UnloadAssetBundle, UnloadAllAssetBundle or OnDestroySingleton.
     /// </summary>
     private List<AssetBundle> assetBundles = new List<AssetBundle> ();
     private Action<float> _progressCallback = null;
@@ -275,6 +275,10 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
             return null;
         }
         GameObject go = bundle.LoadAsset<GameObject>(objectName);
+        if (go == null)
+        {
+            return null;
+        }
         ArchLogger.DebugHighlight(go.name);
         return go.GetComponentsInChildren<T>();
     }
@@ -342,7 +346,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
 
     public void UnloadAllAssetBundle ()
     {
-        if (assetBundles != null) {
+        if (assetBundles == null) {
             return;
         }
         foreach (UnityEngine.AssetBundle bundle in assetBundles) {
@@ -350,7 +354,6 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
         }
             
         assetBundles.Clear ();
-        assetBundles = null;
     }
 
     #endregion
