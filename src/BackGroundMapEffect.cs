@@ -236,6 +236,7 @@ using System.Collections.Generic;
 
             textureDayTime = noonBG;
             this.shader.SetTexture ("_MainTex", textureDayTime);
+            if (BackGround.sprite != null) Destroy (BackGround.sprite);
             BackGround.sprite = Sprite.Create (textureDayTime, new Rect (0, 0, textureDayTime.width, textureDayTime.height), new Vector2 (0.5f, 0.5f));
 
             Bounds bounds = BackGround.sprite.bounds;
@@ -398,6 +399,7 @@ using System.Collections.Generic;
                 wasShownResult = true;
                 currentSequence = SequenceBG.None;
                 StopAllCoroutines ();
+                isBlendingNight = false;
 
                 if (EffectManager.inst != null) {
                     EffectManager.inst.StopLantern ();
@@ -416,6 +418,7 @@ using System.Collections.Generic;
         public void CancelSearch ()
         {
             StopAllCoroutines ();
+            isBlendingNight = false;
             if (EffectManager.inst != null) {
                 EffectManager.inst.StopLantern ();
             }
@@ -426,7 +429,7 @@ using System.Collections.Generic;
         {
             float currentTime = 0;
             float duration = 0.7f * timeScale;
-            float startBlendTime = duration * 0.643f * timeScale;
+            float startBlendTime = duration * 0.643f;
             float timeValue = 0;
             if (duration > 0f) {
                 timeValue = 1f / duration;
@@ -602,7 +605,7 @@ using System.Collections.Generic;
         {
             if (isBlur) {
                 shader.SetShader (true);
-                if (currentField.IsHavingNight) {
+                if (currentField != null && currentField.IsHavingNight && textureNightTime != null) {
                     Texture2D target;
                     if (Ingame.inst.game.IsNight) {
                         ArchLogger.Debug ("[ChangeShader] Blur ON / _MainTex : Night");
@@ -612,6 +615,7 @@ using System.Collections.Generic;
                         target = textureDayTime;
                     }
                     shader.SetTexture ("_MainTex", target);
+                    if (BackGround.sprite != null) Destroy (BackGround.sprite);
                     BackGround.sprite = Sprite.Create (target, new Rect (0, 0, target.width, target.height), new Vector2 (0.5f, 0.5f));
                 }
             } else {
@@ -624,6 +628,7 @@ using System.Collections.Generic;
                     shader.SetFloat ("_NightAmount", 0f);
                 }
                 shader.SetTexture ("_MainTex", textureDayTime);
+                if (BackGround.sprite != null) Destroy (BackGround.sprite);
                 BackGround.sprite = Sprite.Create (textureDayTime, new Rect (0, 0, textureDayTime.width, textureDayTime.height), new Vector2 (0.5f, 0.5f));
             }
         }

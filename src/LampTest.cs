@@ -204,6 +204,7 @@ public class LampTest : MonoBehaviour
 	{
 		shader.SetTexture("_MainTex", textureDayTime);
 		shader.SetTexture("_SubTex", textureNightTime);
+		if (BackGround.sprite != null) Destroy(BackGround.sprite);
 		BackGround.sprite = Sprite.Create(textureDayTime, new Rect(0f, 0f, textureDayTime.width, textureDayTime.height), new Vector2(0.5f, 0.5f));
 		Bounds bounds = BackGround.sprite.bounds;
 		float scaleX = Screen.width / bounds.size.x;
@@ -375,15 +376,14 @@ public class LampTest : MonoBehaviour
 
 	/// <summary>
 	/// Takes _Duration1 from 0.3 to 0.8 and _MovingTime from 0 to 0.5; Walk2 continues from those
-	/// values. The scale is applied twice to startBlendTime, so at scale 0.9 the duration is 0.63 s
-	/// and BlendAlpha starts after about 0.365 s.
+	/// values. At scale 0.9 the duration is 0.63 s and BlendAlpha starts after about 0.405 s.
 	/// </summary>
 	private IEnumerator Walk1(float timeScale)
 	{
 		// duration 0.0f ~ 0.7f
 		float currentTime = 0f;
 		float duration = 0.7f * timeScale; 
-		float startBlendTime = duration * 0.643f * timeScale; 
+		float startBlendTime = duration * 0.643f; 
 
 		float timeValue = 0f; 
 		if (duration > 0f)
@@ -597,6 +597,7 @@ public class LampTest : MonoBehaviour
 			texture2D = textureDayTime;
 			shader.SetTexture("_MainTex", textureDayTime);
 		}
+		if (BackGround.sprite != null) Destroy(BackGround.sprite);
 		BackGround.sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 	}
 
