@@ -394,6 +394,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 
         if (currentSequence < BattleManager.Sequence.PostProcess)
         {
+            StopAllCoroutines();
             PostProcessBattle(savedMyResult, savedEnemyResult);
         }
 
@@ -689,6 +690,6 @@ public class CastingUI : MonoBehaviourInstance<CastingUI>
 
     void RefreshRemainTime()
     {
-        lbRestTime.text = string.Format("{0:00}:{1:00}", (int)(remainRestTime / 60), Mathf.CeilToInt(remainRestTime % 60));
+        lbRestTime.text = string.Format("{0:00}:{1:00}", Mathf.CeilToInt(remainRestTime) / 60, Mathf.CeilToInt(remainRestTime) % 60);
     }
 }
