@@ -309,6 +309,7 @@ public class BearPointCardView : BigPopUpView
                 isSelectSmallCard = false;
                 Lobby_Panel<BigPopupControl>.inst.SetActiveCloseButton(true);
                 this.showAllCollider.gameObject.SetActive(false);
+                Reset();
 
                 return;
             }
