@@ -35,7 +35,7 @@ namespace BlackSurvival.Model
                     continue;
                 }
 
-                if (i > 0)
+                if (builder.Length > 0)
                 {
                     builder.Append(", ");
                 }
@@ -60,7 +60,7 @@ namespace BlackSurvival.Model
                     continue;
                 }
 
-                if (i > 0)
+                if (builder.Length > 0)
                 {
                     builder.Append(", ");
                 }
