@@ -139,22 +139,31 @@ namespace BlackSurvival.Resource
                     var background = goodsResource.Clone<ThumbnailGoodsResource>();
                     BackgroundType backgroundType = GameDB.product.FindBackground(subType);
                     background.SubType(subType);
-                    background.Texture(backgroundType.texture);
+                    if (backgroundType != null)
+                    {
+                        background.Texture(backgroundType.texture);
+                    }
                     return background;
                 
                 case GoodsType.ANNOUNCE:
                     var announce = goodsResource.Clone<AnnounceGoodsResource>();
                     AnnounceGoodsType announceType = GameDB.product.FindAnnounce(subType);
                     announce.SubType(subType);
-                    announce.Texture(announceType.texture);
-                    announce.ThumTexture(announceType.texture);
+                    if (announceType != null)
+                    {
+                        announce.Texture(announceType.texture);
+                        announce.ThumTexture(announceType.texture);
+                    }
                     return announce;
                 
                 case GoodsType.LANTERN:
                     var lantern = goodsResource.Clone<ThumbnailGoodsResource>();
                     LanternType lanternType = GameDB.product.FindLantern(subType);
                     lantern.SubType(subType);
-                    lantern.Texture(lanternType.texture);
+                    if (lanternType != null)
+                    {
+                        lantern.Texture(lanternType.texture);
+                    }
                     return lantern;
                 
                 case GoodsType.CHARACTER:
@@ -178,7 +187,10 @@ namespace BlackSurvival.Resource
                     var potentialSkill = goodsResource.Clone<GoodsResource>();
                     PotentialSkillData potentialSkillData = GameDB.product.FindPotentialSkillData(subType);
                     potentialSkill.SubType(subType);
-                    potentialSkill.Sprite(ATLAS_POTENTIAL, string.Format("Ingame_Abil_Icon_Char_{0}", potentialSkillData.characterSpecialty));
+                    if (potentialSkillData != null)
+                    {
+                        potentialSkill.Sprite(ATLAS_POTENTIAL, string.Format("Ingame_Abil_Icon_Char_{0}", potentialSkillData.characterSpecialty));
+                    }
                     return potentialSkill;
             }
 
