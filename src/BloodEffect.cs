@@ -71,6 +71,8 @@ public class BloodEffect : Ingame_Panel<BloodEffect>
     {
         if (Ingame.inst.observer.targetPlayerInfo.IsDead())
         {
+            StopCoroutine("CheckStatusAndChangeStatus");
+            curHealthStatus = HealthStatus.NORMAL;
             SetObjStatus_NORMAL_SCRATCHED();
             SoundManager.Instance.GetFx().StopSoundHeartBeat();
             return;
@@ -149,6 +151,7 @@ public class BloodEffect : Ingame_Panel<BloodEffect>
 			case HealthStatus.CRITICAL:
 				SetObjStatus_CRITICAL();
                 PlayBloodBGAlpah_CRITICAL();
+				StopBloodVessel();
 				PlayBloodVesselScale();
 				SoundManager.Instance.GetFx().PlaySoundHeartBeat();
 				break;
