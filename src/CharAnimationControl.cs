@@ -37,6 +37,6 @@ public class CharAnimationControl : MonoBehaviour
 			return 1;
 		}
 		
-		return Random.Range(1, MaxIdleCount);
+		return Random.Range(1, MaxIdleCount + 1);
 	}
 }
