@@ -67,6 +67,6 @@ public class CharacterDeadMark : MonoBehaviour
 
         duration = total.TotalSeconds;
         progressTick = 0;
-        isStart = duration > 0 ? true : false;
+        isStart = true;
     }  
 }
