@@ -936,8 +936,8 @@ public class CharacterSkillContext_Arrow_Refill : CharacterSkillContext
 		}
 
 		FieldItem wp = Ingame.inst.player.GetEquipedFieldItem(ItemType.WEAPON);
-		int total = (trink == null ? 0 : trink.loadingQuantity) + (wp == null ? 0 : wp.loadingQuantity);
-		int totalCapacity = (trink == null ? 0 : trink.ItemData.loadingCapacity) + (wp == null ? 0 : wp.ItemData.loadingCapacity);
+		int total = (trink == null || trink.ItemData.loadableType != LoadableType.ARROW ? 0 : trink.loadingQuantity) + (wp == null || Ingame.inst.player.GetEquipedWeaponType () != WeaponType.BOW ? 0 : wp.loadingQuantity);
+		int totalCapacity = (trink == null || trink.ItemData.loadableType != LoadableType.ARROW ? 0 : trink.ItemData.loadingCapacity) + (wp == null || Ingame.inst.player.GetEquipedWeaponType () != WeaponType.BOW ? 0 : wp.ItemData.loadingCapacity);
 
 		if (total >= totalCapacity) {
 			return false;
@@ -975,8 +975,8 @@ public class CharacterSkillContext_Bullet_Refill : CharacterSkillContext_FindIte
 
 		CharacterSkillContext skillContext = Ingame.inst.player.FindSkillContext (5075);
 
-		int total = (trink == null ? 0 : trink.loadingQuantity) + (wp == null ? 0 : wp.loadingQuantity);
-		int totalCapacity = (trink == null ? 0 : trink.ItemData.loadingCapacity) + (wp == null ? 0 : wp.ItemData.loadingCapacity);
+		int total = (trink == null || trink.ItemData.loadableType != LoadableType.BULLET ? 0 : trink.loadingQuantity) + (wp == null || Ingame.inst.player.GetEquipedWeaponType () != WeaponType.GUN ? 0 : wp.loadingQuantity);
+		int totalCapacity = (trink == null || trink.ItemData.loadableType != LoadableType.BULLET ? 0 : trink.ItemData.loadingCapacity) + (wp == null || Ingame.inst.player.GetEquipedWeaponType () != WeaponType.GUN ? 0 : wp.ItemData.loadingCapacity);
 
 
 		if (total >= totalCapacity) {
