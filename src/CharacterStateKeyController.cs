@@ -32,7 +32,7 @@ class CharacterStateKeyController : BaseKeyController
 	// return state
 	public override IngameState CheckState()
 	{
-		if (itemPopup.alpha > .1f)
+		if (itemPopup.alpha > .1f && !popup.activeSelf)
 		{
 			if (state != InnerState.ITEM_POPUP)
 			{
@@ -40,7 +40,7 @@ class CharacterStateKeyController : BaseKeyController
 			}
 			state = InnerState.ITEM_POPUP;
 		}
-		else
+		else if (!popup.activeSelf)
 		{
 			if (state != InnerState.CHARACTER)
 			{
