@@ -387,7 +387,7 @@ public class ChattingManager : Ingame_Panel<ChattingManager>
 		if(listParagraph.Count > 1 && dummy.gameObject.activeSelf == false){
 			dummy.gameObject.SetActive(true);
 		}
-		if(listParagraph.Count < PARAGRAPH_CAPACITY){
+		if(listParagraph.Count <= PARAGRAPH_CAPACITY){
 			dummy.SetDimensions(2, listParagraph.Count * wrapContent.itemSize);
 		}
 	}
@@ -441,7 +441,7 @@ public class ChattingManager : Ingame_Panel<ChattingManager>
 		if(tween != null){
 			tween.PlayForward();
 		}
-		if(IsOpened() == true && opened ==true){
+		if(IsOpened() == true && opened ==true && tween != null){
 			tween.transform.localPosition = new Vector3(0, -44, 0);
 			tween.transform.DOLocalMoveY(0, 0.05f);
 		}
