@@ -78,7 +78,7 @@ public class CollectionInvenItem : MonoBehaviour
 	[ContextMenu ("pixelPerfect")]
 	public void pixelPerfect ()
 	{
-		spriteIcon = GameUtil.Bind<UISprite> (transform, "spriteIcon");
+		spriteIcon = GameUtil.Bind<UISprite> (transform, "SpriteIcon");
 		textureIcon = GameUtil.Bind<UITexture> (transform, "TextureIcon");
 		SpriteSetDimensions ();
 		TextureSetDimensions ();
