@@ -15,7 +15,7 @@ public class DelegateQueueControl : MonoBehaviour
 	}
 
 	private float currentDelayTime = 0.0f;
-	private Queue<Entry> queue;
+	private Queue<Entry> queue = new Queue<Entry>();
 	private object[] _params;
 	private bool isEndExcute = true;
 
@@ -82,8 +82,8 @@ public class DelegateQueueControl : MonoBehaviour
 	public void EnqueByTimeTable()
 	{
 		if( IsEndExcute && queue.Count > 0 ){
-			IsEndExcute = false;
 			if( this.isActiveAndEnabled ){
+				IsEndExcute = false;
 				StartCoroutine(ExcuteEnqueByTimeTable());
 			}
 		}
@@ -107,8 +107,12 @@ public class DelegateQueueControl : MonoBehaviour
 			if( queue.Count > 0 ){
 				DequeueSceanrioStep();
 			}
+			else{
+				IsEndExcute = true;
+			}
 		}
 		else{
+			IsEndExcute = true;
 			yield return null;
 		}
 	}
@@ -123,6 +127,9 @@ public class DelegateQueueControl : MonoBehaviour
 		
 		if( queue.Count>0 && this.isActiveAndEnabled ){
 			StartCoroutine(ExcuteEnqueByTimeTable());
+		}
+		else{
+			IsEndExcute = true;
 		}
 	}
 	
