@@ -36,9 +36,9 @@ public class DoorAnim : MonoBehaviour {
 
     public void fxend_02()
     {
-        if (fx[0] == null)
+        if (fx[1] == null)
             return;
-        fx[0].gameObject.SetActive(false);
+        fx[1].gameObject.SetActive(false);
     }
 
     public void PlayOpenSound()
