@@ -29,6 +29,11 @@ public class EventAttendanceTypeA : MonoBehaviour
 
     private void OnDisable()
     {
+        if (attendanceEventRecord == null)
+        {
+            return;
+        }
+
         var current = itemList.Find(x => x.Count == attendanceEventRecord.attendanceCount);
         if (current != null)
         {
@@ -41,7 +46,7 @@ public class EventAttendanceTypeA : MonoBehaviour
         }
 
         var attendanceEvent = GameDB.attendanceEvent.Find(attendanceEventRecord.eventId);
-        if (attendanceEventRecord.attendanceCount == attendanceEvent.rewards.Count)
+        if (attendanceEvent != null && attendanceEventRecord.attendanceCount == attendanceEvent.rewards.Count)
         {
             lastItem.SetComplete(isActivatedNow == false);    
         }
