@@ -29,8 +29,8 @@ public class ExpiredTimeLabel : MonoBehaviour {
 		if(flag) {
 			tick += Time.deltaTime;
 			if(Mathf.FloorToInt(tick) > 0) {
-				tick = 0;
-				remain_time = remain_time.Subtract(TimeSpan.FromSeconds(1));
+				remain_time = remain_time.Subtract(TimeSpan.FromSeconds(Mathf.FloorToInt(tick)));
+				tick -= Mathf.FloorToInt(tick);
 				UpdateLabel();
 			}
 		}
@@ -49,7 +49,7 @@ public class ExpiredTimeLabel : MonoBehaviour {
 			label.text = setTimeLabel();
 			if(isUpdateTimeColor)
 			{
-				label.color = remain_time.Hours > 0 ? Color.white : Color.red;
+				label.color = remain_time.TotalHours >= 1 ? Color.white : Color.red;
 			}
 		}
 
