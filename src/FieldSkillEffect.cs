@@ -76,6 +76,9 @@ public class FieldSkillEffect : MonoBehaviour
         if (!GlobalData.GetIngameEffectOption())
             return;
 
+        if (Ingame.inst == null)
+            return;
+
         Ingame.inst.eventManager.OnFieldStatusActivated += Play;
         Ingame.inst.eventManager.OnFieldEffectDeactivated += Stop;
         Ingame.inst.eventManager.OnFieldEffectForceDeactivated += ForceStop;
@@ -88,6 +91,16 @@ public class FieldSkillEffect : MonoBehaviour
 
         for (int i = 0; i < Ingame.inst.player.fieldStatusSet.Count; i++)
             Play(new FieldStatusNoti(Ingame.inst.player.fieldStatusSet[i]));
+    }
+
+    void OnDisable()
+    {
+        if (Ingame.inst == null)
+            return;
+
+        Ingame.inst.eventManager.OnFieldStatusActivated -= Play;
+        Ingame.inst.eventManager.OnFieldEffectDeactivated -= Stop;
+        Ingame.inst.eventManager.OnFieldEffectForceDeactivated -= ForceStop;
     }
 
     void OnDestroy()
