@@ -34,7 +34,7 @@ public class FrameChecker : MonoBehaviour {
         style.normal.textColor = color_Log;
 
         rect_Frame = new Rect(0, 0, w, h * 2 / 100);
-        rect_DrawCall = new Rect(0, 10, w, h * 2 / 100);
+        rect_DrawCall = new Rect(0, h * 2 / 100, w, h * 2 / 100);
         dcs = UIDrawCall.activeList;
     }
 
