@@ -73,6 +73,7 @@ public class FurnitureItem : MonoBehaviour
             nameLabel.text = "NO DATA";
             placedTag.gameObject.SetActive(false);
             isUsing = false;
+            furnitureType = null;
             return;
         }
 
@@ -131,5 +132,6 @@ public class FurnitureItem : MonoBehaviour
         widget.alpha = 0;
         furnitureTexture.mainTexture = null;
         nameLabel.text = string.Empty;
+        furnitureType = null;
     }
 }
