@@ -62,7 +62,7 @@ public class FurnitureManager : SingletonMonoBehaviour<FurnitureManager>
         furnitureList.RemoveAll(x =>
         {
             FurnitureType furniture = GameDB.product.FindFurniture(x.subType);
-            return furniture.backgroundType.type != bgType.type;
+            return furniture == null || furniture.backgroundType.type != bgType.type;
         });
 
         //현재 가구 모두 꺼주기.

@@ -68,7 +68,7 @@ public class FurniturePopup : MonoBehaviour
         { 
             FurnitureType furniture = GameDB.product.FindFurniture(x.subType);
 
-            if (bgType.type == furniture.backgroundType.type)
+            if (furniture != null && bgType.type == furniture.backgroundType.type)
             {
                 invenGoodsQueue.Enqueue(x);
             }
