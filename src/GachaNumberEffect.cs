@@ -21,12 +21,16 @@ public class GachaNumberEffect : MonoBehaviour {
     }
 
     private void SetNumber(int number) {
-        for(int i = 0; number > 0; number /= 10, i++) {
+        for(int i = 0; i < numbers.Count; number /= 10, i++) {
             if(numbers.Count <= i || numbers[i] == null) {
                 break;
             }
 
-            numbers[i].spriteName = string.Format(SPRITE_NAME_FORMAT, (number % 10).ToString().PadLeft(2, '0'));
+            bool visible = number > 0 || (i == 0 && number == 0);
+            numbers[i].enabled = visible;
+            if(visible) {
+                numbers[i].spriteName = string.Format(SPRITE_NAME_FORMAT, (number % 10).ToString().PadLeft(2, '0'));
+            }
         }
     }
 
