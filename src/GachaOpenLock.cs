@@ -62,6 +62,8 @@ public class GachaOpenLock : MonoBehaviour {
 	private void Reset() {
 		if(coroutine != null) {
 			StopCoroutine(coroutine);
+			coroutine = null;
+			scanner.Stop();
 		}
 		state = AnimationState.Forward;
 		progress = 0.0f;
