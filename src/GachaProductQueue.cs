@@ -158,6 +158,7 @@ public class GachaProductQueue : MonoBehaviour {
 		animator.ResetTrigger(GACHA_BLUE);
 		animator.ResetTrigger(GACHA_PURPLE);
 		animator.ResetTrigger(GACHA_GOLD);
+		animator.ResetTrigger(GACHA_GOLD_FAKE);
 
 		animator.SetTrigger(trigger);
 	}
