@@ -142,7 +142,7 @@ public class GachaResultItem : MonoBehaviour {
 
 		this.gameObject.SetActive(false);
 		goodsTex.mainTexture = null;
-		goodsName.name = string.Empty;
+		goodsName.text = string.Empty;
 
 		liveTag.enabled = false;
 
