@@ -415,7 +415,7 @@ public class GameContext
                 }
                 else if (result.ContainsKey(entry.Key) && result[entry.Key] == 8)
                 {
-                    if (GameDB.monster.GetInitialIntervalCount(result[entry.Key]) < this.GetRestrictionFieldStep)
+                    if (GameDB.monster.GetInitialIntervalCount(result[entry.Key]) < this.GetRestrictionFieldStep && Ingame_Panel<Ingame_MiniMap>.inst != null)
                     {
                         Ingame_Panel<Ingame_MiniMap>.inst.SetWickline(entry.Key, aliveList);
                     }
