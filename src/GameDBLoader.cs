@@ -30,6 +30,7 @@ public class GameDBLoader : SingletonMonoBehaviour<GameDBLoader>
     /// Jobs started and not yet finished; the dispatcher keeps it below MAX_CONCURRENT_JOB.
     /// </summary>
     private int concurrentJob;
+    private Exception jobException;
 
     /// <summary>
     /// Clears every field before starting, so a retry after a failure reloads all tables rather
@@ -42,6 +43,7 @@ public class GameDBLoader : SingletonMonoBehaviour<GameDBLoader>
         jobQueue = null;
         maxJobCount = 0;
         concurrentJob = 0;
+        jobException = null;
 
         return StartCoroutine(_Load());
     }
@@ -196,7 +198,7 @@ public class GameDBLoader : SingletonMonoBehaviour<GameDBLoader>
             }
             catch (Exception e)
             {
-                HandleException(e);
+                jobException = e;
             }
         });
 
@@ -235,9 +237,9 @@ public class GameDBLoader : SingletonMonoBehaviour<GameDBLoader>
                 yield break;
             }
 
-            // Load errors are not thrown into this coroutine; persist stores them and the loop
-            // polls for one each frame.
-            Exception ex = persist.DequeueException();
+            // Load errors are not thrown into this coroutine; persist or a local job stores them
+            // and the loop polls for one each frame.
+            Exception ex = jobException ?? persist.DequeueException();
             if (ex != null)
             {
                 HandleException(ex);
