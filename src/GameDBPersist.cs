@@ -103,9 +103,9 @@ public class GameDBPersist
 			}
 			else
 			{
-				callback(true);
 				versions = res;
 				isInitialized = true;
+				callback(true);
 			}
 		});
 	}
