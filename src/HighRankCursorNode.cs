@@ -110,7 +110,7 @@ public class HighRankCursorNode : CursorNode
 
         for (int i = 0; i < items.Length; i++)
         {
-            if (items[i].name == "Grid")
+            if (items[i].name == "Grid" || items[i].parent != grid.transform)
                 continue;
 
             if (items[i].position.x < hiRankBox.position.x)
