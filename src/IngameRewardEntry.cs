@@ -218,7 +218,7 @@ public class IngameRewardEntry : MonoBehaviour
 		while (true)
 		{
 			curreuntTime += Time.deltaTime;
-			label.text = string.Format("{0}", EffectControl.Random(numbLength == 0 ? 0 : (numbLength - 1) * 10, (int)(Math.Pow(10, numbLength) - 1)).ToString());
+			label.text = string.Format("{0}", EffectControl.Random(numbLength == 0 ? 0 : (int)Math.Pow(10, numbLength - 1), (int)(Math.Pow(10, numbLength) - 1)).ToString());
 			yield return new WaitForEndOfFrame();
 
 			if (curreuntTime >= duration) break;
@@ -286,12 +286,13 @@ public class IngameRewardEntry : MonoBehaviour
 			if (this.upIcon != null)
 			{
 				this.upIcon.gameObject.SetActive(true);
-				DOTween.Kill(this.upIcon);
+				this.upIcon.transform.DOKill();
 				this.upIcon.transform.localScale = Vector3.one;
 			}
             
-            SetGage(boostGageValue, maxGageValue, false);
 		}
+
+		SetGage(boostGageValue, maxGageValue, false);
 	}
 
 	// Progress Bar 채우기
@@ -308,9 +309,9 @@ public class IngameRewardEntry : MonoBehaviour
 
 		if (isAniOn == true)
 		{
-			DOTween.To(() => this.progressBar.value, (v) => this.progressBar.value = v, barGage, 0.3f).OnComplete(() =>
+			DOTween.To(() => this.progressBar.value, (v) => this.progressBar.value = v, barGage, 0.3f).SetTarget(this.progressBar).OnComplete(() =>
 			{
-                desc.text = string.Format("{0} ({1:F1}%)", this.boostGageValue, barGage * 100);
+                desc.text = string.Format("{0} ({1:F1}%)", current, barGage * 100);
 			});
 		}
 		else

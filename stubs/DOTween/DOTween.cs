@@ -194,5 +194,11 @@ namespace DG.Tweening
 			t.delay = delay;
 			return t;
 		}
+
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			t.target = target;
+			return t;
+		}
 	}
 }
