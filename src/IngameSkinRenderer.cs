@@ -333,8 +333,8 @@ public class IngameSkinRenderer : SkinRenderer
 	private void StopAllTweens()
 	{
 		DOTween.Kill(this.transform);
-		DOTween.Kill(textureSkin);
-		DOTween.Kill(textureSubSkin);
+		DOTween.Kill(textureSkin.transform);
+		DOTween.Kill(textureSubSkin.transform);
 		if(live2DController != null)
 		{
 			DOTween.Kill(live2DController.transform.parent);
