@@ -89,6 +89,7 @@ public class IngameUserInfo : MonoBehaviour {
 
 	public void Skip () {
 		StopAllCoroutines();
+		DOTween.Kill(this);
 		UpdateLevel(currentLevel);
 		silderExp.value = currentExpValue;
 	}
@@ -103,7 +104,7 @@ public class IngameUserInfo : MonoBehaviour {
 			return silderExp.value;
 		}, (v) => {
 			silderExp.value = v;
-		}, value, duration).OnComplete(() => {
+		}, value, duration).SetTarget(this).OnComplete(() => {
 			if(0 < upCount) {
 				SoundManager.Instance.GetFx().PlaySoundFX(SoundFXType.EFFECT_LEVELUP);
 
