@@ -17,6 +17,7 @@ public class Ingame_AliveList : Ingame_Panel<Ingame_AliveList>
     UILabel lbToolTip_EquipedItem_Info_Name;
     UILabel lbToolTip_EquipedItem_Info_Desc;
     Transform selectedItemTransForm;
+    Coroutine coAutoCloseToolTip;
     protected override void _Awake()
     {
         SetOption(Options.Closable);
@@ -118,8 +119,8 @@ public class Ingame_AliveList : Ingame_Panel<Ingame_AliveList>
     {
         if(isActiveOn)
         {
-            StopCoroutine(AutoCloseToolTipEquipedItemInfo());
-            StartCoroutine(AutoCloseToolTipEquipedItemInfo());
+            if (coAutoCloseToolTip != null) StopCoroutine(coAutoCloseToolTip);
+            coAutoCloseToolTip = StartCoroutine(AutoCloseToolTipEquipedItemInfo());
             if(objToolTip_EquipedItem_Info.activeSelf == false)
             {
                 objToolTip_EquipedItem_Info.SetActive(true);
@@ -127,7 +128,8 @@ public class Ingame_AliveList : Ingame_Panel<Ingame_AliveList>
         }
         else
         {
-            StopCoroutine(AutoCloseToolTipEquipedItemInfo());
+            if (coAutoCloseToolTip != null) StopCoroutine(coAutoCloseToolTip);
+            coAutoCloseToolTip = null;
             SetSelectedEquipedItemTransform(null);
             if(objToolTip_EquipedItem_Info.activeSelf == true)
             {
