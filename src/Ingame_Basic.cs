@@ -381,6 +381,7 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
         {
             SetDebuffLabel(null);
             lastEffect = DebuffType.None;
+            debuffStatus = DebuffStatus.None;
         }
     }
 
@@ -1479,6 +1480,11 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
             Ingame.inst.eventManager.OnUpdateHealthStatus -= SetStatus;
             Ingame.inst.eventManager.OnAnimationUpdate -= PlayMotion;
             Ingame.inst.eventManager.OnAnimationSetTrigger -= PlayTrigger;
+
+            Ingame.inst.eventManager.OnStatusEffectActivated -= CheckDebugEffect;
+            Ingame.inst.eventManager.OnStatusEffectDeactivated -= RemoveDebufMsg;
+            Ingame.inst.eventManager.OnFieldStatusActivated -= CheckFieldDebugEffect;
+            Ingame.inst.eventManager.OnFieldStatusDeactivated -= RemoveFieldDebufMsg;
         }
     }
 
@@ -2186,7 +2192,18 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 
         bool isStackable = data.IsStackableItem();
 
-        for (int i = 0; i < maxInventoryCount; i++)
+        bool isStacked = false;
+        for (int i = 0; isStackable && i < maxInventoryCount; i++)
+        {
+            if (InventoryItems[i] != null && InventoryItems[i].item == _NewItem.item)
+            {
+                InventoryItems[i].quantity = InventoryItems[i].quantity + _NewItem.quantity;
+                isStacked = true;
+                break;
+            }
+        }
+
+        for (int i = 0; !isStacked && i < maxInventoryCount; i++)
         {
             if (InventoryItems[i] == null || InventoryItems[i].item == 0)
             {
