@@ -226,6 +226,9 @@ public class Ingame_Corpse : Ingame_Panel<Ingame_Corpse> {
 		}
 		else
 		{
+			buttonGet.SetActive(false);
+			buttonMemory.SetActive(false);
+			buttonArrowEffect.gameObject.SetActive(false);
 			InitCorpseUI();
 		}
 	}
