@@ -128,11 +128,11 @@ public class Ingame_EnemyInfo : Ingame_Panel<Ingame_EnemyInfo>
 
     IEnumerator DamageEffect(float health, float maxhealth, float damage, float delay = 0f)
     {
-        float beforeHpAmount = (health + damage) / maxhealth;
+        float beforeHpAmount = Mathf.Lerp(0.1f, 1f, (health + damage) / maxhealth);
         float currentHpAmount = 0f;
         
         if (health > 0f) {
-            currentHpAmount = health / maxhealth;
+            currentHpAmount = Mathf.Lerp(0.1f, 1f, health / maxhealth);
         }
         
         yield return new WaitForSeconds(delay);
