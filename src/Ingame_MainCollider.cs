@@ -50,12 +50,12 @@ public class Ingame_MainCollider : MonoBehaviourInstance <Ingame_MainCollider>{
 	public void CloseAllPopupPanel()
 	{
 		Singleton<IngamePanelManager>.inst.closeAllPopupPanel();
-		gameObject.SetActive(false);
+		SetActiveMainCollider(false);
 	}
 	
 	public void CloseAllPanel()
 	{
 		Singleton<IngamePanelManager>.inst.closeAll();
-		gameObject.SetActive(false);
+		SetActiveMainCollider(false);
 	}
 }
