@@ -176,7 +176,7 @@ public class Ingame_MiniMap : Ingame_Panel<Ingame_MiniMap> {
 		}
         else {
 	        if(CastingUI.inst.GetRestStatus()) {
-	            Ingame_Socket.Instance.EndRest();
+	            CastingUI.inst.OnEventEndRest();
 	        }		
 			if (Ingame.inst.player.currentFieldType != fieldType.code) {
 				Ingame.inst.player.SetCurrentFieldType(fieldType.code);
