@@ -287,7 +287,7 @@ public class Ingame_Result : Ingame_Panel<Ingame_Result> {
         int xp = 0;
         int gold = 0;
         int gem = 0;
-        if (isSuccess)
+        if (isSuccess && list != null)
         {
             for (int i = 0; i < list.Count; i++)
             {
