@@ -29,6 +29,7 @@ public struct PlayStatusDetail
 
     GameObject detailObj;
     ResultDetailItem[] equipments;
+    Color nickNameColor;
 
     public PlayStatusDetail(Transform _Target)
     {
@@ -40,6 +41,7 @@ public struct PlayStatusDetail
         RankLabel = Parent.Find("Label_RankText").GetComponent<UILabel>();
         CharProfile = Parent.Find("Pic").GetComponent<UITexture>();
         NickName = Parent.Find("Label_NickName").GetComponent<UILabel>();
+        nickNameColor = NickName.color;
         Description = Parent.Find("Label_Description").GetComponent<UILabel>();
         Level = Parent.Find("Label_Level/Label_Value").GetComponent<UILabel>();
         TopFaimilarityType = Parent.Find("Label_Skill").GetComponent<UILabel>();
@@ -95,6 +97,7 @@ public struct PlayStatusDetail
         this.SetSeasonReward(_Data.leagueBorder);
         this.nickname = _Data.userNickname;
         NickName.text = _Data.userNickname;
+        NickName.color = nickNameColor;
         Level.text = ((int)_Data.fieldCharacterLevel).ToString();
         TopFaimilarityType.text = _Data.bestFamiliarityWeaponType.GetName();
         TopFaimilarity.text = GameDB.battle.GetMasteryRankDataByWeaponType(_Data.bestFamiliarityWeaponType, _Data.bestFamiliarity).grade.GetName();
@@ -109,6 +112,9 @@ public struct PlayStatusDetail
 
         atk.text = _Data.offence.ToString();
         dfn.text = _Data.defence.ToString();
+
+        for (int i = 0; i < equipments.Length; i++)
+            equipments[i].Init();
 
         if (_Data.equipments == null || _Data.equipments.equips == null || _Data.equipments.equips.Count <= 0)
             return;

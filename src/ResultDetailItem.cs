@@ -12,6 +12,7 @@ public class ResultDetailItem : MonoBehaviour {
     public void Init()
     {
         icon        = GameUtil.Bind<UITexture>(transform, "Icon");
+        icon.mainTexture = null;
         data        = null;
         addPoint    = 0;
         index       = 0;
