@@ -2539,7 +2539,7 @@ public class Ingame_Socket : MonoBehaviour
                         stat = trinket.ItemData.GetItemOption(ItemBaseAbility.RELOAD_SPEED_RATE_ARROW);
                     if (stat != null)
                         reloadSpeed += stat.value;
-                    this.ShowCastingUI(CastingType.ARROW_LOAD, 1, itemData, fieldItemCode);
+                    this.ShowCastingUI(CastingType.ARROW_LOAD, reloadSpeed, itemData, fieldItemCode);
                 }
                 else
                 {
@@ -3017,6 +3017,7 @@ public class Ingame_Socket : MonoBehaviour
                 //아델라프로모션사용 - Field skill 사용
                 if (result.equipments != null &&
                     result.equipments.GetEquipItem(ItemType.WEAPON) != null &&
+                    beforeWeapon != null &&
                     beforeWeapon.item != result.equipments.GetEquipItem(ItemType.WEAPON).item)
                 {
                     this.MakeActionLog(string.Format("[C9C9C9]{0}[-]", LocalizationDB.StringFormat("아델라프로모션",
@@ -3874,8 +3875,8 @@ public class Ingame_Socket : MonoBehaviour
                             this.MakeActionLog(LocalizationDB.Dynamic("이미 휴식중이야"));
                             break;
                         case BattleActionErrorType.DEAD_CHARACTER:
+                            RealError = true;
                             StartCoroutine(WaitDequeNotifications(() => {   // 노티 큐 처리 완료 후에 아래 코드를 처리하도록
-                                RealError = true;
                                 if (GlobalData.ModeStatus != GameMode.PLAYEND)    // 이미 내가 죽었다면 거르기
                                 {
                                     if (!BanExitResult) { this.GetGameResult(); }
@@ -4271,6 +4272,7 @@ public class Ingame_Socket : MonoBehaviour
         {
             if (result == null)
             {
+                isMovingMap = false;
                 this.DebugIngameRequestFailed(req, "reviveForPractice");
             }
             else
