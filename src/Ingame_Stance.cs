@@ -46,6 +46,10 @@ public class Ingame_Stance : Ingame_Panel<Ingame_Stance>
                     SetStance(clickedStance);
                     MonoBehaviourInstance<Ingame_MainCollider>.Instance.Close();
                 }
+                else
+                {
+                    changed = false;
+                }
             });
         }
         else
