@@ -19,7 +19,7 @@ public class IngmeRewardLeft : IngameRewardWidget
         {
             if (Ingame.inst != null)
             {
-                if (Lobby.inst.lobby != null && Lobby.inst.lobby.IsAssigningLeague)
+                if (Lobby.inst != null && Lobby.inst.lobby != null && Lobby.inst.lobby.IsAssigningLeague)
                 {
                     gameMode.text = string.Format("{0} ({1} {2}/{3})",Ingame.inst.game.PlayMode.GetName(),LocalizationDB.Dynamic("배치"),Lobby.inst.lobby.CarnivorousTenPlay,10);                    
                 }
@@ -71,7 +71,7 @@ public class IngmeRewardLeft : IngameRewardWidget
             {
                 GetEmptyRewardEntry(RewardEntryType.Text,1).InitText(LocalizationDB.Dynamic("달성 목표"),LocalizationDB.Dynamic("없음"),"",1.0f,0,0,1);
             }
-            SetLeague(Lobby.inst.user.PlayUser.league, Lobby.inst.lobby.IsAssigningLeague);
+            if (Lobby.inst != null) SetLeague(Lobby.inst.user.PlayUser.league, Lobby.inst.lobby.IsAssigningLeague);
         }
         else
         {
@@ -112,7 +112,7 @@ public class IngmeRewardLeft : IngameRewardWidget
                 ArchLogger.Error("[IngameRewardLeft] Lobby.inst is null");
             }
 
-            if (!Lobby.inst.lobby.IsAssigningLeague && !Lobby.inst.user.IsHerbivoreLeague && result.isInMiniLeague)
+            if (Lobby.inst != null && !Lobby.inst.lobby.IsAssigningLeague && !Lobby.inst.user.IsHerbivoreLeague && result.isInMiniLeague)
             {
                 GetEmptyRewardEntry(RewardEntryType.Count, 1)
                     .InitCount(LocalizationDB.Dynamic("실험포인트"), result.miniLeaguePoint, string.Empty, 1.0f,0,0, 5);
