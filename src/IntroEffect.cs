@@ -48,7 +48,7 @@ public class IntroEffect : MonoBehaviourInstance<IntroEffect> {
             ArchLogger.DebugHighlight("IntroEffect Ready");
             isPlaying = false;
 
-            Ingame_Socket.Instance.Ready(wasStarted =>
+            if (Ingame_Socket.Instance != null) Ingame_Socket.Instance.Ready(wasStarted =>
             {
                 if (wasStarted)
                 {
