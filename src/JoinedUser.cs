@@ -161,7 +161,7 @@ public class JoinedUser : MonoBehaviour
 
     public void SetSelectCharImage(int skinType, bool isLive2D)
     {
-        liveIcon.SetActive(false);
+        liveIcon.SetActive(isLive2D);
         texCharProfile.mainTexture = GameDB.character.GetSkinTexture(skinType);
         texCharProfile.uvRect = GameDB.character.GetMatchingCharacterRect(skinType);
         texCharProfile.material.SetFloat("_UVRectX", texCharProfile.uvRect.x);
