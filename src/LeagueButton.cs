@@ -28,7 +28,7 @@ public class LeagueButton : MonoBehaviour
             leagueNumber.spriteName = leagueData.LevelMarkSprite;
             leagueLabel.text = leagueData.name;
 
-            string pointDesc = Lobby.inst.user.PlayUser.league.IsHerbivoreLeague() ? "XP : {0}" : "RP : {0}";
+            string pointDesc = league.IsHerbivoreLeague() ? "XP : {0}" : "RP : {0}";
             leagueRP.text = string.Format(pointDesc, GameDB.league.GetPointFromServer(!league.IsHerbivoreLeague(), point));
         }
     }
