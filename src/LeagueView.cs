@@ -444,6 +444,11 @@ public class LeagueView : BigPopUpView
             RequestDelegate.request<RankingApi.RankingResult>(request, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff();
+                if (null != err)
+                {
+                    ArchLogger.Error(err.message);
+                    return;
+                }
                 this.rankingList = SortRank(res.rankings);
                 this.myRanking = SortMyRank(res.rankings, res.myRanking);
                 SetWrapContents();
@@ -458,12 +463,13 @@ public class LeagueView : BigPopUpView
             RequestDelegate.request<UserApi.HonorResult>(request, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff();
+                Reset();
                 if (null != err)
                 {
                     ArchLogger.Error(err.message);
+                    return;
                 }
 
-                Reset();
                 if (null == res.honor)
                 {
                     return;
@@ -720,6 +726,7 @@ public class LeagueView : BigPopUpView
                     UnityEngine.Object.Destroy(listItem[i]);
 
                 }
+                listItem.Clear();
             }
         }
 
