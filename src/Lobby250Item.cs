@@ -192,6 +192,15 @@ public class Lobby250Item : MonoBehaviour
         textureObject.GrayScale(gray);
     }
 
+    void OnDestroy()
+    {
+        if (mat != null)
+        {
+            Destroy(mat);
+            mat = null;
+        }
+    }
+
 
     private void disposeOfTex()
     {
