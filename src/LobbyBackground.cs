@@ -32,6 +32,12 @@ public class LobbyBackground : MonoBehaviour
     private BGType currentType;
 
     private String resourceKey;
+
+    private BackgroundType prevBackgroundType;
+
+    private Texture prevRoomTex;
+
+    private String prevResourceKey;
     
     public List<EventDelegate> onBackgroundChanged = new List<EventDelegate>();
 
@@ -50,6 +56,10 @@ public class LobbyBackground : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (SingletonMonoBehaviour<WebResourceUpdater>.Instance != null)
+        {
+            SingletonMonoBehaviour<WebResourceUpdater>.Instance.OnWebResourceUpdate -= OnUpdateWebResource;
+        }
         OnDisable();
     }
 
@@ -92,6 +102,7 @@ public class LobbyBackground : MonoBehaviour
 
         if (SingletonMonoBehaviour<WebResourceUpdater>.Instance != null)
         {
+            SingletonMonoBehaviour<WebResourceUpdater>.Instance.OnWebResourceUpdate -= OnUpdateWebResource;
             SingletonMonoBehaviour<WebResourceUpdater>.Instance.OnWebResourceUpdate += OnUpdateWebResource;
         }
     }
@@ -106,6 +117,9 @@ public class LobbyBackground : MonoBehaviour
         GoodsResource resource = GoodsResource.Get(GoodsType.BACKGROUND, backgroundType.type);
         if (resource != null)
         {
+            prevBackgroundType = roomBackgroundType;
+            prevRoomTex = room_tex;
+            prevResourceKey = resourceKey;
             room_tex = resource.GetTexture();
             resourceKey = GameDB.webResource.GetResourceKey(GoodsType.BACKGROUND, backgroundType.type);
             roomBackgroundType = backgroundType;
@@ -144,6 +158,7 @@ public class LobbyBackground : MonoBehaviour
     void CommitBackground()
     {
         var invenList = Lobby.inst.inven.GetInvenGoodsList(GoodsType.BACKGROUND);
+        var prevActivated = invenList.FindAll((x) => x.isActivated);
         invenList.ForEach((x) => { x.isActivated = x.subType == roomBackgroundType.type; });
 
         MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOn(null, 0.5f);
@@ -155,6 +170,10 @@ public class LobbyBackground : MonoBehaviour
 
             if (err != null)
             {
+                invenList.ForEach((x) => { x.isActivated = prevActivated.Contains(x); });
+                roomBackgroundType = prevBackgroundType;
+                room_tex = prevRoomTex;
+                resourceKey = prevResourceKey;
                 ArchLogger.Error(err.message);
                 return;
             }
