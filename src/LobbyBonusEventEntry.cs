@@ -32,7 +32,7 @@ public class LobbyBonusEventEntry : MonoBehaviour
     public void Clear()
     {
         gameObject.SetActive(false);
-        isDirty = true;
+        isDirty = false;
     }
 
     public void SetOrder(int order)
