@@ -76,6 +76,7 @@ public class LobbyBonusEventView : MonoBehaviour
                 }
                 else
                 {
+                    selectedBonus = target;
                     tooltip.ShowTooltip(bonusEvent.GetDesc(), target, tooltipPosition);
                 }
             }
