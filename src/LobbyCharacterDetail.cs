@@ -280,7 +280,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
             if(CharacterList[i].characterClass == SelectedCharacterClass)
             {
                 var index = Mathf.Max(0, i + optionNumber);
-                index = Mathf.Min(index, CharacterList.Count);
+                index = Mathf.Min(index, CharacterList.Count - 1);
                 SetSelectedCharacter(CharacterList[index].characterClass);
                 break;
             }
@@ -307,7 +307,7 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
                 {
                     ArrowLeft.SetActive(false);
                 }
-                else if (CharacterList.Count - 1 <= i)
+                if (CharacterList.Count - 1 <= i)
                 {
                     ArrowRight.SetActive(false);
                 }
