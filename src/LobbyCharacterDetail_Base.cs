@@ -257,10 +257,9 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
             }
         }
 
-        var currentCharacterIndex = CharacterList.FindIndex(x => x.characterClass == SelectedCharacterClass);
-        if (-1 != currentCharacterIndex)
+        if (null == CharacterList)
         {
-            CharacterList[currentCharacterIndex] = updateCharacter;
+            return;
         }
 
         SetStat(updateCharacter.characterClass);
