@@ -31,6 +31,7 @@ public abstract class LobbyCollectionView : MonoBehaviour
 				_OnEnable ();
 			} else {
 				this.gameObject.SetActive (false);
+				isEnabled = false;
 			}
 		});
 	}
