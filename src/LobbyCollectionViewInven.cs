@@ -132,6 +132,10 @@ public class LobbyCollectionViewInven : LobbyCollectionView
 				}
 			}
 		}
+		if (preSelectedItem == null)
+		{
+			setSelect(null);
+		}
 		currentSelectedItem = null;
 		grid.Reposition();
 	}
@@ -155,6 +159,7 @@ public class LobbyCollectionViewInven : LobbyCollectionView
 			desc.text = string.Empty;
 			amount.text = string.Empty;
 			currentSelectedItem = null;
+			button.gameObject.SetActive(false);
 			return;
 		}
 		if (preSelectedItem != null && preSelectedItem == item)
@@ -266,6 +271,7 @@ public class LobbyCollectionViewInven : LobbyCollectionView
 			ArchLogger.Error("[LobbyCollectionViewInven.OnChange] not founded goods (subType : {0})", preSelectedItem.InvenGoods.subType);
 			return;
 		}
+		System.Collections.Generic.List<bool> previousActivated = invenGoodsList.ConvertAll((BlackSurvival.Model.InvenGoods x) => x.isActivated);
 		invenGoodsList.ForEach(delegate(BlackSurvival.Model.InvenGoods x)
 		{
 			x.isActivated = x.subType == preSelectedItem.InvenGoods.subType;
@@ -278,6 +284,11 @@ public class LobbyCollectionViewInven : LobbyCollectionView
 			if (err != null)
 			{
 				ArchLogger.Error(err.message);
+				for (int i = 0; i < invenGoodsList.Count; i++)
+				{
+					invenGoodsList[i].isActivated = previousActivated[i];
+				}
+				PopUpControl.inst.AlertNoCallback(err.message);
 			}
 			else
 			{
