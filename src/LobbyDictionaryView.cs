@@ -32,6 +32,7 @@ public abstract class LobbyDictionaryView : UnityEngine.MonoBehaviour
 				else
 				{
 					base.gameObject.SetActive(value: false);
+					isEnabled = false;
 				}
 			});
 		}
