@@ -232,6 +232,16 @@ public class LobbyDictionaryViewItem : LobbyDictionaryView
             UpdateSearchListPage(0);
             CircleParent.GetComponent<UIGrid>().Reposition();
         }
+        else
+        {
+            SearchMaxPage = 1;
+            for (int i = 0; i < MAX_PAGE_POINT; ++i)
+            {
+                Circle[i].SetActive(false);
+            }
+            SearchCurPage = 0;
+            UpdateSearchListPage(0);
+        }
     }
 
     public void SearchNextPage()
@@ -249,7 +259,7 @@ public class LobbyDictionaryViewItem : LobbyDictionaryView
     private void UpdateSearchListPage(int page)
     {
         SearchCurPage = Mathf.Clamp(page, 0, SearchMaxPage - 1);
-        for (int i = 0; i < SearchMaxPage; ++i)
+        for (int i = 0; i < Mathf.Min(SearchMaxPage, MAX_PAGE_POINT); ++i)
         {
             CircleObject[i].spriteName = SearchCurPage == i ? "Page_Radio_Button" : "Page_Radio_Slot";
             CircleObject[i].depth = SearchCurPage == i ? 6 : 5;
