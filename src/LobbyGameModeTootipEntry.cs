@@ -44,7 +44,8 @@ public class LobbyGameModeTootipEntry : MonoBehaviour
             case SummaryEntryType.Mode:
                 {
                     mainText = "[ffffff]" + mainText;
-                    subText = "[4BAFEFFF]" + subText;
+                    if (string.IsNullOrEmpty(subText) == false)
+                        subText = "[4BAFEFFF]" + subText;
                     break;
                 }
             case SummaryEntryType.Warning:
