@@ -71,6 +71,15 @@ public class LobbyGoodsCard : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        if (mat != null)
+        {
+            Destroy(mat);
+            mat = null;
+        }
+    }
+
     private void OnUpdateWebResource(string key)
     {
         if (resourceKey == key)
@@ -182,6 +191,7 @@ public class LobbyGoodsCard : MonoBehaviour
         descLabel.gameObject.SetActive(false);
         uiTexture.gameObject.SetActive(false);
         uiTexture.uvRect = DEFAULT_RECT;
+        uiTexture.material = null;
         uiSprite.gameObject.SetActive(false);
         nameLabel.text = string.Empty;
         state = State.NONE;
