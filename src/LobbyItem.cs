@@ -380,4 +380,13 @@ public class LobbyItem : MonoBehaviour
         bottom.reset();
         uiButton.onClick.Clear();
     }
+
+    void OnDestroy()
+    {
+        if (mat != null)
+        {
+            Destroy(mat);
+            mat = null;
+        }
+    }
 }
