@@ -61,6 +61,7 @@ public class LobbyMailListView : BigPopUpView
                 Refresh();
                 widget.alpha = 1.0f;
             }
+            responsedCallback(res != null);
         });
     }
 
@@ -225,6 +226,9 @@ public class LobbyMailListView : BigPopUpView
                 if (err != null)
                 {
                     ArchLogger.Error(err.message);
+                    duplicateCheckMailNum = 0;
+                    if (callback != null)
+                        callback(false);
                     return;
                 }
 
@@ -337,7 +341,7 @@ public class LobbyMailListView : BigPopUpView
             {
                 double dx = (x.createDtm - new DateTime(1970, 1, 1)).TotalSeconds;
                 double dy = (y.createDtm - new DateTime(1970, 1, 1)).TotalSeconds;
-                return (dx <= dy) ? 1 : -1;
+                return dy.CompareTo(dx);
             }
             else
             {
