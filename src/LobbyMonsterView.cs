@@ -37,8 +37,8 @@ public class LobbyMonsterView : BigPopUpView
     {
         map = transform.Find("Obj_Map_List").gameObject;
 
-        labelAttack = GameUtil.Bind<UILabel>(transform, "Stat_Dfc/Label");
-        labelDefence = GameUtil.Bind<UILabel>(transform, "Stat_Atk/Label");
+        labelAttack = GameUtil.Bind<UILabel>(transform, "Stat_Atk/Label");
+        labelDefence = GameUtil.Bind<UILabel>(transform, "Stat_Dfc/Label");
         labelMaxHP = GameUtil.Bind<UILabel>(transform, "Stat_Hp/Label");
 
         monsterPlace = GameUtil.Bind<UILabel>(transform, "Place_Title/Label");
