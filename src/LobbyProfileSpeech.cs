@@ -115,6 +115,7 @@ public class LobbyProfileSpeech : MonoBehaviour
 			if (err != null)
 			{
 				ArchLogger.Error(err.message);
+				return;
 			}
 			Lobby.inst.user.Update(res.user);
 			this.Refresh();
