@@ -172,7 +172,7 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
     {
         transSubject.DOKill(false);
         transSubjectFrame.DOKill(false);
-        sprClip.DOKill(false);
+        sprClip.transform.DOKill(false);
        
         SoundManager.Instance.GetFx().PlaySoundFX(SoundFXType.UPGRADE_START);
 
@@ -621,6 +621,8 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 		transSpinLight_Back.DOKill (false);
 		transSubject.DOKill(false);
 		sprClip.DOKill(false);
+		sprClip.transform.DOKill(false);
+		objLope.transform.DOKill(false);
 		sprSubjectEffect_White.DOKill(false);
 		transSubjectFrame.DOKill(false);
 		texCharProfileImg.DOKill(false);
