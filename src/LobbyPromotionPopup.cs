@@ -41,6 +41,7 @@ public class LobbyPromotionPopup : Lobby_Panel<LobbyPromotionPopup>
     private int selectedInjectionCount = 0;
     private int maxInvenItemCount = 0;
     private bool isPress = false;
+    private Coroutine pressCoroutine = null;
 
     public GameObject basicObeject;
     public GameObject resultObject;
@@ -181,7 +182,7 @@ public class LobbyPromotionPopup : Lobby_Panel<LobbyPromotionPopup>
     {
         if (selectedInjectionCount <= 0)
         {
-            ArchLogger.DebugHighlight("[LobbyPromotionPopUp.RequestExp] selectedBoostCount  = {0}" + selectedInjectionCount);
+            ArchLogger.DebugHighlight(string.Format("[LobbyPromotionPopUp.RequestExp] selectedBoostCount  = {0}", selectedInjectionCount));
             close();
             return;
         }
@@ -292,7 +293,11 @@ public class LobbyPromotionPopup : Lobby_Panel<LobbyPromotionPopup>
     private void OnPressPlus(GameObject go, bool press)
     {
         isPress = press;
-        StartCoroutine(PressPlus());
+        if (pressCoroutine != null)
+        {
+            StopCoroutine(pressCoroutine);
+        }
+        pressCoroutine = StartCoroutine(PressPlus());
     }
 
     private IEnumerator PressPlus()
@@ -326,7 +331,11 @@ public class LobbyPromotionPopup : Lobby_Panel<LobbyPromotionPopup>
     private void OnPressMinus(GameObject go, bool press)
     {
         isPress = press;
-        StartCoroutine(PressMinus());
+        if (pressCoroutine != null)
+        {
+            StopCoroutine(pressCoroutine);
+        }
+        pressCoroutine = StartCoroutine(PressMinus());
     }
 
     private IEnumerator PressMinus()

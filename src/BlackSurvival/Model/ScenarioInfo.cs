@@ -41,7 +41,7 @@ namespace BlackSurvival.Model
 			{
 				for (int i = 0; i < Lobby.inst.lobby.Tasks.Count; i++)
 				{
-					ArchLogger.Error("리스트 : {0}" + Lobby.inst.lobby.Tasks[i].taskNum);
+					ArchLogger.Error("리스트 : {0}", Lobby.inst.lobby.Tasks[i].taskNum);
 				}
 			}
 			return false;
