@@ -194,7 +194,7 @@ public class LobbyReadyViewButton : MonoBehaviour
                 status = CharacterStatus.NONE;
             }
 
-            if (TimeSpan.FromSeconds(Lobby.inst.lobby.EnterCharacter.toNormalRemainSeconds).TotalSeconds > 0)
+            else if (TimeSpan.FromSeconds(Lobby.inst.lobby.EnterCharacter.toNormalRemainSeconds).TotalSeconds > 0)
             {
                 status = CharacterStatus.DEAD;
             }
@@ -490,9 +490,13 @@ public class LobbyReadyViewButton : MonoBehaviour
                 CreateButtonEnable(false);
 
                 RemoveRoomKey();
-                if (CheckEnterableStatus(true))
+                if (CheckEnterableStatus(true) && !CheckMatching())
                 {
                     CreatePrivateRoom(PlayMode.AI, false);
+                }
+                else
+                {
+                    CreateButtonEnable(true);
                 }
 
                 return;
