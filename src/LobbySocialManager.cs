@@ -313,7 +313,9 @@ public class LobbySocialManager : MonoBehaviourInstance<LobbySocialManager>
                         Singleton<ArchFabric>.inst.logCustomException("Social.RequestLogin.CustomException", err.message);
                         Singleton<EventLogger>.inst.LogLogin(authProvider.ToString(), false, err.message);
                         
-                        RequestLogin(provider, userNum);
+                        BlockingTouch(false);
+                        UpdateUI();
+                        ApiErrorHandler.Popup(ApiErrorHandler.MSG_NETWORK_ERROR, err.message, null);
                     }
                     else
                     {
