@@ -51,6 +51,7 @@ public class LobbyUIManager : MonoBehaviourInstance<LobbyUIManager>
     public void ForceLoadingOff()
     {
         LoadingPanelOff();
+        lockObject = null;
     }
 
     void LoadingPanelOn(float appearTime)
