@@ -110,7 +110,7 @@ public class LobbyWaitingRoom : Lobby_Panel<LobbyWaitingRoom> {
         labelHiddenCode = GameUtil.Bind<UILabel>(transform, "Hidden/Title/Code");
         inviteButton = transform.Find("Hidden/Button/Invite").gameObject;
         spriteInviteButton = GameUtil.Bind<UISprite>(transform, "Hidden/Button/Invite");
-        spriteStartButton = GameUtil.Bind<UISprite>(transform, "Hidden/Button/Invite");
+        spriteStartButton = GameUtil.Bind<UISprite>(transform, "Hidden/Button/Start");
         spriteAIButton = GameUtil.Bind<UISprite>(transform, "Hidden/Button/AI");
         colliderAIButton = GameUtil.Bind<BoxCollider2D>(transform, "Hidden/Button/AI");
         chattingMsg = GameUtil.Bind<UILabel>(transform, "Hidden/Chat/Button/Line/Label");
@@ -210,11 +210,11 @@ public class LobbyWaitingRoom : Lobby_Panel<LobbyWaitingRoom> {
 
     void UpdateObserverUI() {
         SetInviteAIButton(!isObserverMode);
-        SetHiddenTopDesc(isObserverMode);
-        observer.SetActive(isObserverMode);
         if (isObserverMode) {
             ShowObserver(observerNickName, observerUserNum);
         }
+        SetHiddenTopDesc(isObserverMode);
+        observer.SetActive(isObserverMode);
     }
 
     string[] GetJoinUserNickNames() {
@@ -450,7 +450,7 @@ public class LobbyWaitingRoom : Lobby_Panel<LobbyWaitingRoom> {
     }
 
     public void DeleteLastLeftUser(Character leftUserChar) {
-        if (joinUserList.RemoveAll(x => x.userNum == leftUserChar.userNum) == -1) {
+        if (joinUserList.RemoveAll(x => x.userNum == leftUserChar.userNum) == 0) {
             Debug.Log("[Remove 실패] = " + leftUserChar.userNickname);
         }
 
