@@ -26,7 +26,7 @@ public class Lobby_Animation_Manager : MonoBehaviour
 
         if(UICamera.first != null)
         {
-            if (finishCalled)
+            if (!finishCalled)
             {
                 EnableInput(true);
             }
