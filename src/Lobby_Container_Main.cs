@@ -105,7 +105,7 @@ public class Lobby_Container_Main : ContainerView
     void OnAnimationFinish()
     {
         if (Lobby.inst.lobby.AttendanceEventRecords == null 
-            || Lobby.inst.lobby.AttendanceEventRecords.Exists(x => !x.isActivatedNow))
+            || !Lobby.inst.lobby.AttendanceEventRecords.Exists(x => x.isActivatedNow))
         {
             if(GlobalData.isFirstLobby == false && Lobby.inst.lobby.lastRewardBP > 0)
             {
