@@ -144,6 +144,8 @@ public class Lobby_Fade  : MonoBehaviourInstance<Lobby_Fade> {
 			yield return new WaitForEndOfFrame();
 			currentDuration += Time.deltaTime;
 		}
+
+		texture.alpha = to;
 	}
 
 	private IEnumerator StartFades(FadeInfo[] fades, System.Action callback) {
