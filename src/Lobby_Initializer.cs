@@ -32,6 +32,8 @@ public class Lobby_Initializer : MonoBehaviourInstance<Lobby_Initializer>, IHelp
 		RequestDelegate.request<LobbyApi.LobbyInitResult> (httpReq, (RequestDelegateError err, LobbyApi.LobbyInitResult res) => {
 			if (err != null) {
 				ArchLogger.Error(err.message);
+				MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff(this);
+				ApiErrorHandler.Popup(ApiErrorHandler.MSG_BACK_TO_TITLE_SCENE, err.message, ApiErrorHandler.GoToTitle);
 			} else {
 				MonoBehaviourInstance<Lobby_Product_Manager>.inst.SetOwnSkins(res.ownSkins);
 				
