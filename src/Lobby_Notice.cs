@@ -200,15 +200,19 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
 
     private IEnumerator LoadTexture()
     {
-        var downloadURL = textureLoader.GetDowloadURL(selectedNotice);
+        var notice = selectedNotice;
+        var downloadURL = textureLoader.GetDowloadURL(notice);
 
         bool isUpdate = false;
 
-        yield return textureLoader.GetLocalTexture(selectedNotice, (texture) =>
+        yield return textureLoader.GetLocalTexture(notice, (texture) =>
         {
             if (texture != null)
             {
-                SetMainTexture(texture);
+                if (notice == selectedNotice)
+                {
+                    SetMainTexture(texture);
+                }
             }
             else
             {
@@ -220,10 +224,13 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
         {
             yield return textureLoader.DownLoadTexture(
                 downloadURL,
-                selectedNotice, false,
+                notice, false,
                 (webTexture) =>
                 {
-                    SetMainTexture(webTexture.texture);
+                    if (notice == selectedNotice)
+                    {
+                        SetMainTexture(webTexture.texture);
+                    }
                 });
         }
     }
