@@ -92,7 +92,6 @@ public class Lobby_Panel<T> : MonoBehaviour, Lobby_Panel_Interface where T : Lob
         {
             Debug.LogError("MonoBehaviourInstance could not make duplicated instance");
 			_instance = this as T;
-            return;
         }
 
 		Singleton<LobbyPanelManager>.inst.addPanel(this);
