@@ -45,6 +45,7 @@ public class Lobby_Setting_Info_Credits : Lobby_Panel<Lobby_Setting_Info_Credits
 
     void OnDisable()
     {
+        CancelInvoke("AutoSetNextCreditNumbAndChange");
         ArchLogger.Debug("[OnDisable]"+texCreditsBg_Lab.mainTexture.name);
         Resources.UnloadAsset(texCreditsBg_Lab.mainTexture);
     }
