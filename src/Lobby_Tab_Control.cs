@@ -21,6 +21,7 @@ public class Lobby_Tab_Control : MonoBehaviour
         // Init shows tab 0 as active without flagging it in arrTabActiveInfo. Resetting this index
         // to 0 means the first selection after enabling still demotes tab 0.
         deAtiveTabNumb = 0;
+        IsDoing_Tab_Animation = false;
     }
 
     public void InitDepthSettingAndXPos(int _nFrontDepth, int _nBackDepth, GameObject _ObjTabParent)
@@ -110,7 +111,7 @@ public class Lobby_Tab_Control : MonoBehaviour
             }
         }
 
-        if (this.gameObject.activeSelf)
+        if (this.gameObject.activeInHierarchy)
         {
             StartCoroutine(IeStart_TabAni());
         }
@@ -137,7 +138,7 @@ public class Lobby_Tab_Control : MonoBehaviour
     {
         arrTabBtn[actvieTabNumb].GetComponent<UISprite>().color = ACTIVE_COLOR;
 
-        if (this.gameObject.activeSelf)
+        if (this.gameObject.activeInHierarchy)
         {
             // The position is passed as a Vector3 value copy. Each step adds to its own copy and
             // writes it back to the transform.
@@ -226,7 +227,7 @@ public class Lobby_Tab_Control : MonoBehaviour
         {
             arrTabBtn[deAtiveTabNumb].GetComponent<UISprite>().color = DEACTIVE_COLOR;
 
-            if (this.gameObject.activeSelf)
+            if (this.gameObject.activeInHierarchy)
             {
                 StartCoroutine(IeDeActiveTabAni_STEP1(arrTabBtn[deAtiveTabNumb].transform, arrTabBtn[deAtiveTabNumb].transform.localPosition));
             }
@@ -250,6 +251,9 @@ public class Lobby_Tab_Control : MonoBehaviour
         _vPos.x                                         += 20.0f;
 
         yield return null;
+
+        if (_transActiveTab == arrTabBtn[actvieTabNumb].transform)
+            yield break;
 
         if (_vPos.x < 460f)
         {
@@ -275,6 +279,9 @@ public class Lobby_Tab_Control : MonoBehaviour
         _vPos.x                                         -= 20.0f;
 
         yield return null;
+
+        if (_transActiveTab == arrTabBtn[actvieTabNumb].transform)
+            yield break;
 
         if (_vPos.x > (DEACTIVE_POSITION_X))
         {
