@@ -198,8 +198,15 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus> {
                 if (err != null)
                 {
 					ArchLogger.Error(err.message);
+					lastRewardTime = DateTime.Now;
 					return;
 				}
+
+                if (!isRunningTimer)
+                {
+                    Lobby.inst.user.Update(res.user);
+                    return;
+                }
 
                 ++bonusCount;
                 ShowReward(res.goods);
