@@ -25,6 +25,7 @@ public class LocalResourceCache : SingletonMonoBehaviour<LocalResourceCache> {
             {
                 File.Delete(path);
             }
+            return tex;
         }
         textureCache.Add(path, tex);
         return tex;
