@@ -179,6 +179,11 @@ namespace UnityEngine
 			return null;
 		}
 
+		public void SendMessage(string methodName)
+		{
+			Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
+		}
+
 		public void SendMessage(string methodName, object value)
 		{
 			Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
