@@ -25,7 +25,7 @@ public static class NavPresetApi
   public static HttpRequest addGroup(string groupName)
   {
     // The new group's name travels in the path itself, so this GET carries no body.
-    string url = ApiConstants.Url("/navpreset/group/add/" + groupName);
+    string url = ApiConstants.Url("/navpreset/group/add/" + System.Uri.EscapeDataString(groupName));
     return Valvador.Http.HttpRequestFactory.Get(url);
   }
   /// <summary>  プリセットグループのリセット  /// </summary>
