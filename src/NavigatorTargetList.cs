@@ -182,6 +182,11 @@ public class NavigatorTargetList : MonoBehaviour
                     var materials = itemData.GetTotalMaterials();
                     itemList[i].SetupInfo(itemData, isSelected, IsMakeable(itemData, materials, haveItems), IsRandomDrop(materials));
                 }
+                else
+                {
+                    itemList[i].SetupInfo(null, false, false, false);
+                    itemList[i].SetWidgetAlpha(1);
+                }
             }
             else
             {
@@ -223,6 +228,8 @@ public class NavigatorTargetList : MonoBehaviour
 
     public void OnClickGroupTab(ButtonProperty property)
     {
+        if (this.presetGroups == null)
+            return;
         this.selectedGroupIndex = property.optionNumber;
         List<NavPreset> presets = this.presetGroups.Find(x => x.groupNum == this.selectedGroupIndex).presets;
         if (presets == null)
@@ -498,7 +505,7 @@ public class NavigatorTargetList : MonoBehaviour
         for (int i = 0; i < materials.Count; i++)
         {
             //이미 배치된 아이템
-            if (haveItems.Exists(x => x.ItemData.code == item.code))
+            if (haveItems.Exists(x => x.ItemData.code == materials[i].item.code))
                 continue;
 
             //배치된 제작 장소가 없는 경우도 제작 불가능
@@ -600,6 +607,8 @@ public class NavigatorTargetList : MonoBehaviour
 
     public void OnClickPresetItem(ButtonProperty property)
     {
+        if (this.presetGroups == null)
+            return;
         List<NavPreset> presets = this.presetGroups.Find(x => x.groupNum == this.selectedGroupIndex).presets;
         if (presets != null && MonoBehaviourInstance<Ingame_TreeNavigator>.inst != null)
         {
