@@ -82,9 +82,9 @@ public class NoticeTextureLoader : MonoBehaviour
                     ArchLogger.Debug("[NoticeTextureLoader.DownLoadTexture] already exist localFile");
                     ArchFileHandler.ReadFile(localFilePath, (bytes) =>
                     {
-                        if (!GetTextureHash(bytes).Equals(texture.hash))
+                        if (bytes == null || !GetTextureHash(bytes).Equals(texture.hash))
                         {
-                            ArchLogger.Debug("[NoticeTextureLoader.DownLoadTexture] downloaded texture hash  = " + texture.hash + " / local texture hash = " + GetTextureHash(bytes));
+                            ArchLogger.Debug("[NoticeTextureLoader.DownLoadTexture] downloaded texture hash  = " + texture.hash + " / local texture hash = " + (bytes == null ? "" : GetTextureHash(bytes)));
                             ArchLogger.Debug("[NoticeTextureLoader.DownLoadTexture] not matched hash => update localFile");
                             File.Delete(localFilePath);
                             ArchFileHandler.WriteFile(localFilePath, texture.hash);
