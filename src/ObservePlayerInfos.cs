@@ -64,7 +64,8 @@ public class ObservePlayerInfos
             return null;
         }
 
-        return this.players[userName];
+        ObservePlayerInfo info;
+        return this.players.TryGetValue(userName, out info) ? info : null;
     }
 
     public void UpdatePlayer(FieldCharacter fieldCharacter)
