@@ -78,6 +78,8 @@ public class ObserverBattleManager : SingletonMonoBehaviour<ObserverBattleManage
         {
             yield return StartCoroutine(EnemyAttack(enemyAttackAttributes));
             myAttackAttributes.weaponType = Ingame.inst.observer.targetPlayerInfo.fieldCharacter.GetEquipedWeaponType();
+            myAttackAttributes.weapon = weapon;
+            myAttackAttributes.killCount = killCount;
             yield return StartCoroutine(MyAttack(myAttackAttributes));
             if (myAttackAttributes.isShowAttack)
             {
