@@ -146,7 +146,7 @@ public class ObserverContext
                 return null;
             }
 
-            if (!this.playerInformations.Players.ContainsKey(this._targetUser))
+            if (this._targetUser == null || !this.playerInformations.Players.ContainsKey(this._targetUser))
             {
                 return null;
             }
