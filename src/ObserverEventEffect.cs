@@ -195,6 +195,12 @@ public class ObserverEventEffect : MonoBehaviour
             miss.SetActive(false);
         }
 
+        foreach (UITweener labelTween in label.GetComponents<UITweener>())
+        {
+            labelTween.enabled = false;
+        }
+        label.alpha = 1f;
+
         transform.localPosition = new Vector3(-250, transform.localPosition.y, 0);
         transform.DOKill();
     }
