@@ -178,8 +178,8 @@ public class ObserverLogProcess
                             Ingame.inst.observer.targetPlayerInfo.equipments.GetEquipItem(ItemType.WEAPON),
                             Ingame.inst.observer.targetPlayerInfo.monsterKillCount);
                     }
-
-                    Ingame_Panel<EffectManager>.inst.OnStartBattleAppear();
+                    else
+                        Ingame_Panel<EffectManager>.inst.OnStartBattleAppear();
                 }
 
                 break;
@@ -378,7 +378,9 @@ public class ObserverLogProcess
                 result.myFightResult, result.enemyFightResult, result.items,
                 Ingame.inst.observer.targetPlayerInfo.GetEquipFamiliarity(),
                 Ingame.inst.observer.targetPlayerInfo.equipments.GetEquipItem(ItemType.WEAPON),
-                result.me.characterKillCount);
+                result.monsterClass != null
+                    ? Ingame.inst.observer.targetPlayerInfo.monsterKillCount
+                    : result.me.characterKillCount);
 
             if (result.myFightResult != null && result.myFightResult.useCombatSkill())
                 Ingame_Panel<Ingame_Observer>.inst.PlaySkillEffect(Ingame.inst.observer.targetPlayerInfo.skinType,
