@@ -96,10 +96,11 @@ public class ObserverSearchLogUI : MonoBehaviour
 
                 log.Enqueue(dequeueObj);
 
+                var currentObj = dequeueObj;
                 foreach (var data in log)
                 {
                     data.transform.DOLocalMoveY(data.transform.localPosition.y + GAP_POS_Y, 0.25f)
-                        .OnComplete(delegate { dequeueObj.GetComponent<TweenAlpha>().PlayForward(); });
+                        .OnComplete(delegate { currentObj.GetComponent<TweenAlpha>().PlayForward(); });
                 }
 
                 table.Reposition();
