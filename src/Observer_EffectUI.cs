@@ -19,6 +19,7 @@ public class Observer_EffectUI : MonoBehaviourInstance<Observer_EffectUI> {
     }
 
     public void ResetAll() {
+        StopAllCoroutines();
         isRunning = false;
         idx = 0;
         for (int i = 0; i < eventStats.Length; i++)
