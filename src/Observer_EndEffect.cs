@@ -40,6 +40,7 @@ public class Observer_EndEffect : Ingame_Panel<Observer_EndEffect>
 	{
 		SetOption(Options.Invincible | Options.Closable);
 		// Initialized for Reuse
+		isClickedBtnEnd = false;
 		BG.ResetToBeginning();
 		DOTween.Kill (blackUp.transform);
 		DOTween.Kill (blackDown.transform);
