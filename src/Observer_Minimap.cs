@@ -68,7 +68,7 @@ public class Observer_Minimap : Ingame_Panel<Observer_Minimap>
     // Fill in the death monster information pannel with gray
     public void SetGrayScaleDeadMonster(Dictionary<int, int> deadMonsterMap, Dictionary<int, int> totalMonsterMap)
     {
-        if (deadMonsterMap == null && totalMonsterMap == null)
+        if (deadMonsterMap == null || totalMonsterMap == null)
             return;
 
         if (deadMonsterMap != null && deadMonsterMap.Count <= 0)
@@ -79,7 +79,7 @@ public class Observer_Minimap : Ingame_Panel<Observer_Minimap>
 
         foreach (var deadMonsterField in totalMonsterMap)
         {
-            if (SkillObjects[deadMonsterField.Key].Exists(x => x.GetSkillType() == MinimapSkillType.SuperEye))
+            if (SkillObjects.ContainsKey(deadMonsterField.Key) && SkillObjects[deadMonsterField.Key].Exists(x => x.GetSkillType() == MinimapSkillType.SuperEye))
             {
                 var skillIcon = SkillObjects[deadMonsterField.Key].Find(data => data.GetSkillType() == MinimapSkillType.SuperEye);
                 if (deadMonsterMap.Keys.Contains(deadMonsterField.Key))
