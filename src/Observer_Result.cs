@@ -497,7 +497,7 @@ public class Observer_Result : Ingame_Panel<Observer_Result>
 
 		for(int i=0; i<randomResult.Count; i++)
 		{
-			int ran = UnityEngine.Random.Range(0, randomResult.Count);
+			int ran = UnityEngine.Random.Range(i, randomResult.Count);
 			int temp = randomResult[ran];
 			randomResult[ran] = randomResult[i];
 			randomResult[i] = temp;
@@ -516,6 +516,7 @@ public class Observer_Result : Ingame_Panel<Observer_Result>
 		private UILabel RankLabel;
 		private UITexture CharProfile;
 		private UILabel NickName;
+		private Color nickNameColor;
 		private UILabel Description;
 		private UILabel Level;
 		private UILabel TopFaimilarityType;
@@ -544,6 +545,7 @@ public class Observer_Result : Ingame_Panel<Observer_Result>
 			RankLabel = Parent.Find("Label_RankText").GetComponent<UILabel>();
 			CharProfile = Parent.Find("Pic").GetComponent<UITexture>();
 			NickName = Parent.Find("Label_NickName").GetComponent<UILabel>();
+			nickNameColor = NickName.color;
 			Description = Parent.Find("Label_Description").GetComponent<UILabel>();
 			Level = Parent.Find("Label_Level/Label_Value").GetComponent<UILabel>();
 			TopFaimilarityType = Parent.Find("Label_Skill").GetComponent<UILabel>();
@@ -580,6 +582,7 @@ public class Observer_Result : Ingame_Panel<Observer_Result>
 			nickname = _Data.userNickname;
 
 			NickName.text = _Data.userNickname;
+			NickName.color = nickNameColor;
 
 			Level.text = ((int)_Data.fieldCharacterLevel).ToString();
 
@@ -596,6 +599,8 @@ public class Observer_Result : Ingame_Panel<Observer_Result>
 
 			atk.text = _Data.offence.ToString();
 			dfn.text = _Data.defence.ToString();
+			for (int i = 0; i < equipments.Length; i++)
+				equipments[i].Init();
 			if (_Data.equipments != null && _Data.equipments.equips != null && _Data.equipments.equips.Count > 0)
 			{
 				foreach (int key in _Data.equipments.equips.Keys)
