@@ -450,7 +450,7 @@ public class Observer_StatusIconUI : MonoBehaviourInstance<Observer_StatusIconUI
         switch ((StatusType)status.statusType)
         {
             case StatusType.DEBUFF:
-                DebuffActivated(status);
+                DebuffUpdated(status);
                 break;
             case StatusType.SKILL:
                 if (GameDB.skill.GetHolder(status.id) == SkillHolder.ITEM)
