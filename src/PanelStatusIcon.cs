@@ -522,10 +522,17 @@ public class PanelStatusIcon : MonoBehaviourInstance<PanelStatusIcon> {
             desc,
             string.Empty);
 
+        StatusIcon oldIcon;
+        if (edibleItems.TryGetValue(skillData.skillId, out oldIcon) && oldIcon != null) {
+            RemoveIcon(oldIcon);
+        }
         edibleItems[skillData.skillId] = icon;
         icon.StartDuration(cooltime, cooltime, () => {
             RemoveIcon(icon);
-            edibleItems.Remove(skillData.skillId);
+            StatusIcon currentIcon;
+            if (edibleItems.TryGetValue(skillData.skillId, out currentIcon) && currentIcon == icon) {
+                edibleItems.Remove(skillData.skillId);
+            }
         });
     }
 
@@ -570,6 +577,7 @@ public class PanelStatusIcon : MonoBehaviourInstance<PanelStatusIcon> {
                                 statusEffectStatus.GetDesc_Add(),
                                 statusEffectStatus.GetAtlas()
                             );
+            statusEffects[statusEffectStatus.skillId] = statusEffectIcon;
         }
 
         statusEffectIcon.SetStack(statusEffectStatus.stack, statusEffectStatus.maxStack);
