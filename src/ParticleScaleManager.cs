@@ -14,7 +14,7 @@ public class ParticleScaleManager : MonoBehaviour
 
     Dictionary<WeaponType, ParticleSystem> particleList;
 
-    void Destroy()
+    void OnDestroy()
     {
         if (particleList != null && particleList.Count > 0)
         {
