@@ -169,16 +169,16 @@ public class PlayerContext
 	}
 
 	public void UpdateCharacterHealth(float current, float max) {
-		float diff = current;
+		float diff = current - ability.health;
 		ability.health = current;
 		ability.maxHealth = max;
-		eventManager.UpdateCharacterHealth(diff - ability.health, ability.health, ability.maxHealth);
+		eventManager.UpdateCharacterHealth(diff, ability.health, ability.maxHealth);
 	}
 	public void UpdateCharacterStamina(float current, float max) {
-		float diff = current;
+		float diff = current - ability.stamina;
 		ability.stamina = current;
 		ability.maxStamina = max;
-		eventManager.UpdateCharacterStamina(diff - ability.stamina, ability.stamina, ability.maxStamina);
+		eventManager.UpdateCharacterStamina(diff, ability.stamina, ability.maxStamina);
 	}
 	
 	public void UpdateLevelAndExp(int level, float expPercent) {
