@@ -292,6 +292,15 @@ public class PresetItemListView : BigPopUpView
 			this.UpdateSearchListPage(0);
 			this.CircleParent.GetComponent<UIGrid>().Reposition();
 		}
+		else
+		{
+			this.SearchMaxPage = 1;
+			this.SearchCurPage = 0;
+			for (int j = 0; j < PresetItemListView.MAX_ITEMCOUNT_PER_PAGE; j++)
+			{
+				this.SearchObjects[j].SetupInfo(null);
+			}
+		}
 	}
 
 	public void SearchNextPage()
@@ -309,7 +318,7 @@ public class PresetItemListView : BigPopUpView
 	private void UpdateSearchListPage(int page)
 	{
 		this.SearchCurPage = Mathf.Clamp(page, 0, this.SearchMaxPage - 1);
-		for (int i = 0; i < this.SearchMaxPage; i++)
+		for (int i = 0; i < Mathf.Min(this.SearchMaxPage, PresetItemListView.MAX_PAGE_POINT); i++)
 		{
 			this.CircleObject[i].spriteName = ((this.SearchCurPage != i) ? "Page_Radio_Slot" : "Page_Radio_Button");
 			this.CircleObject[i].depth = ((this.SearchCurPage != i) ? 5 : 6);
