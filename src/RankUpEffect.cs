@@ -262,7 +262,7 @@ public class RankUpEffect : MonoBehaviourInstance<RankUpEffect> {
 
     /// <summary>
     /// Per-feather follow-up: after 0.3s it spins, shrinks to 35% of its launch scale over 2s and
-    /// fades over 3s. Six seconds later it closes the effect if the panel is still showing, so the
+    /// fades over 3s. Six seconds later the first feather closes the effect if the panel is still showing, so the
     /// effect closes by itself about 6.3s after launch when the confirm button is not pressed.
     /// </summary>
     private System.Collections.IEnumerator SetFeatherEffect_Step2(byte featherIndex, float option) {
@@ -275,7 +275,7 @@ public class RankUpEffect : MonoBehaviourInstance<RankUpEffect> {
 
         yield return new WaitForSeconds(6f);
 
-        if (this.gameObject.GetComponent<UIPanel>().alpha == 1f) {
+        if (featherIndex == 0 && this.gameObject.GetComponent<UIPanel>().alpha == 1f) {
             OnClickCloseRankUpEffect();
         }
     }
