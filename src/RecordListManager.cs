@@ -25,7 +25,7 @@ public class RecordListManager : MonoBehaviour
 
         if (objList.Count < ROW_COUNT)
         {
-            for (int i = 0; i < ROW_COUNT; ++i)
+            for (int i = objList.Count; i < ROW_COUNT; ++i)
             {
                 RecordListItem temp = CreateRecordItem();
                 objList.Add(temp);
@@ -63,10 +63,7 @@ public class RecordListManager : MonoBehaviour
         itemObjMap.Clear();
         battleHistory.ForEach(x => itemList.Add(new RecordItem(x)));
 
-        if(battleHistory.Count < ROW_COUNT)
-        {
-            needWraping = false;
-        }
+        needWraping = battleHistory.Count >= ROW_COUNT;
 
         index = 0;
 
@@ -79,6 +76,11 @@ public class RecordListManager : MonoBehaviour
         {
             itemObjMap.Add(objList[i], itemList[i]);
             objList[i].LoadData(itemList[i].GetBattleHistory(), itemList[i].isExtened);
+        }
+
+        for (int i = itemList.Count; i < objList.Count; ++i)
+        {
+            objList[i].gameObject.SetActive(false);
         }
     }
 
@@ -146,7 +148,7 @@ public class RecordListManager : MonoBehaviour
 
         needWraping = false;
 
-        int targetPos = (int)Mathf.Abs(bounds.extents.y) * 2;
+        float targetPos = Mathf.Abs(bounds.extents.y) * 2f;
         scrollView.MoveRelative(new Vector3(0f, -targetPos, 0f));
 
         uiTable.Reposition();
