@@ -67,7 +67,8 @@ public class RestrictionAlertControl : MonoBehaviour
             return;
         }
 
-        bg.color = originColor;
+        if (isPlaying)
+            bg.color = originColor;
 
         label.gameObject.SetActive(false);
 
