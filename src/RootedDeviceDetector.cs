@@ -44,12 +44,14 @@ public class RootedDeviceDetector
 			proc.Start();
 		}
 		catch (System.Exception) {
+			proc.Dispose();
 			return false;
 		}
 		
 		var response = proc.StandardOutput.ReadToEnd();
 		proc.WaitForExit();
 		
+		proc.Dispose();
 		// Any output from which counts as su being found.
 		if (string.IsNullOrEmpty(response))
 			return false;
@@ -68,6 +70,7 @@ public class RootedDeviceDetector
 		var response = proc.StandardOutput.ReadToEnd();
 		proc.WaitForExit();
 		
+		proc.Dispose();
 		return response;
 	}
 }
