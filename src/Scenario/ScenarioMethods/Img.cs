@@ -37,11 +37,11 @@ namespace Scenario.ScenarioMethods {
 			if(cmd.Length >= 2) {
 				switch(cmd[0]) {
 					case "CharFull":
-						tex.mainTexture = AssetBundleManager.Instance.LoadFrom<Texture2D>("Character", string.Format("CharFull_{0:00000}", cmd[1]));
+						tex.mainTexture = AssetBundleManager.Instance.LoadFrom<Texture2D>("Character", string.Format("CharFull_{0}", cmd[1].PadLeft(5, '0')));
 						tex.material = null;
 						break;
 					case "MobFull":
-						tex.mainTexture = AssetBundleManager.Instance.LoadFrom<Texture2D>("Monster", string.Format("MobFull_{0:000}", cmd[1]));
+						tex.mainTexture = AssetBundleManager.Instance.LoadFrom<Texture2D>("Monster", string.Format("MobFull_{0}", cmd[1].PadLeft(3, '0')));
 						tex.material = null;
 						break;
 					case "Background":
@@ -49,7 +49,7 @@ namespace Scenario.ScenarioMethods {
 						tex.material = null;
 						break;
 					case "Scenario":
-						tex.mainTexture = AssetBundleManager.Instance.LoadFrom<Texture2D>("CutScene", string.Format("Scenario_Cut_{0:0000}", cmd[2]));
+						tex.mainTexture = AssetBundleManager.Instance.LoadFrom<Texture2D>("CutScene", string.Format("Scenario_Cut_{0}", cmd[2].PadLeft(4, '0')));
 						tex.material = null;
 						break;
 					case "Resource":
@@ -68,7 +68,7 @@ namespace Scenario.ScenarioMethods {
 						screenCapture.Capture(tex);
 						tex.alpha = context.GetValue<float>("a");
 						tex.depth = context.GetValue<int>("z");
-						tex.color = new Color(255, 255, 255);
+						tex.color = new Color(1, 1, 1, tex.alpha);
 						Vector3 tempV3 = ScenarioManager.Instance.GetTargetPosition(context.GetValue("target"));
 						// x is added to and y subtracted from the target position: target (100,
 						// 50) with x 10 and y 20 gives (110, 30).
