@@ -1,8 +1,8 @@
 /*
- * Resizes the pooled texture from its current size toward a target computed only when absolute is
- * not "true": width and height as percentages of the source texture, so a 400-pixel texture with
- * width 50 gives 200. Each frame it lerps by the seconds since Start, which Mathf.Lerp clamps to
- * 1, and finishes when ms has passed.
+ * Resizes the pooled texture from its current size toward a target: when absolute is not "true",
+ * width and height are percentages of the source texture, so a 400-pixel texture with width 50
+ * gives 200; otherwise they are used as given. Each frame it lerps by the fraction of ms elapsed
+ * since Start, and finishes at the target size when ms has passed.
  */
 using UnityEngine;
 using Scenario;
@@ -25,6 +25,9 @@ namespace Scenario.ScenarioMethods {
 			if(context.GetValue("absolute") != "true") {
 				width = (tex.mainTexture.width * context.GetValue<int>("width") / 100);
 				height = (tex.mainTexture.height * context.GetValue<int>("height") / 100);
+			} else {
+				width = context.GetValue<int>("width");
+				height = context.GetValue<int>("height");
 			}
 
 			startTime = Time.time;
@@ -32,10 +35,11 @@ namespace Scenario.ScenarioMethods {
 		}
 		public override bool Update(JobContext context) {
 			if(endTime <= Time.time) {
+				UITexturePool.Instance.GetTexture(context.GetValue("id")).SetDimensions((int)width, (int)height);
 				return true;
 			}
 
-			float delta = (Time.time - startTime);
+			float delta = (Time.time - startTime) / (endTime - startTime);
 			UITexture tex = UITexturePool.Instance.GetTexture(context.GetValue("id"));
 			tex.SetDimensions((int)Mathf.Lerp(oriWidth, width, delta), (int)Mathf.Lerp(oriHeight, height, delta));
 			return false;
