@@ -41,7 +41,7 @@ namespace Scenario.ScenarioMethods.Intro
 			string position = context.GetValue("position");
             float duration = context.GetValue<float>("ms") * 0.001f;
             int x = 0,y = 0;
-            startTime = context.GetValue<float>("startTime");
+            startTime = Time.time;
             endTime = context.GetValue<float>("endTime");
             fq = context.GetValue<float>("fq");
             speed = context.GetValue<float>("speed");
@@ -70,6 +70,7 @@ namespace Scenario.ScenarioMethods.Intro
 		{
 			if (endTime <= Time.time)
 			{
+				MonoBehaviourInstance<ScenarioManager>.Instance.transform.localPosition = Vector3.zero;
 				return true;
 			}
             
