@@ -43,9 +43,10 @@ namespace Scenario.ScenarioMethods
 		    UITexture actor = MonoBehaviourInstance<UITexturePool>.inst.GetTexture(id);
 			if (endTime <= Time.time)
 			{
-                actor.drawCall.dynamicMaterial.SetFloat("_GrayScale", 0);
+                Material mat = actor.drawCall == null ? actor.material : actor.drawCall.dynamicMaterial;
+                mat.SetFloat("_GrayScale", 0);
                 actor.uvRect = new Rect(0, 0, 1, 1);
-                actor.drawCall.dynamicMaterial.SetFloat("_Noise", 0);
+                mat.SetFloat("_Noise", 0);
 				return true;
 			}
 
