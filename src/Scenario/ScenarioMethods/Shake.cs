@@ -37,6 +37,7 @@ namespace Scenario.ScenarioMethods
 		{
 		    if (endTime <= Time.time)
 			{
+				MonoBehaviourInstance<ScenarioManager>.Instance.transform.localPosition = Vector3.zero;
 				return true;
 			}
 			float wave = Time.time - startTime;
