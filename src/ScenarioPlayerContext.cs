@@ -62,7 +62,7 @@ public class ScenarioPlayerContext : PlayerContext
 	{
 		if (item.ItemData.IsEquipable())
 		{
-			EquipItem(item);
+			return true;
 		}
 		else
 		{
