@@ -58,6 +58,7 @@ namespace Scenario.ScenarioUI
             make.alpha = 0;
             location.alpha = 0;
             fieldBtn.alpha = 0;
+            stat.alpha = 0;
             naviBtn.alpha = 0;
             mastery.alpha = 0;
             panel.alpha = 1;
