@@ -75,7 +75,7 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
 
         if (socket != null)
         {
-            var socket_object = socket as GameObject;
+            var socket_object = ((Component)socket).gameObject;
             GameObject.DestroyImmediate(socket_object);
         }
 
