@@ -10,7 +10,7 @@ public class SelectServerView : MonoBehaviour
     private int buttonSizeX = 200;
     private int buttonSizeY = 100;
     private int fontSize = 33;
-    private int maxRow = 8;
+    private int maxRow = 7;
 
     private Action callback;
     private List<ServerType> serverTypes;
@@ -43,7 +43,7 @@ public class SelectServerView : MonoBehaviour
             go.name = "ServerButton";
             buttons.Add(go);
 
-            if (count % maxRow == 0)
+            if (count > 1 && (count - 1) % maxRow == 0)
             {
                 y = startPosition.y;
                 startPosition = new Vector2(startPosition.x + buttonSizeX, y);
@@ -85,7 +85,7 @@ public class SelectServerView : MonoBehaviour
     {
         go.AddComponent<BoxCollider>();
         go.GetComponent<BoxCollider>().center = Vector3.zero;
-        go.GetComponent<BoxCollider>().size = new Vector3(104, 53, 0);
+        go.GetComponent<BoxCollider>().size = new Vector3(buttonSizeX, buttonSizeY, 0);
     }
 
     private void SetButton(GameObject go)
