@@ -309,8 +309,9 @@ public class SettingView : BigPopUpView
 	void Reset()
 	{
 		string path = Application.streamingAssetsPath + @"/BaseKeySetting.dat";
-		StreamReader sr = new StreamReader(path);
-		String line = sr.ReadToEnd();
+		String line;
+		using (StreamReader sr = new StreamReader(path))
+			line = sr.ReadToEnd();
 
 		PlayerPrefs.SetString(keySetting, line);
 
@@ -693,8 +694,6 @@ public class SettingView : BigPopUpView
 	{
 		ArchLogger.DebugHighlight("[SettingVIew.SetLanguage] toVoice = {0}", voice);
 
-		LocalizationDB.SetVoiceLanguage(voice);
-
 		Action onfinishedCallback = ()=>
 		{
 			if(SoundManager.Instance != null)
@@ -711,6 +710,7 @@ public class SettingView : BigPopUpView
 
 		RequestUserSetting(UserSettingType.VoiceLanguage, voice.FromAppLanguage(), ()=>
 		{
+			LocalizationDB.SetVoiceLanguage(voice);
 			voiceBox.tool.UpdateSelection(LocalizationDB.voiceLanguage.FromDesc());
 
 			PopUpControl.inst.CustomSimplePopup(ButtonCountType.ONE, PopupTitleType.NOTITLE, LocalizationDB.Dynamic("알림"), LocalizationDB.Dynamic("음성이 변경되었습니다."),
@@ -721,8 +721,6 @@ public class SettingView : BigPopUpView
 	private void SetLanguage(SupportLanguage language)
 	{
 		ArchLogger.DebugHighlight("[SettingVIew.SetLanguage] toLanague = {0}", language);
-
-		LocalizationDB.SetLanguage(language);
 
 		Action onfinishedCallback = ()=>
 		{
@@ -739,6 +737,7 @@ public class SettingView : BigPopUpView
 
 		RequestUserSetting(UserSettingType.AppLanguage, language.FromAppLanguage(), ()=>
 		{
+			LocalizationDB.SetLanguage(language);
 			languageBox.tool.UpdateSelection(LocalizationDB.language.FromDesc());
 
 			PopUpControl.inst.CustomSimplePopup(ButtonCountType.ONE, PopupTitleType.NOTITLE, LocalizationDB.Dynamic("알림"), LocalizationDB.Dynamic("언어가 변경되었습니다."),
@@ -1033,6 +1032,9 @@ public class SettingView : BigPopUpView
 			if (err != null)
 			{
 				ArchLogger.Error(err.message);
+				PopUpControl.inst.Error(err.message, LocalizationDB.Dynamic("서버 연결에 실패했습니다. 잠시 후 다시 시도해주세요."));
+				languageBox.tool.UpdateSelection(LocalizationDB.language.FromDesc());
+				voiceBox.tool.UpdateSelection(LocalizationDB.voiceLanguage.FromDesc());
 				return;
 			}
 
