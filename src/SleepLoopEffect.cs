@@ -38,25 +38,25 @@ public class SleepLoopEffect : MonoBehaviour
 
 	IEnumerator StartAnimation()
 	{
-		for( float fAlpha = 0; fAlpha <= 1; fAlpha += fChangeAlpha)
+		for( float fAlpha = 0; fAlpha < 1 + fChangeAlpha * 0.5f; fAlpha += fChangeAlpha)
 		{
-			SleepObj[0].alpha = fAlpha;
+			SleepObj[0].alpha = Mathf.Min( fAlpha, 1f );
 			yield return new WaitForSeconds( fTime );
 		}
 
 		yield return null;
 
-		for( float fAlpha = 0; fAlpha <= 1; fAlpha += fChangeAlpha)
+		for( float fAlpha = 0; fAlpha < 1 + fChangeAlpha * 0.5f; fAlpha += fChangeAlpha)
 		{
-			SleepObj[1].alpha = fAlpha;
+			SleepObj[1].alpha = Mathf.Min( fAlpha, 1f );
 			yield return new WaitForSeconds( fTime );
 		}
 
 		yield return null;
 
-		for( float fAlpha = 0; fAlpha <= 1; fAlpha += fChangeAlpha)
+		for( float fAlpha = 0; fAlpha < 1 + fChangeAlpha * 0.5f; fAlpha += fChangeAlpha)
 		{
-			SleepObj[2].alpha = fAlpha;
+			SleepObj[2].alpha = Mathf.Min( fAlpha, 1f );
 			yield return new WaitForSeconds( fTime );
 		}
 
