@@ -46,7 +46,7 @@ public class StatusCursorNode : CursorNode
     {
         var childs = grid.GetChildList();
 
-        if (childs.Count < 0)
+        if (childs.Count <= 0)
             return base.MoveNode(mover);
 
         switch (mover)
