@@ -11,6 +11,7 @@ public class StoryBigImgType : StoryType
     private UIScrollView scroll;
     private string dirPath;
     private DirectoryInfo dir;
+    private Texture2D loadedTex;
 
     private void Awake()
     {
@@ -31,6 +32,11 @@ public class StoryBigImgType : StoryType
         {
             MonoBehaviourInstance<LobbyUIManager>.Instance.LoadingOff();
             tex.mainTexture = loaded;
+            if (loadedTex != null && loadedTex != loaded)
+            {
+                Destroy(loadedTex);
+            }
+            loadedTex = loaded;
         }));
     }
 
