@@ -136,8 +136,10 @@ public class PanelStartWeapon : Ingame_Panel<PanelStartWeapon>
         {
             if (sortingOrder > a.sortingOrder)
                 return -1;
-            else
+            else if (sortingOrder < a.sortingOrder)
                 return 1;
+            else
+                return 0;
         }
     }
 

@@ -112,7 +112,11 @@ public class NaviTreeItem : IComparable<NaviTreeItem>
                 {
                     return -1;
                 }
-                return 1;
+                if(item.code < a.item.code)
+                {
+                    return 1;
+                }
+                return 0;
             }
             if(isHaveItem)
             {
