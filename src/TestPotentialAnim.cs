@@ -20,6 +20,7 @@ public class TestPotentialAnim : MonoBehaviour
 
 	void Stop()
 	{
+		StopAllCoroutines();
 		if (PotentialEffect.isPlaying)
 		{
 			PotentialEffect.Stop();
@@ -38,9 +39,11 @@ public class TestPotentialAnim : MonoBehaviour
 	/// </summary>
 	IEnumerator Show ()
 	{
+		PotentialEffect.gameObject.SetActive(true);
 		PotentialEffect.Play();
 
 		yield return new WaitForSeconds(0.5f);
+		effect.gameObject.SetActive(true);
 		EffectControl.Play_Alpha_From_To(effect.gameObject, 0.5f, 0f, 1f, UITweener.Style.Once, null, null, null);
 
 		yield return new WaitForSeconds(0.5f);
