@@ -241,7 +241,9 @@ namespace Valvador.Resource {
 
 
             // Clears the progress text whatever the outcome.
-            SceneTitle.Instance.SetSubText(string.Empty);
+            if (SceneTitle.Instance != null) {
+                SceneTitle.Instance.SetSubText(string.Empty);
+            }
 
             this.queue.Clear();
             this.requests.ForEach(req => {
