@@ -173,9 +173,9 @@ public class WebResourceUpdater : SingletonMonoBehaviour<WebResourceUpdater>
 			});
 
 			if(Lobby_Panel<LobbyWebResource>.inst != null)
-				Lobby_Panel<LobbyWebResource>.Instance.SetSlider((float)i / (float)updateList.Count);
+				Lobby_Panel<LobbyWebResource>.Instance.SetSlider((float)(i + 1) / (float)updateList.Count);
 			if(progressCallback != null)
-				progressCallback((float)i / (float)updateList.Count);
+				progressCallback((float)(i + 1) / (float)updateList.Count);
 
 		}
 
