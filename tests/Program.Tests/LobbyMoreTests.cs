@@ -151,7 +151,7 @@ public class LobbyMoreTests
 		Assert.Contains(Lobby.inst.user.PlayUser.nickname, GameHost.Screen().Substring(GameHost.Screen().IndexOf("Top100")));
 	}
 
-	// Each page of the dictionary opens two of its entries in their popups; the item page lists the weapon type its check box picks, and an empty row of it opens nothing; an item's popup lists the items made from it.
+	// Each page of the dictionary opens two of its entries in their popups; the item page lists the weapon type its check box picks, and an empty row of it opens nothing; an item's popup lists the items made from it, and a monster's shows its attack and defence in their own slots.
 	[Fact]
 	public void DictionaryPagesOpenTheirEntries()
 	{
@@ -204,6 +204,9 @@ public class LobbyMoreTests
 					Assert.Equal(22, places.Count);
 					Assert.Contains(places, m => m.color == Color.white);
 					Assert.Contains(places, m => m.color == Color.gray);
+					MonsterClassData shown = GameDB.monster.FindClassAll().Find(m => m.GetName() == EngineHost.FindByPath(LobbyTests.Popup + "/MonsterView/UIPart_PicFrame/Label_Name").GetComponent<UILabel>().text);
+					Assert.Equal(shown.attack.ToString(), EngineHost.FindByPath(LobbyTests.Popup + "/MonsterView/Stat_Atk/Label").GetComponent<UILabel>().text);
+					Assert.Equal(shown.defence.ToString(), EngineHost.FindByPath(LobbyTests.Popup + "/MonsterView/Stat_Dfc/Label").GetComponent<UILabel>().text);
 				}
 				GameHost.Send(LobbyTests.Popup, "OnClickClose");
 				GameHost.RunFor(0.3f);

@@ -94,9 +94,11 @@ public class RulesTests
 		GameDB.webResource = new WebResourceDB(served);
 		Assert.True(updater.IsUpdateRequire(null));
 		done = false;
-		updater.UpdateResource(() => done = true);
+		float progress = 0f;
+		updater.UpdateResource(() => done = true, p => progress = p);
 		Assert.True(GameHost.RunUntil(() => done, 10f));
 		Assert.Equal(new[] { "BACKGROUND_BLUE_ROOM" }, fetched.ToArray());
+		Assert.Equal(1f, progress);
 	}
 
 	[Fact]
