@@ -211,11 +211,11 @@ public static class ApiErrorHandler
 			{
 				break;
 			}
-			LobbyMailListView bigPopupInst2 = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<LobbyMailListView>();
-			if (bigPopupInst2 != null)
+			LobbyMailListView mailListView = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<LobbyMailListView>();
+			if (mailListView != null)
 			{
-				bigPopupInst2.RemoveSelectedMail();
-				bigPopupInst2.Refresh();
+				mailListView.RemoveSelectedMail();
+				mailListView.Refresh();
 			}
 			break;
 		}
@@ -226,11 +226,11 @@ public static class ApiErrorHandler
 			{
 				break;
 			}
-			LobbyMailListView bigPopupInst = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<LobbyMailListView>();
-			if (bigPopupInst != null)
+			LobbyMailListView mailListView = Lobby_Panel<BigPopupControl>.inst.GetBigPopupInst<LobbyMailListView>();
+			if (mailListView != null)
 			{
-				bigPopupInst.RemoveSelectedMail();
-				bigPopupInst.Refresh();
+				mailListView.RemoveSelectedMail();
+				mailListView.Refresh();
 			}
 			break;
 		}

@@ -46,10 +46,10 @@ public class BackgroundPopup : MonoBehaviour {
 
         backgroundTypes.Sort(delegate (BackgroundType x, BackgroundType y) {
 
-            var xo = Lobby.inst.inven.GetInvenGoods(GoodsType.BACKGROUND, x.type) == null ? false : true;
-            var yo = Lobby.inst.inven.GetInvenGoods(GoodsType.BACKGROUND, y.type) == null ? false : true;
+            var xOwned = Lobby.inst.inven.GetInvenGoods(GoodsType.BACKGROUND, x.type) == null ? false : true;
+            var yOwned = Lobby.inst.inven.GetInvenGoods(GoodsType.BACKGROUND, y.type) == null ? false : true;
 
-            int result = yo.CompareTo(xo);
+            int result = yOwned.CompareTo(xOwned);
 
             result = result == 0 ? y.hasFurniture.CompareTo(x.hasFurniture) : result;
             

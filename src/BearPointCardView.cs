@@ -33,7 +33,7 @@ public class BearPointCardView : BigPopUpView
 
     Animator bigCardAnimator;
 
-    bool flag;
+    bool awaitAllOpenedAlert;
 	bool clearAll;
 	float progressTick;
 	BearPointCard.CardKind cardKind;
@@ -96,10 +96,10 @@ public class BearPointCardView : BigPopUpView
 
 	void Update()
 	{
-		if (flag && isAllCardOpened()) {
+		if (awaitAllOpenedAlert && isAllCardOpened()) {
 			progressTick += Time.deltaTime;
 			if (progressTick > STOP_TIME) {
-				flag = false;
+				awaitAllOpenedAlert = false;
 				PopUpControl.inst.Alert (LocalizationDB.Dynamic("베어포인트 뽑기 보상이 모두 지급되었습니다."), ShowReturnButton);
 			}
 		}
@@ -164,7 +164,7 @@ public class BearPointCardView : BigPopUpView
 				isSelectBigCard = false;
 				return;
 			}
-			flag = true;
+			awaitAllOpenedAlert = true;
 			cardKind = BearPointCard.CardKind.SixTimes;
 
 			clearAllButton.gameObject.SetActive (true);
@@ -212,7 +212,7 @@ public class BearPointCardView : BigPopUpView
 
 		popupGoods = null;
 
-		flag = false;
+		awaitAllOpenedAlert = false;
 		progressTick = 0f;
 		clearAllLabel.text = LocalizationDB.Dynamic("모두 열기");
 		clearAll = false;

@@ -290,14 +290,14 @@ public class CommandOverlay : MonoBehaviour
         ApplyLabel(GetLabel("result_lose"), type, ArchActionCode.GAMEOVER_CONFIRM, AfterApply);
     }
 
-    void ApplyLabel(UILabel label, int type, ArchActionCode type2, ApplyDelegate callback = null)
+    void ApplyLabel(UILabel label, int type, ArchActionCode actionCode, ApplyDelegate callback = null)
     {
         if (label == null)
         {
             ArchLogger.Error("[CommandOverlay.ApplyLabel] label is null! label : {0}", label);
             return;
         }
-        label.text = keyCode[type][type2];
+        label.text = keyCode[type][actionCode];
         bool value = 0 < label.text.Length ? true : false;
         label.transform.Find("Frame").gameObject.SetActive(value);
         if (callback != null)

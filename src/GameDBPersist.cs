@@ -168,21 +168,21 @@ public class GameDBPersist
 				{
 					SaveFile(entry, res);
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
 					ArchLogger.Log("[GameDB] Save File Exception");
-					Singleton<EventLogger>.inst.LogErrorGameDB("SaveFile", ex2.ToString());
-					ArchLogger.Exception(ex2);
+					Singleton<EventLogger>.inst.LogErrorGameDB("SaveFile", ex.ToString());
+					ArchLogger.Exception(ex);
 				}
 				try
 				{
 					cb(res);
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
-					ArchLogger.Exception(ex3);
-					Singleton<EventLogger>.inst.LogErrorGameDB("LoadServerCallback", ex3.ToString());
-					EnqueueException(ex3);
+					ArchLogger.Exception(ex);
+					Singleton<EventLogger>.inst.LogErrorGameDB("LoadServerCallback", ex.ToString());
+					EnqueueException(ex);
 				}
 			}
 		});

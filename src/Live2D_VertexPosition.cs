@@ -10,22 +10,22 @@ public class Live2D_VertexPosition : MonoBehaviour
 {
   CubismDrawable draw;
   public int vertex_num;
-  Vector3[] vector;
-  GameObject obj;
+  Vector3[] vertexPositions;
+  GameObject eyeFx;
 
 
   void Start()
   {
     draw = GameUtil.Bind<CubismDrawable>(this.transform, "Drawables/eyefx");
-    obj = this.transform.Find("Eye_FX").gameObject;
+    eyeFx = this.transform.Find("Eye_FX").gameObject;
   }
 
   void Update()
   {
-    if (draw != null && obj != null)
+    if (draw != null && eyeFx != null)
     {
-      vector = draw.VertexPositions;
-      obj.transform.localPosition = new Vector3(vector[vertex_num].x, vector[vertex_num].y, vector[vertex_num].z);
+      vertexPositions = draw.VertexPositions;
+      eyeFx.transform.localPosition = new Vector3(vertexPositions[vertex_num].x, vertexPositions[vertex_num].y, vertexPositions[vertex_num].z);
     }
   }
 }

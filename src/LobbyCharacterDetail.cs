@@ -779,9 +779,9 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
 
     void SetActivePromotionButton(string color, bool value)
     {
-        Color color2;
-        ColorUtility.TryParseHtmlString(color, out color2);
-        spritePromotion.color = color2;
+        Color promotionColor;
+        ColorUtility.TryParseHtmlString(color, out promotionColor);
+        spritePromotion.color = promotionColor;
         colliderPromotion.enabled = value;
     }
 
@@ -829,8 +829,8 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
         entryFlag = text;
         labelEntry.text = LocalizationDB.Dynamic(text);
 
-        Color color2;
-        ColorUtility.TryParseHtmlString(color, out color2);
+        Color entryColor;
+        ColorUtility.TryParseHtmlString(color, out entryColor);
         colliderEntry.enabled = buttonEnabled;
 
         if (isDead)
@@ -842,13 +842,13 @@ public partial class LobbyCharacterDetail : Lobby_Panel<LobbyCharacterDetail>
                     break;
                 case RecoverProductStatus.Revival_Gold:
                     SetRecoverDetail(GameDB.product.FindCharacterRecover().price.ToString(), "Common_Icon_Gold");
-                    ColorUtility.TryParseHtmlString(orangeColor, out color2);
+                    ColorUtility.TryParseHtmlString(orangeColor, out entryColor);
                     break;
             }
         }
 
-        spriteEntry.color = color2;
-        spriteButton.color = color2;
+        spriteEntry.color = entryColor;
+        spriteButton.color = entryColor;
         labelEntry.enabled = isDead ? false : true;
         recoverContainer.SetActive(isDead);
         SetActiveSkinTooltip(isSkin);

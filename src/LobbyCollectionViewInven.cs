@@ -54,13 +54,13 @@ public class LobbyCollectionViewInven : LobbyCollectionView
 
 	private CollectionInvenItem addInvenItem(BlackSurvival.Model.InvenGoods invenGoods)
 	{
-		UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("PoolPrefab/LobbyPrefab/InvenItem"));
-		gameObject.transform.SetParent(gridParent.transform);
-		gameObject.transform.localScale = UnityEngine.Vector3.one;
-		gameObject.transform.localPosition = UnityEngine.Vector3.zero;
-		CollectionInvenItem component = gameObject.GetComponent<CollectionInvenItem>();
-		component.Init(this, invenGoods);
-		return component;
+		UnityEngine.GameObject itemObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("PoolPrefab/LobbyPrefab/InvenItem"));
+		itemObject.transform.SetParent(gridParent.transform);
+		itemObject.transform.localScale = UnityEngine.Vector3.one;
+		itemObject.transform.localPosition = UnityEngine.Vector3.zero;
+		CollectionInvenItem invenItem = itemObject.GetComponent<CollectionInvenItem>();
+		invenItem.Init(this, invenGoods);
+		return invenItem;
 	}
 
 	private void OnEnable()
@@ -303,14 +303,14 @@ public class LobbyCollectionViewInven : LobbyCollectionView
 	private void SpriteSetDimensions()
 	{
 		spriteIcon.MakePixelPerfect();
-		float num = ((!(spriteIcon.localSize.x > spriteIcon.localSize.y)) ? (spriteIconOriginalSize.y / spriteIcon.localSize.y) : (spriteIconOriginalSize.x / spriteIcon.localSize.x));
-		spriteIcon.SetDimensions(UnityEngine.Mathf.FloorToInt(spriteIcon.localSize.x * num), UnityEngine.Mathf.FloorToInt(spriteIcon.localSize.y * num));
+		float scale = ((!(spriteIcon.localSize.x > spriteIcon.localSize.y)) ? (spriteIconOriginalSize.y / spriteIcon.localSize.y) : (spriteIconOriginalSize.x / spriteIcon.localSize.x));
+		spriteIcon.SetDimensions(UnityEngine.Mathf.FloorToInt(spriteIcon.localSize.x * scale), UnityEngine.Mathf.FloorToInt(spriteIcon.localSize.y * scale));
 	}
 
 	private void TextureSetDimensions()
 	{
 		textureIcon.MakePixelPerfect();
-		float num = ((!(textureIcon.localSize.x > textureIcon.localSize.y)) ? (textureIconOriginalSize.y / textureIcon.localSize.y) : (textureIconOriginalSize.x / textureIcon.localSize.x));
-		textureIcon.SetDimensions(UnityEngine.Mathf.FloorToInt(textureIcon.localSize.x * num), UnityEngine.Mathf.FloorToInt(textureIcon.localSize.y * num));
+		float scale = ((!(textureIcon.localSize.x > textureIcon.localSize.y)) ? (textureIconOriginalSize.y / textureIcon.localSize.y) : (textureIconOriginalSize.x / textureIcon.localSize.x));
+		textureIcon.SetDimensions(UnityEngine.Mathf.FloorToInt(textureIcon.localSize.x * scale), UnityEngine.Mathf.FloorToInt(textureIcon.localSize.y * scale));
 	}
 }

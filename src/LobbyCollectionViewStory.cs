@@ -83,11 +83,11 @@ public class LobbyCollectionViewStory : LobbyCollectionView
 		{
 			for (int i = 0; i < titles.Count; i++)
 			{
-				UnityEngine.GameObject gameObject = NGUITools.AddChild(buttonList.gameObject, buttonPrefab);
-				LobbyGiudeButton component = gameObject.GetComponent<LobbyGiudeButton>();
-				ButtonProperty buttonProperty = gameObject.AddComponent<ButtonProperty>();
+				UnityEngine.GameObject buttonObject = NGUITools.AddChild(buttonList.gameObject, buttonPrefab);
+				LobbyGiudeButton guideButton = buttonObject.GetComponent<LobbyGiudeButton>();
+				ButtonProperty buttonProperty = buttonObject.AddComponent<ButtonProperty>();
 				buttonProperty.optionNumber = i;
-				component.CreateStoryButton(titles[i], Open, buttonProperty);
+				guideButton.CreateStoryButton(titles[i], Open, buttonProperty);
 			}
 			init = true;
 		}
@@ -113,7 +113,7 @@ public class LobbyCollectionViewStory : LobbyCollectionView
 			{
 				continue;
 			}
-			if (backGroundStoryText[i].Contains("exp_background_"))
+			if (backGroundStoryText[i].Contains(IMAGE_CONTAIN_TEXT))
 			{
 				UnityEngine.Texture2D img = SingletonMonoBehaviour<AssetBundleManager>.Instance.DynamicLoadForm<UnityEngine.Texture2D>(backGroundStoryText[i]);
 				if (img_count >= imageObjList.Count)
@@ -148,11 +148,11 @@ public class LobbyCollectionViewStory : LobbyCollectionView
 
 	private void CreateImage(UnityEngine.Texture2D img, int count)
 	{
-		UnityEngine.GameObject gameObject = NGUITools.AddChild(detailList.gameObject, imgPrefab);
-		gameObject.name = count.ToString();
-		UITexture component = gameObject.GetComponent<UITexture>();
-		imageObjList.Add(component);
-		component.mainTexture = img;
+		UnityEngine.GameObject imageObject = NGUITools.AddChild(detailList.gameObject, imgPrefab);
+		imageObject.name = count.ToString();
+		UITexture texture = imageObject.GetComponent<UITexture>();
+		imageObjList.Add(texture);
+		texture.mainTexture = img;
 	}
 
 	private void UpdateImage(UnityEngine.Texture2D img, int count)
@@ -171,12 +171,12 @@ public class LobbyCollectionViewStory : LobbyCollectionView
 
 	private void CreateContent(string text, int count)
 	{
-		UnityEngine.GameObject gameObject = NGUITools.AddChild(detailList.gameObject, contentPrefab);
-		gameObject.name = count.ToString();
-		UILabel component = gameObject.GetComponent<UILabel>();
-		contentObjList.Add(component);
-		component.text = text;
-		component.transform.GetComponent<UnityEngine.BoxCollider2D>().size = component.localSize * 1.5f;
+		UnityEngine.GameObject contentObject = NGUITools.AddChild(detailList.gameObject, contentPrefab);
+		contentObject.name = count.ToString();
+		UILabel label = contentObject.GetComponent<UILabel>();
+		contentObjList.Add(label);
+		label.text = text;
+		label.transform.GetComponent<UnityEngine.BoxCollider2D>().size = label.localSize * 1.5f;
 	}
 
 	private void UpdateContent(string text, int count)
@@ -201,7 +201,7 @@ public class LobbyCollectionViewStory : LobbyCollectionView
 			foreach (UITexture imageObj in imageObjList)
 			{
 				imageObj.mainTexture = null;
-				imageObj.gameObject.name = "999";
+				imageObj.gameObject.name = NOT_USED;
 				imageObj.gameObject.SetActive(value: false);
 			}
 		}
@@ -212,7 +212,7 @@ public class LobbyCollectionViewStory : LobbyCollectionView
 		foreach (UILabel contentObj in contentObjList)
 		{
 			contentObj.text = string.Empty;
-			contentObj.gameObject.name = "999";
+			contentObj.gameObject.name = NOT_USED;
 			contentObj.gameObject.SetActive(value: false);
 		}
 	}

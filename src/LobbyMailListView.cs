@@ -216,10 +216,10 @@ public class LobbyMailListView : BigPopUpView
         duplicateCheckMailNum = selectedMail.mailNum; // 중복체크
 
         this.selectedMail = selectedMail;
-        var request2 = MailApi.recvAttachment(selectedMail.mailNum);
+        var attachmentRequest = MailApi.recvAttachment(selectedMail.mailNum);
         MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOn(null);
 
-        RequestDelegate.request<MailApi.RecvAttachmentResult>(request2, false, (err, res) =>
+        RequestDelegate.request<MailApi.RecvAttachmentResult>(attachmentRequest, false, (err, res) =>
             {
                 MonoBehaviourInstance<LobbyUIManager>.inst.LoadingOff(null);
 

@@ -38,12 +38,12 @@ public class LobbyProfileItemList : MonoBehaviour
 
 	private void CreateItem(string spriteName, string expired, bool isPotential = true)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("PoolPrefab/LobbyPrefab/ProfileItem"));
-		gameObject.transform.SetParent(this.grid.transform);
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.GetComponent<LobbyProfileItem>().Init(spriteName, expired, isPotential);
-		this.listItem.Add(gameObject);
+		GameObject itemObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("PoolPrefab/LobbyPrefab/ProfileItem"));
+		itemObject.transform.SetParent(this.grid.transform);
+		itemObject.transform.localScale = Vector3.one;
+		itemObject.transform.localPosition = Vector3.zero;
+		itemObject.GetComponent<LobbyProfileItem>().Init(spriteName, expired, isPotential);
+		this.listItem.Add(itemObject);
 	}
 
 	private void Close()

@@ -48,8 +48,8 @@ public class PanelStartWeapon : Ingame_Panel<PanelStartWeapon>
         list.Sort((StartWeapon a, StartWeapon b) => a.CompareTo(b));
         weaponItemViews.Sort((StartWeaponView a, StartWeaponView b) => a.CompareTo(b));
         Clear();
-        int num = Math.Min(weaponItemViews.Count, list.Count);
-        for (int j = 0; j < num; j++)
+        int shownCount = Math.Min(weaponItemViews.Count, list.Count);
+        for (int j = 0; j < shownCount; j++)
         {
             var weapon = list[j];
             weaponItemViews[j].SetItem(weapon.itemCode, GameDB.item.GetItemName(weapon.itemCode), GameDB.item.GetIconTexture(weapon.itemCode));

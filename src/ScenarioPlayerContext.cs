@@ -20,21 +20,21 @@ public class ScenarioPlayerContext : PlayerContext
 
 	public bool EquipItem(FieldItem item)
 	{
-		int num = (int)item.ItemData.itemType;
-		if (equipments.equips.ContainsKey(num))
+		int equipSlot = (int)item.ItemData.itemType;
+		if (equipments.equips.ContainsKey(equipSlot))
 		{
 			RemoveItem(item);
 			if (inventory.FieldItems.Count >= 6)
 			{
 				return false;
 			}
-			AddItem(equipments.equips[num]);
-			equipments.equips[num] = item;
+			AddItem(equipments.equips[equipSlot]);
+			equipments.equips[equipSlot] = item;
 		}
 		else
 		{
 			RemoveItem(item);
-			equipments.equips.Add(num, item);
+			equipments.equips.Add(equipSlot, item);
 		}
 		UpdateEquipments(equipments);
 		return true;
@@ -42,8 +42,8 @@ public class ScenarioPlayerContext : PlayerContext
 
 	public bool UnEquipItem(ItemType itemType)
 	{
-		int num = (int)itemType;
-		if (!equipments.equips.ContainsKey(num))
+		int equipSlot = (int)itemType;
+		if (!equipments.equips.ContainsKey(equipSlot))
 		{
 			return false;
 		}
@@ -52,7 +52,7 @@ public class ScenarioPlayerContext : PlayerContext
 			return false;
 		}
 		FieldItem equipItem = equipments.GetEquipItem(itemType);
-		equipments.RemoveEquipItem(num);
+		equipments.RemoveEquipItem(equipSlot);
 		AddItem(equipItem);
 		UpdateEquipments(equipments);
 		return true;

@@ -238,20 +238,20 @@ namespace BlackSurvival.Model
 
 		private string GetTotalAddActionLog()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			string text = string.Empty;
-			string text2 = string.Empty;
+			System.Text.StringBuilder stringBuilder;
+			string attackerLog = string.Empty;
+			string defenderLog = string.Empty;
 			stringBuilder = CreateAddLogBuilder(attackerInfo, isAttacker: true);
 			if (stringBuilder.Length > 0)
 			{
-				text = string.Format("\n({1}: {0})", stringBuilder.ToString(), attackerInfo.GetName());
+				attackerLog = string.Format("\n({1}: {0})", stringBuilder.ToString(), attackerInfo.GetName());
 			}
 			stringBuilder = CreateAddLogBuilder(defenderInfo, isAttacker: false);
 			if (stringBuilder.Length > 0)
 			{
-				text2 = string.Format("\n({1}: {0})", stringBuilder.ToString(), defenderInfo.GetName());
+				defenderLog = string.Format("\n({1}: {0})", stringBuilder.ToString(), defenderInfo.GetName());
 			}
-			return string.Format("{0}{1}", text, text2);
+			return string.Format("{0}{1}", attackerLog, defenderLog);
 		}
 
 		private System.Text.StringBuilder CreateAddLogBuilder(FightUnitInfo info, bool isAttacker)

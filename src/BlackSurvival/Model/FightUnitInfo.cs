@@ -189,7 +189,7 @@ namespace BlackSurvival.Model
 		public string GetAddSkillsLog()
 		{
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			bool flag = true;
+			bool isFirst = true;
 			if (hitSkillList == null || hitSkillList.Count <= 0)
 			{
 				return string.Empty;
@@ -209,13 +209,13 @@ namespace BlackSurvival.Model
 				{
 					continue;
 				}
-				if (!flag)
+				if (!isFirst)
 				{
 					stringBuilder.Append(", ");
 				}
 				else
 				{
-					flag = false;
+					isFirst = false;
 				}
 				stringBuilder.Append(SkillHolderExtionsion.GetColor(skillData.holder, skillData.GetName()));
 			}
@@ -225,7 +225,7 @@ namespace BlackSurvival.Model
 		public string GetAddDefenceSkillLog()
 		{
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			bool flag = true;
+			bool isFirst = true;
 			if (hitSkillList == null || hitSkillList.Count <= 0)
 			{
 				return string.Empty;
@@ -249,13 +249,13 @@ namespace BlackSurvival.Model
 				{
 					continue;
 				}
-				if (!flag)
+				if (!isFirst)
 				{
 					stringBuilder.Append(", ");
 				}
 				else
 				{
-					flag = false;
+					isFirst = false;
 				}
 				stringBuilder.Append(SkillHolderExtionsion.GetColor(skillData.holder, skillData.GetName()));
 			}
@@ -265,7 +265,7 @@ namespace BlackSurvival.Model
 		public void GetAddActionLog(Action<string> callback)
 		{
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			bool flag = true;
+			bool isFirst = true;
 			if (fightAddtionalEffectList != null)
 			{
 				for (int i = 0; i < fightAddtionalEffectList.Count; i++)
@@ -278,13 +278,13 @@ namespace BlackSurvival.Model
 					{
 						continue;
 					}
-					if (!flag)
+					if (!isFirst)
 					{
 						stringBuilder.Append(", ");
 					}
 					else
 					{
-						flag = false;
+						isFirst = false;
 					}
 					stringBuilder.Append(FightAddtionalEffectExtension.GetAddActionLog(fightAddtionalEffectList[i]));
 				}
