@@ -14,7 +14,7 @@ public class ArchRatioScale : MonoBehaviour
 		float ratioX = (float)width / (float)height;
 		float ratioY = (float)Screen.width / Screen.height;
 		float inverseRatioX = ratioX / ratioY;
-		if (inverseRatioX < (float)1)
+		if (inverseRatioX < 1f)
 		{
 			float inverseRatioY = ratioY / ratioX;
 			gameObject.transform.localScale = new Vector3(inverseRatioY, 1f);

@@ -65,14 +65,14 @@ public class CollectionInvenItem : MonoBehaviour
 		spriteIcon.MakePixelPerfect ();
 
 		float maxScale = spriteIcon.localSize.x > spriteIcon.localSize.y ? localSize.x / spriteIcon.localSize.x : localSize.y / spriteIcon.localSize.y;
-		spriteIcon.SetDimensions ((int)Mathf.FloorToInt (spriteIcon.localSize.x * maxScale * 0.9f), (int)Mathf.FloorToInt (spriteIcon.localSize.y * maxScale * 0.9f));
+		spriteIcon.SetDimensions (Mathf.FloorToInt (spriteIcon.localSize.x * maxScale * 0.9f), Mathf.FloorToInt (spriteIcon.localSize.y * maxScale * 0.9f));
 	}
 
 	void TextureSetDimensions ()
 	{
 		textureIcon.MakePixelPerfect ();
 		float maxScale = textureIcon.localSize.x > textureIcon.localSize.y ? localSize.x / textureIcon.localSize.x : localSize.y / textureIcon.localSize.y;
-		textureIcon.SetDimensions ((int)Mathf.FloorToInt (textureIcon.localSize.x * maxScale * 0.9f), (int)Mathf.FloorToInt (textureIcon.localSize.y * maxScale * 0.9f));
+		textureIcon.SetDimensions (Mathf.FloorToInt (textureIcon.localSize.x * maxScale * 0.9f), Mathf.FloorToInt (textureIcon.localSize.y * maxScale * 0.9f));
 	}
 
 	[ContextMenu ("pixelPerfect")]

@@ -183,7 +183,7 @@ public class ShopBanner : MonoBehaviour
         {
             var product = GameDB.product.Find(ProductConfig.GetProductId(productName));
             var promotion = MonoBehaviourInstance<Lobby_Product_Manager>.inst.GetPromotion(product.productId);
-            int productPrice = promotion == null ? (int)Mathf.FloorToInt(product.price) : promotion.getSalePrice(product);
+            int productPrice = promotion == null ? Mathf.FloorToInt(product.price) : promotion.getSalePrice(product);
             switch (product.purchaseMethod)
             {
                 case PurchaseMethod.IAP:

@@ -268,7 +268,7 @@ namespace BlackSurvival.Resource
             
             if (texture == null)
             {
-                return Resources.Load<Texture>("Icon/rainbow");
+                return Resources.Load<Texture>(NULL_TEXTURE);
             }
             return texture;
         }

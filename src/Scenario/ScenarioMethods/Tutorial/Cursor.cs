@@ -93,7 +93,7 @@ namespace Scenario.ScenarioMethods.Tutorial
                     cursorUI.SetCaption(context.GetValue("text"));
                     break;
 
-                case "click":
+                case k_CLICK:
                     cursorUI.ClickReady();
                     break;
 
