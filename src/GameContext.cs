@@ -783,6 +783,6 @@ public class GameContext
 
     public bool IsReservedForeverRestriction(int field)
     {
-        return fieldInfomation.IsForeverRestriction(field);
+        return fieldInfomation.IsReservedForeverRestriction(field);
     }
 }

@@ -87,7 +87,7 @@ public class NoticeTextureLoader : MonoBehaviour
                             ArchLogger.Debug("[NoticeTextureLoader.DownLoadTexture] downloaded texture hash  = " + texture.hash + " / local texture hash = " + (bytes == null ? "" : GetTextureHash(bytes)));
                             ArchLogger.Debug("[NoticeTextureLoader.DownLoadTexture] not matched hash => update localFile");
                             File.Delete(localFilePath);
-                            ArchFileHandler.WriteFile(localFilePath, texture.hash);
+                            ArchFileHandler.WriteFile(localFilePath, texture.bytes);
                         }
                     });
                 }

@@ -154,9 +154,9 @@ public class UITexturePool : MonoBehaviourInstance<UITexturePool>
         for (int i = 0; i < idleSprites.Count; i++)
         {
             UITexture uiTexture = idleSprites[i].GetTexture();
+            idleSprites[i].SetTexture(null);
             uiTexture.alpha = 0;
             uiTexture.name = "free";
-            idleSprites[i].SetTexture(null);
         }
 
         return idleSprites.Count > 0;

@@ -16,6 +16,7 @@ public class WebTextureCache : SingletonMonoBehaviour<WebTextureCache> {
     {
         public string hash;
         public Texture2D texture;
+        public byte[] bytes;
     }
     
     private float timeOut = 3.0f;
@@ -73,6 +74,7 @@ public class WebTextureCache : SingletonMonoBehaviour<WebTextureCache> {
             WebTexture webTexture = new WebTexture();
             webTexture.hash = GetTextureHash(req.ResponseBytes);
             webTexture.texture = req.ResponseTexture;
+            webTexture.bytes = req.ResponseBytes;
             // Guards against a second download of the same URL that missed the cache while this
             // one was running.
             if (!imageCache.ContainsKey(url))

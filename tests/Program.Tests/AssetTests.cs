@@ -156,6 +156,15 @@ public class AssetTests
 		loader.StartCoroutine(loader.GetLocalTexture(notice, t => { local = t; read = true; }));
 		Assert.True(GameHost.RunUntil(() => read, 5f));
 		Assert.Null(local);
-		Assert.False(File.Exists(Path.Combine(ArchFileHandler.GetWritablePath(), notice.bigSizeImage)));
+		string path = Path.Combine(ArchFileHandler.GetWritablePath(), notice.bigSizeImage);
+		Assert.False(File.Exists(path));
+
+		// A local copy that differs from the image already downloaded is written again with the image itself.
+		File.WriteAllBytes(path, new byte[] { 1, 2, 3 });
+		notice.imageHash = got.hash;
+		got = null;
+		loader.StartCoroutine(loader.DownLoadTexture(url, notice, false, t => got = t));
+		Assert.True(GameHost.RunUntil(() => got != null, 5f));
+		Assert.Equal(png, File.ReadAllBytes(path));
 	}
 }

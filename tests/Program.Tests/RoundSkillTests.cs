@@ -146,6 +146,9 @@ public class RoundSkillTests
 			room.NextRestrictMicros = 0;
 		});
 		Assert.True(GameHost.RunUntil(() => Ingame.inst.game.GetRestrictedFieldTypes().Contains(restricted), 10f), GameHost.Screen());
+		// The next area, with no reopening left, is announced as permanent to the player who walks in.
+		MoveTo(Ingame.inst.game.GetWarningFieldTypes()[0]);
+		Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains(LocalizationDB.Dynamic("곧 영구 금지구역이 됩니다.")) && !Ingame_Socket.Instance.GetMovingMap(), 10f), GameHost.Screen());
 		foreach (int field in new[] { 6, Laboratory })
 		{
 			if (!Ingame.inst.player.inventory.HaveItem(NetworkPc))

@@ -220,6 +220,19 @@ public class StoryTests
 		m.SetSwitch("tick", null);
 		EngineHost.RunFrames(30);
 		Assert.Null(m.GetSwitch("tick"));
+
+		// A picture moved off the screen lends its texture to the next one and comes back as it was.
+		m.BindQueue(new JobQueue(@"<contents>
+<img id='a' src='' target='t' x='0' y='0' z='1' ms='0' a='1' absolute='true' width='100' height='100'/>
+<imgMove id='a' target='t' x='5000' y='0' z='1' ms='0'/>
+<wait ms='100'/>
+<img id='b' src='' target='t' x='0' y='0' z='1' ms='0' a='1' absolute='true' width='100' height='100'/>
+<wait ms='100'/>
+<imgMove id='a' target='t' x='0' y='0' z='1' ms='0'/>
+<switch id='back' value='true'/>
+</contents>"));
+		Assert.True(GameHost.RunUntil(() => m.GetSwitch("back") != null, 5f));
+		Assert.Equal(1f, UITexturePool.Instance.GetTexture("a").alpha);
 	}
 
 	// A new guest who got his nickname, back at the program's start and into the lobby.

@@ -260,6 +260,20 @@ public class TitleTests : IDisposable
 		StartApp(false);
 		GlobalData.RemoveEncryptedUserNum();
 		PlayerPrefs.SetInt("UserNum", (int)userNum);
+		// The first check is lost on the way: the retry still finds the stored number.
+		bool cut = false;
+		Application.logMessageReceived += (text, stack, type) =>
+		{
+			if (!cut && text.Contains("Try Login"))
+			{
+				cut = true;
+				ApiConstants.SetServerUrl("http://127.0.0.1:1");
+			}
+			else if (cut && text.Contains("/check =>"))
+			{
+				ApiConstants.SetServerUrl(GameHost.ServerUrl);
+			}
+		};
 		bool asked = false;
 		Assert.True(GameHost.RunUntil(() =>
 		{
@@ -267,6 +281,7 @@ public class TitleTests : IDisposable
 			return GameHost.ActiveScene == "Story";
 		}), GameHost.Screen());
 
+		Assert.True(cut);
 		Assert.False(asked);
 		Assert.Equal(userNum, Lobby.inst.user.PlayUser.userNum);
 		Assert.Equal(0, GlobalData.GetUserNum());
