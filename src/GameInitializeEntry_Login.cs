@@ -46,17 +46,16 @@ public class GameInitializeEntry_Login : GameInitializeEntryBase
       progress.SetDebugMsg("Check OB");
       RequestDelegate.request<UserApi.LoginResult>(UserApi.checkUserNum(userNum), false, delegate(RequestDelegateError err, UserApi.LoginResult res)
       {
+        if(err == null || err.type == RequestDelegateErrorType.FAILED_RESPONSE)
+        {
+          GlobalData.RemoveUserNum();
+        }
         if(err != null)
         {
-          if(err.type == RequestDelegateErrorType.FAILED_RESPONSE)
-          {
-            GlobalData.RemoveUserNum();
-          }
           progress.SetSubTitle(LocalizationDB.Dynamic("재시도중. 네트워크 연결을 확인해주세요."));
           DelayCall(TryLogin, 1);
           return;
         }
-        GlobalData.RemoveUserNum();
         progress.SetSubTitle(string.Empty);
         progress.SetDebugMsg("Check OB Done");
         if(res.userIdentity != null && res.userIdentity.authProvider == AuthProvider.NONE)
